@@ -1,0 +1,13 @@
+/// <summary>
+/// 资源加载信息
+/// </summary>
+[XLua.LuaCallCSharp(XLua.GenFlag.No)]
+[XLua.Hotfix(XLua.HotfixFlag.Stateless)]
+public class CPanelAtlasInfo
+{
+    // 资源路径
+    public string atlasPath;
+
+    // 是否使用
+    public bool bUse;
+}

@@ -1,0 +1,53 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using XLua;
+
+
+/// <summary>
+/// Drags this object along the mouse at a fixed camera depth, and hides the object when the button
+/// is released.
+/// </summary>
+[Hotfix]
+[LuaCallCSharp]
+public class MoveTrigger : MonoBehaviour {
+    private Camera ThisCamera;
+    Vector3 _vec3TargetScreenSpace;//摄像机屏幕坐标
+    Vector3 _vec3TargetWorldSpace;//摄像机世界坐标
+    Transform _trans;
+    Vector3 _vec3MouseScreenSpace;//鼠标屏幕坐标
+    Vector3 _vec3Offset;//偏移值
+    void Awake()
+    {
+        // Needs a camera three levels up the hierarchy.
+        ThisCamera = transform.parent.parent.parent.camera;
+        _trans = transform;
+    }
+    IEnumerator OnMouseDrag()
+    {
+        _vec3TargetScreenSpace = ThisCamera.WorldToScreenPoint(_trans.position);
+        _vec3MouseScreenSpace = new Vector3(Input.mousePosition.x, Input.mousePosition.y, _vec3TargetScreenSpace.z);
+        // Keeps the grab offset so the object does not jump to the cursor.
+        _vec3Offset = _trans.position - ThisCamera.ScreenToWorldPoint(_vec3MouseScreenSpace);
+        while(Input.GetMouseButton(0))
+        {
+            _vec3MouseScreenSpace = new Vector3(Input.mousePosition.x, Input.mousePosition.y, _vec3TargetScreenSpace.z);
+            _vec3TargetWorldSpace = ThisCamera.ScreenToWorldPoint(_vec3MouseScreenSpace) + _vec3Offset;
+            _trans.position = _vec3TargetWorldSpace;
+            // Moves once per physics step while the left button is held.
+            yield return new WaitForFixedUpdate();
+        }
+        if(Input.GetMouseButtonUp(0))
+        {
+            gameObject.SetActive(false);
+        }
+        yield break;
+    }
+    void Update()
+    {
+        // Starts a new coroutine every frame while the object is active, so several drag loops can
+        // run at once.
+        if(gameObject.activeSelf)
+            StartCoroutine(OnMouseDrag());
+    }
+}

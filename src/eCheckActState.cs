@@ -1,0 +1,9 @@
+/// <summary>
+/// NONE is 0, the state before a check starts.
+/// </summary>
+public enum eCheckActState
+{
+    NONE,
+    StartCheck,
+    CheckOver,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Ally is 0, so a default-initialised field reads as Ally.
+/// </summary>
+public enum eCheckNpcType
+{
+    Ally,
+    Emeny,
+    Neutrality,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// None is 0, the default for an unset field.
+/// </summary>
+public enum eMultiSkillType
+{
+    None,
+    NormalAtk,
+    SkillAtk,
+}

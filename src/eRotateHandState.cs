@@ -1,0 +1,9 @@
+/// <summary>
+/// None is 0, the state before the hand moves.
+/// </summary>
+public enum eRotateHandState
+{
+    None,
+    Rotate,
+    Retract,
+}

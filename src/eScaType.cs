@@ -1,0 +1,8 @@
+/// <summary>
+/// 中间状态枚举
+/// </summary>
+public enum eScaType
+{
+    move,
+    idle,
+}

@@ -1,0 +1,6 @@
+public enum eScrollWindows
+{
+    None,
+    Partner,
+    Smilt,  
+}

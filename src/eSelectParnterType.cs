@@ -1,0 +1,12 @@
+public enum eSelectParnterType
+{
+    None,
+    Arena,
+    Tower,
+    Moor,
+    Boos,
+    Escort,
+    PVE,
+    Mining,
+    Home
+}

@@ -1,0 +1,6 @@
+public enum eSelectType
+{
+    Normal,
+    Advance,
+    None,
+}

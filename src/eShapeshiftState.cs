@@ -1,0 +1,9 @@
+public enum eShapeshiftState
+{
+    None,
+    Action, 
+    Wait, 
+    Replace_before,
+    Replace_after,
+    Completed,
+}

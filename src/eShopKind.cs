@@ -1,0 +1,9 @@
+public enum eShopKind
+{
+    None,
+    Diamond,
+    Vigor,
+    GoldCoin,
+    Pet,
+    Resource
+}

@@ -1,0 +1,6 @@
+public enum eSkillAtkType
+{
+    GroundAtk = 1,
+    GroundAirAtk = 2,
+    AirAtk = 3
+}

@@ -1,0 +1,6 @@
+public enum eSkillLearnState
+{
+    Beidong,
+    Zhudong,
+    Juexing,
+}

@@ -1,0 +1,7 @@
+public enum eSkillLearnType
+{
+    None,
+    CanNot,
+    Learn,
+    LevelUp,
+}

@@ -1,0 +1,8 @@
+public enum eSkillMouseAction
+{
+    None,
+    CanTurn,
+    CanMove,
+    MoveAndTurn,
+    CanBlink,
+}

@@ -1,0 +1,8 @@
+public enum eSkillOneKeyLearnState
+{
+    None,
+    Wait,
+    Moving,
+    MovingFinish,
+    Complete,
+}

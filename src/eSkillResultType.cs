@@ -1,0 +1,5 @@
+public enum eSkillResultType
+{
+    GotoBehitterPos = 1,
+    RandomPos = 2,
+}

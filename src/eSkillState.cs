@@ -1,0 +1,5 @@
+public enum eSkillState
+{
+    SkillFree,
+    SkillCD
+}

@@ -1,0 +1,6 @@
+public enum eSoulOccasion
+{
+    None,
+    Home,
+    Battle,
+}

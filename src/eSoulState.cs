@@ -1,0 +1,7 @@
+public enum eSoulState
+{
+    None,
+    WaitSoul,
+    SoulDelay,
+    Soul,
+}

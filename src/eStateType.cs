@@ -1,0 +1,6 @@
+public enum eStateType
+{
+    None,
+    EnterState,
+    LeaveState,
+}

@@ -1,0 +1,5 @@
+public enum eTriggerRelation
+{
+    And,
+    Or,
+}

@@ -1,0 +1,11 @@
+public enum eTriggerState
+{
+    NotStarted,
+    WaitForStart,
+    Loop,
+    DoEvent,
+    WaitDoEvent,
+    End,
+    Pause,
+    Closed,
+}

@@ -1,0 +1,4 @@
+public enum eTriggerintervalCondition
+{
+    MonsterNum = 1,
+}

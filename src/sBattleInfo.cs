@@ -1,0 +1,6 @@
+public struct sBattleInfo
+{
+    public ulong uiKey;
+    public ulong uiValue;
+    public ulong uiCount;
+}

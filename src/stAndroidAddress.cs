@@ -1,0 +1,7 @@
+using System;
+
+public struct stAndroidAddress 
+{
+     public String number;
+	 public String name;
+}

@@ -1,0 +1,5 @@
+public struct stDynamicObj
+{
+    public uint m_uiID;
+    public CObject m_obj;
+}

@@ -1,0 +1,5 @@
+public struct stPanelConfig
+{
+    public string elementName;
+    public string atlasPath;
+}

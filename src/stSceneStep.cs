@@ -1,0 +1,5 @@
+public struct stSceneStep
+{
+    public float process;
+    public SceneLoadingCallback callback;
+}
