@@ -1,6 +1,3 @@
-using ASGame;
-using Battle;
-using Common.Utils;
 using Protocol;
 using System.Collections.Generic;
 using UnityEngine;

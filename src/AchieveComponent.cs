@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using XLua;
 using UnityEngine;
-using CSCommon.Module;
 #endregion
 
 

@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using XLua;
-using CSCommon.Module;
-using ArtScriptsLib;
 #endregion
 
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Protocol;
-using Common = ProtoTable.Common;
 using XLua;
 
 using Object = System.Object;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ArtNature;
-using EasyTouch_velesDemo;
 using Protocol;
 using UnityEngine;
 using XLua;

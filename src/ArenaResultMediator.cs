@@ -1,8 +1,5 @@
 using UnityEngine;
 using System;
-using ArtScriptsLib;
-using DataTable;
-using GameCmd;
 using XLua;
 
 /// <summary>
@@ -468,7 +465,7 @@ public class ArenaResultMediator : BaseMediator
     /// </summary>
     public void Init()
     {
-        m_cplayer = CPlayer.GetInst();
+        m_cplayer = SingletonObject<CPlayer>.GetInst();
         Common.SetPlayerIcon(m_cplayer.GetHomeAvatarInfo().uiPlayerJob, m_sprSelfIcon);
         if (CBattleSceneLoading.GetInst().BattleType == eBattleType.Plunder)
         {
@@ -477,8 +474,8 @@ public class ArenaResultMediator : BaseMediator
         }
         else if (CBattleSceneLoading.GetInst().BattleType == eBattleType.Arena)
         {
-            Common.SetPlayerIcon(ArenaReadyMediator.GetInst().enemyInfoData.uiJob, m_sprEnemyIcon);
-            m_labEnemyName.Text = Common.SetPlayerName(ArenaReadyMediator.GetInst().enemyInfoData.uiName);
+            Common.SetPlayerIcon(SingletonObject<ArenaReadyMediator>.GetInst().enemyInfoData.uiJob, m_sprEnemyIcon);
+            m_labEnemyName.Text = Common.SetPlayerName(SingletonObject<ArenaReadyMediator>.GetInst().enemyInfoData.uiName);
         }
         m_labSelfName.Text = Common.SetPlayerName(m_cplayer.GetHomeAvatarInfo().szPlayerName);
         m_sprTime.SetSprite("combo_3");
@@ -542,7 +539,7 @@ public class ArenaResultMediator : BaseMediator
         m_positionContorl.RemoveEventDelegate();
         m_scaleContorl.RemoveEventDelegate();
         m_alphaContorl.RemoveEventDelegate();
-        BattleScene.GetInst().Release();
+        SingletonObject<BattleScene>.GetInst().Release();
         if (CBattleSceneLoading.GetInst().BattleType == eBattleType.Arena)
         {
             CArenaUILoading.GetInst().EnterScene(10010005, true);
@@ -589,7 +586,7 @@ public class ArenaResultMediator : BaseMediator
             case eShowType.NormalSuccess:
             case eShowType.RankUp:
                 {
-                    BattleScene.GetInst().PauseAllNpc(true);
+                    SingletonObject<BattleScene>.GetInst().PauseAllNpc(true);
                     m_failObj.SetActive(false);
                     m_sucObj.SetActive(true);
                     m_historyObj.SetActive(false);
@@ -608,7 +605,7 @@ public class ArenaResultMediator : BaseMediator
                 break;
             case eShowType.Faild:
                 {
-                    BattleScene.GetInst().PauseAllNpc(true);
+                    SingletonObject<BattleScene>.GetInst().PauseAllNpc(true);
                     m_failObj.SetActive(true);
                     CreateParticle(10001502, m_failObj);
                     m_sucObj.SetActive(false);
@@ -820,7 +817,7 @@ public class ArenaResultMediator : BaseMediator
     private void onAlphaFinished()
     {
         m_bAnimFinished = true;
-        BattleScene.GetInst().PauseAllNpc(false);
+        SingletonObject<BattleScene>.GetInst().PauseAllNpc(false);
         m_alphaContorl.RemoveEventDelegate();
 }
 

@@ -1,4 +1,3 @@
-using ArtFunctions;
 using XLua;
 
 /// <summary>

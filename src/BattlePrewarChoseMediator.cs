@@ -1,6 +1,3 @@
-using ArtNumerical;
-using ArtNumericalClient;
-using Config;
 using Microsoft.Win32;
 using Protocol;
 using System.Collections.Generic;
@@ -160,7 +157,7 @@ public class BattlePrewarChoseMediator : BaseMediator
   {
     base.Update();
   }
-  public void Show(bool show)
+  public void Show(bool show = true)
   {
     this.allObj.SetActive(show);
     this.SetFriendGrounp();

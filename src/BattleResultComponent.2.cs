@@ -1,6 +1,3 @@
-using TelneTro.Data.GuildBattleRules;
-using TelneTro.Data.Scheme;
-using GameFramework;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -339,13 +336,13 @@ public class CShowPveSucess:CBattleResultState
     {
         if (SingletonObject<WorldBossManager>.GetInst().m_bBattleBoss == true)
         {
-            CloudGameFramework.SingletonObject<WorldBossCheckMediator>.GetInst().Open();
-            CloudGameFramework.SingletonObject<WorldBossCheckMediator>.GetInst().SetBossInfo(CloudGameFramework.SingletonObject<WorldBossManager>.GetInst().m_stbfPreBossinfo);
-            CloudGameFramework.SingletonObject<WorldBossCheckMediator>.GetInst().InitResource(SingletonObject<WorldBossEmergeMediator>.GetInst().m_bIsS);
-            CloudGameFramework.SingletonObject<WorldBossCheckMediator>.GetInst().InitComponent();
-            CloudGameFramework.SingletonObject<WorldBossCheckMediator>.GetInst().SetModel(false);
-            CloudGameFramework.SingletonObject<WorldBossCheckMediator>.GetInst().Init(false);
-            CloudGameFramework.SingletonObject<WorldBossManager>.GetInst().m_bBattleBoss = false;
+            SingletonObject<WorldBossCheckMediator>.GetInst().Open();
+            SingletonObject<WorldBossCheckMediator>.GetInst().SetBossInfo(SingletonObject<WorldBossManager>.GetInst().m_stbfPreBossinfo);
+            SingletonObject<WorldBossCheckMediator>.GetInst().InitResource(SingletonObject<WorldBossEmergeMediator>.GetInst().m_bIsS);
+            SingletonObject<WorldBossCheckMediator>.GetInst().InitComponent();
+            SingletonObject<WorldBossCheckMediator>.GetInst().SetModel(false);
+            SingletonObject<WorldBossCheckMediator>.GetInst().Init(false);
+            SingletonObject<WorldBossManager>.GetInst().m_bBattleBoss = false;
         }
         else
         {
@@ -362,13 +359,13 @@ public class CShowPveSucess:CBattleResultState
     {
         if (SingletonObject<WorldBossManager>.GetInst().m_bBattleBoss == true)
         {
-            CloudGameFramework.SingletonObject<WorldBossCheckMediator>.GetInst().Open();
-            CloudGameFramework.SingletonObject<WorldBossCheckMediator>.GetInst().SetBossInfo(CloudGameFramework.SingletonObject<WorldBossManager>.GetInst().m_stbfPreBossinfo);
-            CloudGameFramework.SingletonObject<WorldBossCheckMediator>.GetInst().InitResource(SingletonObject<WorldBossEmergeMediator>.GetInst().m_bIsS);
-            CloudGameFramework.SingletonObject<WorldBossCheckMediator>.GetInst().InitComponent();
-            CloudGameFramework.SingletonObject<WorldBossCheckMediator>.GetInst().SetModel(false);
-            CloudGameFramework.SingletonObject<WorldBossCheckMediator>.GetInst().Init(false);
-            CloudGameFramework.SingletonObject<WorldBossManager>.GetInst().m_bBattleBoss = false;
+            SingletonObject<WorldBossCheckMediator>.GetInst().Open();
+            SingletonObject<WorldBossCheckMediator>.GetInst().SetBossInfo(SingletonObject<WorldBossManager>.GetInst().m_stbfPreBossinfo);
+            SingletonObject<WorldBossCheckMediator>.GetInst().InitResource(SingletonObject<WorldBossEmergeMediator>.GetInst().m_bIsS);
+            SingletonObject<WorldBossCheckMediator>.GetInst().InitComponent();
+            SingletonObject<WorldBossCheckMediator>.GetInst().SetModel(false);
+            SingletonObject<WorldBossCheckMediator>.GetInst().Init(false);
+            SingletonObject<WorldBossManager>.GetInst().m_bBattleBoss = false;
         }
         else
         {
@@ -819,13 +816,13 @@ public class CShowTowerFaild : CBattleResultState
     {
         if (SingletonObject<WorldBossManager>.GetInst().m_bBattleBoss == true)
         {
-            CloudGameFramework.SingletonObject<WorldBossCheckMediator>.GetInst().Open();
-            CloudGameFramework.SingletonObject<WorldBossCheckMediator>.GetInst().SetBossInfo(CloudGameFramework.SingletonObject<WorldBossManager>.GetInst().m_stbfPreBossinfo);
-            CloudGameFramework.SingletonObject<WorldBossCheckMediator>.GetInst().InitResource(SingletonObject<WorldBossEmergeMediator>.GetInst().m_bIsS);
-            CloudGameFramework.SingletonObject<WorldBossCheckMediator>.GetInst().InitComponent();
-            CloudGameFramework.SingletonObject<WorldBossCheckMediator>.GetInst().SetModel(false);
-            CloudGameFramework.SingletonObject<WorldBossCheckMediator>.GetInst().Init(false);
-            CloudGameFramework.SingletonObject<WorldBossManager>.GetInst().m_bBattleBoss = false;
+            SingletonObject<WorldBossCheckMediator>.GetInst().Open();
+            SingletonObject<WorldBossCheckMediator>.GetInst().SetBossInfo(SingletonObject<WorldBossManager>.GetInst().m_stbfPreBossinfo);
+            SingletonObject<WorldBossCheckMediator>.GetInst().InitResource(SingletonObject<WorldBossEmergeMediator>.GetInst().m_bIsS);
+            SingletonObject<WorldBossCheckMediator>.GetInst().InitComponent();
+            SingletonObject<WorldBossCheckMediator>.GetInst().SetModel(false);
+            SingletonObject<WorldBossCheckMediator>.GetInst().Init(false);
+            SingletonObject<WorldBossManager>.GetInst().m_bBattleBoss = false;
         }
         else
         {

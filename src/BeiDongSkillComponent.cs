@@ -1,6 +1,5 @@
 #region using
 
-using SG;
 using UnityEngine;
 using XLua;
 

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Protocol;
-using SG;
 using UnityEngine;
 using XLua;
 

@@ -2,7 +2,6 @@
 
 using System.Text.RegularExpressions;
 using Protocol;
-using SG;
 using UnityEngine;
 using XLua;
 

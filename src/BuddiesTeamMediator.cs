@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ArtNature;
 using Protocol;
 using UnityEngine;
-using ProtoBuf.Meta;
-using ProtoBuf;
 using XLua;
 
 /// <summary>

@@ -11,7 +11,6 @@ using System.Xml;
 using Protocol;
 using XLua;
 using UnityEngine;
-using ArkCrossEngine;
 using Debug = UnityEngine.Debug;
 
 [Hotfix(HotfixFlag.Stateless)]

@@ -507,6 +507,52 @@ public abstract class CBaseLoader
     }
 
     /// <summary>
+    /// Any non-zero part keeps the vector, and "0" leaves it as it was. A part count other than
+    /// three is logged and leaves it unchanged: "0~1.5~0" split by '~' gives (0, 1.5, 0).
+    /// </summary>
+    protected Vector3 TransToVector3(ref Vector3 src, string arg, params char[] separator)
+    {
+        if (src.x != 0 || src.y != 0 || src.z != 0 || arg.Equals("0"))
+        {
+            return src;
+        }
+
+        string[] strs = arg.Split(separator);
+        if (strs.Length != 3)
+        {
+            MyLog.LogError(" Key:" + m_uiKey + " TransToVector3 error,strs.Length != 3:   " + strs.Length);
+            return src;
+        }
+        src.x = GetSingle(strs[0]);
+        src.y = GetSingle(strs[1]);
+        src.z = GetSingle(strs[2]);
+
+        return src;
+    }
+
+    /// <summary>
+    /// As TransToVector3, with two parts: "1~2" gives (1, 2).
+    /// </summary>
+    protected Vector2 TransToVector2(ref Vector2 src, string arg, params char[] separator)
+    {
+        if (src.x != 0 || src.y != 0 || arg.Equals("0"))
+        {
+            return src;
+        }
+
+        string[] strs = arg.Split(separator);
+        if (strs.Length != 2)
+        {
+            MyLog.LogError(" Key:" + m_uiKey + " TransToVector2 error,strs.Length != 2:   " + strs.Length);
+            return src;
+        }
+        src.x = GetSingle(strs[0]);
+        src.y = GetSingle(strs[1]);
+
+        return src;
+    }
+
+    /// <summary>
     /// Only parsed while the colour is still black. "0" returns white without writing to the ref.
     /// Parts run from 0 to 255: "255,128,0" gives r=1, g≈0.502, b=0. Alpha is left as it was.
     /// </summary>

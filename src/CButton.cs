@@ -198,7 +198,7 @@ public class CButton : CElementBase
     /// <summary>
     /// Event的开启和关闭
     /// </summary>
-    public  void EnabledEvent(bool click)
+    public  void EnabledEvent(bool click = true)
     {
         // Enabling adds a BoxCollider if there is none, or re-enables an existing one. Disabling
         // only turns an existing collider off and never adds or removes one.

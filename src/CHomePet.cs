@@ -1,6 +1,4 @@
 using UnityEngine;
-using ASpeedGame.Data.PetLotteryUp;
-using ASpeedGame.Data.PublicDefine;
 using XLua;
 
 /// <summary>

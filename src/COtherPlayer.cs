@@ -1,7 +1,6 @@
 using Protocol;
 using UnityEngine;
 using XLua;
-using ASpeedGame.Data.WorldMapDB;
 
 [LuaCallCSharp, Hotfix]
 public class COtherPlayer : CBaseHomeAvatar

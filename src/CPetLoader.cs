@@ -1,4 +1,3 @@
-using IxtaNo;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

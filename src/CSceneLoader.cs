@@ -1,5 +1,3 @@
-using ProtoTable;
-using ResData;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Runtime.CompilerServices;

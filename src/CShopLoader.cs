@@ -1,5 +1,3 @@
-using ProtoTable;
-using ResData;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using XLua;

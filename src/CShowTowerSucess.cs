@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DataTable;
 [XLua.Hotfix(XLua.HotfixFlag.Stateless)]
 [XLua.LuaCallCSharp(XLua.GenFlag.No)]
 public class CShowTowerSucess : CBattleResultState

@@ -1,5 +1,3 @@
-using ProtoTable;
-using ResData;
 using System;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;

@@ -1,5 +1,3 @@
-using ProtoTable;
-using ResData;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using UnityEngine;
@@ -67,7 +65,7 @@ public class CSkillUpLoader : CBaseLoader
     /// Column 6 holds "base~step"; result is base + step * Level, e.g. "5~2" at Level 3 gives 11.
     /// The sum is cast to byte and wraps past 255, and fewer than two values throws.
     /// </summary>
-    public byte GetCurrentLv( uint Level)
+    public byte GetCurrentLv( uint Level = 0)
     {
         m_currentLv=TransStrToByteList(m_currentLv, list[6], '~');
         if (m_currentLv != null)

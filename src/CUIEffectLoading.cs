@@ -13,7 +13,12 @@ public class CUIEffectLoading
     {
         Loading,
         LoadComplete,
-        UnLoad
+        UnLoad,
+        // No effect row for the id: there is nothing to load.
+        None,
+        LoadIng = Loading,
+        LoadWaiting = Loading,
+        Empty = None
     }
 
 
@@ -29,7 +34,7 @@ public class CUIEffectLoading
 
     private uint effectID;
 
-    public CUIEffectLoading(uint effectID, GameObject parent, EffectLoadCompleteDelegate callback, params object[] args)
+    public CUIEffectLoading(uint effectID, GameObject parent, EffectLoadCompleteDelegate callback = null, params object[] args)
     {
         effectInfo = SingletonObject<CStaticDownload<CUIEffectLoader>>.GetInst().GetStaticInfo(effectID);
 
@@ -38,6 +43,7 @@ public class CUIEffectLoading
         this.OnEffectLoadComplete = callback;
         if(effectInfo == null)
         {
+            effectState = EffectType.None;
             return;
         }
     }

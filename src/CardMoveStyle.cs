@@ -1,5 +1,4 @@
 using UnityEngine;
-using LuaInterface;
 using XLua;
 /// <summary>
 /// Slides the object left along x, speeding up and then slowing down. It runs for 3 seconds after

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Protocol;
 using System;
 using System.Text;
-using Module.Log;
 using XLua;
 
 /// <summary>

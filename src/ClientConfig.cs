@@ -4,8 +4,8 @@ using XLua;
 
 
 /// <summary>
-/// Settings are chosen from the platform type at each read; the setters store values that the
-/// getters never return.
+/// Settings are chosen from the platform type at each read, unless a value was set: the login
+/// server's address and port read back what was set.
 /// </summary>
 public struct ClientConfig
 {
@@ -13,6 +13,7 @@ public struct ClientConfig
     {
         get 
         {
+            if (m_AccountIP != null) return m_AccountIP;
             switch (ClientMain.GetInst().PlatformType)
             {
                 case eVersionPlatform.Local:
@@ -59,6 +60,7 @@ public struct ClientConfig
     {
         get 
         {
+            if (m_AccountPort != 0) return m_AccountPort;
             switch (ClientMain.GetInst().PlatformType)
             {
                 case eVersionPlatform.Local:

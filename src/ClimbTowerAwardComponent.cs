@@ -1,4 +1,3 @@
-using ArtSpace.ResLoad;
 using Protocol;
 using UnityEngine;
 

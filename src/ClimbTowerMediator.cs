@@ -2,12 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using ProtoBuf;
-using ArmyAnt.ScriptSystem;
 using Protocol;
-using Utility;
-using NetworkModule;
-using ArtNature;
 using XLua;
 
 

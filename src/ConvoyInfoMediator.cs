@@ -1,4 +1,3 @@
-using Mono.Xml;
 using System.Collections.Generic;
 using UnityEngine;
 using XLua;
@@ -154,7 +153,7 @@ internal class ConvoyInfoMediator : BaseMediator
 
         // The key is the player id plus a "caiji" or "convoy" suffix. ConvoyManager builds the
         // same key when it saves logs, so both must stay in step.
-        playerKey = LoginScene.GetInst().GetCurrentLoginAvatar().uiPlayerId.ToString();
+        playerKey = SingletonObject<LoginScene>.GetInst().GetCurrentLoginAvatar().uiPlayerId.ToString();
 
         if (ConvoyManager.GetInst().CurrentType == Protocol.EnumConvoyType.EnumConvoyType_reiki)
         {
@@ -208,11 +207,11 @@ internal class ConvoyInfoMediator : BaseMediator
         // Turns the info entry point back on for whichever panel matches the current escort type.
         if (ConvoyManager.GetInst().CurrentType == Protocol.EnumConvoyType.EnumConvoyType_reiki)
         {
-            CaijiMediator.GetInst().SetConvoyInfoActive(true);
+            SingletonObject<CaijiMediator>.GetInst().SetConvoyInfoActive(true);
         }
         else
         {
-            ConvoyMediator.GetInst().SetConvoyInfoActive(true);
+            SingletonObject<ConvoyMediator>.GetInst().SetConvoyInfoActive(true);
         }
         Close();
     }

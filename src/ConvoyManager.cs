@@ -4,10 +4,7 @@ using Protocol;
 using Network;
 using System.IO;
 using UnityEngine;
-using City;
-using GCGame.Table;
 using System.Text;
-using LitJson;
 
 [XLua.LuaCallCSharp(XLua.GenFlag.No)]
 [XLua.Hotfix]
@@ -21,12 +18,12 @@ public class ConvoyManager : SingletonObject<ConvoyManager>
     public ConvoyInfo CuurentMyShip;
 
     public GameObject m_curShipObj;//当前展示的船
-    public uint ConvoyCount { get { return CPlayer.GetInst().GetPlayerInfo().uiConvoyCount; } }
-    public uint ConvoyPlunderCount { get { return CPlayer.GetInst().GetPlayerInfo().uiConvoyPlunderCount; } }
-    public uint ReikiCount { get { return CPlayer.GetInst().GetPlayerInfo().uiReikiCount; } }
-    public uint ReikiPlunderCount { get { return CPlayer.GetInst().GetPlayerInfo().uiReikiPlunderCount; } }
-    public uint ConvoyId { get { return CPlayer.GetInst().GetPlayerInfo().uiConvoyId; } }
-    public uint ReikiId { get { return CPlayer.GetInst().GetPlayerInfo().uiReikiId; } }
+    public uint ConvoyCount { get { return SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiConvoyCount; } }
+    public uint ConvoyPlunderCount { get { return SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiConvoyPlunderCount; } }
+    public uint ReikiCount { get { return SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiReikiCount; } }
+    public uint ReikiPlunderCount { get { return SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiReikiPlunderCount; } }
+    public uint ConvoyId { get { return SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiConvoyId; } }
+    public uint ReikiId { get { return SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiReikiId; } }
     //------------------------------------------------------战斗相关
 
     #region 战斗相关
@@ -99,7 +96,7 @@ public class ConvoyManager : SingletonObject<ConvoyManager>
 
         for (int i = 0; i < msg.vecLog.Count; i++)
         {
-            string key = LoginScene.GetInst().GetCurrentLoginAvatar().uiPlayerId.ToString();
+            string key = SingletonObject<LoginScene>.GetInst().GetCurrentLoginAvatar().uiPlayerId.ToString();
             uint id = msg.vecLog[i].uiID;
 
             string infoText = InfoText(msg.vecLog[i]);
@@ -115,9 +112,9 @@ public class ConvoyManager : SingletonObject<ConvoyManager>
             }
 
             //只有对应界面打开的时候才能收到通知
-            if((msg.vecLog[i].uiConvoyId > 5 && CaijiMediator.GetInst().IsOpen) || (msg.vecLog[i].uiConvoyId <= 5 && ConvoyMediator.GetInst().IsOpen))
+            if((msg.vecLog[i].uiConvoyId > 5 && SingletonObject<CaijiMediator>.GetInst().IsOpen) || (msg.vecLog[i].uiConvoyId <= 5 && SingletonObject<ConvoyMediator>.GetInst().IsOpen))
             {
-                ConvoyInfoMediator.GetInst().addConvoyInfo(infoText);
+                SingletonObject<ConvoyInfoMediator>.GetInst().addConvoyInfo(infoText);
             }
 
             //保存信息：1.记录信息；2.记录最后一条信息的ID。
@@ -375,13 +372,13 @@ public class ConvoyManager : SingletonObject<ConvoyManager>
             if (10 <= ConvoyPlunderCount)
                 return;
             //关闭任务列表和马车展示界面
-            if(ConvoyMediator.GetInst().IsOpen)
+            if(SingletonObject<ConvoyMediator>.GetInst().IsOpen)
             {
-                ConvoyMediator.GetInst().Close();
+                SingletonObject<ConvoyMediator>.GetInst().Close();
             }
-            if(ConvoyPlunderMediator.GetInst().IsOpen)
+            if(SingletonObject<ConvoyPlunderMediator>.GetInst().IsOpen)
             {
-                ConvoyPlunderMediator.GetInst().Close();
+                SingletonObject<ConvoyPlunderMediator>.GetInst().Close();
             }
         }
 
@@ -408,11 +405,11 @@ public class ConvoyManager : SingletonObject<ConvoyManager>
         {
             if(ConvoyManager.GetInst().CurrentType == EnumConvoyType.EnumConvoyType_reiki)
             {
-                CaijiMediator.GetInst().SetRefreshPlayerCd();
+                SingletonObject<CaijiMediator>.GetInst().SetRefreshPlayerCd();
             }
             else
             {
-                ConvoyMediator.GetInst().SetRefreshPlayerCd();
+                SingletonObject<ConvoyMediator>.GetInst().SetRefreshPlayerCd();
             }
         }
         // A fresh list is assigned before DestroyOtherObj, which clears CuurentOtherShips and
@@ -436,7 +433,7 @@ public class ConvoyManager : SingletonObject<ConvoyManager>
         int npcNum = 10;
         for (int i = 0; i < msg.convoyInfoVec.Count; i++)
         {
-            if(msg.convoyInfoVec[i].uiPlayerId != LoginScene.GetInst().GetCurrentLoginAvatar().uiPlayerId)
+            if(msg.convoyInfoVec[i].uiPlayerId != SingletonObject<LoginScene>.GetInst().GetCurrentLoginAvatar().uiPlayerId)
             {
                 //NPC数量减少
                 npcNum--;
@@ -486,7 +483,7 @@ public class ConvoyManager : SingletonObject<ConvoyManager>
 
         for(int i = 0;i < msg.convoyInfoVec.Count;i++)
         {
-            if (msg.convoyInfoVec[i].uiPlayerId == LoginScene.GetInst().GetCurrentLoginAvatar().uiPlayerId)
+            if (msg.convoyInfoVec[i].uiPlayerId == SingletonObject<LoginScene>.GetInst().GetCurrentLoginAvatar().uiPlayerId)
             {
                 CuurentMyShip = msg.convoyInfoVec[i];
             }
@@ -502,7 +499,7 @@ public class ConvoyManager : SingletonObject<ConvoyManager>
         }
         else
         {
-            CaijiMediator.GetInst().Refresh();
+            SingletonObject<CaijiMediator>.GetInst().Refresh();
         }
         Debug.Log("正在护送人数：" + msg.convoyInfoVec.Count);
     }
@@ -534,26 +531,26 @@ public class ConvoyManager : SingletonObject<ConvoyManager>
         //刷新不了--骰子数不够
         else if (msg.uiResult == (int)EnumGameSvrErrorCode.BLE_CONVOY_TYPE_LOW)
         {
-            HUDTextMediator.GetInst().ShowTextTip(CGUITextLoader.GetText(9999126), Color.red);
+            SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999126), Color.red);
         }
         //刷新不了--银两不够
         else if (msg.uiResult == (int)EnumGameSvrErrorCode.BLE_CONVOY_NO_MONEY)
         {
-            HUDTextMediator.GetInst().ShowTextTip(CGUITextLoader.GetText(9999127),Color.red);
+            SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999127),Color.red);
         }
         Debug.Log(msg.uiResult);
     }
     void GuideRefreshCaiji(params object[] args)
     {
-        BattleGuideMediator.GetInst().SetCaiji();
-        BattleGuideManager.GetInst().EnterBattleGuide(CaijiRefreshMediator.GetInst().GetKeyValue(), CaijiRefreshMediator.GetInst(), false, false, 1);
-        BattleGuideMediator.GetInst().SetMaskPos4();
+        SingletonObject<BattleGuideMediator>.GetInst().SetCaiji();
+        BattleGuideManager.GetInst().EnterBattleGuide(SingletonObject<CaijiRefreshMediator>.GetInst().GetKeyValue(), SingletonObject<CaijiRefreshMediator>.GetInst(), false, false, 1);
+        SingletonObject<BattleGuideMediator>.GetInst().SetMaskPos4();
     }
     void GuideRefreshConvoy(params object[] args)
     {
-        BattleGuideMediator.GetInst().SetCaiji();
-        BattleGuideManager.GetInst().EnterBattleGuide(MaCheRefreshMediator.GetInst().GetKeyValue(), MaCheRefreshMediator.GetInst(), false, false, 1);
-        BattleGuideMediator.GetInst().SetMaskPos5();
+        SingletonObject<BattleGuideMediator>.GetInst().SetCaiji();
+        BattleGuideManager.GetInst().EnterBattleGuide(SingletonObject<MaCheRefreshMediator>.GetInst().GetKeyValue(), SingletonObject<MaCheRefreshMediator>.GetInst(), false, false, 1);
+        SingletonObject<BattleGuideMediator>.GetInst().SetMaskPos5();
     }
 
     void ConvoyStartResult(BinaryReader br)
@@ -567,17 +564,17 @@ public class ConvoyManager : SingletonObject<ConvoyManager>
             if (CurrentType == EnumConvoyType.EnumConvoyType_supplies)
             {
                 //关闭马车选择界面
-                MaCheRefreshMediator.GetInst().Close();
+                SingletonObject<MaCheRefreshMediator>.GetInst().Close();
 
                 CuurentMyShip = msg.convoyInfo;
                 m_sceneobj.CreateMyShip(msg.convoyInfo);
             }
             else
             {
-                CaijiRefreshMediator.GetInst().Close();
-                CaijiMediator.GetInst().RefreshMyShip(msg.convoyInfo);
+                SingletonObject<CaijiRefreshMediator>.GetInst().Close();
+                SingletonObject<CaijiMediator>.GetInst().RefreshMyShip(msg.convoyInfo);
                 //新手采集引导
-                CaijiMediator.GetInst().GuideCaiji();
+                SingletonObject<CaijiMediator>.GetInst().GuideCaiji();
             }
         }
 
@@ -586,11 +583,11 @@ public class ConvoyManager : SingletonObject<ConvoyManager>
         {
             if (CurrentType == EnumConvoyType.EnumConvoyType_supplies)
             {
-                HUDTextMediator.GetInst().ShowTextTip(CGUITextLoader.GetText(9999128), Color.green);
+                SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999128), Color.green);
             }
             else
             {
-                HUDTextMediator.GetInst().ShowTextTip(CGUITextLoader.GetText(9999129), Color.green);
+                SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999129), Color.green);
             }
         }
         //出发失败--在运送中
@@ -598,11 +595,11 @@ public class ConvoyManager : SingletonObject<ConvoyManager>
         {
             if (CurrentType == EnumConvoyType.EnumConvoyType_supplies)
             {
-                HUDTextMediator.GetInst().ShowTextTip(CGUITextLoader.GetText(9999130), Color.green);
+                SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999130), Color.green);
             }
             else
             {
-                HUDTextMediator.GetInst().ShowTextTip(CGUITextLoader.GetText(9999131), Color.green);
+                SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999131), Color.green);
             }
         }
     }
@@ -627,7 +624,7 @@ public class ConvoyManager : SingletonObject<ConvoyManager>
 
     public void SendGetConvoyInfoMsg()
     {
-        string key = LoginScene.GetInst().GetCurrentLoginAvatar().uiPlayerId.ToString();
+        string key = SingletonObject<LoginScene>.GetInst().GetCurrentLoginAvatar().uiPlayerId.ToString();
         if (ConvoyManager.GetInst().CurrentType == Protocol.EnumConvoyType.EnumConvoyType_reiki)
         {
             key += "caiji";
@@ -683,17 +680,17 @@ public class ConvoyManager : SingletonObject<ConvoyManager>
         //掠夺失败--对方已被掠夺3次
         if (msg.uiResult == (int)EnumGameSvrErrorCode.BLE_CONVOY_ALREADY_PLUNDERED_3)
         {
-            HUDTextMediator.GetInst().ShowTextTip(CGUITextLoader.GetText(9999132), Color.green);
+            SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999132), Color.green);
         }
         //掠夺失败--你已经掠夺成功三次，不能掠夺
         else if (msg.uiResult == (int)EnumGameSvrErrorCode.BLE_CONVOY_PLUNDERED_OTHER)
         {
-            HUDTextMediator.GetInst().ShowTextTip(CGUITextLoader.GetText(9999133), Color.green);
+            SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999133), Color.green);
         }
         //掠夺失败--他正在被其他人掠夺
         else if(msg.uiResult == (int)EnumGameSvrErrorCode.BLE_CONVOY_PLONDER_LOCKED)
         {
-            HUDTextMediator.GetInst().ShowTextTip(CGUITextLoader.GetText(9999134), Color.green);
+            SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999134), Color.green);
         }
         
     }
@@ -725,7 +722,7 @@ public class ConvoyManager : SingletonObject<ConvoyManager>
         //技能信息
         enemySkillInfo = curNpc.npcSkillList;
         //属性信息   规则：HP=人HP  攻击=人攻击/2  防御=0  闪避 身法 暴击=0
-        enemyCharacterCard = CPlayer.GetInst().GetPlayerAttr().Encrypt();
+        enemyCharacterCard = SingletonObject<CPlayer>.GetInst().GetPlayerAttr().Encrypt();
         // For these jobs one attack type is copied onto the other first, so that both are halved
         // from the same value.
         switch (SingletonObject<CPlayer>.GetInst().GetHomeAvatarInfo().uiPlayerJob)
@@ -752,7 +749,7 @@ public class ConvoyManager : SingletonObject<ConvoyManager>
         challengeRst = challengeResult;
         // The player's side counts the player's GS plus the fighting mercenary's GS. The NPC uses
         // its own fight capacity.
-        playerGS = CPlayer.GetInst().GetPlayerGS() + CPlayer.GetInst().GetFightYongbingGS();
+        playerGS = SingletonObject<CPlayer>.GetInst().GetPlayerGS() + SingletonObject<CPlayer>.GetInst().GetFightYongbingGS();
         enemyGS = curNpc.npcFightCapacity;
     }
 
@@ -762,12 +759,12 @@ public class ConvoyManager : SingletonObject<ConvoyManager>
         //卸载场景
         if (CurrentType == EnumConvoyType.EnumConvoyType_supplies)
         {
-            ConvoyScene.GetInst().Release();
+            SingletonObject<ConvoyScene>.GetInst().Release();
         }
         else
         {
-            HomeScene.GetInst().Release();
-            CaijiMediator.GetInst().Close();
+            SingletonObject<HomeScene>.GetInst().Release();
+            SingletonObject<CaijiMediator>.GetInst().Close();
         }
         CBattleSceneLoading.GetInst().BattleType = eBattleType.Plunder;
         if (CurrentType == EnumConvoyType.EnumConvoyType_supplies)

@@ -258,6 +258,16 @@ public static class DEFINE
     #endregion
     #region 游戏剧情 寒霜城
     #endregion
+    #region 物品品质
+    /// <summary>
+    /// Item quality, one star for white up to five for red.
+    /// </summary>
+    public const uint ITEM_QUALITY_WHITE = 1;
+    public const uint ITEM_QUALITY_GREEN = 2;
+    public const uint ITEM_QUALITY_BLUE = 3;
+    public const uint ITEM_QUALITY_PURPLE = 4;
+    public const uint ITEM_QUALITY_RED = 5;
+    #endregion
     #region 摄像机lookat角色的cullingMask
     /// <summary>
     /// XOR with -1 (all 32 bits set) clears only the listed bits, so the camera draws every layer

@@ -1,9 +1,5 @@
 using UnityEngine;
 using Protocol;
-using Module.Log;
-using Engine;
-using Engine.Utility;
-using MikuLuaProj;
 using XLua;
 
 /// <summary>

@@ -1,8 +1,5 @@
 using UnityEngine;
-using Engine.Utility;
-using Engine;
 using System.Collections.Generic;
-using MikuLuaProj;
 using XLua;
 
 /// <summary>

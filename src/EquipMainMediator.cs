@@ -1,17 +1,8 @@
 using XLua;
-using XNetwork;
 using Protocol;
 using System;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using System.Collections.Generic;
-using Engine.Utility;
-using AssetBundles;
-using Games.GlobeDefine;
-using Games.LogicObj;
-using Games.Events;
-using Games.BattleDevelop;
-using Games.Item;
 
 [XLua.Hotfix(XLua.HotfixFlag.Stateless)]
 [XLua.LuaCallCSharp(XLua.GenFlag.No)]

@@ -39,16 +39,16 @@ class EveryDayAwardMediator : BaseMediator
     /// </summary>
     private void OnOneKeyClick(CButton source = null)
     {
-        if(m_type == Protocol.UNIONEVENT_MAGICTOWER)
+        if(m_type == (int)Protocol.UNIONEVENT.UNIONEVENT_MAGICTOWER)
         {
-            if((CPlayer.GetInst().GetPlayerInfo().uiUnionSign & (uint)0x00000004) == 0)
+            if((SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiUnionSign & (uint)0x00000004) == 0)
             {
                 SingletonObject<UnionManager>.GetInst().RequestGetMagicTowerReward();
             }
         }
-        if(m_type == Protocol.UNIONEVENT_APERATE)
+        if(m_type == (int)Protocol.UNIONEVENT.UNIONEVENT_APERATE)
         {
-            if ((CPlayer.GetInst().GetPlayerInfo().uiUnionSign & (uint)0x00000008) == 0)
+            if ((SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiUnionSign & (uint)0x00000008) == 0)
             {
                 SingletonObject<UnionManager>.GetInst().RequestGetEscortReward();
             }
@@ -94,9 +94,9 @@ class EveryDayAwardMediator : BaseMediator
             }
         }
         // Any type other than these two leaves the button in whatever state it had before.
-        if(type == Protocol.UNIONEVENT_MAGICTOWER)
+        if(type == (int)Protocol.UNIONEVENT.UNIONEVENT_MAGICTOWER)
         {
-            if((CPlayer.GetInst().GetPlayerInfo().uiUnionSign & (uint)0x00000004) != 0)
+            if((SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiUnionSign & (uint)0x00000004) != 0)
             {
                 m_btnOneKey.Enabled = false;
                 m_btnOneKey.MySprite.spriteName = "anniu04a";
@@ -111,9 +111,9 @@ class EveryDayAwardMediator : BaseMediator
                 m_btnOneKey.ElementObj.transform.GetChild(0).GetComponent<UILocalize>().Localize();
             }
         }
-        else if(type == Protocol.UNIONEVENT_APERATE)
+        else if(type == (int)Protocol.UNIONEVENT.UNIONEVENT_APERATE)
         {
-            if ((CPlayer.GetInst().GetPlayerInfo().uiUnionSign & (uint)0x00000008) != 0)
+            if ((SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiUnionSign & (uint)0x00000008) != 0)
             {
                 m_btnOneKey.Enabled = false;
                 m_btnOneKey.MySprite.spriteName = "anniu04a";

@@ -185,7 +185,7 @@ public class ExternalInterface : SingletonBehaviour<ExternalInterface>
 		RetainCountSubtract();
 	}
 
-	public void callJavaMethod(string method,object[] args)
+	public void callJavaMethod(string method,object[] args = null)
 	{
 	}
 	
@@ -194,7 +194,7 @@ public class ExternalInterface : SingletonBehaviour<ExternalInterface>
 	/// activity. The boxed int and double arguments select the Java parameter types, so argument
 	/// order and types must match the Java method.
 	/// </summary>
-	public void callMyJavaMethod(string method,object[] args)
+	public void callMyJavaMethod(string method,params object[] args)
 	{
 		if(Application.platform == RuntimePlatform.Android) 
 		{

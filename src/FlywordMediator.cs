@@ -1,7 +1,4 @@
-using due;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
 using XLua;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using due;
 using System;
 using XLua;
 

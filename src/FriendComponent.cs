@@ -1,5 +1,4 @@
 using UnityEngine;
-using due;
 using XLua;
 
 [Hotfix()]

@@ -1,4 +1,3 @@
-using AGE;
 using UnityEngine;
 using System.Collections.Generic;
 

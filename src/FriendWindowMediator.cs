@@ -1,5 +1,4 @@
 using UnityEngine;
-using ArtCollections;
 using System.Collections.Generic;
 using XLua;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using INGUI;
 using XLua;
 
 [Hotfix]

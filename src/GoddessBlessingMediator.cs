@@ -78,7 +78,7 @@ class GoddessBlessingMediator : BaseMediator
         {
             if (m_bCoin)
             {
-                if ((m_cost + SingletonObject<UnionManager>.GetInst().CostCoin) > CPlayer.GetInst().GetPlayerInfo().uiGoldCoin)
+                if ((m_cost + SingletonObject<UnionManager>.GetInst().CostCoin) > SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiGoldCoin)
                 {
                     bCanOper = false;
                     SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999321), Color.red);
@@ -86,7 +86,7 @@ class GoddessBlessingMediator : BaseMediator
             }
             else
             {
-                if ((m_cost + SingletonObject<UnionManager>.GetInst().CostDiamond) > CPlayer.GetInst().GetPlayerInfo().uiDiamond)
+                if ((m_cost + SingletonObject<UnionManager>.GetInst().CostDiamond) > SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiDiamond)
                 {
                     bCanOper = false;
                     SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999320), Color.red);

@@ -1,6 +1,4 @@
 using UnityEngine;
-using ProtoTable;
-using Module.Log;
 using XLua;
 
 [Hotfix]

@@ -64,7 +64,7 @@ class HelpPartnerComponent
         // Rows are 120 units apart, e.g. index 3 sits at y = -360.
         panel.ElementObj.transform.localPosition = new Vector3(0, -120 * index, 0);
 
-        int mylevel = CPlayer.GetInst().GetHomeAvatarInfo().uiPlayerLevel;
+        int mylevel = SingletonObject<CPlayer>.GetInst().GetHomeAvatarInfo().uiPlayerLevel;
         if(SingletonObject<UnionManager>.GetInst().EscortDataDic.ContainsKey(memberData.uiPlayerId))
         {
             int count = SingletonObject<UnionManager>.GetInst().EscortDataDic[memberData.uiPlayerId].uiCount;
@@ -112,7 +112,7 @@ class HelpPartnerComponent
         string str ;
         if(m_bCoin)
         {
-            if(CPlayer.GetInst().GetPlayerInfo().uiGoldCoin < m_cost)
+            if(SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiGoldCoin < m_cost)
             {
                 SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999321), Color.red);
                 return;
@@ -122,7 +122,7 @@ class HelpPartnerComponent
         }
         else
         {
-            if(CPlayer.GetInst().GetPlayerInfo().uiDiamond < m_cost)
+            if(SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiDiamond < m_cost)
             {
                 SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999320), Color.red);
                 return;
@@ -191,7 +191,7 @@ class HelpPartnerMediator:BaseMediator
         // Row index counts only the members that are shown, so skipping the player leaves no gap.
         foreach(KeyValuePair<UInt64, Protocol.UnionMemberData> kv in SingletonObject<UnionManager>.GetInst().MemberUnionDataDic)
         {
-            if(kv.Key != CPlayer.GetInst().GetPlayerInfo().uiPlayerId)
+            if(kv.Key != SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiPlayerId)
             {
                 HelpPartnerComponent comp = new HelpPartnerComponent(m_cdyHelpPartner, index, kv.Value);
                 index++;

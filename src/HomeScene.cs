@@ -22,7 +22,7 @@ public class HomeScene : CBaseScene
 
     public void RegisteMessages(NetworkClient pClient)
     {
-        pClient.AddOnMessageHandler((ushort)Protocol.MESSAGE_ID.MSG_POS_HOMEPOS, SyncOtherPlayerPos);
+        pClient.AddOnMessageHandler((ushort)Protocol.MessageID.MSG_POS_HOMEPOS, SyncOtherPlayerPos);
     }
 
     /// <summary>
@@ -153,7 +153,7 @@ public class HomeScene : CBaseScene
     public void RequestSyncOtherPlayer()
     {
         Protocol.NullStruct req = new Protocol.NullStruct();
-        NetworkClient.GetNetworkClient().SendMessage((UInt16)Protocol.MESSAGE_ID.MSG_POS_GETHOMEPOS, req);
+        NetworkClient.GetNetworkClient().SendMessage((UInt16)Protocol.MessageID.MSG_POS_GETHOMEPOS, req);
     }
 
     public void SyncOtherPlayerPos(BinaryReader br)

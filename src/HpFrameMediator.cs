@@ -19,7 +19,7 @@ public class HpFrameMediator : BillboardMediator
     /// Returns a health bar for a monster type; any type not listed in the switch gets null, so
     /// callers must handle a missing bar.
     /// </summary>
-    public CPanel AddHpFrame(Protocol.eNpcSortType npcSort)
+    public CPanel AddHpFrame(eNpcSortType npcSort)
     {
         // Opens lazily so the dynamic component exists before an item is added to it.
         if (m_pDymComponent == null && !isOpen)
@@ -34,11 +34,11 @@ public class HpFrameMediator : BillboardMediator
             case eNpcSortType.LeaderMonster:    //  小怪血条样式
                 pHpFrame = m_pDymComponent.AddItem("component_ui_fightblood", false);
                 break;
-            case Protocol.eNpcSortType.ChapterBoss:
-            case Protocol.eNpcSortType.WorldBoss:
+            case eNpcSortType.ChapterBoss:
+            case eNpcSortType.WorldBoss:
                 pHpFrame = m_pDymComponent.AddItem("component_ui_bossblood", false);
                 break;
-            case Protocol.eNpcSortType.EliteMonster:
+            case eNpcSortType.EliteMonster:
                 pHpFrame = m_pDymComponent.AddItem("component_ui_elitblood", false);
                 break;
         }

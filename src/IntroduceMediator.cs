@@ -1,10 +1,6 @@
 using UnityEngine;
-using ProtoTable;
 using AnimationOrTween;
-using Module.Log;
-using GameLogic;
 using Protocol;
-using Module;
 using Network;
 using XLua;
 

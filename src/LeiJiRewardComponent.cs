@@ -98,7 +98,7 @@ public class LeiJiRewardComponent
         UILocalize localizer = m_labHadGet.ElementObj.GetComponent<UILocalize>();
         if (localizer != null)
             localizer.enabled = false;
-        if (SIGNMediator.GetInst().GetAllSignNum() >= m_leijiDay)
+        if (SingletonObject<SIGNMediator>.GetInst().GetAllSignNum() >= m_leijiDay)
         {
             m_labHadGet.Text = CGUITextLoader.GetText(9999198);
             m_labHadGet.SetColor(Color.green);
@@ -108,7 +108,7 @@ public class LeiJiRewardComponent
             // The remaining count is unsigned, but this branch runs only while the total is below
             // the milestone, so it stays positive. For example, milestone 7 with 4 sign-ins shows
             // 3.
-            m_labHadGet.Text = CGUITextLoader.GetText(9999199) + (m_leijiDay - SIGNMediator.GetInst().GetAllSignNum()) + CGUITextLoader.GetText(9999200);
+            m_labHadGet.Text = CGUITextLoader.GetText(9999199) + (m_leijiDay - SingletonObject<SIGNMediator>.GetInst().GetAllSignNum()) + CGUITextLoader.GetText(9999200);
             m_labHadGet.SetColor(Color.red);
         }
     }

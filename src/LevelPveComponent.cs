@@ -107,14 +107,14 @@ public class LevelPveComponent
         if (battlePveInfo == null)
             return;
         //战斗信息列表
-        List<sBattleInfo> list = CPlayer.GetInst().GetBattleInfoList();
+        List<sBattleInfo> list = SingletonObject<CPlayer>.GetInst().GetBattleInfoList();
         if (list.Count > 0)
         {
             //已通过列表最后一项可到高关卡
             uint battleId = (uint)list[list.Count - 1].uiKey;
             CBattlePVELoader battlePveLocal = CStaticDownload<CBattlePVELoader>.GetInst().GetStaticInfo(battleId);
             //少侠任务信息
-            stPlayerInfo playerInfo = CPlayer.GetInst().GetPlayerInfo();
+            stPlayerInfo playerInfo = SingletonObject<CPlayer>.GetInst().GetPlayerInfo();
             uint maxAdventure = 0;
             if (playerInfo.uiQuestID != 0)
             {
@@ -152,8 +152,8 @@ public class LevelPveComponent
                                     {
                                         pveLevelButton.Enabled = false;
                                         isLock = true;
-                                        WorldMapScene.GetInst().SetDashedVisible(false);
-                                        WorldMapScene.GetInst().PlayDashedAnimation(PlayAnimationCompleted);
+                                        SingletonObject<WorldMapScene>.GetInst().SetDashedVisible(false);
+                                        SingletonObject<WorldMapScene>.GetInst().PlayDashedAnimation(PlayAnimationCompleted);
                                     }
                                     else
                                     {
@@ -161,7 +161,7 @@ public class LevelPveComponent
                                     }
                                 }
                                 //开启条件
-                                if (battlePveInfo.OpenConditionFactor()[0] > CPlayer.GetInst().GetHomeAvatarInfo().uiPlayerLevel)
+                                if (battlePveInfo.OpenConditionFactor()[0] > SingletonObject<CPlayer>.GetInst().GetHomeAvatarInfo().uiPlayerLevel)
                                 {
                                     pveLevelButton.Enabled = false;
                                     isLock = true;
@@ -218,7 +218,7 @@ public class LevelPveComponent
         }
         // Whatever the unlock result, the requirement label appears whenever the first
         // open-condition value exceeds the player's level.
-        if (battlePveInfo.OpenConditionFactor()[0] > CPlayer.GetInst().GetHomeAvatarInfo().uiPlayerLevel)
+        if (battlePveInfo.OpenConditionFactor()[0] > SingletonObject<CPlayer>.GetInst().GetHomeAvatarInfo().uiPlayerLevel)
         {
             pveUnlockCondition.SetActive(true);
         }
@@ -232,7 +232,7 @@ public class LevelPveComponent
 
     void PlayAnimationCompleted()
     {
-        if (battlePveInfo.OpenConditionFactor()[0] > CPlayer.GetInst().GetHomeAvatarInfo().uiPlayerLevel)
+        if (battlePveInfo.OpenConditionFactor()[0] > SingletonObject<CPlayer>.GetInst().GetHomeAvatarInfo().uiPlayerLevel)
         {
             pveLevelButton.Enabled = false;
             isLock = true;

@@ -27,8 +27,8 @@ class MagicTowerLevelComponent
         m_labMagicTowerLv.Text = loader.GetSceneLevel().ToString() + CGUITextLoader.GetTextS(9999300);
         // Levels above the player's level are blacked out; otherwise key <= max record picks the
         // cleared sprite.
-        UInt32 maxTower = CPlayer.GetInst().GetPlayerInfo().uiMagicTowerMax;
-        if (CPlayer.GetInst().GetHomeAvatarInfo().uiPlayerLevel >= loader.GetSceneLevel())
+        UInt32 maxTower = SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiMagicTowerMax;
+        if (SingletonObject<CPlayer>.GetInst().GetHomeAvatarInfo().uiPlayerLevel >= loader.GetSceneLevel())
         {
             if (loader.GetKey() <= maxTower)
             {
@@ -59,15 +59,15 @@ class MagicTowerLevelComponent
         UInt32 maxTower = 0;
         // The event type taken from the key picks which max record applies; any other type keeps
         // 0, so every key above 0 shows as not cleared.
-        if (loader.GetKey() / 1000000 == Protocol.UNIONEVENT_APERATE)
+        if (loader.GetKey() / 1000000 == (uint)Protocol.UNIONEVENT.UNIONEVENT_APERATE)
         {
-            maxTower = CPlayer.GetInst().GetPlayerInfo().uiEscortMax;
+            maxTower = SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiEscortMax;
         }
-        if(loader.GetKey() /1000000 == Protocol.UNIONEVENT_MAGICTOWER)
+        if(loader.GetKey() /1000000 == (uint)Protocol.UNIONEVENT.UNIONEVENT_MAGICTOWER)
         {
-            maxTower = CPlayer.GetInst().GetPlayerInfo().uiMagicTowerMax;
+            maxTower = SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiMagicTowerMax;
         }
-        if (CPlayer.GetInst().GetHomeAvatarInfo().uiPlayerLevel >= loader.GetSceneLevel())
+        if (SingletonObject<CPlayer>.GetInst().GetHomeAvatarInfo().uiPlayerLevel >= loader.GetSceneLevel())
         {
             if (loader.GetKey() <= maxTower)
             {
@@ -91,11 +91,11 @@ class MagicTowerLevelComponent
     /// </summary>
     private void OnMagicTowerClick(CButton source = null)
     {
-        if(Loader.GetKey() / 1000000 == Protocol.UNIONEVENT_MAGICTOWER)
+        if(Loader.GetKey() / 1000000 == (uint)Protocol.UNIONEVENT.UNIONEVENT_MAGICTOWER)
         {
             m_magicTowerMediator.SetLevelComponent(this);
         }
-        if(Loader.GetKey() / 1000000 == Protocol.UNIONEVENT_APERATE)
+        if(Loader.GetKey() / 1000000 == (uint)Protocol.UNIONEVENT.UNIONEVENT_APERATE)
         {
             m_unionProtectMediator.SetLevelComponent(this);
         }
@@ -123,13 +123,13 @@ class MagicTowerTagComponent
         // Tags are laid out in a row 60 units apart.
         panel.ElementObj.transform.localPosition = new Vector3(index * 60, 0);
         UInt32 maxTower = 0;
-        if (loader.GetKey() / 1000000 == Protocol.UNIONEVENT_APERATE)
+        if (loader.GetKey() / 1000000 == (uint)Protocol.UNIONEVENT.UNIONEVENT_APERATE)
         {
-            maxTower = CPlayer.GetInst().GetPlayerInfo().uiEscortMax;
+            maxTower = SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiEscortMax;
         }
-        if (loader.GetKey() / 1000000 == Protocol.UNIONEVENT_MAGICTOWER)
+        if (loader.GetKey() / 1000000 == (uint)Protocol.UNIONEVENT.UNIONEVENT_MAGICTOWER)
         {
-            maxTower = CPlayer.GetInst().GetPlayerInfo().uiMagicTowerMax;
+            maxTower = SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiMagicTowerMax;
         }
         if (loader.GetKey() <= maxTower)
         {
@@ -173,13 +173,13 @@ class MagicTowerMeiriComponent
             UnionAwardComponent comp = new UnionAwardComponent(m_cdyAward, list[i][0], i, 2);
         }
         UInt32 maxTower = 0;
-        if (loader.GetKey()/1000000 == Protocol.UNIONEVENT_APERATE)
+        if (loader.GetKey()/1000000 == (uint)Protocol.UNIONEVENT.UNIONEVENT_APERATE)
         {
-            maxTower = CPlayer.GetInst().GetPlayerInfo().uiEscortMax;
+            maxTower = SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiEscortMax;
         }
-        if (loader.GetKey()/1000000 == Protocol.UNIONEVENT_MAGICTOWER)
+        if (loader.GetKey()/1000000 == (uint)Protocol.UNIONEVENT.UNIONEVENT_MAGICTOWER)
         {
-            maxTower = CPlayer.GetInst().GetPlayerInfo().uiMagicTowerMax;
+            maxTower = SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiMagicTowerMax;
         }
         if (loader.GetKey() <= maxTower)
         {

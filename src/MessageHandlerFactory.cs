@@ -1,9 +1,4 @@
-using Net;
-using Net.Connect;
-using Net.Service;
 using Protocol;
-using Common;
-using Data;
 using UnityEngine;
 using Network;
 using XLua;

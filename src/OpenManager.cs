@@ -16,7 +16,7 @@ public class OpenManager : SingletonObject<OpenManager>
 	/// Returns whether feature id is open. ShowUI entries show the config's tip when locked unless
 	/// onlyCheck is set; HideUI entries toggle element instead.
 	/// </summary>
-	public bool CheckOpen(uint id, CElementBase element, bool onlyCheck = false)
+	public bool CheckOpen(uint id, CElementBase element = null, bool onlyCheck = false)
 	{
 		// The config dictionary is fetched on first use, and again on each call while it stays
 		// empty.

@@ -1,4 +1,3 @@
-using ArtNumeric;
 using Network;
 using Protocol;
 using UnityEngine;

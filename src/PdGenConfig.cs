@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine.UI;
 using XLua;
-using XLuaTest;
 
 /// <summary>
 /// xLua reads the static lists tagged with LuaCallCSharp, CSharpCallLua and BlackList when it

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Module.Log;
-using ProtoTable;
 using AnimationOrTween;
 using XLua;
-using DataCenter;
 
 /// <summary>
 /// Home-screen player-info window. It switches between the character, equipment, skill and relic
@@ -146,7 +143,7 @@ public class PlayerInfoCommonMediator : BaseMediator
                     1
                 );
         }
-        else if (CPlayer.GetInst().GetHomeAvatarInfo().uiPlayerLevel == 3)
+        else if (SingletonObject<CPlayer>.GetInst().GetHomeAvatarInfo().uiPlayerLevel == 3)
         {
             if (SingletonObject<BattleGuideManager>.GetInst().CheckEnterBattleGuide(eGuideType.SecondHomeMain))
             {
@@ -236,7 +233,7 @@ public class PlayerInfoCommonMediator : BaseMediator
         ReleaseAvatar();
         ReleaceStageEffect();
 
-        HomeScene.GetInst().ExitUIScene();
+        SingletonObject<HomeScene>.GetInst().ExitUIScene();
 
         sceneComplete = false;
 
@@ -267,7 +264,7 @@ public class PlayerInfoCommonMediator : BaseMediator
         {
             lastType = RoleType.CharacterInfo;
             nextType = RoleType.CharacterInfo;
-            HomeScene.GetInst().LoadUIScene(100004u, mPosition, LoadSceneCallBack, string.Empty, LoadSceneComplete);
+            SingletonObject<HomeScene>.GetInst().LoadUIScene(100004u, mPosition, LoadSceneCallBack, string.Empty, LoadSceneComplete);
         }
         else
         {
@@ -361,7 +358,7 @@ public class PlayerInfoCommonMediator : BaseMediator
     /// </summary>
     public void CreateAvatar()
     {
-        CPlayer player = CPlayer.GetInst();
+        CPlayer player = SingletonObject<CPlayer>.GetInst();
         if (player != null)
         {
             if (stageObject != null)
@@ -747,7 +744,7 @@ public class PlayerInfoCommonMediator : BaseMediator
     void StartEffect()
     {
         QuadTween();
-        HomeMainMediator.GetInst().SetPlayerInfoEbable(true);
+        SingletonObject<HomeMainMediator>.GetInst().SetPlayerInfoEbable(true);
         CreateAvatar();
         OpenWindow();
         tabGroup.SetActive(false);

@@ -73,7 +73,9 @@ public class PopFrameMediator : BaseMediator
     public enum ClickType
     {
         clickOk = 0,
-        clickCancel
+        clickCancel,
+        Confirm = clickOk,
+        clickAgree = clickOk
     }
     public PopFrameMediator() { }
 

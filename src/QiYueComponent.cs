@@ -1,7 +1,4 @@
-using Engine;
-using Engine.Utility;
 using UnityEngine;
-using Module.Log;
 using Protocol;
 using System;
 

@@ -1,4 +1,3 @@
-using xc;
 using UnityEngine;
 using XLua;
 using System.Collections.Generic;
@@ -557,7 +556,7 @@ public class RainOrSnow : SingletonObject<RainOrSnow>
             }
 
             intrm = soundId[0];
-            chunkID = MyConvert.ToUInt32(soundId[1]);
+            chunkID = MyConvert_Convert.ToUInt32(soundId[1]);
 
             staticLoader = SingletonObject<CStaticDownload<CAudioLoader>>.GetInst().GetStaticInfo(chunkID);
             if (staticLoader == null)
@@ -578,7 +577,7 @@ public class RainOrSnow : SingletonObject<RainOrSnow>
     /// <param name="asset"></param>
     void LoadSoundComplete(string interim, Object asset)
     {
-        int type = MyConvert.ToInt32(interim);
+        int type = MyConvert_Convert.ToInt32(interim);
         AudioClip clip = asset as AudioClip;
         switch ((eWeatherType)type)
         {

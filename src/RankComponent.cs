@@ -1,4 +1,3 @@
-using INGUI;
 using UnityEngine;
 using XLua;
 

@@ -1,4 +1,3 @@
-using INGUI;
 using System.Collections.Generic;
 using UnityEngine;
 using XLua;

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using INGUI;
-using CobraFAQ;
 using XLua;
 
 [Hotfix]

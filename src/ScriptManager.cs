@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Resource_NonConflict;
 using XLua;
 
 /// <summary>

@@ -3,7 +3,6 @@ using UnityEngine;
 using XLua;
 using Protocol;
 using System;
-using Module.Log;
 
 [Hotfix]
 [LuaCallCSharp]

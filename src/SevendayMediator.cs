@@ -40,7 +40,7 @@ public class SevendayMediator : BaseMediator
         Refresh();
         if (SignManager.GetInst().signNum == 7)
         {
-            HomeMainMediator.GetInst().m_qiandaoButton.SetActive(false);
+            SingletonObject<HomeMainMediator>.GetInst().m_qiandaoButton.SetActive(false);
         }
     }
     public override void Open()
@@ -57,14 +57,14 @@ public class SevendayMediator : BaseMediator
 
         if (BattleGuideManager.GetInst().CheckEnterBattleGuide(eGuideType.FirstHomeMain))
         {
-            BattleGuideMediator.GetInst().SetEffect(
+            SingletonObject<BattleGuideMediator>.GetInst().SetEffect(
             new Vector3(0, 0, 0),
             new Vector3(1.0f, 1.0f, 1.0f),//scale
             new Vector3(0.0f, 0, 0));
             // During the first home-screen guide, the finger points at day 1's claim button.
             BattleGuideManager.GetInst().EnterBattleGuide(sevenPanelComponents[0].GetKeyValue(), this,false,false,1);
-            BattleGuideMediator.GetInst().SetShouZhiPos(new Vector3(340, 45, 0),1);
-            BattleGuideMediator.GetInst().SetShouZhiScale(new Vector3(1, 1, 1));
+            SingletonObject<BattleGuideMediator>.GetInst().SetShouZhiPos(new Vector3(340, 45, 0),1);
+            SingletonObject<BattleGuideMediator>.GetInst().SetShouZhiScale(new Vector3(1, 1, 1));
         }
         // The background blur is created on Open and released in Close.
         ImageEffectManager.GetInst().CreateImageEffect(this.imageCamera, eImageEffect.FastBlur, 8);
@@ -96,14 +96,14 @@ public class SevendayMediator : BaseMediator
         // button.
         if (BattleGuideManager.GetInst().CheckEnterBattleGuide(eGuideType.FirstHomeMain))
         {
-            BattleGuideMediator.GetInst().SetEffect(
+            SingletonObject<BattleGuideMediator>.GetInst().SetEffect(
                 new Vector3(-3.0f, -0.5f, 0.0f),
                 new Vector3(1.1f, 1.1f, 1.0f),//scale
                 new Vector3(0.0f, 0, 0));
-            BattleGuideManager.GetInst().EnterBattleGuide(HomeMainMediator.GetInst().GetKeyValue(eButtonType.Pack), HomeMainMediator.GetInst(),false,true,1);
-            BattleGuideMediator.GetInst().SetIcon(CGUITextLoader.GetText(9999342), new Vector3(-850, 145, 0), new Vector3(0, 0, 0), true, false);
-            BattleGuideMediator.GetInst().SetShouZhiPos(new Vector3(-216, 85, 0), 2);
-            BattleGuideMediator.GetInst().SetShouZhiScale(new Vector3(-1, 1, 1));
+            BattleGuideManager.GetInst().EnterBattleGuide(SingletonObject<HomeMainMediator>.GetInst().GetKeyValue(eButtonType.Pack), SingletonObject<HomeMainMediator>.GetInst(),false,true,1);
+            SingletonObject<BattleGuideMediator>.GetInst().SetIcon(CGUITextLoader.GetText(9999342), new Vector3(-850, 145, 0), new Vector3(0, 0, 0), true, false);
+            SingletonObject<BattleGuideMediator>.GetInst().SetShouZhiPos(new Vector3(-216, 85, 0), 2);
+            SingletonObject<BattleGuideMediator>.GetInst().SetShouZhiScale(new Vector3(-1, 1, 1));
         }
     }
 }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Protocol;
 using System.IO;
 using XLua;
-using DashFire;
 
 /// <summary>
 /// Chooses which screens BuyItemCallBack refreshes after a successful purchase.
@@ -49,6 +48,10 @@ public enum eBuyItemType
     /// 遗迹道具
     /// </summary>
     Relics,
+    /// <summary>
+    /// 道具
+    /// </summary>
+    Item,
 }
 
 [LuaCallCSharp]

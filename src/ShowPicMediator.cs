@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProtoTable;
 
 [XLua.Hotfix(XLua.HotfixFlag.Stateless)]
 [XLua.LuaCallCSharp(XLua.GenFlag.No)]

@@ -73,17 +73,17 @@ public class SignManager : SingletonObject<SignManager>
         switch ((int)outMsg.uiResult)
         {
             case 0://成功
-                HUDTextMediator.GetInst().ShowTextTip(CGUITextLoader.GetText(9999182), Color.red);
-                SevendayMediator.GetInst().ifSucess();
+                SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999182), Color.red);
+                SingletonObject<SevendayMediator>.GetInst().ifSucess();
                 break;
             case (int)NetErrorCode.ERROR_SIGN_ALREADY://已签到
-                HUDTextMediator.GetInst().ShowTextTip(CGUITextLoader.GetText(9999183), Color.red);
+                SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999183), Color.red);
                 break;
             case (int)NetErrorCode.ERROR_SIGN_NOTSUFFICIENT://未能补签
-                HUDTextMediator.GetInst().ShowTextTip(CGUITextLoader.GetText(9999184), Color.red);
+                SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999184), Color.red);
                 break;
             case (int)NetErrorCode.ERROR_SIGN_NOTFIND://未找到
-                HUDTextMediator.GetInst().ShowTextTip(CGUITextLoader.GetText(9999185), Color.red);
+                SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999185), Color.red);
                 break;
         }
 
@@ -95,7 +95,7 @@ public class SignManager : SingletonObject<SignManager>
         outMsg.Read(br);
         if (outMsg.uiResult != 0)
         {
-            HUDTextMediator.GetInst().ShowTextTip(Common.GetErrorString(outMsg.uiResult), Color.red);
+            SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(Common.GetErrorString(outMsg.uiResult), Color.red);
         }
     }
     public void getMonthResult(BinaryReader br)
@@ -106,23 +106,23 @@ public class SignManager : SingletonObject<SignManager>
         switch ((int)outMsg.uiResult)
         {
             case 0://成功
-                HUDTextMediator.GetInst().ShowTextTip(CGUITextLoader.GetText(9999182), Color.red);
-                SIGNMediator.GetInst().SignSuccess();
+                SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999182), Color.red);
+                SingletonObject<SIGNMediator>.GetInst().SignSuccess();
                 break;
             case (int)NetErrorCode.ERROR_SIGN_ALREADY://已签到
-                HUDTextMediator.GetInst().ShowTextTip(CGUITextLoader.GetText(9999183), Color.red);
+                SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999183), Color.red);
                 break;
             case (int)NetErrorCode.ERROR_SIGN_NOTSUFFICIENT://未能补签
-                HUDTextMediator.GetInst().ShowTextTip(CGUITextLoader.GetText(9999184), Color.red);
+                SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999184), Color.red);
                 break;
             case (int)NetErrorCode.ERROR_SIGN_NOTFIND://未找到
-                HUDTextMediator.GetInst().ShowTextTip(CGUITextLoader.GetText(9999185), Color.red);
+                SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999185), Color.red);
                 break;
             case (int)NetErrorCode.ERROR_SIGN_BUFIRSTDAYFORNOOPEN://新人，第一天不可补签
-                HUDTextMediator.GetInst().ShowTextTip(CGUITextLoader.GetText(9999186), Color.red);
+                SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999186), Color.red);
                 break;
             default:
-                HUDTextMediator.GetInst().ShowTextTip(Common.GetErrorString(outMsg.uiResult), Color.red);
+                SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(Common.GetErrorString(outMsg.uiResult), Color.red);
                 break;
 
         }
@@ -135,10 +135,10 @@ public class SignManager : SingletonObject<SignManager>
         
         // The flag on CPlayer marks the first notification after a reset. The cached data and the
         // count are then rebuilt from scratch.
-        if (CPlayer.GetInst().boolSevenData)
+        if (SingletonObject<CPlayer>.GetInst().boolSevenData)
         {
             this.signNum = 0;
-            CPlayer.GetInst().boolSevenData = false;
+            SingletonObject<CPlayer>.GetInst().boolSevenData = false;
             this.mySignData.Clear();
         }
 
@@ -171,9 +171,9 @@ public class SignManager : SingletonObject<SignManager>
 
         // The first notification after the flag is set replaces monthData, and later ones merge
         // into it by day.
-        if (CPlayer.GetInst().boolSignData)
+        if (SingletonObject<CPlayer>.GetInst().boolSignData)
         {
-            CPlayer.GetInst().boolSignData = false;
+            SingletonObject<CPlayer>.GetInst().boolSignData = false;
             this.monthData.Clear();
         }
 

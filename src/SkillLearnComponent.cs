@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ProtoTable;
 
 /// <summary>
 /// 可学习小组件

@@ -105,7 +105,7 @@ public class SkillLearnMediator : CommonAssetsMediator
         Rightbtn.SetClickDelegate(onClickRight);
 
         // The avatar icon is chosen by the player's job.
-        Common.SetPlayerIcon(CPlayer.GetInst().GetHomeAvatarInfo().uiPlayerJob, s_Avataricon);
+        Common.SetPlayerIcon(SingletonObject<CPlayer>.GetInst().GetHomeAvatarInfo().uiPlayerJob, s_Avataricon);
         // The grandparent of the icon holds the cost rows that InitSkillInfo shows and hides.
         m_UpdateNeed = s_Avataricon.ElementObj.transform.parent.parent.gameObject;
 
@@ -222,7 +222,7 @@ public class SkillLearnMediator : CommonAssetsMediator
         }
         base.Open();
         SetValueImmediate();
-        cplayer = CPlayer.GetInst();
+        cplayer = SingletonObject<CPlayer>.GetInst();
         // Every open starts on the active tab.
         ShowZhudongSkill(m_Zhudong);
     }
@@ -231,14 +231,14 @@ public class SkillLearnMediator : CommonAssetsMediator
     {
         base.OnAddGoldClick(button);
         // After buying gold, the cost labels are refreshed.
-        GoldShopMediator.GetInst().onBuyGoldFinish = OnBuyGoldFinish;
+        SingletonObject<GoldShopMediator>.GetInst().onBuyGoldFinish = OnBuyGoldFinish;
     }
 
     public override bool CheckGoldCoin(int price)
     {
         // The purchase callback is registered before the check, in case the check sends the player
         // to the gold shop.
-        GoldShopMediator.GetInst().onBuyGoldFinish = OnBuyGoldFinish;
+        SingletonObject<GoldShopMediator>.GetInst().onBuyGoldFinish = OnBuyGoldFinish;
         return base.CheckGoldCoin(price);
     }
 
@@ -389,10 +389,10 @@ public class SkillLearnMediator : CommonAssetsMediator
             if (BattleGuideManager.GetInst().CheckEnterBattleGuide(eGuideType.SecondHomeMain))
             {
                 BattleGuideManager.GetInst().Gesture = eGestureType.Scroll;
-                BattleGuideMediator.GetInst().SetEffect(new Vector3(0, 0, 0), new Vector3(2.1f, 3.7f, 1), new Vector3(0, 0, 90.0f));
+                SingletonObject<BattleGuideMediator>.GetInst().SetEffect(new Vector3(0, 0, 0), new Vector3(2.1f, 3.7f, 1), new Vector3(0, 0, 90.0f));
                 BattleGuideManager.GetInst().EnterBattleGuide(new KeyValuePair<GameObject, ClickDelegate>(CurrentSkillComponent.GetButton(), OnClickRight), this, false, false, 1);
-                BattleGuideMediator.GetInst().SetShouZhiPos(new Vector3(90, -100, 0), 4);
-                BattleGuideMediator.GetInst().SetIcon(CGUITextLoader.GetText(9999351), new Vector3(610, -160, 0), new Vector3(-343, 215, 0), true, true);
+                SingletonObject<BattleGuideMediator>.GetInst().SetShouZhiPos(new Vector3(90, -100, 0), 4);
+                SingletonObject<BattleGuideMediator>.GetInst().SetIcon(CGUITextLoader.GetText(9999351), new Vector3(610, -160, 0), new Vector3(-343, 215, 0), true, true);
             }
         }
         else if (step == 4)
@@ -403,7 +403,7 @@ public class SkillLearnMediator : CommonAssetsMediator
                 // it.
                 m_Upgrate.Enabled = true;
                 BattleGuideManager.GetInst().EnterBattleGuide(new KeyValuePair<GameObject, ClickDelegate>(m_Upgrate.ElementObj, OnLearnClick), this, false, false, 1);
-                BattleGuideMediator.GetInst().SetShouZhiPos(new Vector3(-75, -240, 0), 2);
+                SingletonObject<BattleGuideMediator>.GetInst().SetShouZhiPos(new Vector3(-75, -240, 0), 2);
             }
         }
         else if (step == 8 || step == 10 || step == 12 || step == 14 || step == 16 || step == 18 || step == 20)
@@ -412,7 +412,7 @@ public class SkillLearnMediator : CommonAssetsMediator
             {
                 m_Upgrate.Enabled = true;
                 BattleGuideManager.GetInst().EnterBattleGuide(new KeyValuePair<GameObject, ClickDelegate>(m_Upgrate.ElementObj, OnLearnClick), this, false, false, 1);
-                BattleGuideMediator.GetInst().SetShouZhiPos(new Vector3(-75, -240, 0), 2);
+                SingletonObject<BattleGuideMediator>.GetInst().SetShouZhiPos(new Vector3(-75, -240, 0), 2);
             }
         }
     }
@@ -503,7 +503,7 @@ public class SkillLearnMediator : CommonAssetsMediator
         {
             // A shortfall shows a single-button popup and returns false, so callers only need to
             // stop.
-            PopFrameMediator.GetInst().SetPopFrameText(CGUITextLoader.GetText(9920025),
+            SingletonObject<PopFrameMediator>.GetInst().SetPopFrameText(CGUITextLoader.GetText(9920025),
             PopFrameType.singleOkButton, null);
             return false;
         }
@@ -656,8 +656,8 @@ public class SkillLearnMediator : CommonAssetsMediator
                 {
                     m_Upgrate.Enabled = true;
                     BattleGuideManager.GetInst().EnterBattleGuide(new KeyValuePair<GameObject, ClickDelegate>(m_Upgrate.ElementObj, OnLearnClick), this, false, false, 1);
-                    BattleGuideMediator.GetInst().SetShouZhiPos(new Vector3(-75, -240, 0), 2);
-                    BattleGuideMediator.GetInst().SetIcon(CGUITextLoader.GetText(9999352), new Vector3(-864, -198, 0), new Vector3(), true, false);
+                    SingletonObject<BattleGuideMediator>.GetInst().SetShouZhiPos(new Vector3(-75, -240, 0), 2);
+                    SingletonObject<BattleGuideMediator>.GetInst().SetIcon(CGUITextLoader.GetText(9999352), new Vector3(-864, -198, 0), new Vector3(), true, false);
                     // Entering the passive tab under the guide ends the SecondHomeMain guide.
                     BattleGuideManager.GetInst().CurrentGuideType = eGuideType.Finish;
                 }
@@ -804,7 +804,7 @@ public class SkillLearnMediator : CommonAssetsMediator
             }
             l_LevelMax.SetActive(false);
             m_Upgrate.SetActive(true);
-            stPlayerInfo playerinfo = CPlayer.GetInst().GetPlayerInfo();
+            stPlayerInfo playerinfo = SingletonObject<CPlayer>.GetInst().GetPlayerInfo();
             l_Avatarlevel.Text = "Lv." + mStaticInfo.GetNeedLevel(skilllevel);
             if (cp < mStaticInfo.GetNeedLevel(skilllevel))
             {
@@ -931,7 +931,7 @@ public class SkillLearnMediator : CommonAssetsMediator
         {
             uint skillId = CurrentSkillComponent.GetSkillId;
             uint skilllevel = CurrentSkillComponent.GetSkillLevel;
-            PopFrameMediator msgbox = PopFrameMediator.GetInst();
+            PopFrameMediator msgbox = SingletonObject<PopFrameMediator>.GetInst();
 
             CSkillUpLoader mStaticInfo = CStaticDownload<CSkillUpLoader>.GetInst().GetStaticInfo(skillId);
             uint playerLevel = cplayer.GetHomeAvatarInfo().uiPlayerLevel;
@@ -945,7 +945,7 @@ public class SkillLearnMediator : CommonAssetsMediator
                 byte level = mStaticInfo.GetCurrentLv(skilllevel);
                 uint maxlevel = mStaticInfo.GetSkillMostLevel();
                 uint nextlevel = mStaticInfo.GetNextLevel();
-                CPlayer player = CPlayer.GetInst();
+                CPlayer player = SingletonObject<CPlayer>.GetInst();
                 List<List<uint>> list = new List<List<uint>>();
                 list = mStaticInfo.GetNeedResource();
                 // The manual click checks only the base amounts (index 1), without the per-level
@@ -974,7 +974,7 @@ public class SkillLearnMediator : CommonAssetsMediator
             else
             {
                 string str = CGUITextLoader.GetText(9924011);
-                HUDTextMediator.GetInst().ShowTextTip(str, Color.red);
+                SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(str, Color.red);
                 return;
             }
         }

@@ -87,7 +87,7 @@ public class Timer
 	}
 
     // 判断是否超时
-    public bool IsExpired(bool bReset)
+    public bool IsExpired(bool bReset = false)
 	{	
 		// 计数器没有启动,永远不会超时
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Res_Fight;
-using Res_General;
 using XLua;
 
 [LuaCallCSharp]

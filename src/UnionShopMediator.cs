@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Protocol;
 using UnityEngine;
-using ProtoBuf;
 
 /// <summary>
 /// Guild exchange shop with four tabs: guild shop, tavern, PvP and smelting. Each tab is a dynamic

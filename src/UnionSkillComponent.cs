@@ -1,5 +1,4 @@
 using Protocol;
-using ProtoBuf;
 
 /// <summary>
 /// One cell in the guild skill grid. It keeps the skill's level loader and forwards clicks to the

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Zero;
 
 // 复制文件夹到另一个文件夹的进度
 [XLua.Hotfix(XLua.HotfixFlag.Stateless)]

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AssetBundles;
 using XLua;
 
 [Hotfix]
@@ -44,7 +43,7 @@ public class WeatherCommon : SingletonObject<WeatherCommon>
         }
         return obj;
     }
-    public void CreateCameraFadeObject(out GameObject obj, PrimitiveType type, Transform parent = null)
+    public void CreateCameraFadeObject(out GameObject obj, PrimitiveType type = PrimitiveType.Quad, Transform parent = null)
     {
         Shader kShader = DynamicShader.GetShader("MyMobile/Color/Blend_Late");
         if (kShader == null)

@@ -1,8 +1,5 @@
-using GamePool;
-using Game.UI;
 using UnityEngine;
 using System.Collections.Generic;
-using LuaInterface;
 using XLua;
 
 /// <summary>

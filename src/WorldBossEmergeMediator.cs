@@ -359,19 +359,19 @@ public class WorldBossEmergeMediator : BaseMediator
             price += 100;
         }
         string content = CGUITextLoader.GetTextS(9960008,price);
-        SingletonObject<PopFrameMediator>.GetInst().SetPopFrameText(content,Protocol.PopFrameType.okCancelButton,OnBuyVigor);
+        SingletonObject<PopFrameMediator>.GetInst().SetPopFrameText(content,PopFrameType.okCancelButton,OnBuyVigor);
     }
 
     private void OnBuyVigor()
     {
-        SingletonObject<ShopManager>.GetInst().OnC2GReqBuyItem(Protocol.eBuyItemType.Energy, 85000001, 120);
+        SingletonObject<ShopManager>.GetInst().OnC2GReqBuyItem(eBuyItemType.Energy, 85000001, 120);
     }
 
     private void AddSuperVigor(CButton button)
     {
         if (button == null)
             return;
-        SingletonObject<ShopManager>.GetInst().OnC2GReqBuyItem(Protocol.eBuyItemType.ChallengeVolume, 84000012, 1);
+        SingletonObject<ShopManager>.GetInst().OnC2GReqBuyItem(eBuyItemType.ChallengeVolume, 84000012, 1);
     }
 
     private void OnGridReposition()

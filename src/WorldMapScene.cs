@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using XLua;
-using Resource_NonConflict;
 
 //带有云雾的场景
 [LuaCallCSharp]

@@ -4,6 +4,7 @@
 public enum eCheckNpcType
 {
     Ally,
+    Friend = Ally,
     Emeny,
     Neutrality,
 }

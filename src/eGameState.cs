@@ -4,6 +4,7 @@
 public enum eGameState
 {
     LOADING = 0x00,
+    eInit = LOADING,// the first loading, before login
     Login = 0x01,
     Home = 0x2,
     WorldMap = 0x3,

@@ -1,9 +1,10 @@
 /// <summary>
-/// Finish is declared last, so any new guide inserted before it raises Finish's value.
+/// Skill and Partner come after Finish, so Finish keeps its value.
 /// </summary>
 public enum eGuideType
 {
     None,
+    Null = None,
     BattleGuide,
     FirstHomeMain,
     FirstChapter,
@@ -17,4 +18,6 @@ public enum eGuideType
     Tower,//爬塔
     Arena,//竞技场
     Finish,
+    Skill,//技能
+    Partner,//伙伴
 }

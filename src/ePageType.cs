@@ -4,6 +4,7 @@
 public enum ePageType
 {
     None,
+    Null = None,
     ZhuJue,
     Equip,
     MoLing,

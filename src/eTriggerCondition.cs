@@ -1,5 +1,6 @@
 public enum eTriggerCondition
 {
+    None = 0,
     EnterRegion = 1,
     ExitRegion,
     CountDown,

@@ -1,7 +1,5 @@
 using System;
 using Protocol;
-using ASpeedGame.Data.Scheme;
-using ASpeedGame.Data.VIP;
 /// <summary>
 /// Value type, so copies made by assignment or passing don't share later counter updates. VIP
 /// allowances come from the CVIPLoader row for the level derived from uiVipExp.

@@ -1,4 +1,3 @@
-using Common;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -6,7 +5,6 @@ using System.Net.Sockets;
 using System.Text;
 using UnityEngine;
 using XLua;
-using Game;
 using Protocol;
 
 namespace Network
@@ -127,7 +125,7 @@ namespace Network
         }
 
       
-        public void AddOnMessageHandler(ushort messageID,OnMessageDelegate handler, bool isRequest)
+        public void AddOnMessageHandler(ushort messageID,OnMessageDelegate handler, bool isRequest = false)
         {
 			if (_dispatchs.ContainsKey(messageID))
             {

@@ -4,7 +4,6 @@ using System.Text;
 using System.Net.Sockets;
 using UnityEngine;
 
-using Common;
 using XLua;
 
 namespace Network
@@ -169,7 +168,7 @@ namespace Network
     [LuaCallCSharp]
     public class Utility
     {
-        public static void Write(string str, BinaryWriter bw, bool bUnicode)
+        public static void Write(string str, BinaryWriter bw, bool bUnicode = false)
         {
             byte[] bytes;
             if (bUnicode)
@@ -189,7 +188,7 @@ namespace Network
             }
         }
 
-        public static string ReadString(BinaryReader br, bool bUnicode)
+        public static string ReadString(BinaryReader br, bool bUnicode = false)
         {
             UInt16 len = br.ReadUInt16();
             if (len > 0)

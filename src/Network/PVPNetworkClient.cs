@@ -1,7 +1,5 @@
 using DesModule;
 using Protocol;
-using Protocol.Data;
-using SocketNetworkInterface;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -344,7 +342,7 @@ namespace Network
         }
 
         //发送一条消息
-        public void SendMessage(ushort wProtocolID, Protocol.CBaseMsg msg)
+        public void SendMessage(ushort wProtocolID, CBaseMsg msg)
         {
             MemoryStream ms = new MemoryStream();
             BinaryWriter bw = new BinaryWriter(ms);
@@ -364,7 +362,7 @@ namespace Network
         /// <param name="sendId"></param>
         /// <param name="receiveId"></param>
         /// <param name="msg"></param>
-        public void SendMessageNoResend(ushort sendId, ushort receiveId, Protocol.CBaseMsg msg)
+        public void SendMessageNoResend(ushort sendId, ushort receiveId, CBaseMsg msg)
         {
             if (_state == EState.Connected)
             {

@@ -7,7 +7,7 @@ namespace Protocol
     {
         /// <summary>
         /// Values are wire codes shared with the server, so never renumber or reuse one; add new
-        /// kinds after the highest value (49).
+        /// kinds after the highest value (50).
         /// </summary>
         UpdateAvatarType_Level = 0,
         UpdateAvatarType_MaxVigor = 1,
@@ -59,6 +59,7 @@ namespace Protocol
         UpdateAvatarType_PvpIntegral = 47,
         UpdateAvatarType_Smelt = 48,
         UpdateAvatarType_Fight = 49,
+        UpdateAvatarType_MaxVigor600AddCoin = 50,
     }
     /// <summary>
 	/// 批量上传

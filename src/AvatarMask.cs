@@ -1,0 +1,7 @@
+/// <summary>
+/// Which animation layer a CAnimator drives; Animation is the base layer.
+/// </summary>
+public enum AvatarMask
+{
+    Animation = 0,
+}

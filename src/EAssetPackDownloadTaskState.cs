@@ -1,0 +1,12 @@
+public enum EAssetPackDownloadTaskState
+{
+    CREATED,
+    WAITING,
+    CHECKING,
+    CHECKED,
+    CHECK_FAILED,
+    DOWNLOADING,
+    DOWNLOAD_FAILED,
+    DONE,
+    INVALID,
+}

@@ -1,0 +1,2 @@
+[XLua.CSharpCallLua]
+public delegate void ObjectCallback(UnityEngine.GameObject o, params object[] args);

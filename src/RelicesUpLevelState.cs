@@ -1,0 +1,6 @@
+/// <summary>
+/// Names the state a relic level-up state object stands for (BaseRelicsUpLevelState.GetState).
+/// </summary>
+public enum RelicesUpLevelState
+{
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// The tabs of the player information window.
+/// </summary>
+public enum RoleType
+{
+    CharacterInfo,
+    EquipInfo,
+    SkillInfo,
+    TreasureInfo,
+}

@@ -1,0 +1,2 @@
+[XLua.CSharpCallLua]
+public delegate void SceneLoadingCallback(params object[] args);

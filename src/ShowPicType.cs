@@ -1,0 +1,8 @@
+/// <summary>
+/// Whose full picture ShowPicMediator shows.
+/// </summary>
+public enum ShowPicType
+{
+    Avatar,
+    Partner,
+}

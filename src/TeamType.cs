@@ -1,0 +1,9 @@
+/// <summary>
+/// The tabs of the team information window.
+/// </summary>
+public enum TeamType
+{
+    SoulInfo,
+    PetInfo,
+    PartnerInfo,
+}

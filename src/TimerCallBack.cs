@@ -1,0 +1,2 @@
+[XLua.CSharpCallLua]
+public delegate void TimerCallBack(params object[] args);

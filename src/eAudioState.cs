@@ -1,0 +1,11 @@
+public enum eAudioState
+{
+    Loading,
+    Wait,
+    Play,
+    FadeIn,
+    FadeOut,
+    Stop,
+    Loop,
+    Finish,
+}

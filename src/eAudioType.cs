@@ -1,0 +1,6 @@
+public enum eAudioType
+{
+    None,
+    Music,
+    Sound,
+}

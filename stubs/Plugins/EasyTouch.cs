@@ -1,0 +1,43 @@
+// Stand-in for the EasyTouch plug-in: its settings and the touch events, which the host part raises
+// through RaiseTouch (there is no touch screen).
+using UnityEngine;
+
+public static class EasyTouch
+{
+    public delegate void TouchStartHandler(Gesture gesture);
+    public delegate void TouchDownHandler(Gesture gesture);
+    public delegate void TouchUpHandler(Gesture gesture);
+
+    public static event TouchStartHandler On_TouchStart;
+    public static event TouchDownHandler On_TouchDown;
+    public static event TouchUpHandler On_TouchUp;
+
+    static bool sEnabled = true;
+    static bool sTwoFingers = true;
+    static Camera sCamera;
+
+    public static void SetEnabled(bool enable) { sEnabled = enable; }
+    public static bool GetEnabled() { return sEnabled; }
+    public static void SetEnable2FingersGesture(bool enable) { sTwoFingers = enable; }
+    public static bool GetEnable2FingersGesture() { return sTwoFingers; }
+    public static void SetCamera(Camera cam) { sCamera = cam; }
+    public static Camera GetCamera() { return sCamera; }
+
+    // A tap at a screen position: On_TouchStart, On_TouchDown, On_TouchUp, while EasyTouch is enabled.
+    // Nothing is picked (there is no physics).
+    public static void RaiseTouch(Vector2 position)
+    {
+        if (!sEnabled) return;
+        Gesture g = new Gesture { fingerIndex = 0, position = position, pickObject = null };
+        if (On_TouchStart != null) On_TouchStart(g);
+        if (On_TouchDown != null) On_TouchDown(g);
+        if (On_TouchUp != null) On_TouchUp(g);
+    }
+}
+
+public class Gesture
+{
+    public int fingerIndex;
+    public Vector2 position;
+    public GameObject pickObject;
+}

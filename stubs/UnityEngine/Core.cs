@@ -1,0 +1,250 @@
+// Stand-in for the Unity engine: Time, Debug, Input, Screen, Application, PlayerPrefs, platform hooks, enums and attributes.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, WindowsWebPlayer = 5,
+        WindowsEditor = 7, IPhonePlayer = 8, Android = 11
+    }
+
+    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+
+    public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8, Ignore = 11, Used = 12 }
+
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public class UnityException : Exception
+    {
+        public UnityException(string message) : base(message) { }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0, m_Type1, m_Type2;
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ExecuteInEditMode : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class HideInInspector : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute { }
+
+    public static class Time
+    {
+        const double MaximumDeltaTime = 1.0 / 3.0;
+        static Stopwatch s_Clock = Stopwatch.StartNew();
+        static double s_LastFrame;
+        static float s_TimeScale = 1f;
+
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float time { get; private set; }
+        public static int frameCount { get; private set; }
+        public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
+
+        public static float timeScale
+        {
+            get { return s_TimeScale; }
+            set
+            {
+                if (value < 0f) { Debug.LogError("Time.timeScale is out of range. Needs to be between 0 and 100."); return; }
+                s_TimeScale = value;
+            }
+        }
+
+        internal static void BeginFrame()
+        {
+            double now = s_Clock.Elapsed.TotalSeconds;
+            double dt = Math.Max(0.0, Math.Min(now - s_LastFrame, MaximumDeltaTime));
+            s_LastFrame = now;
+            unscaledDeltaTime = (float)dt;
+            deltaTime = (float)dt * s_TimeScale;
+            time += deltaTime;
+            frameCount++;
+        }
+
+        internal static void ResetState()
+        {
+            s_Clock = Stopwatch.StartNew();
+            s_LastFrame = 0;
+            s_TimeScale = 1f;
+            deltaTime = unscaledDeltaTime = time = 0f;
+            frameCount = 0;
+        }
+    }
+
+    public static class Debug
+    {
+        static readonly object s_Lock = new object();
+
+        internal static void Write(LogType type, string message)
+        {
+            lock (s_Lock)
+            {
+                if (type == LogType.Error || type == LogType.Exception || type == LogType.Assert) Console.Error.WriteLine(message);
+                else Console.Out.WriteLine(message);
+            }
+            EngineHost.RaiseLog(type, message);
+        }
+
+        static string Text(object message) { return message == null ? "Null" : message.ToString(); }
+
+        public static void Log(object message) { Write(LogType.Log, Text(message)); }
+        public static void Log(object message, Object context) { Write(LogType.Log, Text(message)); }
+        public static void LogWarning(object message) { Write(LogType.Warning, Text(message)); }
+        public static void LogWarning(object message, Object context) { Write(LogType.Warning, Text(message)); }
+        public static void LogError(object message) { Write(LogType.Error, Text(message)); }
+        public static void LogError(object message, Object context) { Write(LogType.Error, Text(message)); }
+        public static void LogException(Exception exception) { Write(LogType.Exception, exception == null ? "Null" : exception.ToString()); }
+        public static void LogException(Exception exception, Object context) { LogException(exception); }
+    }
+
+    public static class Screen
+    {
+        public static int width { get { return 1136; } }
+        public static int height { get { return 640; } }
+        public static int sleepTimeout { get; set; }
+    }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
+        static HashSet<KeyCode> s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
+        static HashSet<KeyCode> s_NextDown = new HashSet<KeyCode>(), s_NextUp = new HashSet<KeyCode>();
+        internal static Vector3 s_MousePosition;
+
+        public static Vector3 mousePosition { get { return s_MousePosition; } }
+        public static int touchCount { get { return 0; } }
+        public static float GetAxis(string axisName) { return 0f; }
+
+        public static bool GetKey(KeyCode key) { return s_Held.Contains(key) || s_Down.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
+        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
+
+        internal static void SetKey(KeyCode key, bool held)
+        {
+            if (held && s_Held.Add(key)) s_NextDown.Add(key);
+            else if (!held && s_Held.Remove(key)) s_NextUp.Add(key);
+        }
+
+        internal static void BeginFrame()
+        {
+            s_Down = s_NextDown; s_Up = s_NextUp;
+            s_NextDown = new HashSet<KeyCode>(); s_NextUp = new HashSet<KeyCode>();
+        }
+
+        internal static void ResetState()
+        {
+            s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); s_NextDown.Clear(); s_NextUp.Clear();
+            s_MousePosition = Vector3.zero;
+        }
+    }
+
+    public sealed class Event
+    {
+        static readonly Event s_Current = new Event();
+        public static Event current { get { return s_Current; } }
+        public EventType type { get { return EventType.Ignore; } }
+    }
+
+    public static class Application
+    {
+        public static RuntimePlatform platform { get { return RuntimePlatform.WindowsEditor; } }
+        public static string persistentDataPath { get { return EngineHost.PersistentDataPath; } }
+        public static string streamingAssetsPath { get { return EngineHost.StreamingAssetsPath; } }
+        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+        public static void Quit() { EngineHost.QuitRequested = true; }
+
+        // Unity-4: calls a function of the web page hosting the web player; there is none here.
+        public static void ExternalCall(string functionName, params object[] args) { }
+    }
+
+    public static class PlayerPrefs
+    {
+        static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
+
+        public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
+        public static void SetInt(string key, int value) { s_Values[key] = value; }
+        public static void SetString(string key, string value) { s_Values[key] = value ?? ""; }
+        public static int GetInt(string key) { return GetInt(key, 0); }
+        public static int GetInt(string key, int defaultValue)
+        {
+            object v;
+            return s_Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
+        }
+        public static string GetString(string key) { return GetString(key, ""); }
+        public static string GetString(string key, string defaultValue)
+        {
+            object v;
+            return s_Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
+        }
+        public static void DeleteKey(string key) { s_Values.Remove(key); }
+        public static void Save() { }
+        internal static void ResetState() { s_Values.Clear(); }
+    }
+
+    public struct LayerMask
+    {
+        static readonly string[] s_Builtin = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
+        public int value;
+        public static implicit operator int(LayerMask mask) { return mask.value; }
+        public static implicit operator LayerMask(int intVal) { LayerMask m; m.value = intVal; return m; }
+        public static int NameToLayer(string layerName) { return layerName == null ? -1 : Array.IndexOf(s_Builtin, layerName); }
+    }
+
+    public static class Security
+    {
+        // Unity-4 web-player socket policy; nothing to fetch on this platform.
+        public static bool PrefetchSocketPolicy(string ip, int atPort) { return true; }
+        public static bool PrefetchSocketPolicy(string ip, int atPort, int timeout) { return true; }
+    }
+
+    public static class Handheld
+    {
+        public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { return true; }
+    }
+
+    public static class SystemInfo
+    {
+        public static bool supportsRenderTextures { get { return true; } }
+    }
+}
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+}

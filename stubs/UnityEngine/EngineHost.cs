@@ -1,0 +1,98 @@
+// Host side of the Unity engine stand-in: what Unity's player does around the scripts (run the loop, paths, input).
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class EngineHost
+    {
+        static string s_AssetsPath, s_PersistentDataPath, s_StreamingAssetsPath;
+
+        public static string AssetsPath
+        {
+            get { return s_AssetsPath ?? (s_AssetsPath = FindAssets()); }
+            set { s_AssetsPath = value; Assets.ClearCache(); }
+        }
+
+        public static string PersistentDataPath
+        {
+            get
+            {
+                if (s_PersistentDataPath == null)
+                    s_PersistentDataPath = Path.Combine(Path.Combine(Path.GetTempPath(), "unity-run-" + Guid.NewGuid().ToString("N")), "persistent");
+                Directory.CreateDirectory(s_PersistentDataPath);
+                return s_PersistentDataPath;
+            }
+            set { s_PersistentDataPath = value; }
+        }
+
+        public static string StreamingAssetsPath
+        {
+            get { return s_StreamingAssetsPath ?? Path.Combine(AssetsPath, "StreamingAssets"); }
+            set { s_StreamingAssetsPath = value; }
+        }
+
+        public static bool QuitRequested { get; internal set; }
+
+        public static event Action<LogType, string> LogMessage;
+
+        public static Vector3 MousePosition
+        {
+            get { return Input.s_MousePosition; }
+            set { Input.s_MousePosition = value; }
+        }
+
+        // Pressed keys and mouse buttons show in Input from the next Frame (GetKeyDown/GetKeyUp for one frame).
+        public static void SetKey(KeyCode key, bool held) { Input.SetKey(key, held); }
+        public static void SetMouseButton(int button, bool held) { Input.SetKey(KeyCode.Mouse0 + button, held); }
+
+        public static void Frame() { Engine.Frame(); }
+
+        // The objects at the top of the scene (loaded templates are not in the scene), in creation order.
+        public static GameObject[] RootObjects()
+        {
+            var roots = new System.Collections.Generic.List<GameObject>();
+            foreach (GameObject go in Engine.AllObjects())
+                if (!go.m_Destroyed && !go.m_IsAsset && go.transform.parent == null) roots.Add(go);
+            return roots.ToArray();
+        }
+
+        public static void Quit()
+        {
+            QuitRequested = true;
+            Engine.Quit();
+        }
+
+        public static void Reset()
+        {
+            Engine.Reset();
+            Time.ResetState();
+            Input.ResetState();
+            PlayerPrefs.ResetState();
+            Random.ResetState();
+            Assets.ClearCache();
+            Resettable.ResetAll();
+            Screen.sleepTimeout = 0;
+            QuitRequested = false;
+        }
+
+        internal static void RaiseLog(LogType type, string message)
+        {
+            Action<LogType, string> h = LogMessage;
+            if (h != null) h(type, message);
+        }
+
+        static string FindAssets()
+        {
+            foreach (string start in new[] { Directory.GetCurrentDirectory(), AppDomain.CurrentDomain.BaseDirectory })
+            {
+                for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+                {
+                    string candidate = Path.Combine(d.FullName, "assets");
+                    if (Directory.Exists(candidate)) return candidate;
+                }
+            }
+            return Path.Combine(Directory.GetCurrentDirectory(), "assets");
+        }
+    }
+}

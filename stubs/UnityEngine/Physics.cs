@@ -1,0 +1,93 @@
+// Stand-in for the Unity engine: colliders, rigidbodies, character controllers and Physics (no simulation; raycasts hit nothing).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
+
+    public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+
+    public class PhysicMaterial : Object
+    {
+        public PhysicMaterial() { }
+        public PhysicMaterial(string name) { this.name = name; }
+        public float dynamicFriction { get; set; }
+        public float staticFriction { get; set; }
+        public float bounciness { get; set; }
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled = true;
+        public bool isTrigger;
+        public PhysicMaterial material { get; set; }
+        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center = Vector3.zero;
+        public Vector3 size = Vector3.one;
+        public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
+    }
+
+    public class CapsuleCollider : Collider { }
+
+    public class MeshCollider : Collider { }
+
+    public class CharacterController : Collider
+    {
+        public Vector3 center = Vector3.zero;
+
+        // Moves the transform. There is no collision data: the controller stands on the ground wherever it is,
+        // so downward motion is stopped (CollisionFlags.Below) and the rest is applied.
+        public CollisionFlags Move(Vector3 motion)
+        {
+            CollisionFlags flags = CollisionFlags.None;
+            if (motion.y < 0f) { motion.y = 0f; flags = CollisionFlags.Below; }
+            transform.position = transform.position + motion;
+            return flags;
+        }
+    }
+
+    public class Rigidbody : Component
+    {
+        public bool useGravity = true;
+        public bool isKinematic;
+        public RigidbodyConstraints constraints;
+    }
+
+    public struct RaycastHit
+    {
+        internal Collider m_Collider;
+        internal Vector3 m_Point;
+        public Collider collider { get { return m_Collider; } }
+        public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
+        public Vector3 point { get { return m_Point; } }
+    }
+
+    public static class Physics
+    {
+        static readonly HashSet<int> s_Ignored = new HashSet<int>();
+        public static Vector3 gravity { get; set; }
+
+        static Physics() { ResetState(); }
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
+        {
+            int key = System.Math.Min(layer1, layer2) * 32 + System.Math.Max(layer1, layer2);
+            if (ignore) s_Ignored.Add(key); else s_Ignored.Remove(key);
+        }
+
+        // No colliders are simulated, so no ray hits anything.
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return false; }
+
+        internal static void ResetState()
+        {
+            s_Ignored.Clear();
+            gravity = new Vector3(0f, -9.81f, 0f);
+        }
+    }
+}
