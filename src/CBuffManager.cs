@@ -74,7 +74,7 @@ public class CBuffManager
             }
             buff.m_pSkillupInfo = skillupInfo ?? buff.m_pSkillupInfo;
             buff.m_fLeftTime = GetDuration(info, buff.m_pSkillupInfo);
-            m_owner.UpdateCharacterCard();
+            m_owner.OnBuffChanged();
             return buff;
         }
 

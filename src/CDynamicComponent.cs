@@ -134,7 +134,7 @@ public class CDynamicComponent : CElementBase
         m_list.Clear();
     }
 
-    public void RepositionNow(bool reposition)
+    public void RepositionNow(bool reposition = true)
     {
         if (CDynamicUIGrid != null)
         {

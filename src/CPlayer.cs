@@ -1795,9 +1795,9 @@ public class CPlayer : CBaseHomeAvatar
     /// <param name="br"></param>
     private void EnterHomeResult(BinaryReader br)
     {
-        // The reply can arrive after the player has left the Login state. In that case nothing is
-        // built.
-        if (SingletonBehaviour<ClientMain>.GetInst().GetCurrentState() != eGameState.Login)
+        // The reply can arrive after the player has gone back to the login screen. In that case
+        // nothing is built.
+        if (SingletonBehaviour<ClientMain>.GetInst().GetCurrentState() == eGameState.Login)
         {
             //有可能在等待180的时候退出去
             return;
@@ -1816,7 +1816,7 @@ public class CPlayer : CBaseHomeAvatar
             // The state can change during the delay.
             SingletonObject<UnityCallBackManager>.GetInst().AddCallBack(0.1f, (object[] args) =>
             {
-                if (SingletonBehaviour<ClientMain>.GetInst().GetCurrentState() != eGameState.Login)
+                if (SingletonBehaviour<ClientMain>.GetInst().GetCurrentState() == eGameState.Login)
                 {
                     //有可能在等待180的时候退出去
                     return;

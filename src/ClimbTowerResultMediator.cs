@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using UnityEngine;
+using BattleResultItem = BattleResultMediator.BattleResultItem;
 
 [XLua.Hotfix(XLua.HotfixFlag.Stateless)]
 [XLua.LuaCallCSharp(XLua.GenFlag.No)]

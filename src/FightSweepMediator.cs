@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Protocol;
 using XLua;
 using Network;
+using BattleResultItem = BattleResultMediator.BattleResultItem;
 
 [Hotfix]
 [LuaCallCSharp]

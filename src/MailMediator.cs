@@ -291,3 +291,451 @@ public class MailComponent
         }
     }
 }
+
+/// <summary>
+/// The mail window (panel_ui_mail): a friend tab (letters and vigor gifts) and a system tab,
+/// each a scrolling list of at most seven rows that its scroll view refills while scrolling. Mail
+/// comes from MailManager; the window rebuilds its rows whenever the lists change.
+/// </summary>
+[XLua.LuaCallCSharp]
+[XLua.Hotfix]
+public class MailMediator : BaseMediator
+{
+    // Rows built per list; MailScrollView and SystemScrollView recycle seven rows of 155 units.
+    private const int MAX_ROWS = 7;
+    private const float ROW_PITCH = 155f;
+    // A flying vigor icon takes one tick of its row's countdown (0.2 s) per point.
+    private const float FLY_TIME_PER_POINT = 0.2f;
+    // Mail ages shown on the rows are refreshed once a minute.
+    private const float AGE_REFRESH_TIME = 60f;
+
+    /// <summary>
+    /// Data index shown in the first row of the friend list.
+    /// </summary>
+    public int m_iStartNum = 0;
+    /// <summary>
+    /// Data index shown in the first row of the system list.
+    /// </summary>
+    public int m_iSStartNum = 0;
+
+    private CButton m_btnClose;
+    private CButton m_btnReceiveAll;
+    private CCheckbox m_tabFriend;
+    private CCheckbox m_tabSystem;
+    private CDynamicComponent m_dynFriend;
+    private CDynamicComponent m_dynSystem;
+    private CDynamicComponent m_dynFlyIcon;
+    private CScrollBar m_barFriend;
+    private CScrollBar m_barSystem;
+    private CLabel m_labNoMail;
+    private CSprite m_sprFlyTarget;
+    private MailScrollView m_friendScroll;
+    private SystemScrollView m_systemScroll;
+    private Camera m_imageCamera;
+
+    private System.Collections.Generic.List<FriendMailComponent> m_friendRows = new System.Collections.Generic.List<FriendMailComponent>();
+    private System.Collections.Generic.List<SystemMailComponent> m_systemRows = new System.Collections.Generic.List<SystemMailComponent>();
+    private int m_flyingIcons = 0;
+    private bool m_bFriend = true;
+    private bool m_bRequsetMail = false;
+    private bool m_bFriendDirty = false;
+    private bool m_bSystemDirty = false;
+    private int m_friendCount = -1;
+    private int m_systemCount = -1;
+    private Timer m_ageTimer = new Timer();
+
+    public CDynamicComponent DynamicFriendMailComponent { get { return m_dynFriend; } }
+    public CDynamicComponent DynamicSystemMailComponent { get { return m_dynSystem; } }
+    public System.Collections.Generic.List<FriendMailComponent> FriendMailComponent { get { return m_friendRows; } }
+    public System.Collections.Generic.List<SystemMailComponent> SystemMailComponent { get { return m_systemRows; } }
+
+    /// <summary>
+    /// The tab on show: friend mail when true, system mail when false.
+    /// </summary>
+    public bool IsFriend
+    {
+        get { return m_bFriend; }
+        set
+        {
+            if (m_bFriend == value)
+            {
+                return;
+            }
+            m_bFriend = value;
+            ShowTab();
+        }
+    }
+
+    /// <summary>
+    /// Set when another role comes in: the next opening starts both lists from their first mail.
+    /// </summary>
+    public bool RequsetMail
+    {
+        get { return m_bRequsetMail; }
+        set { m_bRequsetMail = value; }
+    }
+
+    protected override void AddEvent()
+    {
+        base.AddEvent();
+        m_btnClose = panel.GetElementBase("(Button)close") as CButton;
+        m_btnReceiveAll = panel.GetElementBase("(Button)receiveall") as CButton;
+        m_tabFriend = panel.GetElementBase("(Toggle)friendmail") as CCheckbox;
+        m_tabSystem = panel.GetElementBase("(Toggle)systemmail") as CCheckbox;
+        m_dynFriend = panel.GetElementBase("(DynamicComponent)friendmaillist") as CDynamicComponent;
+        m_dynSystem = panel.GetElementBase("(DynamicComponent)systemmaillist") as CDynamicComponent;
+        m_dynFlyIcon = panel.GetElementBase("(DynamicComponent)flyicon") as CDynamicComponent;
+        m_barFriend = panel.GetElementBase("(ScrollBar)friendbar") as CScrollBar;
+        m_barSystem = panel.GetElementBase("(ScrollBar)systembar") as CScrollBar;
+        m_labNoMail = panel.GetElementBase("(Label)nomail") as CLabel;
+        m_sprFlyTarget = panel.GetElementBase("(Sprite)vigoricon") as CSprite;
+
+        m_btnClose.SetClickDelegate(Close);
+        m_btnReceiveAll.SetClickDelegate(OnReceiveAllClick);
+        m_tabFriend.SetStateChange(OnFriendTabChange);
+        m_tabSystem.SetStateChange(OnSystemTabChange);
+
+        // Each list scrolls inside its parent, which carries the clipping panel.
+        GameObject friendView = m_dynFriend.ElementObj.transform.parent.gameObject;
+        m_friendScroll = friendView.GetComponent<MailScrollView>();
+        if (m_friendScroll == null)
+        {
+            m_friendScroll = friendView.AddComponent<MailScrollView>();
+        }
+        m_friendScroll.movement = UIScrollView.Movement.Vertical;
+        m_friendScroll.disableDragIfFits = true;
+        m_friendScroll.scrollBar = m_barFriend.MyScrollBar;
+        m_friendScroll.DynamicComponent = m_dynFriend.ElementObj.transform;
+
+        GameObject systemView = m_dynSystem.ElementObj.transform.parent.gameObject;
+        m_systemScroll = systemView.GetComponent<SystemScrollView>();
+        if (m_systemScroll == null)
+        {
+            m_systemScroll = systemView.AddComponent<SystemScrollView>();
+        }
+        m_systemScroll.movement = UIScrollView.Movement.Vertical;
+        m_systemScroll.disableDragIfFits = true;
+        m_systemScroll.scrollBar = m_barSystem.MyScrollBar;
+        m_systemScroll.DynamicComponent = m_dynSystem.ElementObj.transform;
+
+        m_imageCamera = GameObject.Find("UIRoot(2D)(1)/UICamera").GetComponent<Camera>();
+    }
+
+    public override void UpdatePanel()
+    {
+        base.UpdatePanel();
+        Shadow();
+        if (m_bRequsetMail)
+        {
+            m_iStartNum = 0;
+            m_iSStartNum = 0;
+            m_bRequsetMail = false;
+        }
+        ShowTab();
+        RebuildFriendRows();
+        RebuildSystemRows();
+        m_ageTimer.SetTimer(AGE_REFRESH_TIME);
+    }
+
+    public override void Update()
+    {
+        base.Update();
+        MailManager manager = SingletonObject<MailManager>.GetInst();
+        // New, read or removed mail changes the lists behind the rows.
+        if (m_bFriendDirty || manager.GetFirendMailList().Count != m_friendCount)
+        {
+            RebuildFriendRows();
+        }
+        if (m_bSystemDirty || manager.GetSystemMailList().Count != m_systemCount)
+        {
+            RebuildSystemRows();
+        }
+        for (int i = 0; i < m_friendRows.Count; ++i)
+        {
+            m_friendRows[i].RefreshNumber();
+        }
+        if (m_ageTimer.IsExpired(true))
+        {
+            for (int i = 0; i < m_friendRows.Count; ++i)
+            {
+                m_friendRows[i].UpdateTime();
+            }
+            for (int i = 0; i < m_systemRows.Count; ++i)
+            {
+                m_systemRows[i].UpdateTime();
+            }
+        }
+    }
+
+    public override void Close(CButton source = null)
+    {
+        SingletonObject<ImageEffectManager>.GetInst().CloseEffect();
+        SingletonObject<ImageEffectManager>.GetInst().Release();
+        base.Close(source);
+        m_dynFriend.ClearItem();
+        m_dynSystem.ClearItem();
+        m_dynFlyIcon.ClearItem();
+        m_friendRows.Clear();
+        m_systemRows.Clear();
+        m_flyingIcons = 0;
+        m_friendCount = -1;
+        m_systemCount = -1;
+        m_ageTimer.Release();
+    }
+
+    /// <summary>
+    /// Brings the window back after a popup over it (the mail popup calls this when it closes):
+    /// the blurred backdrop is laid again and the lists are rebuilt, as the popup may have read or
+    /// deleted mail.
+    /// </summary>
+    public void Shadow()
+    {
+        if (!isOpen)
+        {
+            return;
+        }
+        if (m_imageCamera != null)
+        {
+            SingletonObject<ImageEffectManager>.GetInst().CreateImageEffect(m_imageCamera, eImageEffect.FastBlur, 8);
+            SingletonObject<ImageEffectManager>.GetInst().SetFastBlurParam(1, 3f, 0.25f);
+        }
+        m_bFriendDirty = true;
+        m_bSystemDirty = true;
+    }
+
+    public void RefreshSystemMail()
+    {
+        if (IsOpen)
+        {
+            RebuildSystemRows();
+        }
+        else
+        {
+            m_bSystemDirty = true;
+        }
+    }
+
+    /// <summary>
+    /// Takes the row of a mail off the list at once; the rows are rebuilt on the next update, once
+    /// the caller has removed the mail from MailManager too.
+    /// </summary>
+    public void RemoveMail(uint mailID, MailType type)
+    {
+        if (IsFriendType(type))
+        {
+            for (int i = 0; i < m_friendRows.Count; ++i)
+            {
+                m_friendRows[i].RemoveMail(mailID);
+            }
+            m_bFriendDirty = true;
+        }
+        else
+        {
+            for (int i = 0; i < m_systemRows.Count; ++i)
+            {
+                if (m_systemRows[i].GetMailID() == mailID)
+                {
+                    m_systemRows[i].GetPanel().SetActive(false);
+                }
+            }
+            m_bSystemDirty = true;
+        }
+    }
+
+    public MailMsgInfo GetFriendMailByIndex(int index)
+    {
+        return GetMail(SingletonObject<MailManager>.GetInst().GetFirendMailList(), index);
+    }
+
+    public MailMsgInfo GetSystemMailByIndex(int index)
+    {
+        return GetMail(SingletonObject<MailManager>.GetInst().GetSystemMailList(), index);
+    }
+
+    /// <summary>
+    /// Lets the friend list scroll and its rows take clicks (false while a vigor icon is flying).
+    /// </summary>
+    public void MoveEnable(bool enable)
+    {
+        if (m_friendScroll != null)
+        {
+            m_friendScroll.enabled = enable;
+        }
+        for (int i = 0; i < m_friendRows.Count; ++i)
+        {
+            m_friendRows[i].ButtonEnable(enable);
+        }
+        if (m_btnReceiveAll != null)
+        {
+            m_btnReceiveAll.Enabled = enable;
+        }
+    }
+
+    /// <summary>
+    /// Flies a vigor icon from the clicked row (localY in the list's parent space) to the vigor
+    /// counter, one countdown tick per point; on arrival the row's mail is opened on the server.
+    /// </summary>
+    public void SetFlyIcon(int number, float localY, int index)
+    {
+        MoveEnable(false);
+        MailComponent icon = new MailComponent(m_dynFlyIcon);
+        Transform iconTrans = icon.m_cpPanel.ElementObj.transform;
+        Vector3 from = new Vector3(iconTrans.localPosition.x, localY, iconTrans.localPosition.z);
+        Vector3 to = from;
+        if (m_sprFlyTarget != null && iconTrans.parent != null)
+        {
+            to = iconTrans.parent.InverseTransformPoint(m_sprFlyTarget.ElementObj.transform.position);
+            to.z = from.z;
+        }
+        m_flyingIcons++;
+        UITweenControl<TweenPosition> fly = new UITweenControl<TweenPosition>();
+        fly.Begin(icon.m_cpPanel.ElementObj, from, to, Mathf.Max(1, number) * FLY_TIME_PER_POINT, 0f,
+            AnimationCurveTool.CurveBaseType.VariableCurve);
+        fly.SetFinishCallBack(() => OnFlyFinished(icon, index));
+    }
+
+    private void OnFlyFinished(MailComponent icon, int index)
+    {
+        icon.TweenFinish();
+        m_flyingIcons = Mathf.Max(0, m_flyingIcons - 1);
+        for (int i = 0; i < m_friendRows.Count; ++i)
+        {
+            if (m_friendRows[i].GetIndex() == index)
+            {
+                // Opens the mail and lets the list move again.
+                m_friendRows[i].SetRecevieMail();
+                return;
+            }
+        }
+        // The row was rebuilt meanwhile: open the mail straight from the list.
+        MailMsgInfo mail = GetFriendMailByIndex(index);
+        if (mail != null)
+        {
+            SingletonObject<MailManager>.GetInst().RequsetOpenMail(mail.uiMailId, mail.uiMailType);
+        }
+        if (m_flyingIcons == 0)
+        {
+            MoveEnable(true);
+        }
+    }
+
+    private void OnReceiveAllClick(CButton button)
+    {
+        if (button == null)
+        {
+            return;
+        }
+        System.Collections.Generic.List<MailMsgInfo> mails = SingletonObject<MailManager>.GetInst().GetFirendMailList();
+        for (int i = 0; i < mails.Count; ++i)
+        {
+            if (mails[i].uiStatus == (ushort)MailStatus.MailStatus_Init)
+            {
+                SingletonObject<MailManager>.GetInst().RequsetOpenMail(mails[i].uiMailId, mails[i].uiMailType);
+            }
+        }
+    }
+
+    private void OnFriendTabChange(CCheckbox checkbox, bool state)
+    {
+        if (state)
+        {
+            IsFriend = true;
+        }
+    }
+
+    private void OnSystemTabChange(CCheckbox checkbox, bool state)
+    {
+        if (state)
+        {
+            IsFriend = false;
+        }
+    }
+
+    private void ShowTab()
+    {
+        if (m_dynFriend == null)
+        {
+            return;
+        }
+        m_tabFriend.IsChecked = m_bFriend;
+        m_tabSystem.IsChecked = !m_bFriend;
+        m_friendScroll.gameObject.SetActive(m_bFriend);
+        m_systemScroll.gameObject.SetActive(!m_bFriend);
+        m_btnReceiveAll.SetActive(m_bFriend);
+        ShowEmpty();
+    }
+
+    private void ShowEmpty()
+    {
+        MailManager manager = SingletonObject<MailManager>.GetInst();
+        int count = m_bFriend ? manager.GetFirendMailList().Count : manager.GetSystemMailList().Count;
+        m_labNoMail.SetActive(count == 0);
+    }
+
+    private void RebuildFriendRows()
+    {
+        m_bFriendDirty = false;
+        System.Collections.Generic.List<MailMsgInfo> mails = SingletonObject<MailManager>.GetInst().GetFirendMailList();
+        m_friendCount = mails.Count;
+        if (m_dynFriend == null)
+        {
+            return;
+        }
+        m_dynFriend.ClearItem();
+        m_friendRows.Clear();
+        int rows = Mathf.Min(MAX_ROWS, mails.Count);
+        m_iStartNum = ClampStart(m_iStartNum, mails.Count, rows);
+        for (int i = 0; i < rows; ++i)
+        {
+            FriendMailComponent row = new FriendMailComponent(this, panel, m_dynFriend, m_friendScroll);
+            row.GetPanel().LocalPosition = new Vector3(0f, -ROW_PITCH * i, 0f);
+            m_friendRows.Add(row);
+            row.SetMailBaseInfo(m_iStartNum + i);
+        }
+        m_friendScroll.ResetPosition();
+        m_friendScroll.InitMoveRelative();
+        MoveEnable(m_flyingIcons == 0);
+        ShowEmpty();
+    }
+
+    private void RebuildSystemRows()
+    {
+        m_bSystemDirty = false;
+        System.Collections.Generic.List<MailMsgInfo> mails = SingletonObject<MailManager>.GetInst().GetSystemMailList();
+        m_systemCount = mails.Count;
+        if (m_dynSystem == null)
+        {
+            return;
+        }
+        m_dynSystem.ClearItem();
+        m_systemRows.Clear();
+        int rows = Mathf.Min(MAX_ROWS, mails.Count);
+        m_iSStartNum = ClampStart(m_iSStartNum, mails.Count, rows);
+        for (int i = 0; i < rows; ++i)
+        {
+            SystemMailComponent row = new SystemMailComponent(this, panel, m_dynSystem, m_systemScroll);
+            row.GetPanel().LocalPosition = new Vector3(0f, -ROW_PITCH * i, 0f);
+            m_systemRows.Add(row);
+            row.SetMailBaseInfo(m_iSStartNum + i);
+        }
+        m_systemScroll.ResetPosition();
+        m_systemScroll.InitMoveRelative();
+        ShowEmpty();
+    }
+
+    // The first row's index, kept so that all rows show mail: 0 to count - rows.
+    private static int ClampStart(int start, int count, int rows)
+    {
+        return Mathf.Clamp(start, 0, Mathf.Max(0, count - rows));
+    }
+
+    private static MailMsgInfo GetMail(System.Collections.Generic.List<MailMsgInfo> mails, int index)
+    {
+        return index >= 0 && index < mails.Count ? mails[index] : null;
+    }
+
+    private static bool IsFriendType(MailType type)
+    {
+        return type == MailType.MailType_Friend || type == MailType.MailType_GiveVigor || type == MailType.MailType_AssistBattle;
+    }
+}

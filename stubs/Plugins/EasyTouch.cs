@@ -28,7 +28,7 @@ public static class EasyTouch
     public static void RaiseTouch(Vector2 position)
     {
         if (!sEnabled) return;
-        Gesture g = new Gesture { fingerIndex = 0, position = position, pickObject = null };
+        Gesture g = new Gesture { position = position, pickObject = null };
         if (On_TouchStart != null) On_TouchStart(g);
         if (On_TouchDown != null) On_TouchDown(g);
         if (On_TouchUp != null) On_TouchUp(g);
@@ -37,7 +37,6 @@ public static class EasyTouch
 
 public class Gesture
 {
-    public int fingerIndex;
     public Vector2 position;
     public GameObject pickObject;
 }

@@ -156,6 +156,27 @@ public static class NGUIText
 
 public static class RealTime
 {
+    static int sFrame = -1;
+    static float sFrameTime;
+    static float sPausedDelta;
+
     public static float time { get { return Time.realtimeSinceStartup; } }
-    public static float deltaTime { get { return Time.unscaledDeltaTime; } }
+
+    // The unscaled length of the current frame. While time is stopped (timeScale 0) it is measured
+    // on the clock from one frame to the next.
+    public static float deltaTime
+    {
+        get
+        {
+            int frame = Time.frameCount;
+            if (frame != sFrame)
+            {
+                float now = Time.realtimeSinceStartup;
+                sPausedDelta = frame == sFrame + 1 ? Mathf.Clamp(now - sFrameTime, 0f, 1f / 3f) : 0f;
+                sFrame = frame;
+                sFrameTime = now;
+            }
+            return Time.timeScale > 0f ? Time.deltaTime / Time.timeScale : sPausedDelta;
+        }
+    }
 }

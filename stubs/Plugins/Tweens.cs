@@ -6,7 +6,7 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
+    public enum Method { Linear, EaseIn, EaseInOut, BounceOut }
     public enum Style { Once, Loop, PingPong }
 
     public Method method = Method.Linear;
@@ -69,9 +69,7 @@ public abstract class UITweener : MonoBehaviour
         switch (method)
         {
             case Method.EaseIn: val = 1f - Mathf.Cos(val * Mathf.PI * 0.5f); break;
-            case Method.EaseOut: val = Mathf.Sin(val * Mathf.PI * 0.5f); break;
             case Method.EaseInOut: val = 0.5f - 0.5f * Mathf.Cos(val * Mathf.PI); break;
-            case Method.BounceIn: val = 1f - BounceOut(1f - val); break;
             case Method.BounceOut: val = BounceOut(val); break;
         }
         if (animationCurve != null) val = animationCurve.Evaluate(val);

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class UICamera : MonoBehaviour
 {
-    public enum ClickNotification { None, Always, BasedOnDelta }
+    public enum ClickNotification { None, Always }
 
     public class MouseOrTouch
     {

@@ -116,6 +116,7 @@ public class UIToggle : MonoBehaviour
     void Set(bool state)
     {
         if (state == mIsActive) return;
+        sEnabled.RemoveAll(t => t == null);
         if (state && group != 0)
             foreach (UIToggle other in sEnabled.ToArray())
                 if (other != this && other.group == group && other.mIsActive) other.Set(false);
@@ -189,8 +190,11 @@ public class UIProgressBar : MonoBehaviour
     // the widget on this object (else a child named like "Background").
     public UIWidget foregroundWidget
     {
-        get { if (mFG == null) mFG = FindWidget("fore", true); return mFG; }
-        set { mFG = value; }
+        get
+        {
+            if (mFG == null) mFG = FindWidget("fore", true);
+            return mFG;
+        }
     }
 
     public UIWidget backgroundWidget
@@ -201,7 +205,6 @@ public class UIProgressBar : MonoBehaviour
             if (mBG == null) mBG = FindWidget("back", false);
             return mBG;
         }
-        set { mBG = value; }
     }
 
     UIWidget FindWidget(string namePart, bool anyChild)

@@ -77,6 +77,7 @@ public class UIPanel : UIRect
     internal int ActiveRenderQueue()
     {
         if (renderQueue != RenderQueue.Automatic) return startingRenderQueue;
+        sEnabled.RemoveAll(p => p == null);
         int below = 0;
         foreach (UIPanel p in sEnabled)
             if (p != this && p.renderQueue == RenderQueue.Automatic && p.mDepth < mDepth) ++below;

@@ -55,6 +55,7 @@ public class iTween : MonoBehaviour
     // Stops every running tween.
     public static void Stop()
     {
+        sRunning.RemoveAll(t => t == null);
         foreach (iTween t in sRunning.ToArray()) t.Kill();
     }
 

@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         readonly byte[] m_Bytes;
 
-        public TextAsset() : this(new byte[0]) { }
+        internal TextAsset() : this(new byte[0]) { }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes ?? new byte[0]; }
 
         public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
@@ -27,8 +27,9 @@ namespace UnityEngine
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (string.IsNullOrEmpty(path)) return null;
-            string file = Assets.FindResource(path);
-            return file == null ? null : Assets.LoadCached(file, systemTypeInstance ?? typeof(Object));
+            Type type = systemTypeInstance ?? typeof(Object);
+            string file = Assets.FindResource(path, type);
+            return file == null ? null : Assets.LoadCached(file, type);
         }
     }
 
@@ -101,16 +102,52 @@ namespace UnityEngine
             return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
         }
 
-        internal static string FindResource(string path)
+        // Resources paths have no extension: files that match exactly are preferred, then ones that differ only in case;
+        // among them, the one whose kind suits the requested type.
+        internal static string FindResource(string path, Type type)
         {
-            string full = Path.Combine(Path.Combine(EngineHost.AssetsPath, "Resources"), path.Replace('\\', '/').TrimStart('/'));
-            string dir = Path.GetDirectoryName(full), stem = Path.GetFileName(full);
-            if (!Directory.Exists(dir)) return null;
-            string[] files = Directory.GetFiles(dir, stem + ".*");
-            Array.Sort(files, StringComparer.Ordinal);
+            string dir = Path.Combine(EngineHost.AssetsPath, "Resources");
+            string[] parts = path.Replace('\\', '/').Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) return null;
+            for (int i = 0; i < parts.Length - 1 && dir != null; i++)
+            {
+                List<string> dirs = Match(Directory.Exists(dir) ? Directory.GetDirectories(dir) : new string[0], parts[i], false);
+                dir = dirs.Count > 0 ? dirs[0] : null;
+            }
+            if (dir == null || !Directory.Exists(dir)) return null;
+            List<string> files = Match(Directory.GetFiles(dir), parts[parts.Length - 1], true);
+            string best = null;
+            int bestRank = int.MaxValue;
             foreach (string f in files)
-                if (Path.GetFileNameWithoutExtension(f) == stem && !f.EndsWith(".meta", StringComparison.OrdinalIgnoreCase)) return f;
-            return File.Exists(full) ? full : null;
+            {
+                int rank = Suits(KindOf(f), type) ? 0 : 1;
+                if (rank < bestRank) { best = f; bestRank = rank; }
+            }
+            return best;
+        }
+
+        static bool Suits(Kind kind, Type type)
+        {
+            if (type == typeof(GameObject) || type == typeof(Object)) return kind == Kind.Tree;
+            if (typeof(Texture).IsAssignableFrom(type)) return kind == Kind.Texture;
+            if (type == typeof(AudioClip)) return kind == Kind.Audio;
+            if (type == typeof(TextAsset)) return kind == Kind.Text;
+            return true;
+        }
+
+        static List<string> Match(string[] entries, string name, bool stem)
+        {
+            Array.Sort(entries, StringComparer.Ordinal);
+            var exact = new List<string>();
+            var loose = new List<string>();
+            foreach (string e in entries)
+            {
+                if (e.EndsWith(".meta", StringComparison.OrdinalIgnoreCase)) continue;
+                string n = stem ? Path.GetFileNameWithoutExtension(e) : Path.GetFileName(e);
+                if (n == name) exact.Add(e);
+                else if (string.Equals(n, name, StringComparison.OrdinalIgnoreCase)) loose.Add(e);
+            }
+            return exact.Count > 0 ? exact : loose;
         }
 
         internal static Object LoadCached(string file, Type type)
@@ -204,7 +241,8 @@ namespace UnityEngine
                     {
                         Type t = ComponentType(c);
                         if (t == null) throw Error(file, i, "unknown component '" + c + "'");
-                        go.AddComponent(t);
+                        try { go.AddComponent(t); }
+                        catch (Exception e) { throw Error(file, i, "cannot add component '" + c + "': " + e.Message); }
                     }
                 }
             }

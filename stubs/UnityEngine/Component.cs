@@ -61,6 +61,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return m_OnEnableCalled && !m_Destroyed; } }
+        internal bool isActiveAndEnabled { get { return m_OnEnableCalled && !m_Destroyed; } }
     }
 }

@@ -212,8 +212,6 @@ namespace UnityEngine
             object v;
             return s_Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
         }
-        public static void DeleteKey(string key) { s_Values.Remove(key); }
-        public static void Save() { }
         internal static void ResetState() { s_Values.Clear(); }
     }
 

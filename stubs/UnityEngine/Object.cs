@@ -84,11 +84,6 @@ namespace UnityEngine
             return Cloner.Clone(original);
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Instantiate((Object)original);
-        }
-
         internal virtual Object ShallowCopy()
         {
             Object o = (Object)MemberwiseClone();

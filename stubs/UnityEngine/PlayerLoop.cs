@@ -12,7 +12,7 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
-        static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_Methods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
         static bool s_InEndOfFrame;
         internal static bool s_Stopped;
 
@@ -30,18 +30,22 @@ namespace UnityEngine
 
         internal static MethodInfo FindMethod(Type type, string name, int paramCount)
         {
-            string key = type.AssemblyQualifiedName + "|" + name + "|" + paramCount;
-            MethodInfo found;
+            Dictionary<string, MethodInfo> byName;
+            string key = paramCount == 0 ? name : name + "/" + paramCount;
             lock (s_Methods)
-                if (s_Methods.TryGetValue(key, out found)) return found;
-            found = null;
+            {
+                if (!s_Methods.TryGetValue(type, out byName)) s_Methods[type] = byName = new Dictionary<string, MethodInfo>();
+                MethodInfo cached;
+                if (byName.TryGetValue(key, out cached)) return cached;
+            }
+            MethodInfo found = null;
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (m.Name == name && !m.IsGenericMethodDefinition && !m.IsAbstract && m.GetParameters().Length == paramCount) { found = m; break; }
                 if (found != null) break;
             }
-            lock (s_Methods) s_Methods[key] = found;
+            lock (s_Methods) byName[key] = found;
             return found;
         }
 

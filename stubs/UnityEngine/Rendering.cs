@@ -91,7 +91,7 @@ namespace UnityEngine
         public bool enabled = true;
         Material[] m_SharedMaterials = new Material[0];
 
-        public Material sharedMaterial
+        internal Material sharedMaterial
         {
             get { return m_SharedMaterials.Length > 0 ? m_SharedMaterials[0] : null; }
             set { if (m_SharedMaterials.Length == 0) m_SharedMaterials = new Material[1]; m_SharedMaterials[0] = value; }
@@ -205,8 +205,6 @@ namespace UnityEngine
     {
         Color[] m_Pixels;
         readonly TextureFormat m_Format;
-
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {

@@ -1,0 +1,27 @@
+using XLua;
+
+/// <summary>
+/// The start-up loading: ResourceManager.StartDownLoad queues the static tables and the panels
+/// between StartLoading and EndLoading. Once they are all in, the game goes on to the login
+/// screen (eGameState.Login).
+/// </summary>
+[LuaCallCSharp(GenFlag.No)]
+[Hotfix(HotfixFlag.Stateless)]
+public class CClientInitLoading : SingletonObject<CClientInitLoading>
+{
+    public void StartLoading()
+    {
+        // the health notice stays up meanwhile
+        SingletonObject<CLoadingManager>.GetInst().StartLoading(false);
+    }
+
+    public void EndLoading()
+    {
+        SingletonObject<CLoadingManager>.GetInst().AddStep(1f, EnterLogin);
+    }
+
+    private void EnterLogin(params object[] args)
+    {
+        SingletonBehaviour<ClientMain>.GetInst().SetGameState(eGameState.Login);
+    }
+}
