@@ -464,8 +464,8 @@ public class CBaseNpc
             card.nMaxHp = (int)LevelValue(m_pNpcInfo.GetHp(), wLevel);
             card.nAttack = (int)LevelValue(m_pNpcInfo.GetAttack(), wLevel);
             card.nDefence = (int)LevelValue(m_pNpcInfo.GetDefence(), wLevel);
-            card.fMagicAttack = LevelValue(m_pNpcInfo.GetMagicAttack(), wLevel);
-            card.fMagicDefence = LevelValue(m_pNpcInfo.GetMagicDefence(), wLevel);
+            card.fMagicAttack = (int)LevelValue(m_pNpcInfo.GetMagicAttack(), wLevel);
+            card.fMagicDefence = (int)LevelValue(m_pNpcInfo.GetMagicDefence(), wLevel);
             card.nHitRate = (int)LevelValue(m_pNpcInfo.GetHitRate(), wLevel);
             card.nDodge = (int)LevelValue(m_pNpcInfo.GetDodge(), wLevel);
             card.nBingo = (int)LevelValue(m_pNpcInfo.GetBingo(), wLevel);
@@ -2353,7 +2353,7 @@ public class CBaseNpc
         }
 
         float physical = a.nAttack > 0 ? (float)a.nAttack * a.nAttack / (a.nAttack + Mathf.Max(0, t.nDefence)) : 0f;
-        float magic = a.fMagicAttack > 0f ? a.fMagicAttack * a.fMagicAttack / (a.fMagicAttack + Mathf.Max(0f, t.fMagicDefence)) : 0f;
+        float magic = a.fMagicAttack > 0 ? (float)a.fMagicAttack * a.fMagicAttack / (a.fMagicAttack + Mathf.Max(0, t.fMagicDefence)) : 0f;
 
         float share = 1f;
         float flat = 0f;

@@ -16,8 +16,8 @@ public struct stCharacterCard
     public int nHitRate;
     public int nDodge;
     public int nBingo;
-    public float fMagicAttack;
-    public float fMagicDefence;
+    public int fMagicAttack;
+    public int fMagicDefence;
     public float fTenaticy;
     public float fStrenth;
     public float fIntel;
@@ -53,8 +53,7 @@ public struct stCharacterCard
         stCharacterCard d = guarded.Decode();
         return plain.nMaxHp == d.nMaxHp && plain.nMaxMp == d.nMaxMp && plain.nAttack == d.nAttack
             && plain.nDefence == d.nDefence && plain.nHitRate == d.nHitRate && plain.nDodge == d.nDodge
-            && plain.nBingo == d.nBingo
-            && Same(plain.fMagicAttack, d.fMagicAttack) && Same(plain.fMagicDefence, d.fMagicDefence)
+            && plain.nBingo == d.nBingo && plain.fMagicAttack == d.fMagicAttack && plain.fMagicDefence == d.fMagicDefence
             && Same(plain.fTenaticy, d.fTenaticy) && Same(plain.fStrenth, d.fStrenth)
             && Same(plain.fIntel, d.fIntel) && Same(plain.fPhysique, d.fPhysique)
             && Same(plain.fSpirit, d.fSpirit) && Same(plain.fHitRateAddition, d.fHitRateAddition)
@@ -92,8 +91,8 @@ public struct stCharacterCard
         c.nHitRate = ToInt(Map(nHitRate, a, b, encrypt));
         c.nDodge = ToInt(Map(nDodge, a, b, encrypt));
         c.nBingo = ToInt(Map(nBingo, a, b, encrypt));
-        c.fMagicAttack = (float)Map(fMagicAttack, a, b, encrypt);
-        c.fMagicDefence = (float)Map(fMagicDefence, a, b, encrypt);
+        c.fMagicAttack = ToInt(Map(fMagicAttack, a, b, encrypt));
+        c.fMagicDefence = ToInt(Map(fMagicDefence, a, b, encrypt));
         c.fTenaticy = (float)Map(fTenaticy, a, b, encrypt);
         c.fStrenth = (float)Map(fStrenth, a, b, encrypt);
         c.fIntel = (float)Map(fIntel, a, b, encrypt);
