@@ -341,7 +341,8 @@ public class ArenaManager : SingletonObject<ArenaManager>
         playerRanking = msg.uiNum;
         remainingNumber = msg.uiChallengeTimes;
         cdTime = msg.uiCD;
-        // Now the fight is shown.
+        // Now the fight is shown, on its own stage in place of the arena's.
+        SingletonObject<ArenaUIScene>.GetInst().Release();
         CBattleSceneLoading loading = SingletonObject<CBattleSceneLoading>.GetInst();
         loading.BattleType = m_battleType;
         loading.EnterScene(ARENA_SCENE_ID, true);

@@ -189,6 +189,11 @@ public class Avatar : BaseBattlePlayer
     public override void RrefeshHPComponent()
     {
         base.RrefeshHPComponent();
+        // the share of life is carried on to the next tower floor
+        if (m_pCard.nMaxHp > 0)
+        {
+            AvatarLifePercent = (float)m_nHp / m_pCard.nMaxHp;
+        }
         if (m_pBattleScene != null && !m_pBattleScene.IsSimulation && m_myTrans != null)
         {
             SingletonObject<RoleMediator>.GetInst().SetHPValue(m_nHp, m_pCard.nMaxHp);
@@ -216,7 +221,7 @@ public class Avatar : BaseBattlePlayer
     protected override void OnHitTarget(CBaseNpc target)
     {
         AddCombo();
-        if (m_pBattleScene != null && !m_pBattleScene.IsSimulation && m_wComboNum > 1)
+        if (m_pBattleScene != null && !m_pBattleScene.IsSimulation && m_wComboNum > 1 && SingletonObject<FlywordMediator>.GetInst().IsOpen)
         {
             SingletonObject<FlywordMediator>.GetInst().CreateComboWord(m_wComboNum);
         }

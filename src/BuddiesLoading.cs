@@ -27,7 +27,7 @@ class BuddiesLoading : StageLoading
     uint m_effectIndex;
     List<uint> particleList = new List<uint>();
 	
-    public BuddiesLoading(bool bLoop, bool bLimit = true) : base(bLoop, bLimit)
+    public BuddiesLoading(bool bLoop = true, bool bLimit = true) : base(bLoop, bLimit)
     {
         m_bDeleted = false;
         // The avatar load object takes this as its ObjectType.

@@ -124,8 +124,10 @@ public class CBaseNpc
     protected GameObject m_shadow;
     protected GameObject m_directPoint;
     protected CPanel m_pHpPanel;
+    protected bool m_bWantHpPanel;
     protected Vector3 m_bornPosition;
     protected Vector3 m_baseScale = Vector3.one;
+    protected bool m_bPendingPosition;
     protected bool m_bScaled;
     protected Quaternion m_bornRotation = Quaternion.identity;
 
@@ -402,6 +404,7 @@ public class CBaseNpc
         m_npcTag = string.IsNullOrEmpty(tag) ? DEFINE.UNTAGGED_OBJECT_TAG : tag;
         m_bornPosition = position;
         m_bornRotation = rotation;
+        m_bPendingPosition = false;
         ResetRuntime();
 
         if (m_pNpcInfo == null)
@@ -576,6 +579,11 @@ public class CBaseNpc
             return;
         }
         m_myTrans = o.transform;
+        if (m_bPendingPosition)
+        {
+            m_bPendingPosition = false;
+            m_myTrans.position = m_bornPosition;
+        }
         o.name = m_uiIndex.ToString();
         o.tag = m_npcTag;
         InitModel(o);
@@ -599,11 +607,12 @@ public class CBaseNpc
         }
 
         OnBuffChanged();
+        EnterState(m_stateMgr.GetCurrActState());
         if (m_pNpcInfo != null && m_pNpcInfo.GetBirthActID() != 0)
         {
+            // the birth action plays first, then the unit takes up its state again
             PlayActionByID(m_pNpcInfo.GetBirthActID(), false);
         }
-        EnterState(m_stateMgr.GetCurrActState());
     }
 
     protected virtual void InitModel(GameObject o)
@@ -694,17 +703,20 @@ public class CBaseNpc
         }
         List<string> paths = weaponLoader.GetPath();
         // path entries 0 and 1 are the left and right weapon models; "0" means none
+        // the weapon objects are kept before loading: the load may call back at once
         if (paths.Count > 0 && !string.IsNullOrEmpty(paths[0]) && paths[0] != "0")
         {
-            m_pLeftWeaponObject = LoadWeapon(paths[0], LoadLeftWeaponCompleted);
+            m_pLeftWeaponObject = NewWeapon(paths[0], LoadLeftWeaponCompleted);
+            m_pLeftWeaponObject.LoadObject();
         }
         if (paths.Count > 1 && !string.IsNullOrEmpty(paths[1]) && paths[1] != "0")
         {
-            m_pRightWeaponObject = LoadWeapon(paths[1], LoadRightWeaponCompleted);
+            m_pRightWeaponObject = NewWeapon(paths[1], LoadRightWeaponCompleted);
+            m_pRightWeaponObject.LoadObject();
         }
     }
 
-    private CObject LoadWeapon(string path, ObjectCallback callback)
+    private CObject NewWeapon(string path, ObjectCallback callback)
     {
         CObject weapon = new CObject(path);
         weapon.Layer = m_myTrans != null ? m_myTrans.gameObject.layer : 0;
@@ -712,7 +724,6 @@ public class CBaseNpc
         weapon.CallBack = callback;
         weapon.IsMemoryFactory = true;
         weapon.ObjectType = eObjectType.Weapon;
-        weapon.LoadObject();
         return weapon;
     }
 
@@ -789,7 +800,9 @@ public class CBaseNpc
     {
         if (m_myTrans == null)
         {
+            // placed before the model is in: it is put there when it arrives
             m_bornPosition = position;
+            m_bPendingPosition = true;
             return;
         }
         m_myTrans.position = position;
@@ -831,9 +844,10 @@ public class CBaseNpc
         m_bMoving = true;
         m_bRunning = bRun;
         eActionState state = GetCurrActState();
-        if (state == eActionState.Idle || state == eActionState.Walk || state == eActionState.Run)
+        eActionState moveState = bRun ? eActionState.Run : eActionState.Walk;
+        if ((state == eActionState.Idle || state == eActionState.Walk || state == eActionState.Run) && state != moveState)
         {
-            EnterState(bRun ? eActionState.Run : eActionState.Walk);
+            EnterState(moveState);
         }
     }
 
@@ -1030,8 +1044,17 @@ public class CBaseNpc
         CActionLoader action = SingletonObject<CStaticDownload<CActionLoader>>.GetInst().GetStaticInfo(actionID);
         if (action != null && m_pAnimator != null)
         {
-            m_pAnimator.PlayAction(action.GetActionName(), action.GetSpeed() > 0f ? action.GetSpeed() : 1f, bRepeat);
+            m_pAnimator.PlayAction(action.GetActionName(), action.GetSpeed() > 0f ? action.GetSpeed() : 1f, bRepeat,
+                bRepeat ? null : new PlayOnceFinised(OnOneShotActionFinished), null);
             PlayActionEffects(action);
+        }
+    }
+
+    private void OnOneShotActionFinished(object[] parms)
+    {
+        if (!IsDead())
+        {
+            EnterState(GetCurrActState());
         }
     }
 
@@ -1182,6 +1205,10 @@ public class CBaseNpc
             }
         }
 
+        if (m_bWantHpPanel)
+        {
+            CreateHpComponent();
+        }
         UpdateCast(dt);
         UpdateMove();
         if (m_pAI != null && m_bTrusteeship && CanAct())
@@ -1266,14 +1293,36 @@ public class CBaseNpc
         {
             Revive();
         }
-        if (m_pBattleScene != null && !m_pBattleScene.IsSimulation && m_myTrans != null)
-        {
-            SingletonObject<FlywordMediator>.GetInst().CreateFlyword(m_nHp - old, bCritical, this);
-        }
         RrefeshHPComponent();
         if (m_nHp <= 0 && !m_bNpcDead)
         {
             NpcDead(true);
+        }
+        ShowFlyword(m_nHp - old, bCritical);
+    }
+
+    /// <summary>
+    /// The number over the unit. Only while the number screen is up; a failure to draw it never
+    /// stops the fight.
+    /// </summary>
+    private void ShowFlyword(int change, bool bCritical)
+    {
+        if (change == 0 || m_myTrans == null || m_pBattleScene == null || m_pBattleScene.IsSimulation)
+        {
+            return;
+        }
+        FlywordMediator mediator = SingletonObject<FlywordMediator>.GetInst();
+        if (!mediator.IsOpen)
+        {
+            return;
+        }
+        try
+        {
+            mediator.CreateFlyword(change, bCritical, this);
+        }
+        catch (System.Exception e)
+        {
+            MyLog.LogError("flyword of npc " + m_uiIndex + " failed: " + e.Message);
         }
     }
 
@@ -1375,8 +1424,13 @@ public class CBaseNpc
 
     #region HP bar
 
+    /// <summary>
+    /// Gives the unit its HP bar (monsters, partners, friends and the enemy player have one); the
+    /// bar comes once the bar screen is up.
+    /// </summary>
     public void CreateHpComponent()
     {
+        m_bWantHpPanel = false;
         if (m_pHpPanel != null || m_myTrans == null || IsDead())
         {
             return;
@@ -1386,6 +1440,11 @@ public class CBaseNpc
             return;
         }
         HpFrameMediator mediator = SingletonObject<HpFrameMediator>.GetInst();
+        if (!mediator.IsOpen || mediator.panel == null)
+        {
+            m_bWantHpPanel = true;
+            return;
+        }
         switch (m_npcSort)
         {
             case eNpcSort.Monster:
@@ -1406,6 +1465,7 @@ public class CBaseNpc
 
     public void RemoveHpPanel()
     {
+        m_bWantHpPanel = false;
         if (m_pHpPanel == null)
         {
             return;
@@ -1633,7 +1693,7 @@ public class CBaseNpc
 
     /// <summary>
     /// Gives the unit a skill: an active skill (skill table id) it can cast, or a passive upgrade
-    /// (skill-up id) whose buffs it wears.
+    /// (skill-up id, with its upgrade info) whose buffs it wears.
     /// </summary>
     public void AddSkill(uint uiSkillID, CSkillupInfo skillupInfo, int pos)
     {
@@ -1658,11 +1718,6 @@ public class CBaseNpc
                     AddBuff(buffs[i][j], skillupInfo);
                 }
             }
-        }
-        uint activeID = up.GetSkillId();
-        if (activeID != 0 && SingletonObject<CStaticDownload<CSkillLoader>>.GetInst().GetStaticInfo(activeID) != null)
-        {
-            m_skillDict[activeID] = skillupInfo;
         }
     }
 
@@ -1807,6 +1862,8 @@ public class CBaseNpc
             targets = GetTargets(skillID, ref behaviour, eEffectRangeType.JudgeType);
         }
         cast.targets.AddRange(targets);
+        m_targetList.Clear();
+        m_targetList.AddRange(targets);
         if (cast.targets.Count > 0 && cast.targets[0] != null)
         {
             CurrTarget = cast.targets[0];
@@ -1861,7 +1918,7 @@ public class CBaseNpc
                 CreateSound(sounds[i]);
             }
             List<uint> cameras = cast.action.GetSelfCameraIDs();
-            if (this is Avatar)
+            if (this is Avatar && m_pBattleScene != null && !m_pBattleScene.IsSimulation)
             {
                 for (int i = 0; i < cameras.Count; i++)
                 {
@@ -2283,10 +2340,17 @@ public class CBaseNpc
         if (damage < 0)
         {
             // dodged
-            if (m_pBattleScene != null && !m_pBattleScene.IsSimulation)
+            if (m_pBattleScene != null && !m_pBattleScene.IsSimulation && SingletonObject<FlywordMediator>.GetInst().IsOpen)
             {
-                SingletonObject<FlywordMediator>.GetInst().CreateWordType(target.GetPosition(),
-                    target is Avatar ? FlyWordType.RoleDodgeWord : FlyWordType.MonsterDodgeWord);
+                try
+                {
+                    SingletonObject<FlywordMediator>.GetInst().CreateWordType(target.GetPosition(),
+                        target is Avatar ? FlyWordType.RoleDodgeWord : FlyWordType.MonsterDodgeWord);
+                }
+                catch (System.Exception e)
+                {
+                    MyLog.LogError("dodge word failed: " + e.Message);
+                }
             }
             return;
         }

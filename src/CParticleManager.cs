@@ -171,7 +171,7 @@ public class CParticleManager : SingletonObject<CParticleManager> {
         return index;
     }
 
-    public uint CreateGroundEffect(uint dwParticleType, Vector3 position, Vector3 eulerAngles, bool bIgnorePause = false) {
+    public uint CreateGroundEffect(uint dwParticleType, Vector3 position, Vector3 eulerAngles = default(Vector3), bool bIgnorePause = false) {
         if (!IsAvailableEffect(dwParticleType))
             return 0;
 

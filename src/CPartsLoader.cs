@@ -39,9 +39,7 @@ public class CPartsLoader : CItemBaseLoader
 
 	public override string GetShowName()
 	{
-		// Caches into the base field ez, which is shared with any other base getter that writes to
-		// it.
-		return base.GetString(ref this.ez, this.list[2]);
+		return base.GetString(ref this.m_sShowName, this.list[2]);
 	}
 
 	public ushort GetUseLevel()
@@ -122,9 +120,23 @@ public class CPartsLoader : CItemBaseLoader
 		return base.GetString(ref this.m_sDescribe, this.list[12]);
 	}
 
+	public override int GetBuyPrice()
+	{
+		// Column 13, beside the sell price.
+		return base.GetInt32(ref this.m_nBuyPrice, this.list[13]);
+	}
+
 	public override int GetSellPrice()
 	{
 		return base.GetInt32(ref this.m_sSellPrice, this.list[14]);
+	}
+
+	/// <summary>
+	/// Parts, like equipment, have no diamond price.
+	/// </summary>
+	public override int GetBuyDiamondPrice()
+	{
+		return 0;
 	}
 
 	/// <summary>

@@ -165,6 +165,34 @@ public class CPetLoader : CNpcBaseLoader
     {
         return TransStrToFloatList(this.m_bingo, "0~0", '~');
     }
+    public override List<float> GetMagicAttack()
+    {
+        return TransStrToFloatList(this.m_magicattack, "0~0", '~');
+    }
+    public override List<float> GetMagicDefence()
+    {
+        return TransStrToFloatList(this.m_magicdefence, "0~0", '~');
+    }
+    public override List<float> GetTenaticy()
+    {
+        return TransStrToFloatList(this.m_tenaticy, "0~0", '~');
+    }
+    public override List<float> GetSTR()
+    {
+        return TransStrToFloatList(this.m_str, "0~0", '~');
+    }
+    public override List<float> GetIntel()
+    {
+        return TransStrToFloatList(this.m_intel, "0~0", '~');
+    }
+    public override List<float> GetPhysique()
+    {
+        return TransStrToFloatList(this.m_physique, "0~0", '~');
+    }
+    public override List<float> GetSpirit()
+    {
+        return TransStrToFloatList(this.m_spirit, "0~0", '~');
+    }
     /// <summary>
     /// Pets never react to being knocked down, launched, stunned or slowed, and they have no icon,
     /// birth or death action, hit sound or description of their own.
@@ -350,6 +378,38 @@ public class CPlayerLoader : CNpcBaseLoader
     public uint GetBingoDamage()
     {
         return GetUInt32(ref this.m_uiBingoDamage, list[11]);
+    }
+
+    /// <summary>
+    /// The table has no columns for these: a player's card comes from the server, so they are 0~0.
+    /// </summary>
+    public override List<float> GetMagicAttack()
+    {
+        return TransStrToFloatList(this.m_magicattack, "0~0", '~');
+    }
+    public override List<float> GetMagicDefence()
+    {
+        return TransStrToFloatList(this.m_magicdefence, "0~0", '~');
+    }
+    public override List<float> GetTenaticy()
+    {
+        return TransStrToFloatList(this.m_tenaticy, "0~0", '~');
+    }
+    public override List<float> GetSTR()
+    {
+        return TransStrToFloatList(this.m_str, "0~0", '~');
+    }
+    public override List<float> GetIntel()
+    {
+        return TransStrToFloatList(this.m_intel, "0~0", '~');
+    }
+    public override List<float> GetPhysique()
+    {
+        return TransStrToFloatList(this.m_physique, "0~0", '~');
+    }
+    public override List<float> GetSpirit()
+    {
+        return TransStrToFloatList(this.m_spirit, "0~0", '~');
     }
 
     public override List<float> GetAniMoveSpeed()

@@ -1288,7 +1288,7 @@ public class CPlayer : CBaseHomeAvatar
     /// <summary>
     /// 开始或暂停战斗
     /// </summary>
-    public void OperBattle(EnumBattleOper oper, uint uiBattleInstanceID, uint uiBattleID, uint uiBattleType, CBattleDataVec dropList,ulong friendId=0)
+    public void OperBattle(EnumBattleOper oper, uint uiBattleInstanceID, uint uiBattleID, uint uiBattleType = 1, CBattleDataVec dropList = null,ulong friendId=0)
     {
         // The attribute check runs only on Enter. Restart and every report operation skip it. When
         // it fails, a relogin popup is shown and nothing is sent.
@@ -1430,7 +1430,7 @@ public class CPlayer : CBaseHomeAvatar
     /// <summary>
     /// 开始或暂停战斗
     /// </summary>
-    public void OperCurBattle(EnumBattleOper oper, CBattleDataVec dropList)
+    public void OperCurBattle(EnumBattleOper oper, CBattleDataVec dropList = null)
     {
         OperBattle(oper, m_uiBattleInstanceID, m_uiBattleID, m_uiBattleType, dropList);
     }

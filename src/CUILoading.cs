@@ -28,9 +28,4 @@ public class CUILoading
             m_state = eLoadingState.Completed;
         }
     }
-
-    public eLoadingState State
-    {
-        get { return m_state; }
-    }
 }

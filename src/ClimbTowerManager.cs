@@ -94,6 +94,7 @@ public class ClimbTowerManager : SingletonObject<ClimbTowerManager>
         CPlayer player = SingletonObject<CPlayer>.GetInst();
         startBattleExp = player.GetPlayerInfo().uiExp;
         startBattleLevel = player.GetHomeAvatarInfo().uiPlayerLevel;
+        SingletonObject<CDropObjectManager>.GetInst().towerAllDropList.Clear();
         player.OperBattle(EnumBattleOper.EnumBattleOper_Enter, 0, TOWER_BATTLE_BASE + (uint)SelfTowerLayer + 1, 1, null);
     }
 

@@ -201,8 +201,8 @@ public class HomeScene : CBaseScene
 
             // Builds a config id as base plus job times 10000 plus id times 100 plus 1. For
             // example, job 2 and weapon 3 give 31100000 + 20000 + 300 + 1 = 31120301.
-            uint uiWeaponID = 31100000 + byPlayerJob * 10000 + playerInfo.sAOIAvatarinfo.uiWeaponID * 100 + 1;
-            uint uiClothesID = 31200000 + byPlayerJob * 10000 + playerInfo.sAOIAvatarinfo.uiClothesID * 100 + 1;
+            uint uiWeaponID = (uint)(31100000 + byPlayerJob * 10000 + playerInfo.sAOIAvatarinfo.uiWeaponID * 100 + 1);
+            uint uiClothesID = (uint)(31200000 + byPlayerJob * 10000 + playerInfo.sAOIAvatarinfo.uiClothesID * 100 + 1);
 
             uint uiPetCfgID = 11200000u + byPetID;
             uint uiSoulCfgID = 11100000u + bySoulID;

@@ -4,7 +4,6 @@ using System.Resources;
 
 using UnityEngine;
 using Protocol;
-using Message=ProtoBuf.IExtensible;
 
 
 [XLua.LuaCallCSharp]

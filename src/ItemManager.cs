@@ -13,7 +13,7 @@ using XLua;
 [Hotfix(HotfixFlag.Stateless)]
 public class ItemManager : SingletonObject<ItemManager>
 {
-    private List<PackItemInfo> m_packItemList = new List<PackItemInfo>();
+    private PackItemInfoVec m_packItemList = new PackItemInfoVec();
     private bool m_packItemListDirty = true;
 
     // The use or sale waiting for its answer: the slot and how many.
@@ -115,7 +115,7 @@ public class ItemManager : SingletonObject<ItemManager>
     /// <summary>
     /// Every stack in the bags, the worn equipment left out.
     /// </summary>
-    public List<PackItemInfo> GetPackItemList()
+    public PackItemInfoVec GetPackItemList()
     {
         if (m_packItemListDirty)
         {

@@ -469,6 +469,10 @@ public class MailMediator : BaseMediator
 
     public override void Close(CButton source = null)
     {
+        if (!isOpen)
+        {
+            return;
+        }
         SingletonObject<ImageEffectManager>.GetInst().CloseEffect();
         SingletonObject<ImageEffectManager>.GetInst().Release();
         base.Close(source);

@@ -47,8 +47,8 @@ public class ObjectFactory
     }
 
     /// <summary>
-    /// Gives an instance back: it is hidden and waits for the next GetMemoryObj of its path. An
-    /// object this factory did not hand out is destroyed.
+    /// Gives an instance back: it is detached, hidden and waits for the next GetMemoryObj of its
+    /// path. An object this factory did not hand out is destroyed.
     /// </summary>
     public virtual void RemoveMemoryObj(GameObject o)
     {
@@ -61,6 +61,8 @@ public class ObjectFactory
             if (m_memoryList[i].obj == o)
             {
                 m_memoryList[i].bUsing = false;
+                // out of whatever it was attached to, so it outlives its last owner
+                o.transform.parent = null;
                 SetActive(o, active: false);
                 return;
             }

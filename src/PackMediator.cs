@@ -68,6 +68,10 @@ public class PackMediator : BaseMediator
 
     public override void Close(CButton source = null)
     {
+        if (!isOpen)
+        {
+            return;
+        }
         base.Close(source);
         SingletonObject<ItemSimpleInfoMediator>.GetInst().Close();
         m_dynItems.ClearItem();

@@ -71,7 +71,7 @@ public class RankManager : SingletonObject<RankManager>
 				// Job id derives from the last decimal digit of the player id; e.g. id 123457
 				// gives 11000007.
 				stRankbriefdata.uiJobId = (uint)(_reply.sRankList[i].uiPlayerId % 10) + 11000000;
-				stRankbriefdata.uiLevel = (uint)_reply.sRankList[i].uiLevel;
+				stRankbriefdata.uiLevel = (ushort)_reply.sRankList[i].uiLevel;
 				stRankbriefdata.uiPlayerId = _reply.sRankList[i].uiPlayerId;
 				stRankbriefdata.uiMountId = _reply.sRankList[i].uiMountId;
 				stRankbriefdata.uiPartnerId = _reply.sRankList[i].uiPartnerId;
@@ -110,7 +110,7 @@ public class RankManager : SingletonObject<RankManager>
                 stRankbriefdata.szName = _reply.sRankList[i].szName;
                 stRankbriefdata.uiFightPower = _reply.sRankList[i].uiFightPower;
 				stRankbriefdata.uiJobId = (uint)(_reply.sRankList[i].uiPlayerId % 10) + 11000000;
-				stRankbriefdata.uiLevel = (uint)_reply.sRankList[i].uiLevel;
+				stRankbriefdata.uiLevel = (ushort)_reply.sRankList[i].uiLevel;
 				stRankbriefdata.uiPlayerId = _reply.sRankList[i].uiPlayerId;
 				mstRankBriefData.Add(stRankbriefdata);
             }

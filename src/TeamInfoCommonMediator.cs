@@ -63,11 +63,11 @@ public class TeamInfoCommonMediator : BaseMediator
     protected override void AddEvent()
     {
         base.AddEvent();
-        this.partnerCheckbox = this.panel.GetElementBase("(Toggle)partner", -1) as CCheckbox;
-        this.soulCheckbox = this.panel.GetElementBase("(Toggle)soul", -1) as CCheckbox;
-        this.petCheckbox = this.panel.GetElementBase("(Toggle)pet", -1) as CCheckbox;
-        this.closeButton = this.panel.GetElementBase("(Button)close", -1) as CButton;
-        this.checkBackground = this.panel.GetElementBase("(Sprite)teaminfopagfloor", -1) as CSprite;
+        this.partnerCheckbox = this.panel.GetElementBase("(Toggle)partner") as CCheckbox;
+        this.soulCheckbox = this.panel.GetElementBase("(Toggle)soul") as CCheckbox;
+        this.petCheckbox = this.panel.GetElementBase("(Toggle)pet") as CCheckbox;
+        this.closeButton = this.panel.GetElementBase("(Button)close") as CButton;
+        this.checkBackground = this.panel.GetElementBase("(Sprite)teaminfopagfloor") as CSprite;
         this.partnerCheckbox.SetStateChange(new OnCheckBoxStateChange(this.OnPartnerChange));
         this.soulCheckbox.SetStateChange(new OnCheckBoxStateChange(this.OnSoulChange));
         this.petCheckbox.SetStateChange(new OnCheckBoxStateChange(this.OnPetChange));

@@ -395,7 +395,7 @@ public class WorldBossCheckMediator : BaseMediator
     /// marker. Otherwise rewards and the challenge button are shown. ishome also decides where the
     /// return button leads.
     /// </summary>
-    public void SetModel(bool isbossescape,bool isstart,bool ishome)
+    public void SetModel(bool isbossescape,bool isstart = false,bool ishome = false)
     {
         m_bIsHome = ishome;
         if (isstart)

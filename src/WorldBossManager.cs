@@ -529,9 +529,8 @@ public class WorldBossManager : SingletonObject<WorldBossManager> {
         this.m_bIsWon = iswon;
         Protocol.C2GNotifyFinishBossFight c2GNotifyFinishBossFight = new Protocol.C2GNotifyFinishBossFight();
         c2GNotifyFinishBossFight.uiBossGuid = this.m_stbfChallengeBossinfo.uiBossGuid;
-        // Unsigned subtraction: if the damage is larger than the stored HP, the result wraps to a
-        // very large value instead of going to zero.
-        this.m_stbfChallengeBossinfo.uiBossRemainHp -= (uint)this.m_uiDamage;
+        // If the damage is larger than the stored HP, the result goes below zero.
+        this.m_stbfChallengeBossinfo.uiBossRemainHp -= this.m_uiDamage;
         c2GNotifyFinishBossFight.uiFightDamage = (uint)this.m_uiDamage;
         this.m_stbbBattleinfo.uidamage = this.m_uiDamage;
         this.m_uiDamage = 0;

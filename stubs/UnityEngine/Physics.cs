@@ -79,6 +79,9 @@ namespace UnityEngine
             if (ignore) s_Ignored.Add(key); else s_Ignored.Remove(key);
         }
 
+        // No collisions are simulated, so there is nothing to ignore.
+        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore) { }
+
         // No colliders are simulated, so no ray hits anything.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }

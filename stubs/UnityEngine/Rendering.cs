@@ -190,6 +190,8 @@ namespace UnityEngine
         public void SetColor(string propertyName, Color value) { m_Properties[propertyName] = value; }
         public void SetTexture(string propertyName, Texture value) { m_Properties[propertyName] = value; }
         public void SetMatrix(string propertyName, Matrix4x4 value) { m_Properties[propertyName] = value; }
+        public void SetVector(string propertyName, Vector4 value) { m_Properties[propertyName] = value; }
+        public int renderQueue { get; set; }
     }
 
     public class Texture : Object
