@@ -2,8 +2,8 @@ using XLua;
 
 /// <summary>
 /// The start-up loading: ResourceManager.StartDownLoad queues the static tables and the panels
-/// between StartLoading and EndLoading. Once they are all in, the game goes on to the login
-/// screen (eGameState.Login).
+/// between StartLoading and EndLoading, and StartLoading queues the templates of the panels'
+/// dynamic items. Once they are all in, the game goes on to the login screen (eGameState.Login).
 /// </summary>
 [LuaCallCSharp(GenFlag.No)]
 [Hotfix(HotfixFlag.Stateless)]
@@ -13,6 +13,7 @@ public class CClientInitLoading : SingletonObject<CClientInitLoading>
     {
         // the health notice stays up meanwhile
         SingletonObject<CLoadingManager>.GetInst().StartLoading(false);
+        SingletonObject<ElementDynamicManager>.GetInst().Init();
     }
 
     public void EndLoading()

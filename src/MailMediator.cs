@@ -691,6 +691,11 @@ public class MailMediator : BaseMediator
         m_iStartNum = ClampStart(m_iStartNum, mails.Count, rows);
         for (int i = 0; i < rows; ++i)
         {
+            // A row that finds its mail expired takes it off the list, so the list can get shorter.
+            if (GetFriendMailByIndex(m_iStartNum + i) == null)
+            {
+                break;
+            }
             FriendMailComponent row = new FriendMailComponent(this, panel, m_dynFriend, m_friendScroll);
             row.GetPanel().LocalPosition = new Vector3(0f, -ROW_PITCH * i, 0f);
             m_friendRows.Add(row);
@@ -717,6 +722,10 @@ public class MailMediator : BaseMediator
         m_iSStartNum = ClampStart(m_iSStartNum, mails.Count, rows);
         for (int i = 0; i < rows; ++i)
         {
+            if (GetSystemMailByIndex(m_iSStartNum + i) == null)
+            {
+                break;
+            }
             SystemMailComponent row = new SystemMailComponent(this, panel, m_dynSystem, m_systemScroll);
             row.GetPanel().LocalPosition = new Vector3(0f, -ROW_PITCH * i, 0f);
             m_systemRows.Add(row);

@@ -209,8 +209,9 @@ public class UITweenControl<T> where T : UITweener
     }
 
     /// <summary>
-    /// Called once when every tween begun so far has ended (at once when none is running). Once:
-    /// dropped after that call; otherwise it also answers later batches.
+    /// Called once when every tween begun so far has ended (at once when none is running). Once
+    /// (the default): dropped after that call, so a callback that starts the next tween on this
+    /// control (a queued prompt, say) is not called again by it; otherwise it answers later batches.
     /// </summary>
     public void SetFinishCallBack(EventDelegate.Callback callback, bool once = true)
     {

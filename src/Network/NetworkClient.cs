@@ -536,7 +536,7 @@ namespace Network
             RecvItemObject recv = ar.AsyncState as RecvItemObject;
             try
             {
-                int readRecv = _tcpClient.GetStream().EndRead(ar);
+                int readRecv = recv._client.GetStream().EndRead(ar);
                 if (readRecv == 0)
                 {
                     throw new Exception("remote close the connection");

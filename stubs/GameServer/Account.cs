@@ -41,6 +41,7 @@ namespace StandIn
         public uint Clothes;
         public ushort Chapter;
         public uint GuideStep;
+        public uint QuestId;
         public float X, Y, Z;        // last position reported in the home town
         public bool InHome;
 

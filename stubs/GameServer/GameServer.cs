@@ -43,6 +43,7 @@ namespace StandIn
             ServerId = 1;
             ServerName = "Local";
             NewRoleChapter = 1;
+            NewRoleQuest = 1;
             Log = Console.WriteLine;
             m_openTime = Now;
 
@@ -69,6 +70,8 @@ namespace StandIn
         public string ServerName { get; set; }
         // Chapter a new role starts at; 0 sends the client to the teaching battle first.
         public ushort NewRoleChapter { get; set; }
+        // Quest a new role starts at (an id of the client's quest table).
+        public uint NewRoleQuest { get; set; }
         // The system notice answered to 3291 (title defaults to the server name).
         public string NoticeTitle { get; set; }
         public string NoticeText { get; set; }
@@ -385,6 +388,7 @@ namespace StandIn
                 {
                     role = m_jobs.NewRole(acc.Id, m_nextPlayerId++, name, req.uiProfessionId);
                     role.Chapter = NewRoleChapter;
+                    role.QuestId = NewRoleQuest;
                     acc.Roles.Add(role);
                     created.uiResult = (ushort)EnumLoginResult.EnumCreateRoleResult_Success;
                 }
@@ -454,6 +458,7 @@ namespace StandIn
             info.uiExp = role.Exp;
             info.uiCurChapter = role.Chapter;
             info.uiGuideStep = role.GuideStep;
+            info.uiCurQuestID = role.QuestId;
             return info;
         }
 

@@ -110,11 +110,8 @@ namespace UnityEngine
 
         internal static void Write(LogType type, string message)
         {
-            lock (s_Lock)
-            {
-                if (type == LogType.Error || type == LogType.Exception || type == LogType.Assert) Console.Error.WriteLine(message);
-                else Console.Out.WriteLine(message);
-            }
+            // The log goes to standard error, as a player's log is not its output.
+            lock (s_Lock) Console.Error.WriteLine(message);
             EngineHost.RaiseLog(type, message);
         }
 
