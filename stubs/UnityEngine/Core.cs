@@ -68,7 +68,6 @@ namespace UnityEngine
         static float s_TimeScale = 1f;
 
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
@@ -88,7 +87,6 @@ namespace UnityEngine
             double now = s_Clock.Elapsed.TotalSeconds;
             double dt = Math.Max(0.0, Math.Min(now - s_LastFrame, MaximumDeltaTime));
             s_LastFrame = now;
-            unscaledDeltaTime = (float)dt;
             deltaTime = (float)dt * s_TimeScale;
             time += deltaTime;
             frameCount++;
@@ -99,7 +97,7 @@ namespace UnityEngine
             s_Clock = Stopwatch.StartNew();
             s_LastFrame = 0;
             s_TimeScale = 1f;
-            deltaTime = unscaledDeltaTime = time = 0f;
+            deltaTime = time = 0f;
             frameCount = 0;
         }
     }
@@ -112,7 +110,6 @@ namespace UnityEngine
         {
             // The log goes to standard error, as a player's log is not its output.
             lock (s_Lock) Console.Error.WriteLine(message);
-            EngineHost.RaiseLog(type, message);
         }
 
         static string Text(object message) { return message == null ? "Null" : message.ToString(); }
@@ -136,39 +133,17 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
-        static HashSet<KeyCode> s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
-        static HashSet<KeyCode> s_NextDown = new HashSet<KeyCode>(), s_NextUp = new HashSet<KeyCode>();
-        internal static Vector3 s_MousePosition;
-
-        public static Vector3 mousePosition { get { return s_MousePosition; } }
+        // There is no keyboard, mouse or touch screen: no key is ever pressed.
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
         public static int touchCount { get { return 0; } }
         public static float GetAxis(string axisName) { return 0f; }
 
-        public static bool GetKey(KeyCode key) { return s_Held.Contains(key) || s_Down.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-
-        internal static void SetKey(KeyCode key, bool held)
-        {
-            if (held && s_Held.Add(key)) s_NextDown.Add(key);
-            else if (!held && s_Held.Remove(key)) s_NextUp.Add(key);
-        }
-
-        internal static void BeginFrame()
-        {
-            s_Down = s_NextDown; s_Up = s_NextUp;
-            s_NextDown = new HashSet<KeyCode>(); s_NextUp = new HashSet<KeyCode>();
-        }
-
-        internal static void ResetState()
-        {
-            s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); s_NextDown.Clear(); s_NextUp.Clear();
-            s_MousePosition = Vector3.zero;
-        }
+        public static bool GetKey(KeyCode key) { return false; }
+        public static bool GetKeyDown(KeyCode key) { return false; }
+        public static bool GetKeyUp(KeyCode key) { return false; }
+        public static bool GetMouseButton(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonUp(int button) { return false; }
     }
 
     public sealed class Event

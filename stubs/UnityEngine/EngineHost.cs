@@ -1,4 +1,4 @@
-// Host side of the Unity engine stand-in: what Unity's player does around the scripts (run the loop, paths, input).
+// Host side of the Unity engine stand-in: what Unity's player does around the scripts (run the loop, paths, quit).
 using System;
 using System.IO;
 
@@ -34,18 +34,6 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; internal set; }
 
-        public static event Action<LogType, string> LogMessage;
-
-        public static Vector3 MousePosition
-        {
-            get { return Input.s_MousePosition; }
-            set { Input.s_MousePosition = value; }
-        }
-
-        // Pressed keys and mouse buttons show in Input from the next Frame (GetKeyDown/GetKeyUp for one frame).
-        public static void SetKey(KeyCode key, bool held) { Input.SetKey(key, held); }
-        public static void SetMouseButton(int button, bool held) { Input.SetKey(KeyCode.Mouse0 + button, held); }
-
         public static void Frame() { Engine.Frame(); }
 
         // The objects at the top of the scene (loaded templates are not in the scene), in creation order.
@@ -67,19 +55,12 @@ namespace UnityEngine
         {
             Engine.Reset();
             Time.ResetState();
-            Input.ResetState();
             PlayerPrefs.ResetState();
             Random.ResetState();
             Assets.ClearCache();
             Resettable.ResetAll();
             Screen.sleepTimeout = 0;
             QuitRequested = false;
-        }
-
-        internal static void RaiseLog(LogType type, string message)
-        {
-            Action<LogType, string> h = LogMessage;
-            if (h != null) h(type, message);
         }
 
         static string FindAssets()

@@ -190,27 +190,6 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            bool received = Broadcast(m_Transform, methodName, parameter, true);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-
-        static bool Broadcast(Transform t, string methodName, object parameter, bool first)
-        {
-            GameObject g = t.m_GameObject;
-            if (g.m_Destroyed || (!first && !g.activeInHierarchy)) return false;
-            bool received = Engine.SendMessageTo(g, methodName, parameter);
-            foreach (Transform child in t.m_Children.ToArray())
-                received |= Broadcast(child, methodName, parameter, false);
-            return received;
-        }
-
         public static GameObject Find(string name)
         {
             if (string.IsNullOrEmpty(name)) return null;

@@ -366,7 +366,6 @@ namespace UnityEngine
         {
             if (s_Stopped) return;
             Time.BeginFrame();
-            Input.BeginFrame();
             MonoBehaviour[] all = s_Behaviours.ToArray();
             foreach (MonoBehaviour mb in all)
             {
