@@ -1,6 +1,7 @@
 // The host part: what Unity's player does around the game's scripts. It creates the object with
 // ClientMain, points the client at a login server, runs the player loop in real time, and stands in
-// for touch and screen (a click on an object by name, text typed into an input, the screen as text).
+// for touch and screen (a click on an object by name, a tap on the scene, text typed into an input,
+// the screen as text).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -151,6 +152,10 @@ public class Host
                 case "click":
                     if (parts.Length < 2 || !host.Click(command.Substring(6).Trim())) Console.WriteLine("> nothing to click: " + command);
                     break;
+                case "touch":
+                    if (parts.Length < 3) Console.WriteLine("> touch X Y");
+                    else EasyTouch.RaiseTouch(new Vector2(float.Parse(parts[1]), float.Parse(parts[2])));
+                    break;
                 case "type":
                     if (parts.Length < 2 || !host.Type(parts[1], parts.Length > 2 ? parts[2] : "")) Console.WriteLine("> no input: " + command);
                     break;
@@ -164,7 +169,7 @@ public class Host
                     EngineHost.Quit();
                     break;
                 default:
-                    Console.WriteLine("> commands: click NAME | type NAME TEXT | screen | wait SECONDS | quit");
+                    Console.WriteLine("> commands: click NAME | touch X Y | type NAME TEXT | screen | wait SECONDS | quit");
                     break;
             }
         }

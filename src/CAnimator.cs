@@ -16,7 +16,6 @@ public class CAnimator
 
     private Animator m_animator;
     private int m_layer;
-    private string m_actionName = string.Empty;
     private float m_speed = 1f;
     private bool m_bLoop;
     private float m_actionTime;
@@ -35,11 +34,6 @@ public class CAnimator
     {
         m_animator = animator;
         m_layer = layer;
-    }
-
-    public Animator Animator
-    {
-        get { return m_animator; }
     }
 
     public bool ApplyRoot
@@ -61,26 +55,12 @@ public class CAnimator
         get { return m_actionTime; }
     }
 
-    public string ActionName
-    {
-        get { return m_actionName; }
-    }
-
-    /// <summary>
-    /// True once a one-shot action has run its time (always false while a loop plays).
-    /// </summary>
-    public bool IsFinished
-    {
-        get { return m_bFinished; }
-    }
-
     public void PlayAction(string actionName, float fSpeed = 1f, bool bLoop = false, PlayOnceFinised callback = null, object[] parms = null)
     {
         if (string.IsNullOrEmpty(actionName))
         {
             return;
         }
-        m_actionName = actionName;
         m_speed = fSpeed > 0f ? fSpeed : 1f;
         m_bLoop = bLoop;
         m_actionTime = DefaultClipLength / m_speed;

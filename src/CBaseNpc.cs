@@ -13,21 +13,15 @@ using UnityEngine;
 public class CBaseNpc
 {
     /// <summary>
-    /// The action state of a unit: which eActionState it is in and for how long it has been.
+    /// The action state of a unit: which eActionState it is in.
     /// </summary>
     public class CStateMgr
     {
         private eActionState m_currState = eActionState.Idle;
-        private float m_fStateTime;
 
         public eActionState GetCurrActState()
         {
             return m_currState;
-        }
-
-        public float StateTime
-        {
-            get { return m_fStateTime; }
         }
 
         /// <summary>
@@ -36,18 +30,11 @@ public class CBaseNpc
         public void Reuse()
         {
             m_currState = eActionState.Idle;
-            m_fStateTime = 0f;
         }
 
         public void SetState(eActionState state)
         {
             m_currState = state;
-            m_fStateTime = 0f;
-        }
-
-        public void Update(float dt)
-        {
-            m_fStateTime += dt;
         }
     }
 
@@ -64,7 +51,6 @@ public class CBaseNpc
         public float elapsed;
         public float duration;
         public List<CBaseNpc> targets = new List<CBaseNpc>();
-        public bool bFlyHit;
     }
 
     /// <summary>
@@ -184,7 +170,6 @@ public class CBaseNpc
     protected float m_fDeadTime;
     protected bool m_bFading;
     protected bool m_bRemoved;
-    protected int m_nTotalDamage;
 
     #endregion
 
@@ -450,7 +435,6 @@ public class CBaseNpc
         m_bPausedMove = false;
         m_bShow = true;
         m_fStateLeft = -1f;
-        m_nTotalDamage = 0;
         m_liveState = eLiveState.NONE;
         m_alphaVertexAlpha = 1f;
     }
@@ -1182,7 +1166,6 @@ public class CBaseNpc
             return;
         }
 
-        m_stateMgr.Update(dt);
         m_buffManager.Update();
         if (IsDead())
         {
@@ -2355,7 +2338,6 @@ public class CBaseNpc
             return;
         }
         target.OnBeHit(this, damage, bCritical, action);
-        m_nTotalDamage += damage;
 
         float steal = Rate(m_pCard.fLifeSteal) + m_buffManager.GetLifeSteal();
         if (steal > 0f && !IsDead())
@@ -2524,11 +2506,6 @@ public class CBaseNpc
             return;
         }
         SingletonObject<CMusicManager>.GetInst().CreateSound(m_myTrans.gameObject, soundID);
-    }
-
-    public int TotalDamage
-    {
-        get { return m_nTotalDamage; }
     }
 
     #endregion

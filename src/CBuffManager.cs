@@ -36,11 +36,6 @@ public class CBuffManager
         m_owner = owner;
     }
 
-    public List<CBuff> BuffList
-    {
-        get { return m_buffList; }
-    }
-
     public CBuff FindBuff(int buffID)
     {
         for (int i = 0; i < m_buffList.Count; i++)
@@ -220,15 +215,7 @@ public class CBuffManager
     /// </summary>
     public float GetSpeedChange()
     {
-        float v = 0f;
-        for (int i = 0; i < m_buffList.Count; i++)
-        {
-            if (m_buffList[i].m_pBuffInfo != null)
-            {
-                v += m_buffList[i].m_pBuffInfo.GetChangeSpeed() * m_buffList[i].m_nStack;
-            }
-        }
-        return v;
+        return Sum(b => b.GetChangeSpeed());
     }
 
     /// <summary>
@@ -236,28 +223,12 @@ public class CBuffManager
     /// </summary>
     public float GetDamageAbsorb()
     {
-        float v = 0f;
-        for (int i = 0; i < m_buffList.Count; i++)
-        {
-            if (m_buffList[i].m_pBuffInfo != null)
-            {
-                v += m_buffList[i].m_pBuffInfo.GetDamageAbsorb() * m_buffList[i].m_nStack;
-            }
-        }
-        return Mathf.Clamp01(v);
+        return Mathf.Clamp01(Sum(b => b.GetDamageAbsorb()));
     }
 
     public float GetLifeSteal()
     {
-        float v = 0f;
-        for (int i = 0; i < m_buffList.Count; i++)
-        {
-            if (m_buffList[i].m_pBuffInfo != null)
-            {
-                v += m_buffList[i].m_pBuffInfo.GetLifeStealblood() * m_buffList[i].m_nStack;
-            }
-        }
-        return v;
+        return Sum(b => b.GetLifeStealblood());
     }
 
     /// <summary>
@@ -265,15 +236,7 @@ public class CBuffManager
     /// </summary>
     public int GetSizeChange()
     {
-        int v = 0;
-        for (int i = 0; i < m_buffList.Count; i++)
-        {
-            if (m_buffList[i].m_pBuffInfo != null)
-            {
-                v += m_buffList[i].m_pBuffInfo.GetSizeChange() * m_buffList[i].m_nStack;
-            }
-        }
-        return v;
+        return (int)Sum(b => b.GetSizeChange());
     }
 
     /// <summary>
@@ -336,6 +299,20 @@ public class CBuffManager
     }
 
     #endregion
+
+    // The buffs' values added up, each once per stack.
+    private float Sum(System.Func<CBuffLoader, float> value)
+    {
+        float v = 0f;
+        for (int i = 0; i < m_buffList.Count; i++)
+        {
+            if (m_buffList[i].m_pBuffInfo != null)
+            {
+                v += value(m_buffList[i].m_pBuffInfo) * m_buffList[i].m_nStack;
+            }
+        }
+        return v;
+    }
 
     private bool Any(System.Predicate<CBuffLoader> test)
     {

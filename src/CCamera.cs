@@ -15,7 +15,6 @@ public class CCamera
     private GameObject m_defaultCameraObj;
     private GameObject m_cameraObj;
     private Camera m_camera;
-    private uint m_uiSceneCameraID;
     private List<CCameraBase> m_effectList = new List<CCameraBase>();
     private object m_lockObj;
     private bool m_bPauseAllNpc;
@@ -76,12 +75,11 @@ public class CCamera
     }
 
     /// <summary>
-    /// The scene's camera takes over; the scene's camera row is what it shows by.
+    /// The scene's camera takes over (cameraID, the scene's camera row, is not needed for that).
     /// </summary>
     public void EnterScene(GameObject sceneCamera, uint cameraID)
     {
         StopAllEffects();
-        m_uiSceneCameraID = cameraID;
         if (sceneCamera == null)
         {
             UseCamera(GetDefaultCamera());
@@ -98,15 +96,9 @@ public class CCamera
     {
         StopAllEffects();
         m_lockObj = null;
-        m_uiSceneCameraID = 0;
         GameObject def = GetDefaultCamera();
         def.SetActive(true);
         UseCamera(def);
-    }
-
-    public uint SceneCameraID
-    {
-        get { return m_uiSceneCameraID; }
     }
 
     public void SetEasyTouch(GameObject cameraObj)

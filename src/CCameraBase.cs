@@ -40,30 +40,10 @@ public class CCameraBase
         get { return m_CameraType; }
     }
 
-    public eCameraState State
-    {
-        get { return m_state; }
-    }
-
-    public CCameraLoader CameraInfo
-    {
-        get { return m_pCameraInfo; }
-    }
-
     public object LockObject
     {
         get { return m_lockObj; }
         set { m_lockObj = value; }
-    }
-
-    public bool IsSpecialEffect
-    {
-        get { return m_bSpecialEffect; }
-    }
-
-    public bool IgnoreTimeScale
-    {
-        get { return m_ignoreTimeScale; }
     }
 
     public virtual void Init(CCameraLoader pInfo, GameObject cameraObj, RegisterEvent callback, params object[] args)

@@ -257,27 +257,26 @@ public class ClimbTowerManager : SingletonObject<ClimbTowerManager>
     {
         G2COpenTowerShopResult msg = new G2COpenTowerShopResult();
         msg.Read(br);
-        if (msg.uiResult != (ushort)EnumPvpShopErr.EnumPvpShopErr_Success)
-        {
-            ShowError(msg.uiResult);
-            return;
-        }
-        pvpRefreshTimes = msg.uiTimes;
-        SetTowerShop(msg.elements);
-        SingletonObject<ClimbTowerShopMediator>.GetInst().InitItem();
+        TowerShopResult(msg.uiResult, msg.uiTimes, msg.elements);
     }
 
     private void RefreshTowerShopResult(BinaryReader br)
     {
         G2CRefreshTowerShopResult msg = new G2CRefreshTowerShopResult();
         msg.Read(br);
-        if (msg.uiResult != (ushort)EnumPvpShopErr.EnumPvpShopErr_Success)
+        TowerShopResult(msg.uiResult, msg.uiTimes, msg.elements);
+    }
+
+    // Opening and refreshing the shop answer alike: the result, the refresh count and the goods.
+    private void TowerShopResult(ushort result, ushort times, ShopElementList elements)
+    {
+        if (result != (ushort)EnumPvpShopErr.EnumPvpShopErr_Success)
         {
-            ShowError(msg.uiResult);
+            ShowError(result);
             return;
         }
-        pvpRefreshTimes = msg.uiTimes;
-        SetTowerShop(msg.elements);
+        pvpRefreshTimes = times;
+        SetTowerShop(elements);
         SingletonObject<ClimbTowerShopMediator>.GetInst().InitItem();
     }
 

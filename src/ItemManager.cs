@@ -222,20 +222,21 @@ public class ItemManager : SingletonObject<ItemManager>
             bag.Clear();
         }
         SingletonObject<TreasureItemManager>.GetInst().Clear();
-        for (int i = 0; i < msg.sItemInfoVec.Count; i++)
-        {
-            UpdateItem(msg.sItemInfoVec[i]);
-        }
-        SingletonObject<EquipItemManager>.GetInst().SetEquipNewTip();
+        UpdateItems(msg.sItemInfoVec);
     }
 
     private void NotifyAddItem(BinaryReader br)
     {
         G2CNotifyAddItem msg = new G2CNotifyAddItem();
         msg.Read(br);
-        for (int i = 0; i < msg.sItemInfoVec.Count; i++)
+        UpdateItems(msg.sItemInfoVec);
+    }
+
+    private void UpdateItems(PackItemInfoVec items)
+    {
+        for (int i = 0; i < items.Count; i++)
         {
-            UpdateItem(msg.sItemInfoVec[i]);
+            UpdateItem(items[i]);
         }
         SingletonObject<EquipItemManager>.GetInst().SetEquipNewTip();
     }

@@ -90,9 +90,15 @@ public class MoorManager : SingletonObject<MoorManager>
         NetworkClient.GetNetworkClient().SendMessageNoResend((ushort)ProCG.CLIENT_REQUEST_RESTART_WILD_BATTLE, (ushort)ProCG.GAME_ACK_RESTART_WILD_BATTLE, new NullStruct());
     }
 
-    private static void ShowError(uint result)
+    // True when an answer's result is its success code; otherwise the error is shown.
+    private static bool Succeeded(uint result, uint success)
     {
+        if (result == success)
+        {
+            return true;
+        }
         SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(Common.GetErrorString(result), Color.red);
+        return false;
     }
 
     private static void SetWildBattle(uint battle, ushort finished, uint restartTimes, bool setRestartTimes)
@@ -112,9 +118,8 @@ public class MoorManager : SingletonObject<MoorManager>
     {
         G2CAckWildBattlePlayerData msg = new G2CAckWildBattlePlayerData();
         msg.Read(br);
-        if (msg.uiResult != (ushort)EnumEnterWildBattle.EnumEnterWildBattle_Success)
+        if (!Succeeded(msg.uiResult, (ushort)EnumEnterWildBattle.EnumEnterWildBattle_Success))
         {
-            ShowError(msg.uiResult);
             return;
         }
         stEnemyData enemy = new stEnemyData();
@@ -145,9 +150,8 @@ public class MoorManager : SingletonObject<MoorManager>
     {
         G2CAckOpenBattleBox msg = new G2CAckOpenBattleBox();
         msg.Read(br);
-        if (msg.uiResult != (ushort)EnumOpenBattleBox.EnumOpenBattleBox_Success)
+        if (!Succeeded(msg.uiResult, (ushort)EnumOpenBattleBox.EnumOpenBattleBox_Success))
         {
-            ShowError(msg.uiResult);
             return;
         }
         SetWildBattle(msg.uiWildBattleID, msg.bIsFinishBattle, 0, false);
@@ -191,9 +195,8 @@ public class MoorManager : SingletonObject<MoorManager>
     {
         G2CAckRestartBattle msg = new G2CAckRestartBattle();
         msg.Read(br);
-        if (msg.uiResult != (ushort)EnumRestartBattle.EnumRestartBattle_Success)
+        if (!Succeeded(msg.uiResult, (ushort)EnumRestartBattle.EnumRestartBattle_Success))
         {
-            ShowError(msg.uiResult);
             return;
         }
         SetWildBattle(msg.uiWildBattleID, msg.bIsFinishBattle, msg.uiRestartBattleTimes, true);

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The trail of a flying effect: shown when the trail starts (at once for start_direct trails, or
-/// when the effect starts it), and hidden fadeTime seconds after FadeOut.
+/// The trail of a flying effect: shown when the trail starts (the effect starts start_direct
+/// trails at once), and hidden fadeTime seconds after FadeOut.
 /// </summary>
 [XLua.Hotfix(XLua.HotfixFlag.Stateless)]
 [XLua.LuaCallCSharp(XLua.GenFlag.No)]
@@ -11,7 +11,6 @@ public class TrailManange : MonoBehaviour
     public enum eStartOption
     {
         start_direct,
-        start_manual,
     }
 
     public eStartOption startOption = eStartOption.start_direct;

@@ -34,34 +34,7 @@ public class UITweenControl<T> where T : UITweener
         UITweener.Method method = UITweener.Method.Linear, UITweener.Style style = UITweener.Style.Once,
         int group = 0, AnimationCurve curve = null)
     {
-        T tween = AddTweener(go);
-        if (tween == null)
-        {
-            return;
-        }
-        bool set = false;
-        TweenPosition position = tween as TweenPosition;
-        if (position != null)
-        {
-            position.from = from;
-            position.to = to;
-            set = true;
-        }
-        TweenScale scale = tween as TweenScale;
-        if (scale != null)
-        {
-            scale.from = from;
-            scale.to = to;
-            set = true;
-        }
-        TweenRotation rotation = tween as TweenRotation;
-        if (rotation != null)
-        {
-            rotation.from = from;
-            rotation.to = to;
-            set = true;
-        }
-        Play(tween, set, duration, delay, curveType, method, style, curve);
+        Play(go, from, to, SetValues, duration, delay, curveType, method, style, curve);
     }
 
     public void Begin(GameObject go, float from, float to, float duration = 1f, float delay = 0f,
@@ -69,56 +42,7 @@ public class UITweenControl<T> where T : UITweener
         UITweener.Method method = UITweener.Method.Linear, UITweener.Style style = UITweener.Style.Once,
         int group = 0, AnimationCurve curve = null)
     {
-        T tween = AddTweener(go);
-        if (tween == null)
-        {
-            return;
-        }
-        bool set = false;
-        TweenAlpha alpha = tween as TweenAlpha;
-        if (alpha != null)
-        {
-            alpha.from = from;
-            alpha.to = to;
-            set = true;
-        }
-        // Widget sizes are whole pixels: 35.6 becomes 36.
-        TweenWidth width = tween as TweenWidth;
-        if (width != null)
-        {
-            width.from = Mathf.RoundToInt(from);
-            width.to = Mathf.RoundToInt(to);
-            set = true;
-        }
-        TweenHeight height = tween as TweenHeight;
-        if (height != null)
-        {
-            height.from = Mathf.RoundToInt(from);
-            height.to = Mathf.RoundToInt(to);
-            set = true;
-        }
-        TweenVolume volume = tween as TweenVolume;
-        if (volume != null)
-        {
-            volume.from = from;
-            volume.to = to;
-            set = true;
-        }
-        TweenFOV fov = tween as TweenFOV;
-        if (fov != null)
-        {
-            fov.from = from;
-            fov.to = to;
-            set = true;
-        }
-        TweenOrthoSize orthoSize = tween as TweenOrthoSize;
-        if (orthoSize != null)
-        {
-            orthoSize.from = from;
-            orthoSize.to = to;
-            set = true;
-        }
-        Play(tween, set, duration, delay, curveType, method, style, curve);
+        Play(go, from, to, SetValues, duration, delay, curveType, method, style, curve);
     }
 
     public void Begin(GameObject go, Quaternion from, Quaternion to, float duration = 1f, float delay = 0f,
@@ -126,21 +50,7 @@ public class UITweenControl<T> where T : UITweener
         UITweener.Method method = UITweener.Method.Linear, UITweener.Style style = UITweener.Style.Once,
         int group = 0, AnimationCurve curve = null)
     {
-        T tween = AddTweener(go);
-        if (tween == null)
-        {
-            return;
-        }
-        bool set = false;
-        // TweenRotation runs on Euler angles.
-        TweenRotation rotation = tween as TweenRotation;
-        if (rotation != null)
-        {
-            rotation.from = from.eulerAngles;
-            rotation.to = to.eulerAngles;
-            set = true;
-        }
-        Play(tween, set, duration, delay, curveType, method, style, curve);
+        Play(go, from, to, SetValues, duration, delay, curveType, method, style, curve);
     }
 
     public void Begin(GameObject go, Color from, Color to, float duration = 1f, float delay = 0f,
@@ -148,28 +58,7 @@ public class UITweenControl<T> where T : UITweener
         UITweener.Method method = UITweener.Method.Linear, UITweener.Style style = UITweener.Style.Once,
         int group = 0, AnimationCurve curve = null)
     {
-        T tween = AddTweener(go);
-        if (tween == null)
-        {
-            return;
-        }
-        bool set = false;
-        TweenColor color = tween as TweenColor;
-        if (color != null)
-        {
-            color.from = from;
-            color.to = to;
-            set = true;
-        }
-        // An alpha tween takes the alpha of the two colours.
-        TweenAlpha alpha = tween as TweenAlpha;
-        if (alpha != null)
-        {
-            alpha.from = from.a;
-            alpha.to = to.a;
-            set = true;
-        }
-        Play(tween, set, duration, delay, curveType, method, style, curve);
+        Play(go, from, to, SetValues, duration, delay, curveType, method, style, curve);
     }
 
     /// <summary>
@@ -260,19 +149,23 @@ public class UITweenControl<T> where T : UITweener
     public void Reset(GameObject go)
     {
         T tween = go == null ? null : go.GetComponent<T>();
+        if (tween != null)
+        {
+            tween.ResetToBeginning();
+            Stop(go);
+        }
+    }
+
+    // Begin for each kind of value: setValues is the SetValues overload for that kind.
+    private void Play<V>(GameObject go, V from, V to, System.Func<T, V, V, bool> setValues, float duration, float delay,
+        AnimationCurveTool.CurveBaseType curveType, UITweener.Method method, UITweener.Style style, AnimationCurve curve)
+    {
+        T tween = AddTweener(go);
         if (tween == null)
         {
             return;
         }
-        tween.ResetToBeginning();
-        tween.enabled = false;
-        m_running.Remove(tween);
-    }
-
-    private void Play(T tween, bool valuesSet, float duration, float delay, AnimationCurveTool.CurveBaseType curveType,
-        UITweener.Method method, UITweener.Style style, AnimationCurve curve)
-    {
-        if (!valuesSet)
+        if (!setValues(tween, from, to))
         {
             MyLog.LogError("UITweenControl<" + typeof(T).Name + ">.Begin: these values do not fit " + tween.GetType().Name);
             return;
@@ -289,6 +182,117 @@ public class UITweenControl<T> where T : UITweener
         // Forward first, so the reset rewinds to the start rather than to the end.
         tween.PlayForward();
         tween.ResetToBeginning();
+    }
+
+    // The SetValues overloads give the T the values its kind takes; false when it takes none of them.
+    private static bool SetValues(T tween, Vector3 from, Vector3 to)
+    {
+        bool set = false;
+        TweenPosition position = tween as TweenPosition;
+        if (position != null)
+        {
+            position.from = from;
+            position.to = to;
+            set = true;
+        }
+        TweenScale scale = tween as TweenScale;
+        if (scale != null)
+        {
+            scale.from = from;
+            scale.to = to;
+            set = true;
+        }
+        TweenRotation rotation = tween as TweenRotation;
+        if (rotation != null)
+        {
+            rotation.from = from;
+            rotation.to = to;
+            set = true;
+        }
+        return set;
+    }
+
+    private static bool SetValues(T tween, float from, float to)
+    {
+        bool set = false;
+        TweenAlpha alpha = tween as TweenAlpha;
+        if (alpha != null)
+        {
+            alpha.from = from;
+            alpha.to = to;
+            set = true;
+        }
+        // Widget sizes are whole pixels: 35.6 becomes 36.
+        TweenWidth width = tween as TweenWidth;
+        if (width != null)
+        {
+            width.from = Mathf.RoundToInt(from);
+            width.to = Mathf.RoundToInt(to);
+            set = true;
+        }
+        TweenHeight height = tween as TweenHeight;
+        if (height != null)
+        {
+            height.from = Mathf.RoundToInt(from);
+            height.to = Mathf.RoundToInt(to);
+            set = true;
+        }
+        TweenVolume volume = tween as TweenVolume;
+        if (volume != null)
+        {
+            volume.from = from;
+            volume.to = to;
+            set = true;
+        }
+        TweenFOV fov = tween as TweenFOV;
+        if (fov != null)
+        {
+            fov.from = from;
+            fov.to = to;
+            set = true;
+        }
+        TweenOrthoSize orthoSize = tween as TweenOrthoSize;
+        if (orthoSize != null)
+        {
+            orthoSize.from = from;
+            orthoSize.to = to;
+            set = true;
+        }
+        return set;
+    }
+
+    private static bool SetValues(T tween, Quaternion from, Quaternion to)
+    {
+        // TweenRotation runs on Euler angles.
+        TweenRotation rotation = tween as TweenRotation;
+        if (rotation == null)
+        {
+            return false;
+        }
+        rotation.from = from.eulerAngles;
+        rotation.to = to.eulerAngles;
+        return true;
+    }
+
+    private static bool SetValues(T tween, Color from, Color to)
+    {
+        bool set = false;
+        TweenColor color = tween as TweenColor;
+        if (color != null)
+        {
+            color.from = from;
+            color.to = to;
+            set = true;
+        }
+        // An alpha tween takes the alpha of the two colours.
+        TweenAlpha alpha = tween as TweenAlpha;
+        if (alpha != null)
+        {
+            alpha.from = from.a;
+            alpha.to = to.a;
+            set = true;
+        }
+        return set;
     }
 
     private void OnTweenFinished(T tween)

@@ -12,8 +12,6 @@ namespace Protocol
 		LOGIN_ACK_CLIENT_GAME_LIST = 1009,	// L2CAckGameList
 		CLIENT_REQUEST_LOGIN_GUEST = 1010,	// C2LGuestLogin
 		LOGIN_ACK_CLIENT_GUEST = 1011,	// L2CGuestLoginResult
-		LOGIN_ACK_CLIENT_CHECK = 1012,	// L2CClientCheckResult
-		CLIENT_REQUEST_LOGIN_VERSION = 1014,	// C2LVersionId
-		LOGIN_ACK_CLIENT_VERSION = 1015,	// L2CCheckVersionResult
+		CLIENT_REQUEST_LOGIN_VERSION = 1014,	// C2LVersionId (named in the server's log of ids it ignores)
 	}
 }

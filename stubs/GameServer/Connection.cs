@@ -38,8 +38,6 @@ namespace StandIn
             Id = id;
         }
 
-        public bool Closed { get { return m_closed; } }
-
         public void Start()
         {
             m_thread = new Thread(Run);

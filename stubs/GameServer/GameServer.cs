@@ -62,8 +62,6 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_DISCONNECTBACK] = OnDisconnectBack;
         }
 
-        // The address the listener binds to and the server list gives.
-        public string Host { get { return m_host; } }
         // The port given, or after Start the port bound (a free one when 0 was given).
         public int Port { get; private set; }
         public uint ServerId { get; set; }

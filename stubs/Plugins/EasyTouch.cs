@@ -13,15 +13,13 @@ public static class EasyTouch
     public static event TouchUpHandler On_TouchUp;
 
     static bool sEnabled = true;
+    // Kept as set; only single taps are raised here and nothing is picked, so nothing reads them.
     static bool sTwoFingers = true;
     static Camera sCamera;
 
     public static void SetEnabled(bool enable) { sEnabled = enable; }
-    public static bool GetEnabled() { return sEnabled; }
     public static void SetEnable2FingersGesture(bool enable) { sTwoFingers = enable; }
-    public static bool GetEnable2FingersGesture() { return sTwoFingers; }
     public static void SetCamera(Camera cam) { sCamera = cam; }
-    public static Camera GetCamera() { return sCamera; }
 
     // A tap at a screen position: On_TouchStart, On_TouchDown, On_TouchUp, while EasyTouch is enabled.
     // Nothing is picked (there is no physics).

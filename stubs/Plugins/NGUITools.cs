@@ -112,7 +112,7 @@ public static class NGUITools
 
 public static class NGUIText
 {
-    public enum SymbolStyle { None, Normal, Colored }
+    public enum SymbolStyle { None, Normal }
 
     public static int rectWidth = 1000000;
     public static int finalSize = 16;

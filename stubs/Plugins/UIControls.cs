@@ -19,8 +19,6 @@ public class UIButtonColor : MonoBehaviour
         set { mInitDone = true; mDefaultColor = value; }
     }
 
-    public virtual bool isEnabled { get { return enabled; } set { enabled = value; } }
-
     void Init()
     {
         if (mInitDone) return;
@@ -35,7 +33,7 @@ public class UIButton : UIButtonColor
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
     // Enabled means the script and, when there is one, its collider are on.
-    public override bool isEnabled
+    public bool isEnabled
     {
         get
         {
@@ -139,13 +137,14 @@ public class UIToggledObjects : MonoBehaviour
     public List<GameObject> activate = new List<GameObject>();
     public List<GameObject> deactivate = new List<GameObject>();
 
-    void Awake() { Hook(); }
-    void Start() { Hook(); }
+    void Awake() { Hook(this, Toggle); }
+    void Start() { Hook(this, Toggle); }
 
-    void Hook()
+    // Calls toggle when the UIToggle on owner's object changes (UIToggledComponents hooks in here too).
+    internal static void Hook(Component owner, EventDelegate.Callback toggle)
     {
-        UIToggle toggle = GetComponent<UIToggle>();
-        if (toggle != null) EventDelegate.Add(toggle.onChange, Toggle);
+        UIToggle t = owner.GetComponent<UIToggle>();
+        if (t != null) EventDelegate.Add(t.onChange, toggle);
     }
 
     void Toggle()
@@ -161,14 +160,8 @@ public class UIToggledComponents : MonoBehaviour
     public List<MonoBehaviour> activate = new List<MonoBehaviour>();
     public List<MonoBehaviour> deactivate = new List<MonoBehaviour>();
 
-    void Awake() { Hook(); }
-    void Start() { Hook(); }
-
-    void Hook()
-    {
-        UIToggle toggle = GetComponent<UIToggle>();
-        if (toggle != null) EventDelegate.Add(toggle.onChange, Toggle);
-    }
+    void Awake() { UIToggledObjects.Hook(this, Toggle); }
+    void Start() { UIToggledObjects.Hook(this, Toggle); }
 
     void Toggle()
     {
@@ -296,12 +289,6 @@ public class UIInput : MonoBehaviour
             UpdateLabel();
             EventDelegate.Execute(onChange);
         }
-    }
-
-    // What pressing Enter does.
-    public void Submit()
-    {
-        EventDelegate.Execute(onSubmit);
     }
 
     string Validate(string text)

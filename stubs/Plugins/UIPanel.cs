@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class UIPanel : UIRect
 {
-    public enum RenderQueue { Automatic, StartAt, Explicit }
+    public enum RenderQueue { Automatic, StartAt }
 
     static readonly List<UIPanel> sEnabled = new List<UIPanel>();
 

@@ -9,9 +9,9 @@ using UnityEngine;
 [RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
-    public enum Movement { Horizontal, Vertical, Unrestricted }
-    public enum DragEffect { None, Momentum, MomentumAndSpring }
-    public enum ShowCondition { Always, OnlyIfNeeded, WhenDragging }
+    public enum Movement { Horizontal, Vertical }
+    public enum DragEffect { None = 0, MomentumAndSpring = 2 }
+    public enum ShowCondition { OnlyIfNeeded = 1 }
 
     public delegate void OnDragFinished();
 
@@ -304,11 +304,8 @@ public class UICenterOnChild : MonoBehaviour
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
-
     public delegate void OnReposition();
 
-    public Arrangement arrangement = Arrangement.Horizontal;
     public int maxPerLine;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
@@ -324,7 +321,7 @@ public class UIGrid : MonoBehaviour
     void Start() { Reposition(); }
     void Update() { if (mReposition) Reposition(); }
 
-    // Lays the children out in cells, row by row (or column by column), `maxPerLine` to a line
+    // Lays the children out in cells, row by row, `maxPerLine` to a line
     // (0: one line), sorted by name when `sorted`, skipping inactive ones when `hideInactive`.
     public void Reposition()
     {
@@ -341,9 +338,7 @@ public class UIGrid : MonoBehaviour
         foreach (Transform t in list)
         {
             float z = t.localPosition.z;
-            t.localPosition = arrangement == Arrangement.Horizontal
-                ? new Vector3(cellWidth * x, -cellHeight * y, z)
-                : new Vector3(cellWidth * y, -cellHeight * x, z);
+            t.localPosition = new Vector3(cellWidth * x, -cellHeight * y, z);
             if (++x >= maxPerLine && maxPerLine > 0)
             {
                 x = 0;

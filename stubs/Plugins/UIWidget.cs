@@ -90,7 +90,7 @@ public class UITexture : UIBasicSprite
 
 public class UILabel : UIWidget
 {
-    public enum Effect { None, Shadow, Outline }
+    public enum Effect { None }
     public enum Overflow { ShrinkContent, ClampContent, ResizeFreely }
 
     string mText = "";

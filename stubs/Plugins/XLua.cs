@@ -5,14 +5,12 @@ namespace XLua
 {
     public enum GenFlag
     {
-        No = 0,
-        GCOptimize = 1
+        No = 0
     }
 
     public enum HotfixFlag
     {
-        Stateless = 0,
-        Stateful = 1
+        Stateless = 0
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
@@ -43,6 +41,5 @@ namespace XLua
 
     public class LuaException : Exception
     {
-        public LuaException(string message) : base(message) { }
     }
 }

@@ -13,7 +13,7 @@ using UnityEngine;
 public class iTween : MonoBehaviour
 {
     public enum EaseType { linear, easeOutQuad, easeOutCubic, easeOutQuint, easeOutSine, easeOutExpo }
-    public enum LoopType { none, loop, pingPong }
+    public enum LoopType { none = 0, pingPong = 2 }
 
     static readonly List<iTween> sRunning = new List<iTween>();
 

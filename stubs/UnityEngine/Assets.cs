@@ -14,7 +14,6 @@ namespace UnityEngine
         internal TextAsset() : this(new byte[0]) { }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes ?? new byte[0]; }
 
-        public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
         public string text { get { return Assets.DecodeText(m_Bytes); } }
         public override string ToString() { return text; }
     }
@@ -59,19 +58,6 @@ namespace UnityEngine
                 return m_Main;
             }
         }
-
-        // A bundle here is one plain file holding one asset: every name gives that asset.
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
-
-        public Object LoadAsset(string name, Type type)
-        {
-            if (m_File == null || type == null) return null;
-            Object main = mainAsset;
-            if (main != null && type.IsInstanceOfType(main)) return main;
-            return Track(Assets.LoadFile(m_File, type));
-        }
-
-        public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
 
         public void Unload(bool unloadAllLoadedObjects)
         {

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: audio sources, clips and the listener (silent; they hold values and play state).
 namespace UnityEngine
 {
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+    public enum AudioRolloffMode { Linear = 1 }
 
     public sealed class AudioClip : Object
     {

@@ -11,30 +11,21 @@ namespace UnityEngine
         WindowsEditor = 7, IPhonePlayer = 8, Android = 11
     }
 
-    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+    public enum ThreadPriority { Normal = 2, High = 4 }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
-    public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+    public enum FullScreenMovieControlMode { CancelOnInput = 2 }
 
-    public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8, Ignore = 11, Used = 12 }
+    public enum EventType { MouseDrag = 3, Ignore = 11 }
 
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6
-    }
+    public enum KeyCode { Escape = 27, K = 107, F4 = 285, Mouse0 = 323 }
 
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public class UnityException : Exception
@@ -47,8 +38,6 @@ namespace UnityEngine
     {
         public Type m_Type0, m_Type1, m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -115,13 +104,9 @@ namespace UnityEngine
         static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 
         public static void Log(object message) { Write(LogType.Log, Text(message)); }
-        public static void Log(object message, Object context) { Write(LogType.Log, Text(message)); }
         public static void LogWarning(object message) { Write(LogType.Warning, Text(message)); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, Text(message)); }
         public static void LogError(object message) { Write(LogType.Error, Text(message)); }
-        public static void LogError(object message, Object context) { Write(LogType.Error, Text(message)); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception == null ? "Null" : exception.ToString()); }
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
     }
 
     public static class Screen
@@ -200,7 +185,6 @@ namespace UnityEngine
     {
         // Unity-4 web-player socket policy; nothing to fetch on this platform.
         public static bool PrefetchSocketPolicy(string ip, int atPort) { return true; }
-        public static bool PrefetchSocketPolicy(string ip, int atPort, int timeout) { return true; }
     }
 
     public static class Handheld

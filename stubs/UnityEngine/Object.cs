@@ -24,8 +24,6 @@ namespace UnityEngine
         internal virtual string GetName() { return m_Name; }
         internal virtual void SetName(string value) { m_Name = value ?? ""; }
 
-        internal bool IsAlive { get { return !m_Destroyed; } }
-
         public static bool operator ==(Object x, Object y)
         {
             bool xNull = ReferenceEquals(x, null) || x.m_Destroyed;
