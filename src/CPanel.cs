@@ -6,16 +6,6 @@ using System.Collections.Generic;
 
 
 /// <summary>
-/// One entry per distinct atlas path a panel uses; bUse marks that the atlas has been queued for
-/// loading and not yet released.
-/// </summary>
-public class CPanelAtlasInfo
-{
-    public string atlasPath = null;
-    public bool bUse = false;
-}
-
-/// <summary>
 /// A panel opens only after its config and atlases have loaded; SetActive(true) starts that chain
 /// and the panel's object stays hidden until the last atlas arrives.
 /// </summary>

@@ -12,12 +12,6 @@ public enum JiuYanType
     Advance = 1,
 }
 
-public enum eRandomChestType
-{ 
-    One = 0,
-    Ten = 1,
-}
-
 /// <summary>
 /// Chest draw screen. The normal chest costs gold (5000 for one, 50000 for ten), and the advanced
 /// chest costs diamonds (50 for one, 480 for ten).
