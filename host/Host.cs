@@ -13,6 +13,8 @@ public class Host
     const float FrameSeconds = 1f / 60f;
 
     public ClientMain Client { get; private set; }
+    // The sign-in service's user id: handed to the game as the SDK's Java side does (ClientMain.GetPuid).
+    public string Puid { get; set; }
 
     public void Start(string ip, int port)
     {
@@ -26,6 +28,7 @@ public class Host
     {
         DateTime start = DateTime.UtcNow;
         EngineHost.Frame();
+        if (Puid != null && Client.m_puid != Puid && SingletonObject<LoginMediator>.GetInst().IsOpen) Client.GetPuid(Puid);
         int left = (int)(FrameSeconds * 1000 - (DateTime.UtcNow - start).TotalMilliseconds);
         if (left > 0) Thread.Sleep(left);
     }
@@ -113,13 +116,17 @@ public class Host
 
     static int Main(string[] args)
     {
-        string ip = "127.0.0.1";
+        string ip = "127.0.0.1", puid = null, resourceIp = null;
         int port = 7001;
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             if (args[i] == "--ip") ip = args[i + 1];
             else if (args[i] == "--port") port = int.Parse(args[i + 1]);
             else if (args[i] == "--assets") EngineHost.AssetsPath = args[i + 1];
+            else if (args[i] == "--data") EngineHost.PersistentDataPath = args[i + 1];
+            else if (args[i] == "--puid") puid = args[i + 1];
+            else if (args[i] == "--platform") EngineHost.Platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[i + 1]);
+            else if (args[i] == "--resource-ip") resourceIp = args[i + 1];
         }
 
         Queue<string> commands = new Queue<string>();
@@ -135,6 +142,8 @@ public class Host
 
         Host host = new Host();
         host.Start(ip, port);
+        host.Puid = puid;
+        if (resourceIp != null) host.Client.SetResourceIP(resourceIp);
         while (!EngineHost.QuitRequested)
         {
             string command = null;

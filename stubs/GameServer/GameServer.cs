@@ -116,6 +116,15 @@ namespace StandIn
             Write("stopped");
         }
 
+        // Closes every client connection and keeps what it holds, as a dropped network does.
+        public void DropConnections()
+        {
+            List<Connection> open;
+            lock (m_lock) open = new List<Connection>(m_connections);
+            foreach (Connection c in open) c.Close();
+            Write("dropped " + open.Count + " connection(s)");
+        }
+
         // A copy of the accounts held (their roles included), for inspection.
         public List<Account> GetAccounts()
         {

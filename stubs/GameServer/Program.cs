@@ -1,5 +1,6 @@
 // Stand-in for the game's servers: the command line. Starts the login and game server on one port
-// and runs until Ctrl+C (or until standard input closes when it is started with --until-eof).
+// and runs until Ctrl+C (or until standard input closes when it is started with --until-eof); the
+// line "drop" on its input closes the clients' connections, as a dropped network does.
 //   GameServer.exe [--host 127.0.0.1] [--port 7001] [--assets DIR] [--name NAME] [--server-id N]
 // --assets is the game's assets folder (its playerconfig table gives new roles their starting
 // values); without it the folder "assets" is looked for in the current folder and above.
@@ -54,12 +55,16 @@ namespace StandIn
 
             ManualResetEvent done = new ManualResetEvent(false);
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; done.Set(); };
-            if (untilEof)
+            // "drop" on the input closes the clients' connections (the server keeps its state).
+            Thread reader = new Thread(() =>
             {
-                Thread reader = new Thread(() => { while (Console.In.ReadLine() != null) { } done.Set(); });
-                reader.IsBackground = true;
-                reader.Start();
-            }
+                string line;
+                while ((line = Console.In.ReadLine()) != null)
+                    if (line.Trim() == "drop") server.DropConnections();
+                if (untilEof) done.Set();
+            });
+            reader.IsBackground = true;
+            reader.Start();
             done.WaitOne();
             server.Stop();
             return 0;

@@ -140,7 +140,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static RuntimePlatform platform { get { return RuntimePlatform.WindowsEditor; } }
+        public static RuntimePlatform platform { get { return EngineHost.Platform; } }
         public static string persistentDataPath { get { return EngineHost.PersistentDataPath; } }
         public static string streamingAssetsPath { get { return EngineHost.StreamingAssetsPath; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }

@@ -18,8 +18,9 @@ namespace UnityEngine
         {
             get
             {
+                // A folder of the user's that outlives the run, as Unity's (~/.config/unity3d/...).
                 if (s_PersistentDataPath == null)
-                    s_PersistentDataPath = Path.Combine(Path.Combine(Path.GetTempPath(), "unity-run-" + Guid.NewGuid().ToString("N")), "persistent");
+                    s_PersistentDataPath = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "unity3d"), "game");
                 Directory.CreateDirectory(s_PersistentDataPath);
                 return s_PersistentDataPath;
             }
@@ -31,6 +32,9 @@ namespace UnityEngine
             get { return s_StreamingAssetsPath ?? Path.Combine(AssetsPath, "StreamingAssets"); }
             set { s_StreamingAssetsPath = value; }
         }
+
+        // What Application.platform reports: the editor (the game's desktop path) unless the host sets a phone.
+        public static RuntimePlatform Platform { get; set; } = RuntimePlatform.WindowsEditor;
 
         public static bool QuitRequested { get; internal set; }
 
