@@ -51,7 +51,8 @@ public class Host
         return true;
     }
 
-    // The active object of that name, searched from the top of the scene.
+    // The active object of that name, searched from the top of the scene; a name with '/' is the
+    // end of a path ("item2/(Button)buy"), for names that repeat.
     public static GameObject Find(string name)
     {
         foreach (GameObject root in EngineHost.RootObjects())
@@ -65,13 +66,18 @@ public class Host
     static GameObject Find(Transform t, string name)
     {
         if (!t.gameObject.activeInHierarchy) return null;
-        if (t.name == name) return t.gameObject;
+        if (name.Contains("/") ? ("/" + Path(t)).EndsWith("/" + name) : t.name == name) return t.gameObject;
         for (int i = 0; i < t.childCount; i++)
         {
             GameObject found = Find(t.GetChild(i), name);
             if (found != null) return found;
         }
         return null;
+    }
+
+    static string Path(Transform t)
+    {
+        return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
     }
 
     public bool Click(string name)
@@ -89,7 +95,8 @@ public class Host
         return true;
     }
 
-    // The active panels, each with the text of its labels; a label under a button is shown with it.
+    // The active panels, each with its active buttons (and toggles) and the text of its labels; a
+    // label under a button is shown with it.
     public static string Screen()
     {
         StringBuilder sb = new StringBuilder();
@@ -98,15 +105,38 @@ public class Host
             {
                 if (panel.transform.parent != null && panel.transform.parent.GetComponentInParent<UIPanel>() != null) continue;
                 sb.AppendLine("[" + panel.name + "]");
-                foreach (UILabel label in panel.GetComponentsInChildren<UILabel>())
-                {
-                    if (string.IsNullOrEmpty(label.text)) continue;
-                    UIButton button = label.GetComponentInParent<UIButton>();
-                    string owner = button != null ? "  button " + button.name + ": " : "  " + label.name + ": ";
-                    sb.AppendLine(owner + label.text.Replace("\n", " "));
-                }
+                Print(panel.transform, sb);
             }
         return sb.ToString();
+    }
+
+    static void Print(Transform t, StringBuilder sb)
+    {
+        if (!t.gameObject.activeInHierarchy) return;
+        bool button = t.GetComponent<UIButton>() != null || t.GetComponent<UIToggle>() != null;
+        UILabel label = t.GetComponent<UILabel>();
+        if (button)
+        {
+            UILabel text = label ?? t.GetComponentInChildren<UILabel>();
+            sb.AppendLine("  button " + t.name + (text != null && !string.IsNullOrEmpty(text.text) ? ": " + text.text.Replace("\n", " ") : ""));
+        }
+        else if (label != null && !string.IsNullOrEmpty(label.text) && label.GetComponentInParent<UIButton>() == null)
+            sb.AppendLine("  " + t.name + ": " + label.text.Replace("\n", " "));
+        for (int i = 0; i < t.childCount; i++)
+            if (t.GetChild(i).GetComponent<UIPanel>() == null) Print(t.GetChild(i), sb);
+    }
+
+    // A thumb on the joystick of that name: pressed, moved by (dx, dy) screen units, held for the
+    // given time, released.
+    public bool Drag(string name, float dx, float dy, float seconds)
+    {
+        GameObject go = Find(name);
+        if (go == null) return false;
+        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnDrag", new Vector2(dx, dy), SendMessageOptions.DontRequireReceiver);
+        RunFor(seconds);
+        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        return true;
     }
 
     public void Quit()
@@ -165,6 +195,10 @@ public class Host
                     if (parts.Length < 3) Console.WriteLine("> touch X Y");
                     else EasyTouch.RaiseTouch(new Vector2(float.Parse(parts[1]), float.Parse(parts[2])));
                     break;
+                case "drag":
+                    string[] d = command.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (d.Length < 5 || !host.Drag(d[1], float.Parse(d[2]), float.Parse(d[3]), float.Parse(d[4]))) Console.WriteLine("> drag NAME DX DY SECONDS");
+                    break;
                 case "type":
                     if (parts.Length < 2 || !host.Type(parts[1], parts.Length > 2 ? parts[2] : "")) Console.WriteLine("> no input: " + command);
                     break;
@@ -178,7 +212,7 @@ public class Host
                     EngineHost.Quit();
                     break;
                 default:
-                    Console.WriteLine("> commands: click NAME | touch X Y | type NAME TEXT | screen | wait SECONDS | quit");
+                    Console.WriteLine("> commands: click NAME | touch X Y | drag NAME DX DY SECONDS | type NAME TEXT | screen | wait SECONDS | quit");
                     break;
             }
         }

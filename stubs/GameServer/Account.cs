@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace StandIn
 {
-    public class Account
+    public partial class Account
     {
         public ulong Id;
         public string User;          // guest login name (saved by the client in loginInfo.txt)
@@ -25,7 +25,7 @@ namespace StandIn
         }
     }
 
-    public class Role
+    public partial class Role
     {
         public ulong AccountId;
         public ulong PlayerId;

@@ -15,7 +15,7 @@ using Protocol;
 
 namespace StandIn
 {
-    public class GameServer
+    public partial class GameServer
     {
         private delegate void Handler(Connection c, BinaryReader br);
 
