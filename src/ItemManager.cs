@@ -223,6 +223,11 @@ public class ItemManager : SingletonObject<ItemManager>
         }
         SingletonObject<TreasureItemManager>.GetInst().Clear();
         UpdateItems(msg.sItemInfoVec);
+        // The worn weapon (slot 1) and clothes (slot 2) dress the player in the town.
+        List<PackItemInfo> worn = GetRoleEquipList();
+        PackItemInfo weapon = worn.Find(i => i.uiIndex == 1);
+        PackItemInfo clothes = worn.Find(i => i.uiIndex == 2);
+        SingletonObject<CPlayer>.GetInst().SetWeaponClothesID(weapon == null ? 0 : weapon.uiItemId, clothes == null ? 0 : clothes.uiItemId);
     }
 
     private void NotifyAddItem(BinaryReader br)

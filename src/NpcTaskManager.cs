@@ -115,11 +115,12 @@ public class NpcTaskManager : SingletonObject<NpcTaskManager>
         string npcName = npc == null ? string.Empty : npc.name;
         if (quest != null && quest.targetNpcID == npcId)
         {
+            // A quest done, or one that is only talked about, is handed in with the next tap; any
+            // other quest is not, and the tap closes its dialog.
+            isAllowSend = SingletonObject<CPlayer>.GetInst().CurQuestState == 1 || quest.type == (int)eTaskType.DialogueTask;
             TaskMediator task = SingletonObject<TaskMediator>.GetInst();
             task.Open();
-            task.InitPanel((int)npcId, quest.desc, npcName);
-            // A quest done, or one that is only talked about, is handed in with the next tap.
-            isAllowSend = SingletonObject<CPlayer>.GetInst().CurQuestState == 1 || quest.type == (int)eTaskType.DialogueTask;
+            task.InitPanel((int)npcId, quest.desc, npcName, eDialogType.Normal, !isAllowSend);
             return;
         }
         switch (npcId)
@@ -151,7 +152,7 @@ public class NpcTaskManager : SingletonObject<NpcTaskManager>
                 {
                     TaskMediator task = SingletonObject<TaskMediator>.GetInst();
                     task.Open();
-                    task.InitPanel((int)npcId, npc.desc, npcName);
+                    task.InitPanel((int)npcId, npc.desc, npcName, eDialogType.Normal, true);
                 }
                 break;
         }

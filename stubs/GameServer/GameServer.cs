@@ -60,6 +60,7 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_ASYN_AROUND_PLAYER] = OnAroundPlayers;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_NOTICE] = OnGetNotice;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_DISCONNECTBACK] = OnDisconnectBack;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_DELIVERY_QUEST] = OnDeliveryQuest;
         }
 
         // The port given, or after Start the port bound (a free one when 0 was given).
@@ -76,11 +77,16 @@ namespace StandIn
         // Where the server's log lines go (Console by default; null for none).
         public Action<string> Log { get; set; }
 
-        // Takes new roles' starting values from <assetsPath>/resources/staticdata/playerconfig.unity3d;
+        // Takes new roles' starting values from <assetsPath>/resources/staticdata/playerconfig.unity3d
+        // (and the quests from its quest table);
         // false (built-in values) when the table isn't there.
         public bool LoadPlayerConfig(string assetsPath)
         {
-            lock (m_lock) return m_jobs.LoadFromAssets(assetsPath);
+            lock (m_lock)
+            {
+                LoadQuests(assetsPath);
+                return m_jobs.LoadFromAssets(assetsPath);
+            }
         }
 
         public void Start()
@@ -434,6 +440,7 @@ namespace StandIn
             acc.CurrentRole = role;
             acc.LastLoginJob = role.Job;
             c.Send((ushort)ProCG.GAME_SEND_CLIENT_AVATAR_INFO, AvatarInfo(role));
+            SendWornEquipment(c, role);
             G2CNotifyServerTime time = new G2CNotifyServerTime();
             time.uiTime = Now;
             time.uiOpenServerTime = m_openTime;
@@ -466,6 +473,7 @@ namespace StandIn
             info.uiCurChapter = role.Chapter;
             info.uiGuideStep = role.GuideStep;
             info.uiCurQuestID = role.QuestId;
+            info.IsFinishQuest = role.QuestState;
             return info;
         }
 

@@ -118,7 +118,9 @@ namespace UnityEngine
 
     public static class Input
     {
-        // There is no keyboard, mouse or touch screen: no key is ever pressed.
+        // There is no keyboard, mouse or touch screen: no key is ever pressed; a tap the host raises
+        // (EngineHost.Tap) is the left button going down in the next frame.
+        internal static int s_TapFrame = -1;
         public static Vector3 mousePosition { get { return Vector3.zero; } }
         public static int touchCount { get { return 0; } }
         public static float GetAxis(string axisName) { return 0f; }
@@ -127,7 +129,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return false; }
         public static bool GetKeyUp(KeyCode key) { return false; }
         public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && Time.frameCount == s_TapFrame; }
         public static bool GetMouseButtonUp(int button) { return false; }
     }
 

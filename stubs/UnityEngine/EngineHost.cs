@@ -40,6 +40,9 @@ namespace UnityEngine
 
         public static void Frame() { Engine.Frame(); }
 
+        // A tap on the screen: Input reports the left button down in the next frame.
+        public static void Tap() { Input.s_TapFrame = Time.frameCount + 1; }
+
         // The objects at the top of the scene (loaded templates are not in the scene), in creation order.
         public static GameObject[] RootObjects()
         {
