@@ -147,6 +147,7 @@ public class GameDriver : MarshalByRefObject
     public ulong AccountId() { return SingletonObject<LoginScene>.GetInst().getAccountId(); }
     public bool LoginScreenOpen() { return m_host.RunUntil(() => SingletonObject<LoginMediator>.GetInst().IsOpen, 5); }
     public void Quit() { EngineHost.Quit(); }
+    public bool Until(Func<bool> condition, float seconds) { return m_host.RunUntil(condition, seconds); }
 
     // The game sees its connection drop, then connects again.
     public bool RunUntilReconnected(float seconds)

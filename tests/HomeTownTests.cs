@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+// The home town's NPCs and quests, played through the host's hand against the stand-in server. The
+// checks that run in the game's domain are static methods (their delegates cross the domains).
+public class HomeTownTests : IDisposable
+{
+    readonly GameServer m_server = new GameServer("127.0.0.1", 0);
+    readonly List<string> m_log = new List<string>();
+    readonly string m_data = Path.Combine(Path.GetTempPath(), "home-town-" + Guid.NewGuid().ToString("N"));
+
+    public HomeTownTests()
+    {
+        m_server.Log = line => { lock (m_log) m_log.Add(line); };
+        m_server.LoadPlayerConfig(EngineHost.AssetsPath);
+        m_server.Start();
+    }
+
+    public void Dispose()
+    {
+        m_server.Stop();
+    }
+
+    [Fact]
+    public void TheSmeltButtonWalksThePlayerToTheSmithWhoOpensTheSmithy()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            EnterTown(game);
+            Assert.False(game.Driver.Until(SmithyOpen, 0));
+            Assert.True(game.Driver.ClickWhen("(Button)smelt", 5));
+            Assert.True(game.Driver.Until(NearTheSmith, 15), "the player did not walk to the smith");
+            Assert.True(game.Driver.Until(SmithyOpen, 1), "the smith's feature was not opened");
+        }
+    }
+
+    [Fact]
+    public void AQuestHandedInAtItsNpcShowsTheServersNextQuestOnTheTaskLine()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            EnterTown(game);
+            Assert.True(game.Driver.ClickWhen("(Button)maintask", 5));
+            Assert.True(game.Driver.Until(DialogueOpen, 15), "no dialogue at the elder");
+            Assert.True(game.Driver.Until(Tap, 0));
+            Assert.True(game.Driver.Until(SecondQuestOnTheTaskLine, 10), "the next quest is not on the task line");
+            Role role = m_server.GetAccounts().Single().Roles.Single();
+            Assert.Equal(2u, role.QuestId);
+            Assert.Equal(1100u, role.Gold);
+        }
+    }
+
+    [Fact]
+    public void AStageQuestGoesToItsStageAndIsNotHandedInBeforeItIsCleared()
+    {
+        m_server.NewRoleQuest = 3;
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            EnterTown(game);
+            // The task line hands the player to the quest's stage on the chapter map.
+            Assert.True(game.Driver.ClickWhen("(Button)maintask", 5));
+            Assert.True(game.Driver.Until(SentToTheQuestStage, 2));
+
+            // At its NPC the quest is told, and the tap closes the dialogue without handing it in.
+            Assert.True(game.Driver.ClickWhen("(Button)jiuguan", 5));
+            Assert.True(game.Driver.Until(DialogueOpen, 15), "no dialogue at the innkeeper");
+            Assert.True(game.Driver.Until(Tap, 0));
+            Assert.True(game.Driver.Until(DialogueClosed, 2));
+            lock (m_log) Assert.DoesNotContain(m_log, l => l.Contains("hands in quest"));
+
+            // Handed in all the same, the server refuses it: not finished (902).
+            Assert.True(game.Driver.Until(HandIn, 0));
+            game.Driver.Until(Never, 2);
+            lock (m_log) Assert.Contains(m_log, l => l.EndsWith("hands in quest 3 -> 902, quest now 3"));
+            Assert.Equal(1000u, m_server.GetAccounts().Single().Roles.Single().Gold);
+        }
+    }
+
+    static void EnterTown(Game game)
+    {
+        game.MakeRole("Hero");
+        Assert.True(game.Driver.Until(PlayerInTown, 10), "no player in the town");
+    }
+
+    // The smithy's Open was called (its window may have no view to show yet).
+    static bool SmithyOpen()
+    {
+        return (bool)typeof(BaseMediator).GetField("isOpen", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .GetValue(SingletonObject<SmithyMainMediator>.GetInst());
+    }
+    static bool DialogueOpen() { return Host.Find("panel_ui_task") != null; }
+    static bool DialogueClosed() { return !DialogueOpen(); }
+    static bool PlayerInTown() { return SingletonObject<CPlayer>.GetInst().gameObject != null; }
+    static bool SentToTheQuestStage() { return SingletonObject<NpcTaskManager>.GetInst().levelID == 21010101; }
+    static bool Tap() { EasyTouch.RaiseTouch(new Vector2(500, 300)); return true; }
+    static bool Never() { return false; }
+    static bool HandIn() { SingletonObject<NpcTaskManager>.GetInst().CheckForSubmit(); return true; }
+
+    static bool NearTheSmith()
+    {
+        Vector3 smith = SingletonObject<CStaticDownload<CHomeNPCLoader>>.GetInst().GetStaticInfo(15000001).position;
+        return Common.GetHorizontalDis(smith, SingletonObject<CPlayer>.GetInst().avatarPosition) <= 4f;
+    }
+
+    static bool SecondQuestOnTheTaskLine()
+    {
+        GameObject line = Host.Find("(Label)taskname");
+        return SingletonObject<CPlayer>.GetInst().CurQuestID == 2 && line != null && line.GetComponent<UILabel>().text.StartsWith("The smith's fire");
+    }
+}
