@@ -155,6 +155,7 @@ public class GameDriver : MarshalByRefObject
         GameObject go = Host.Find(name);
         return go == null ? null : new[] { go.transform.position.x, go.transform.position.y, go.transform.position.z };
     }
+    public bool Until(Func<bool> condition, float seconds) { return m_host.RunUntil(condition, seconds); }
 
     // The game sees its connection drop, then connects again.
     public bool RunUntilReconnected(float seconds)
