@@ -304,7 +304,7 @@ public class CAssetPackManager : SingletonObject<CAssetPackManager>
 
     public void Init()
     {
-        AssetPackServerUrl = "http://203.0.113.1/update";
+        AssetPackServerUrl = ClientConfig.ResourceIP != null ? ClientConfig.ResourceIP.TrimEnd('/') : "http://203.0.113.1/update";
         MaxDownloadFailedRetryCount = 3;
         MaxParallelAssetPackTaskCount = 1;
         IgnoreVER = false;

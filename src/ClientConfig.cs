@@ -148,8 +148,7 @@ public struct ClientConfig
 
     public static string ResourceIP
     {
-        // A fixed address is always returned, whatever was last set.
-        get { return "http://192.168.1.3/"; }
+        get { return m_ResourceIP; }
         set
         {
             m_ResourceIP = value;

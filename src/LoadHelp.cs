@@ -186,7 +186,9 @@ public static class LoadHelp
             return held.asset;
         }
 
-        AssetBundle bundle = AssetBundle.LoadFromFile(path);
+        // The formal version reads a file that the resource update fetched before the shipped one.
+        string external = SingletonObject<CAssetPackManager>.GetInst().ExternalAssetPackPath + "/" + path;
+        AssetBundle bundle = AssetBundle.LoadFromFile(ClientConfig.FORMAL_VERSION && File.Exists(external) ? external : path);
         if (bundle == null)
         {
             MyLog.LogError("LoadHelp: can't load \"" + path + "\"");
