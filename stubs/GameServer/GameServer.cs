@@ -59,6 +59,8 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_ASYN_GAME_POSITION] = OnHomePosition;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_ASYN_AROUND_PLAYER] = OnAroundPlayers;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_NOTICE] = OnGetNotice;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_PUBLIC_CHAT] = OnPublicChat;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_OTHER_PLAYER_DETAIL_INFO] = OnOtherDetailInfo;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_DISCONNECTBACK] = OnDisconnectBack;
         }
 
@@ -76,11 +78,15 @@ namespace StandIn
         // Where the server's log lines go (Console by default; null for none).
         public Action<string> Log { get; set; }
 
-        // Takes new roles' starting values from <assetsPath>/resources/staticdata/playerconfig.unity3d;
-        // false (built-in values) when the table isn't there.
+        // Takes new roles' starting values from <assetsPath>/resources/staticdata/playerconfig.unity3d
+        // (and their attributes from player.unity3d); false (built-in values) when the table isn't there.
         public bool LoadPlayerConfig(string assetsPath)
         {
-            lock (m_lock) return m_jobs.LoadFromAssets(assetsPath);
+            lock (m_lock)
+            {
+                LoadPlayerTable(assetsPath);
+                return m_jobs.LoadFromAssets(assetsPath);
+            }
         }
 
         public void Start()
@@ -517,11 +523,6 @@ namespace StandIn
             C2GClientAsynPos req = new C2GClientAsynPos();
             req.Read(br);
             if (c.Role != null) SetPosition(c.Role, req.sPosition);
-        }
-
-        // 3092 (the client's poll for the players around it): no reply, the stand-in shows no others.
-        private void OnAroundPlayers(Connection c, BinaryReader br)
-        {
         }
 
         private static void SetPosition(Role role, POSITION p)
