@@ -4,6 +4,7 @@
 // the screen as text).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -55,6 +56,9 @@ public class Host
     // end of a path ("item2/(Button)buy"), for names that repeat.
     public static GameObject Find(string name)
     {
+        // "NAME#N": the N-th active object of that name, for list items whose paths repeat.
+        int at = name.LastIndexOf('#');
+        if (at > 0) return EngineHost.RootObjects().SelectMany(r => r.GetComponentsInChildren<Transform>()).Where(t => t.name == name.Substring(0, at)).Select(t => t.gameObject).ElementAtOrDefault(int.Parse(name.Substring(at + 1)) - 1);
         foreach (GameObject root in EngineHost.RootObjects())
         {
             GameObject found = Find(root.transform, name);
@@ -123,7 +127,7 @@ public class Host
         else if (label != null && !string.IsNullOrEmpty(label.text) && label.GetComponentInParent<UIButton>() == null)
             sb.AppendLine("  " + t.name + ": " + label.text.Replace("\n", " "));
         for (int i = 0; i < t.childCount; i++)
-            if (t.GetChild(i).GetComponent<UIPanel>() == null) Print(t.GetChild(i), sb);
+            Print(t.GetChild(i), sb);
     }
 
     // A thumb on the joystick of that name: pressed, moved by (dx, dy) screen units, held for the

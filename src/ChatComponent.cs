@@ -31,6 +31,7 @@ public class ChatComponent
         m_clSpeaker_Name = m_cpPanel.GetElementBase("(Label)fname") as CLabel;
         m_clSpeak_Content = m_cpPanel.GetElementBase("(Label)fcontent") as CLabel;
         m_cbSpeak_Name_Button = m_cpPanel.GetElementBase("(Button)fname") as CButton;
+        m_cbSpeak_Name_Button.SetClickDelegate(OnName);
 
         m_cpPanel.LocalPosition = UnityEngine.Vector3.zero;
         m_ulPlayerID = 0;
