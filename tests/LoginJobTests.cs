@@ -147,6 +147,8 @@ public class GameDriver : MarshalByRefObject
     public ulong AccountId() { return SingletonObject<LoginScene>.GetInst().getAccountId(); }
     public bool LoginScreenOpen() { return m_host.RunUntil(() => SingletonObject<LoginMediator>.GetInst().IsOpen, 5); }
     public void Quit() { EngineHost.Quit(); }
+    // Runs the game until a static condition of a test, checked in this domain, holds.
+    public bool RunUntil<A>(Func<A, bool> condition, A arg, float seconds) { return m_host.RunUntil(() => condition(arg), seconds); }
 
     // The game sees its connection drop, then connects again.
     public bool RunUntilReconnected(float seconds)
