@@ -51,15 +51,16 @@ public class TownTests : IDisposable
         {
             alice.MakeRole("Alice");
             bob.MakeRole("Bob");
+            Assert.True(bob.Driver.RunUntil(ScreenHas, "Welcome to", 10), "no notice for Bob");
             Assert.True(alice.Driver.ClickWhen("(Button)chat", 10));
             Assert.True(alice.Driver.WaitFor("(Button)send", 5) && alice.Driver.Type("(Input)chatcontent", "Hello Bob"));
-            Assert.True(alice.Driver.ClickWhen("(Button)send", 5));
+            Assert.True(alice.Driver.ClickWhen("(Button)send", 5), "no send");
             Assert.True(alice.Driver.RunUntil(ScreenHas, "Alice：[-]Hello Bob", 10), "Alice doesn't see her line");
 
-            Assert.True(bob.Driver.ClickWhen("(Button)chat", 10));
+            Assert.True(bob.Driver.ClickWhen("(Button)chat", 10), "no chat button for Bob");
             Assert.True(bob.Driver.RunUntil(ScreenHas, "Alice：[-]Hello Bob", 10), "Bob doesn't see Alice's line");
             // The first line is the server's notice; the second is Alice's: her name asks for her details.
-            Assert.True(bob.Driver.ClickWhen("(Button)fname#2", 5));
+            Assert.True(bob.Driver.ClickWhen("(Button)fname#2", 5), "no second name");
             Assert.True(bob.Driver.RunUntil(ScreenHas, "(Label)juesemingcheng: Alice", 10), "no details of Alice");
             Assert.True(bob.Driver.RunUntil(ScreenHas, "(Label)shuxingzhi1: 100", 1), "not the hp of Alice's job and level");
         }
@@ -71,6 +72,7 @@ public class TownTests : IDisposable
         using (Game alice = new Game(m_server.Port, m_data + "-a", null))
         {
             alice.MakeRole("Alice");
+            Assert.True(alice.Driver.RunUntil(ScreenHas, "Welcome to", 10), "no notice");
             Assert.True(alice.Driver.ClickWhen("(Button)chat", 10) && alice.Driver.WaitFor("(Button)send", 5));
             // Over 127 UTF-8 bytes: 128 letters, or 43 characters of three bytes each.
             foreach (string text in new[] { new string('x', 128), new string('中', 43) })

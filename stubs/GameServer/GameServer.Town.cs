@@ -34,7 +34,7 @@ namespace StandIn
         private IEnumerable<Role> RolesInTown(Connection except)
         {
             foreach (Connection o in m_connections)
-                if (o != except && o.Role != null && o.Role.InHome && (except == null || o.Role != except.Role)) yield return o.Role;
+                if (o != except && o.Role != null && o.Role.InHome && o.Role != except.Role) yield return o.Role;
         }
 
         // 3092 -> 3064 AOIInfo: the other roles in the town; equipment as the piece number of its id
