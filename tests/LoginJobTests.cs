@@ -156,6 +156,8 @@ public class GameDriver : MarshalByRefObject
         return go == null ? null : new[] { go.transform.position.x, go.transform.position.y, go.transform.position.z };
     }
     public bool Until(Func<bool> condition, float seconds) { return m_host.RunUntil(condition, seconds); }
+    // Runs the game until a static condition of a test, checked in this domain, holds.
+    public bool RunUntil<A>(Func<A, bool> condition, A arg, float seconds) { return m_host.RunUntil(() => condition(arg), seconds); }
 
     // The game sees its connection drop, then connects again.
     public bool RunUntilReconnected(float seconds)

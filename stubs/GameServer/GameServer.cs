@@ -59,6 +59,8 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_ASYN_GAME_POSITION] = OnHomePosition;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_ASYN_AROUND_PLAYER] = OnAroundPlayers;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_NOTICE] = OnGetNotice;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_PUBLIC_CHAT] = OnPublicChat;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_OTHER_PLAYER_DETAIL_INFO] = OnOtherDetailInfo;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_DISCONNECTBACK] = OnDisconnectBack;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_DELIVERY_QUEST] = OnDeliveryQuest;
         }
@@ -78,13 +80,14 @@ namespace StandIn
         public Action<string> Log { get; set; }
 
         // Takes new roles' starting values from <assetsPath>/resources/staticdata/playerconfig.unity3d
-        // (and the quests from its quest table);
-        // false (built-in values) when the table isn't there.
+        // (their attributes from player.unity3d, and the quests from the quest table); false
+        // (built-in values) when the table isn't there.
         public bool LoadPlayerConfig(string assetsPath)
         {
             lock (m_lock)
             {
                 LoadQuests(assetsPath);
+                LoadPlayerTable(assetsPath);
                 return m_jobs.LoadFromAssets(assetsPath);
             }
         }
@@ -526,11 +529,6 @@ namespace StandIn
             C2GClientAsynPos req = new C2GClientAsynPos();
             req.Read(br);
             if (c.Role != null) SetPosition(c.Role, req.sPosition);
-        }
-
-        // 3092 (the client's poll for the players around it): no reply, the stand-in shows no others.
-        private void OnAroundPlayers(Connection c, BinaryReader br)
-        {
         }
 
         private static void SetPosition(Role role, POSITION p)
