@@ -60,6 +60,17 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_ASYN_AROUND_PLAYER] = OnAroundPlayers;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_NOTICE] = OnGetNotice;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_DISCONNECTBACK] = OnDisconnectBack;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_VIP_REACH_REWARD] = OnVipReachReward;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_VIP_DAILY_REWARD] = OnVipDailyReward;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_BUY_GOLD] = OnBuyGold;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_ACTIVITY_REWAED] = OnActivityReward;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_SEVEN_DAYS_SIGN] = OnSevenDaysSign;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_MONTH_SIGN] = OnMonthSign;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_MONTH_TRAP_SIGN] = OnMonthTrapSign;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GIFT_CODE] = OnGiftCode;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_ACHIEVE_LIST] = OnAchieveList;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_ACHIEVE_AWARD] = OnGetAchieveAward;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_GOAL_AWARD] = OnGetGoalAward;
         }
 
         // The port given, or after Start the port bound (a free one when 0 was given).
@@ -80,7 +91,11 @@ namespace StandIn
         // false (built-in values) when the table isn't there.
         public bool LoadPlayerConfig(string assetsPath)
         {
-            lock (m_lock) return m_jobs.LoadFromAssets(assetsPath);
+            lock (m_lock)
+            {
+                LoadRewardTables(assetsPath);
+                return m_jobs.LoadFromAssets(assetsPath);
+            }
         }
 
         public void Start()
@@ -436,6 +451,7 @@ namespace StandIn
             acc.LastLoginJob = role.Job;
             c.Send((ushort)ProCG.GAME_SEND_CLIENT_AVATAR_INFO, AvatarInfo(role));
             c.Send((ushort)ProCG.GAME_SEND_CLIENT_ITEMINFO, ItemInfo(role));
+            SendRewardState(c, role);
             G2CNotifyServerTime time = new G2CNotifyServerTime();
             time.uiTime = Now;
             time.uiOpenServerTime = m_openTime;
@@ -468,6 +484,7 @@ namespace StandIn
             info.uiCurChapter = role.Chapter;
             info.uiGuideStep = role.GuideStep;
             info.uiCurQuestID = role.QuestId;
+            RewardAvatarInfo(role, info);
             return info;
         }
 

@@ -1,0 +1,251 @@
+// Stand-in for the game's servers: a role's recharge and VIP state, VIP gifts, gold bought with
+// diamonds, and the pay-activity rewards. VIP exp comes from recharge only; a recharge with real
+// money is never granted by a client's message (MarkPaid is the owner's call, as a payment
+// platform's notice would be). Rewards are the "item~count$item~count" lists of the client's own
+// tables (vip, sign, achieve, goal), read from the assets folder: the gold and diamond items add to
+// the role's wealth, any other item goes to the material bag (2000 on).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Protocol;
+
+namespace StandIn
+{
+    public partial class Role
+    {
+        public uint VipExp;              // ten per diamond recharged
+        public uint VipReach;            // bit (level - 1) set: that level's gift claimed
+        public uint VipNextDaily;        // time after which the daily VIP chest can be opened
+        public ushort GoldBuyCount;      // gold bought with diamonds today
+        public readonly List<RechargeData> Recharges = new List<RechargeData>();
+        public readonly HashSet<uint> ActivityClaimed = new HashSet<uint>();
+    }
+
+    public partial class GameServer
+    {
+        public const uint GoldItem = 40000001;
+        public const uint DiamondItem = 40000002;
+        public const uint FirstRechargeActivity = 121;
+        // Diamond price of one gold purchase by today's count, and gold per purchase (ShopDataTable,
+        // GoldShopMediator.InitBuyInfo).
+        private static readonly int[] s_goldPrice = { 10, 10, 10, 20, 20, 20, 40, 40, 40, 40, 80 };
+
+        // Rows of the client's tables by key (vip, sign, achieve, goal).
+        private readonly Dictionary<string, Dictionary<uint, string[]>> m_tables = new Dictionary<string, Dictionary<uint, string[]>>();
+
+        private void LoadRewardTables(string assetsPath)
+        {
+            foreach (string name in new[] { "vip", "sign", "achieve", "goal" })
+            {
+                Dictionary<uint, string[]> rows = new Dictionary<uint, string[]>();
+                string path = assetsPath == null ? null : Path.Combine(assetsPath, "resources", "staticdata", name + ".unity3d");
+                if (path != null && File.Exists(path))
+                {
+                    foreach (string raw in File.ReadAllLines(path))
+                    {
+                        string[] cols = raw.Split('\t');
+                        uint key;
+                        if (raw.Length > 0 && raw[0] != '#' && uint.TryParse(cols[0], out key)) rows[key] = cols;
+                    }
+                }
+                m_tables[name] = rows;
+            }
+        }
+
+        private string[] Row(string table, uint key)
+        {
+            Dictionary<uint, string[]> rows;
+            string[] row = null;
+            if (m_tables.TryGetValue(table, out rows)) rows.TryGetValue(key, out row);
+            return row;
+        }
+
+        // The VIP level of an exp: the highest row whose recharge amount (column 1) is reached.
+        private uint VipLevel(Role role)
+        {
+            uint level = 0;
+            for (uint i = 0; Row("vip", i) != null; i++)
+                if (role.VipExp >= uint.Parse(Row("vip", i)[1])) level = i;
+            return level;
+        }
+
+        // Marks a recharge paid for a role (a payment's notice; no client message does this): the
+        // diamonds are added, the VIP exp rises and the recharge record is pushed (3543).
+        public void MarkPaid(ulong playerId, uint productId, uint diamonds)
+        {
+            lock (m_lock)
+            {
+                Role role = null;
+                foreach (Account a in m_accounts.Values) role = role ?? a.FindRole(playerId);
+                if (role == null) return;
+                RechargeData data = new RechargeData { uiPayFee = diamonds, uiCount = 1, uiProductId = productId, uiTime = Now };
+                role.Recharges.Add(data);
+                role.VipExp += diamonds * 10;
+                Connection c = ConnectionOf(role);
+                Give(c, role, DiamondItem, diamonds);
+                Update(c, EnumUpdateAvatarType.UpdateAvatarType_VipExp, role.VipExp);
+                G2CNotifyRechargeDataChanged push = new G2CNotifyRechargeDataChanged();
+                push.sRechargeDataVec.Add(data);
+                if (c != null) c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_RECHARGE_CHANGED, push);
+                Write("player " + playerId + " recharge " + productId + " paid: " + diamonds + " diamonds, VIP exp " + role.VipExp);
+            }
+        }
+
+        private Connection ConnectionOf(Role role)
+        {
+            return m_connections.Find(x => x.Role == role);
+        }
+
+        private static void Update(Connection c, EnumUpdateAvatarType type, uint value)
+        {
+            if (c == null) return;
+            G2CUpdateAvatarInfo msg = new G2CUpdateAvatarInfo();
+            msg.uiType = (ushort)type;
+            msg.uiValue = value;
+            c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_UPDATE_AVATAR_INFO, msg);
+        }
+
+        // Gives a reward list "item~count$item~count".
+        private void GiveList(Connection c, Role role, string list)
+        {
+            foreach (string pair in (list ?? string.Empty).Split('$'))
+            {
+                string[] p = pair.Split('~');
+                uint item, count;
+                if (p.Length == 2 && uint.TryParse(p[0], out item) && uint.TryParse(p[1], out count)) Give(c, role, item, count);
+            }
+        }
+
+        private void Give(Connection c, Role role, uint item, uint count)
+        {
+            if (item == GoldItem)
+            {
+                role.Gold += count;
+                Update(c, EnumUpdateAvatarType.UpdateAvatarType_GoldCoin, role.Gold);
+                return;
+            }
+            if (item == DiamondItem)
+            {
+                role.Diamond += count;
+                Update(c, EnumUpdateAvatarType.UpdateAvatarType_Diamond, role.Diamond);
+                return;
+            }
+            PackItemInfo slot = role.Items.Find(i => i.uiIndex >= 2000 && i.uiIndex < 3000 && i.uiItemId == item);
+            if (slot == null)
+            {
+                ushort index = 2000;
+                while (role.Items.Exists(i => i.uiIndex == index)) index++;
+                slot = new PackItemInfo { uiIndex = index, uiItemId = item };
+                role.Items.Add(slot);
+            }
+            slot.uiItemNum += count;
+            G2CNotifyAddItem add = new G2CNotifyAddItem();
+            add.sItemInfoVec.Add(slot);
+            if (c != null) c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_ADD_ITEM, add);
+        }
+
+        private static void Ack(Connection c, ProCG id, uint result)
+        {
+            G2CErrorResult ack = new G2CErrorResult();
+            ack.uiResult = (ushort)result;
+            c.Send((ushort)id, ack);
+        }
+
+        // 3380 C2GGetVipReachReward -> 3381: the level gift (vip column 8) of a level reached and not
+        // yet claimed; 229 below the level, 228 claimed before.
+        private void OnVipReachReward(Connection c, BinaryReader br)
+        {
+            C2GGetVipReachReward req = new C2GGetVipReachReward();
+            req.Read(br);
+            Role role = c.Role;
+            if (role == null) return;
+            uint bit = req.uiVip == 0 ? 0 : 1u << (int)(req.uiVip - 1);
+            EnumErrorType result = EnumErrorType.EnumErrorType_Success;
+            if (req.uiVip == 0 || Row("vip", req.uiVip) == null || VipLevel(role) < req.uiVip) result = EnumErrorType.EnumErrorType_VipLvLimit;
+            else if ((role.VipReach & bit) != 0) result = EnumErrorType.EnumErrorType_AlreadyGetVipReachReward;
+            else
+            {
+                role.VipReach |= bit;
+                GiveList(c, role, Row("vip", req.uiVip)[8]);
+                Update(c, EnumUpdateAvatarType.UpdateAvatarType_VipReachReward, role.VipReach);
+            }
+            Ack(c, ProCG.GAME_ACK_CLIENT_GET_VIP_REACH_REWARD, (uint)result);
+            Write("connection " + c.Id + ": VIP " + req.uiVip + " gift -> " + (uint)result);
+        }
+
+        // 3382 -> 3383: the daily chest of the role's level (vip column 9), once a day, from VIP 1.
+        private void OnVipDailyReward(Connection c, BinaryReader br)
+        {
+            Role role = c.Role;
+            if (role == null) return;
+            uint level = VipLevel(role);
+            EnumErrorType result = EnumErrorType.EnumErrorType_Success;
+            if (level == 0) result = EnumErrorType.EnumErrorType_VipLvLimit;
+            else if (role.VipNextDaily > Now) result = EnumErrorType.EnumErrorType_AlreadyGetVipDailyReward;
+            else
+            {
+                role.VipNextDaily = (Now / 86400 + 1) * 86400;
+                GiveList(c, role, Row("vip", level)[9]);
+                Update(c, EnumUpdateAvatarType.UpdateAvatarType_VipNextDailyRewardTime, role.VipNextDaily);
+            }
+            Ack(c, ProCG.GAME_ACK_CLIENT_GET_VIP_DAILY_REWARD, (uint)result);
+            Write("connection " + c.Id + ": VIP daily chest -> " + (uint)result);
+        }
+
+        // 3433 C2GReqBuyGold -> 3434 G2CAckBuyGold: one purchase, or the run of purchases left at
+        // today's price; 1050 with the gold of each, or 221 without the diamonds for all of them.
+        private void OnBuyGold(Connection c, BinaryReader br)
+        {
+            C2GReqBuyGold req = new C2GReqBuyGold();
+            req.Read(br);
+            Role role = c.Role;
+            if (role == null) return;
+            int price = s_goldPrice[Math.Min(role.GoldBuyCount, s_goldPrice.Length - 1)];
+            int times = 1;
+            if (req.bSuccessiveBuy != 0)
+                while (role.GoldBuyCount + times < s_goldPrice.Length - 1 && s_goldPrice[role.GoldBuyCount + times] == price) times++;
+            G2CAckBuyGold ack = new G2CAckBuyGold();
+            if (role.Diamond < price * times)
+            {
+                ack.uiResult = (ushort)EnumErrorType.EnumErrorType_DiamondNotEnough;
+            }
+            else
+            {
+                uint gold = (uint)(800 * Math.Pow(1.021, role.Level) * (1 + 0.05 * price / 10));
+                role.Diamond -= (uint)(price * times);
+                for (int i = 0; i < times; i++) ack.vecBuyGoldInfo.Add(new BuyGoldInfo { uiGoldCount = gold, fMultiple = 1 });
+                role.GoldBuyCount += (ushort)times;
+                Update(c, EnumUpdateAvatarType.UpdateAvatarType_Diamond, role.Diamond);
+                Give(c, role, GoldItem, gold * (uint)times);
+                Count(c, role, AchieveBuy, (uint)times);
+                ack.uiResult = (ushort)EnumItemErr.ItemErr_Success;
+            }
+            c.Send((ushort)ProCG.GAME_ACK_CLIENT_BUY_GOLD_RESULT, ack);
+            Write("connection " + c.Id + ": buy gold x" + times + " for " + price * times + " diamonds -> " + ack.uiResult);
+        }
+
+        // 3386 C2GReqGetActivityReward -> 3387: the first-recharge reward (activity 121) once the role
+        // has recharged, once; 234 before any recharge, 235 claimed before.
+        private void OnActivityReward(Connection c, BinaryReader br)
+        {
+            C2GReqGetActivityReward req = new C2GReqGetActivityReward();
+            req.Read(br);
+            Role role = c.Role;
+            if (role == null) return;
+            EnumErrorType result = EnumErrorType.EnumErrorType_Success;
+            if (req.uiActBaseId != FirstRechargeActivity || role.Recharges.Count == 0) result = EnumErrorType.EnumErrorType_CheckConditionFaided;
+            else if (!role.ActivityClaimed.Add(req.uiActBaseId)) result = EnumErrorType.EnumErrorType_GetRewardTimesLimit;
+            else GiveList(c, role, "46010508~1$42000101~1$43000101~1$45000108~1");
+            Ack(c, ProCG.GAME_ACK_CLIENT_GET_ACTIVITY_REWAED_RESULT, (uint)result);
+            Write("connection " + c.Id + ": activity " + req.uiActBaseId + " reward -> " + (uint)result);
+        }
+
+        // What the role enters the game with besides its avatar: its recharge records (3543).
+        private void SendRechargeState(Connection c, Role role)
+        {
+            G2CNotifyRechargeDataChanged push = new G2CNotifyRechargeDataChanged();
+            push.sRechargeDataVec.AddRange(role.Recharges);
+            c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_RECHARGE_CHANGED, push);
+        }
+    }
+}
