@@ -196,6 +196,7 @@ public class GoldShopMediator : CommonAssetsMediator
     public void OpenBuyGoldCoin(CommonAssetsMediator mediator,BaseMediator basemediator = null)
     {
         Open();
+        OnOpenBuyGold();
         m_currentMediator = mediator;
         m_currentBaseMediator = basemediator;
         SingletonObject<ShopDetailsMediator>.GetInst().onBuyFinished = onCloseBuyDiamond;

@@ -26,9 +26,6 @@ namespace StandIn
         public const uint GoldItem = 40000001;
         public const uint DiamondItem = 40000002;
         public const uint FirstRechargeActivity = 121;
-        // Diamond price of one gold purchase by today's count, and gold per purchase (ShopDataTable,
-        // GoldShopMediator.InitBuyInfo).
-        private static readonly int[] s_goldPrice = { 10, 10, 10, 20, 20, 20, 40, 40, 40, 40, 80 };
 
         // Rows of the client's tables by key (vip, sign, achieve, goal).
         private readonly Dictionary<string, Dictionary<uint, string[]>> m_tables = new Dictionary<string, Dictionary<uint, string[]>>();
@@ -200,10 +197,17 @@ namespace StandIn
             req.Read(br);
             Role role = c.Role;
             if (role == null) return;
-            int price = s_goldPrice[Math.Min(role.GoldBuyCount, s_goldPrice.Length - 1)];
+            int[] prices = ShopDataTable.Diamond;
+            int n = role.GoldBuyCount;
+            int price = prices[n == 0 ? 0 : Math.Min(n - 1, prices.Length - 1)];
             int times = 1;
             if (req.bSuccessiveBuy != 0)
-                while (role.GoldBuyCount + times < s_goldPrice.Length - 1 && s_goldPrice[role.GoldBuyCount + times] == price) times++;
+            {
+                // The run left at the price of the next purchase (GoldShopMediator.GetMutliTimes).
+                int end = Math.Min(n, prices.Length - 1);
+                while (end < prices.Length && prices[end] == prices[Math.Min(n, prices.Length - 1)]) end++;
+                times = n > 30 ? 20 : n == 30 ? 12 : Math.Max(1, end - n);
+            }
             G2CAckBuyGold ack = new G2CAckBuyGold();
             if (role.Diamond < price * times)
             {
@@ -211,7 +215,9 @@ namespace StandIn
             }
             else
             {
-                uint gold = (uint)(800 * Math.Pow(1.021, role.Level) * (1 + 0.05 * price / 10));
+                // The diamond price and the gold of a purchase by today's count, as the client's
+                // GoldShopMediator.InitBuyInfo shows them.
+                uint gold = (uint)(800 * UnityEngine.Mathf.Pow(1.021f, role.Level) * (1 + 0.05f * price / 10));
                 role.Diamond -= (uint)(price * times);
                 for (int i = 0; i < times; i++) ack.vecBuyGoldInfo.Add(new BuyGoldInfo { uiGoldCount = gold, fMultiple = 1 });
                 role.GoldBuyCount += (ushort)times;
