@@ -1,0 +1,168 @@
+using System;
+using System.IO;
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+// The reward jobs (VIP gifts, sign-in, gift codes, seven-day rewards, achievements, gold bought with
+// diamonds), played through the host's hand against the stand-in server of this domain. A role's
+// recharge is marked paid by the test's own call on the server, as a payment's notice would be.
+public class RewardJobTests : IDisposable
+{
+    readonly GameServer m_server = new GameServer("127.0.0.1", 0) { Log = null };
+    readonly string m_data = Path.Combine(Path.GetTempPath(), "reward-jobs-" + Guid.NewGuid().ToString("N"));
+
+    public RewardJobTests()
+    {
+        m_server.LoadPlayerConfig(EngineHost.AssetsPath);
+        m_server.Start();
+    }
+
+    public void Dispose()
+    {
+        m_server.Stop();
+    }
+
+    // A new role in the home town, the first-recharge window it meets there closed.
+    Role Enter(Game game)
+    {
+        ulong player = game.MakeRole("Hero");
+        Assert.True(game.Driver.ClickWhen("(Button)Next", 10), "no first-recharge window");
+        return m_server.GetAccounts().SelectMany(a => a.Roles).Single(r => r.PlayerId == player);
+    }
+
+    // The gift code typed into the sign-in window and sent.
+    static bool Redeem(Game game, string code)
+    {
+        return game.Driver.WaitFor("(Input)searchcontent", 10) && game.Driver.Type("(Input)searchcontent", code) && game.Driver.ClickWhen("(Button)duihuan", 10);
+    }
+
+    bool Until(Game game, Func<bool> condition)
+    {
+        for (int i = 0; i < 50 && !condition(); i++) game.Driver.Run(0.2f);
+        return condition();
+    }
+
+    [Fact]
+    public void ARechargedRoleClaimsItsVipLevelGiftAndDailyChest()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            Role role = Enter(game);
+            m_server.MarkPaid(role.PlayerId, 1, 100);   // 1000 VIP exp: VIP 3
+            Assert.True(game.Driver.ClickWhen("(Button)vip", 10));
+            Assert.True(game.Driver.ClickWhen("(Toggle)libao", 10));
+            Assert.True(game.Driver.ClickWhen("(Button)baoxiang", 10));
+            Assert.True(Until(game, () => role.VipReach == 1), "the VIP 1 gift was not given");
+            Assert.True(game.Driver.ClickWhen("(Button)libaolingqu", 10));
+            Assert.True(Until(game, () => role.VipNextDaily != 0), "the daily chest was not opened");
+            Assert.Equal(120u, role.Diamond);           // 100 paid, 20 in the VIP 1 gift
+            Assert.Equal(4000u, role.Gold);             // 1000, and 3000 in the VIP 3 chest
+            Assert.True(game.Driver.Shows("(Label)zuanshi: 120", 10), "the VIP window doesn't show the diamonds");
+        }
+    }
+
+    [Fact]
+    public void ARoleSignsTodayAndRedeemsAGiftCode()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            Role role = Enter(game);
+            Assert.True(game.Driver.ClickWhen("(Button)sign", 10) && game.Driver.ClickWhen("Panel_ui_sign/(Button)sign", 10));
+            Assert.True(game.Driver.Shows("HUDText: Signed.", 10));
+            Assert.Equal(new[] { DateTime.Now.Day }, role.MonthSigned.ToArray());
+            Assert.True(Redeem(game, "WELCOME"));
+            Assert.True(Until(game, () => role.UsedCodes.Contains("WELCOME")));
+            Assert.Equal(1000u + 200 + 20u * (uint)DateTime.Now.Day + 500, role.Gold);
+            Assert.True(game.Driver.Shows("(Label)diamondvalue: " + role.Diamond, 10), "the home town doesn't show the diamonds");
+        }
+    }
+
+    [Fact]
+    public void ARoleClaimsItsFirstSevenDayReward()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            Role role = Enter(game);
+            Assert.True(game.Driver.ClickWhen("(Button)qiandao", 10));
+            Assert.True(game.Driver.ClickWhen("component_sevenday0/(Button)get", 10));
+            Assert.True(game.Driver.Shows("button (Button)get: yilingqu", 10), "day 1 isn't shown claimed");
+            Assert.Equal(new[] { 1 }, role.SevenClaimed.ToArray());
+            Assert.Equal(1500u, role.Gold);
+        }
+    }
+
+    [Fact]
+    public void ARoleClaimsAReachedAchievement()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            Role role = Enter(game);
+            Assert.True(game.Driver.ClickWhen("(Button)activity", 10));
+            Assert.True(game.Driver.ClickWhen("(Toggle)achievement", 10));
+            Assert.True(game.Driver.Shows("(Label)achievementtitle: Regular", 10), "the achievements are not listed");
+            game.Driver.Run(0.5f);
+            Assert.True(game.Driver.ClickWhen("(Button)get", 10));
+            Assert.True(Until(game, () => role.AchieveClaimed.Contains(1001)), "level 1 achievement not claimed");
+            Assert.Equal(1500u, role.Gold);
+            Assert.True(game.Driver.Shows("(Label)goldvalue: 1500", 10));
+        }
+    }
+
+    [Fact]
+    public void DiamondsBuyGoldAtTheShownPrice()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            Role role = Enter(game);
+            m_server.MarkPaid(role.PlayerId, 1, 20);
+            Assert.True(game.Driver.ClickWhen("(Button)goldresouce", 10));
+            Assert.True(game.Driver.Shows("(Label)diamonnum: 10", 10) && game.Driver.Shows("(Label)goldnumber: 857", 1));
+            Assert.True(game.Driver.ClickWhen("(Button)single", 10));
+            Assert.True(Until(game, () => role.GoldBuyCount == 1));
+            Assert.Equal(10u, role.Diamond);
+            Assert.Equal(1857u, role.Gold);
+            Assert.True(game.Driver.Shows("(Label)goldvalue: 1857", 10));
+            Assert.Equal(1u, role.Counts[GameServer.AchieveBuy]);
+        }
+    }
+
+    // What a role may not have: a VIP chest below VIP 1, gold without the diamonds, an unknown or
+    // used gift code, a second sign-in today, a seven-day reward before its day; with nothing
+    // recharged, the first-recharge window leads to the diamond packs.
+    [Fact]
+    public void RewardsAreRefusedWithoutTheirCondition()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            Role role = Enter(game);
+            Assert.True(game.Driver.ClickWhen("(Button)vip", 10) && game.Driver.ClickWhen("(Toggle)libao", 10));
+            Assert.True(game.Driver.ClickWhen("(Button)libaolingqu", 10));
+            Assert.True(game.Driver.Shows("HUDText: Your VIP level is too low.", 10));
+            Assert.True(game.Driver.ClickWhen("(Button)fanhui", 10));
+
+            Assert.True(game.Driver.ClickWhen("(Button)goldresouce", 10) && game.Driver.ClickWhen("(Button)single", 10));
+            Assert.True(game.Driver.Shows("(Label)shop_text: Not enough diamonds.", 10));
+            Assert.Equal(0, role.GoldBuyCount);
+            Assert.True(game.Driver.ClickWhen("(Button)shop_cancel", 10) && game.Driver.ClickWhen("center/gold/(Button)close", 10));
+
+            Assert.True(game.Driver.ClickWhen("(Button)sign", 10));
+            Assert.True(Redeem(game, "NOSUCHCODE") && game.Driver.Shows("HUDText: That code is not valid.", 10));
+            Assert.True(Redeem(game, "HEROES") && Until(game, () => role.Gold == 2000));
+            Assert.True(Redeem(game, "HEROES") && game.Driver.Shows("HUDText: Already claimed.", 10));
+            Assert.True(game.Driver.ClickWhen("Panel_ui_sign/(Button)sign", 10) && game.Driver.Shows("HUDText: Signed.", 10));
+            Assert.True(game.Driver.ClickWhen("Panel_ui_sign/(Button)sign", 10) && game.Driver.Shows("HUDText: Already signed.", 10));
+            Assert.Equal(2000u + 200 + 20u * (uint)DateTime.Now.Day, role.Gold);
+            Assert.True(game.Driver.ClickWhen("Panel_ui_sign/(Button)close", 10));
+
+            Assert.True(game.Driver.ClickWhen("(Button)qiandao", 10) && game.Driver.ClickWhen("component_sevenday1/(Button)get", 10));
+            Assert.True(game.Driver.Shows("HUDText: Not found.", 10));
+            Assert.Empty(role.SevenClaimed);
+            Assert.True(game.Driver.ClickWhen("Panel_ui_sevenday/(Button)close", 10));
+
+            Assert.True(game.Driver.ClickWhen("(Button)shouchong", 10) && game.Driver.ClickWhen("(Button)goto", 10));
+            Assert.True(game.Driver.Shows("[panel_ui_vip]", 10), "no diamond packs");
+        }
+    }
+}
