@@ -13,16 +13,9 @@ public class RewardJobTests : IDisposable
     readonly GameServer m_server = new GameServer("127.0.0.1", 0) { Log = null };
     readonly string m_data = Path.Combine(Path.GetTempPath(), "reward-jobs-" + Guid.NewGuid().ToString("N"));
 
-    public RewardJobTests()
-    {
-        m_server.LoadPlayerConfig(EngineHost.AssetsPath);
-        m_server.Start();
-    }
+    public RewardJobTests() { m_server.LoadPlayerConfig(EngineHost.AssetsPath); m_server.Start(); }
 
-    public void Dispose()
-    {
-        m_server.Stop();
-    }
+    public void Dispose() { m_server.Stop(); }
 
     // A new role in the home town, the first-recharge window it meets there closed.
     Role Enter(Game game)
@@ -45,7 +38,7 @@ public class RewardJobTests : IDisposable
     }
 
     [Fact]
-    public void ARechargedRoleClaimsItsVipLevelGiftAndDailyChest()
+    public void ARechargedRoleClaimsItsVipLevelGiftDailyChestAndRechargeReward()
     {
         using (Game game = new Game(m_server.Port, m_data, null))
         {
@@ -57,9 +50,12 @@ public class RewardJobTests : IDisposable
             Assert.True(Until(game, () => role.VipReach == 1), "the VIP 1 gift was not given");
             Assert.True(game.Driver.ClickWhen("(Button)libaolingqu", 10));
             Assert.True(Until(game, () => role.VipNextDaily != 0), "the daily chest was not opened");
-            Assert.Equal(120u, role.Diamond);           // 100 paid, 20 in the VIP 1 gift
-            Assert.Equal(4000u, role.Gold);             // 1000, and 3000 in the VIP 3 chest
             Assert.True(game.Driver.Shows("(Label)zuanshi: 120", 10), "the VIP window doesn't show the diamonds");
+            Assert.True(game.Driver.ClickWhen("(Button)fanhui", 10) && game.Driver.ClickWhen("(Button)jiangli", 10));
+            Assert.True(game.Driver.ClickWhen("component_payactivity0/(Button)get", 10));
+            Assert.True(Until(game, () => role.ActivityClaimed.Contains(122)), "the 100-diamond recharge reward was not given");
+            Assert.Equal(120u, role.Diamond);           // 100 paid, 20 in the VIP 1 gift
+            Assert.Equal(6000u, role.Gold);             // 1000, 3000 in the VIP 3 chest, 2000 for 100 recharged
         }
     }
 

@@ -25,14 +25,13 @@ namespace StandIn
     {
         public const uint GoldItem = 40000001;
         public const uint DiamondItem = 40000002;
-        public const uint FirstRechargeActivity = 121;
 
-        // Rows of the client's tables by key (vip, sign, achieve, goal).
+        // Rows of the client's tables by key (vip, sign, achieve, goal, tempactivitiebase).
         private readonly Dictionary<string, Dictionary<uint, string[]>> m_tables = new Dictionary<string, Dictionary<uint, string[]>>();
 
         private void LoadRewardTables(string assetsPath)
         {
-            foreach (string name in new[] { "vip", "sign", "achieve", "goal" })
+            foreach (string name in new[] { "vip", "sign", "achieve", "goal", "tempactivitiebase" })
             {
                 Dictionary<uint, string[]> rows = new Dictionary<uint, string[]>();
                 string path = assetsPath == null ? null : Path.Combine(assetsPath, "resources", "staticdata", name + ".unity3d");
@@ -84,6 +83,7 @@ namespace StandIn
                 G2CNotifyRechargeDataChanged push = new G2CNotifyRechargeDataChanged();
                 push.sRechargeDataVec.Add(data);
                 if (c != null) c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_RECHARGE_CHANGED, push);
+                SendActivityState(c, role);
                 Write("player " + playerId + " recharge " + productId + " paid: " + diamonds + " diamonds, VIP exp " + role.VipExp);
             }
         }
@@ -230,20 +230,48 @@ namespace StandIn
             Write("connection " + c.Id + ": buy gold x" + times + " for " + price * times + " diamonds -> " + ack.uiResult);
         }
 
-        // 3386 C2GReqGetActivityReward -> 3387: the first-recharge reward (activity 121) once the role
-        // has recharged, once; 234 before any recharge, 235 claimed before.
+        // The pay activities' counts: 101 the diamonds the role has recharged.
+        public const uint TaskRecharged = 101;
+
+        private static uint Recharged(Role role)
+        {
+            uint sum = 0;
+            foreach (RechargeData r in role.Recharges) sum += r.uiPayFee;
+            return sum;
+        }
+
+        // 3386 C2GReqGetActivityReward -> 3387: the reward of a pay activity (tempactivitiebase: 1
+        // group, 2 "count~needed", 3 rewards; 121 the first recharge) once its count is reached,
+        // once; 234 before, 235 claimed before.
         private void OnActivityReward(Connection c, BinaryReader br)
         {
             C2GReqGetActivityReward req = new C2GReqGetActivityReward();
             req.Read(br);
             Role role = c.Role;
             if (role == null) return;
+            string[] row = Row("tempactivitiebase", req.uiActBaseId);
+            string[] need = row == null ? null : row[2].Split('~');
             EnumErrorType result = EnumErrorType.EnumErrorType_Success;
-            if (req.uiActBaseId != FirstRechargeActivity || role.Recharges.Count == 0) result = EnumErrorType.EnumErrorType_CheckConditionFaided;
+            if (need == null || uint.Parse(need[0]) != TaskRecharged || Recharged(role) < uint.Parse(need[1])) result = EnumErrorType.EnumErrorType_CheckConditionFaided;
             else if (!role.ActivityClaimed.Add(req.uiActBaseId)) result = EnumErrorType.EnumErrorType_GetRewardTimesLimit;
-            else GiveList(c, role, "46010508~1$42000101~1$43000101~1$45000108~1");
+            else
+            {
+                GiveList(c, role, row[3]);
+                SendActivityState(c, role);
+            }
             Ack(c, ProCG.GAME_ACK_CLIENT_GET_ACTIVITY_REWAED_RESULT, (uint)result);
             Write("connection " + c.Id + ": activity " + req.uiActBaseId + " reward -> " + (uint)result);
+        }
+
+        // 3542: the pay activities with the times each was claimed, and the recharge count.
+        private void SendActivityState(Connection c, Role role)
+        {
+            if (c == null) return;
+            G2CNotifyActivityDataChange push = new G2CNotifyActivityDataChange();
+            push.taskDataVec.Add(new TaskData { uiId = TaskRecharged, uiCount = Recharged(role) });
+            foreach (uint id in Keys("tempactivitiebase"))
+                push.actDataVec.Add(new ActivityData { uiId = id, uiGetTimes = role.ActivityClaimed.Contains(id) ? 1u : 0u, uiInitTime = m_openTime });
+            c.Send((ushort)ProCG.GAME_NOTIGY_ACTIVITY_DATA_CHANGE, push);
         }
 
         // What the role enters the game with besides its avatar: its recharge records (3543).
@@ -252,6 +280,7 @@ namespace StandIn
             G2CNotifyRechargeDataChanged push = new G2CNotifyRechargeDataChanged();
             push.sRechargeDataVec.AddRange(role.Recharges);
             c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_RECHARGE_CHANGED, push);
+            SendActivityState(c, role);
         }
     }
 }
