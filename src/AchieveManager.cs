@@ -102,9 +102,10 @@ public class AchieveManager : SingletonObject<AchieveManager>
         }
     }
 
-    private void SetTargetFlag(uint targetId, byte flag)
+    // A claim names its target by type (TargetComponent sends TargetType), a reached push by id.
+    private void SetTargetFlag(uint targetId, byte flag, bool byType = false)
     {
-        int pos = m_targetList.FindIndex(t => t.baseTarget != null && t.baseTarget.GetKey() == targetId);
+        int pos = m_targetList.FindIndex(t => t.baseTarget != null && (byType ? (uint)t.baseTarget.TargetType : t.baseTarget.GetKey()) == targetId);
         if (pos >= 0)
         {
             stTargetInfo info = m_targetList[pos];
@@ -179,7 +180,7 @@ public class AchieveManager : SingletonObject<AchieveManager>
         }
         else if (m_claimTargetId != 0)
         {
-            SetTargetFlag(m_claimTargetId, FLAG_CLAIMED);
+            SetTargetFlag(m_claimTargetId, FLAG_CLAIMED, true);
         }
         m_claimAchieveId = 0;
         m_claimTargetId = 0;

@@ -60,6 +60,7 @@ namespace StandIn
             role.TodayCounts.TryGetValue(kind, out n);
             role.TodayCounts[kind] = n + times;
             if (c == null) return;
+            SendAchieveList(c, role);
             foreach (uint id in Reached(role)["achieve"])
                 if (!before["achieve"].Contains(id)) c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_REACH_ACHIEVE, new G2CNotifyReachAchieve { uiAchieveID = id });
             foreach (uint id in Reached(role)["goal"])
@@ -123,11 +124,15 @@ namespace StandIn
             Claim(c, "achieve", req.uiAchieveID);
         }
 
+        // A target is named by its kind (each target of the goal table has its own).
         private void OnGetGoalAward(Connection c, BinaryReader br)
         {
             C2GrequestGoalAward req = new C2GrequestGoalAward();
             req.Read(br);
-            Claim(c, "goal", req.uiGoalType);
+            uint id = 0;
+            foreach (uint key in Keys("goal"))
+                if (Row("goal", key)[1] == req.uiGoalType.ToString()) id = key;
+            Claim(c, "goal", id);
         }
 
         private void Claim(Connection c, string table, uint id)
