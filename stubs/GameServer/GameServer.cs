@@ -63,6 +63,17 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_OTHER_PLAYER_DETAIL_INFO] = OnOtherDetailInfo;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_DISCONNECTBACK] = OnDisconnectBack;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_DELIVERY_QUEST] = OnDeliveryQuest;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_VIP_REACH_REWARD] = OnVipReachReward;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_VIP_DAILY_REWARD] = OnVipDailyReward;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_BUY_GOLD] = OnBuyGold;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_ACTIVITY_REWAED] = OnActivityReward;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_SEVEN_DAYS_SIGN] = OnSevenDaysSign;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_MONTH_SIGN] = OnMonthSign;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_MONTH_TRAP_SIGN] = OnMonthTrapSign;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GIFT_CODE] = OnGiftCode;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_ACHIEVE_LIST] = OnAchieveList;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_ACHIEVE_AWARD] = OnGetAchieveAward;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_GOAL_AWARD] = OnGetGoalAward;
         }
 
         // The port given, or after Start the port bound (a free one when 0 was given).
@@ -88,6 +99,7 @@ namespace StandIn
             {
                 LoadQuests(assetsPath);
                 LoadPlayerTable(assetsPath);
+                LoadRewardTables(assetsPath);
                 return m_jobs.LoadFromAssets(assetsPath);
             }
         }
@@ -445,6 +457,7 @@ namespace StandIn
             acc.LastLoginJob = role.Job;
             c.Send((ushort)ProCG.GAME_SEND_CLIENT_AVATAR_INFO, AvatarInfo(role));
             c.Send((ushort)ProCG.GAME_SEND_CLIENT_ITEMINFO, ItemInfo(role));
+            SendRewardState(c, role);
             G2CNotifyServerTime time = new G2CNotifyServerTime();
             time.uiTime = Now;
             time.uiOpenServerTime = m_openTime;
@@ -478,6 +491,7 @@ namespace StandIn
             info.uiGuideStep = role.GuideStep;
             info.uiCurQuestID = role.QuestId;
             info.IsFinishQuest = role.QuestState;
+            RewardAvatarInfo(role, info);
             return info;
         }
 
