@@ -123,7 +123,7 @@ public class Host
         else if (label != null && !string.IsNullOrEmpty(label.text) && label.GetComponentInParent<UIButton>() == null)
             sb.AppendLine("  " + t.name + ": " + label.text.Replace("\n", " "));
         for (int i = 0; i < t.childCount; i++)
-            if (t.GetChild(i).GetComponent<UIPanel>() == null) Print(t.GetChild(i), sb);
+            Print(t.GetChild(i), sb);
     }
 
     // A thumb on the joystick of that name: pressed, moved by (dx, dy) screen units, held for the

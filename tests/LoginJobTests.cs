@@ -149,6 +149,8 @@ public class GameDriver : MarshalByRefObject
     public void Quit() { EngineHost.Quit(); }
     public bool Drag(string name, float dx, float dy, float seconds) { return m_host.Drag(name, dx, dy, seconds); }
     public void Run(float seconds) { m_host.RunFor(seconds); }
+    // Runs a step of a test in the game's domain (a lambda without captures) and hands back its result.
+    public object Call(Func<object> step) { return step(); }
     // The position of the object of that name in the scene (the player's model is named by its account id).
     public float[] PositionOf(string name)
     {

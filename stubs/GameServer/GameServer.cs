@@ -60,6 +60,14 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_ASYN_AROUND_PLAYER] = OnAroundPlayers;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_NOTICE] = OnGetNotice;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_DISCONNECTBACK] = OnDisconnectBack;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_USE_ITEM] = OnUseItem;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_SELL_ITEM] = OnSellItem;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_BUY_ITEM] = OnBuyItem;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_STRENGTHEN_EQUIP] = OnStrengthenEquip;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_SYNTHESIS] = OnSynthesis;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_SMELT_EQUIP] = OnSmeltEquip;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_LEARN_SKILL] = OnLearnSkill;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_SKILL_LEVELUP] = OnSkillLevelUp;
         }
 
         // The port given, or after Start the port bound (a free one when 0 was given).
@@ -80,7 +88,7 @@ namespace StandIn
         // false (built-in values) when the table isn't there.
         public bool LoadPlayerConfig(string assetsPath)
         {
-            lock (m_lock) return m_jobs.LoadFromAssets(assetsPath);
+            lock (m_lock) { m_tables.AssetsPath = assetsPath; return m_jobs.LoadFromAssets(assetsPath); }
         }
 
         public void Start()
@@ -395,6 +403,7 @@ namespace StandIn
                 {
                     role = m_jobs.NewRole(acc.Id, m_nextPlayerId++, name, req.uiProfessionId);
                     role.Wear(role.Weapon, role.Clothes);
+                    GiveStartingItems(role);
                     role.Chapter = NewRoleChapter;
                     role.QuestId = NewRoleQuest;
                     acc.Roles.Add(role);

@@ -1,0 +1,90 @@
+// Stand-in for the game's servers: the role's skills, from the skill upgrade table (CSkillUpLoader:
+// 2 next row, 3 job code, 8 role level needed "base~per level", 9 cost "item~base~per level$...").
+// A skill is learned from its row x00 and then kept under the row of its level (x01, x02, ...);
+// learning and each level up cost the row's gold and materials at the skill's level.
+using System.Collections.Generic;
+using System.IO;
+using Protocol;
+
+namespace StandIn
+{
+    public partial class Role
+    {
+        // The role's skills: the row each is at, and its level.
+        public readonly Dictionary<uint, uint> Skills = new Dictionary<uint, uint>();
+    }
+
+    public partial class GameServer
+    {
+        // 3078 C2GRequestSkillLearn -> 3079 G2CSkillLearnResult (the skill's new row, level 1).
+        private void OnLearnSkill(Connection c, BinaryReader br)
+        {
+            C2GRequestSkillLearn req = new C2GRequestSkillLearn();
+            req.Read(br);
+            if (c.Role == null) return;
+            G2CSkillLearnResult ack = new G2CSkillLearnResult();
+            bool known = false;
+            foreach (uint id in c.Role.Skills.Keys) known |= id >= req.uiSkillID && id <= req.uiSkillID + 40;
+            ack.uiResult = known ? (ushort)EnumSkillResult.EnumSkillResult_FAIL : SkillStep(c, req.uiSkillID, 0, out ack.uiSkillID);
+            ack.uiSkillLVL = ack.uiResult == (ushort)EnumSkillResult.EnumSkillResult_SUCCESS ? 1u : 0u;
+            c.Send((ushort)ProCG.GAME_ACK_LEARN_SKILL, ack);
+            Write("connection " + c.Id + ": learn skill " + req.uiSkillID + " -> " + ack.uiResult);
+        }
+
+        // 3076 C2GRequestSkillLevelUp -> 3077 G2CSkillLevelUpResult (the skill's next row and level).
+        private void OnSkillLevelUp(Connection c, BinaryReader br)
+        {
+            C2GRequestSkillLevelUp req = new C2GRequestSkillLevelUp();
+            req.Read(br);
+            if (c.Role == null) return;
+            G2CSkillLevelUpResult ack = new G2CSkillLevelUpResult();
+            uint level;
+            if (!c.Role.Skills.TryGetValue(req.uiSkillID, out level)) ack.uiResult = (ushort)EnumSkillResult.EnumSkillResult_PlayerNotHaveThisSkill;
+            else ack.uiResult = SkillStep(c, req.uiSkillID, level, out ack.uiSkillID);
+            ack.uiSkillLVL = level + 1;
+            c.Send((ushort)ProCG.GAME_ACK_SKILL_LEVELUP, ack);
+            Write("connection " + c.Id + ": level up skill " + req.uiSkillID + " -> " + ack.uiResult);
+        }
+
+        // Moves the skill at row id and level to its next row, for the row's cost at that level:
+        // 1086 done, 1089 no such row for the role's job, 1090 no next row, 1091 the role's level
+        // too low, 1092 not enough gold, 1087 not enough materials.
+        private ushort SkillStep(Connection c, uint id, uint level, out uint next)
+        {
+            Role role = c.Role;
+            string[] row = m_tables.Row("skillup", id);
+            next = Tables.U(row, 2);
+            uint job = Tables.U(row, 3);
+            List<uint[]> needLevel = Tables.Groups(row, 8), cost = Tables.Groups(row, 9);
+            if (row == null || (job != 9 && job != SkillJobCode(role.Job))) return (ushort)EnumSkillResult.EnumSkillResult_PlayerNotHaveThisSkill;
+            if (next == 0) return (ushort)EnumSkillResult.EnumSkillResult_MaxLvl;
+            if (needLevel.Count > 0 && needLevel[0].Length > 1 && role.Level < needLevel[0][0] + needLevel[0][1] * level) return (ushort)EnumSkillResult.EnumSkillResult_PlayerLvlLimit;
+            foreach (uint[] m in cost)
+            {
+                uint n = m.Length > 2 ? m[1] + m[2] * level : 0;
+                if ((m[0] == GOLD ? role.Gold : role.Count(m[0])) < n)
+                    return (ushort)(m[0] == GOLD ? EnumSkillResult.EnumSkillResult_NotEnoughMoney : EnumSkillResult.EnumSkillResult_FAIL);
+            }
+            uint g = role.Gold, d = role.Diamond, e = role.Exp;
+            List<PackItemInfo> changed = new List<PackItemInfo>();
+            foreach (uint[] m in cost) if (m.Length > 2) role.Take(m[0], m[1] + m[2] * level, changed);
+            role.Skills.Remove(id);
+            role.Skills[next] = level + 1;
+            SendChanges(c, role, g, d, e, changed);
+            return (ushort)EnumSkillResult.EnumSkillResult_SUCCESS;
+        }
+
+        // The job code of the skill table (CSkillUpLoader.GetAllSkillByJob).
+        private static uint SkillJobCode(uint job)
+        {
+            switch (job)
+            {
+                case 11000001: return 1;
+                case 11000004: return 2;
+                case 11000003: return 3;
+                case 11000002: return 4;
+            }
+            return 0;
+        }
+    }
+}

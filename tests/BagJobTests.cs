@@ -1,0 +1,132 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Collections.Generic;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+// The bag, strengthening, synthesis and melting, played against the stand-in server of
+// this domain with a new role's starting items (GameServer.StartingItems).
+public class BagJobTests : IDisposable
+{
+    readonly GameServer m_server = new GameServer("127.0.0.1", 0);
+    readonly List<string> m_log = new List<string>();
+
+    public BagJobTests()
+    {
+        m_server.Log = line => { lock (m_log) m_log.Add(line); };
+        m_server.LoadPlayerConfig(EngineHost.AssetsPath);
+        m_server.Start();
+    }
+
+    public void Dispose()
+    {
+        m_server.Stop();
+    }
+
+    Game NewGame(out Role role)
+    {
+        Game game = new Game(m_server.Port, Path.Combine(Path.GetTempPath(), "bag-" + Guid.NewGuid().ToString("N")), null);
+        game.MakeRole("Smith");
+        role = m_server.GetAccounts().Single().Roles.Single();
+        return game;
+    }
+
+    static uint ClientGold() { return SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiGoldCoin; }
+    static uint ClientCount(uint item) { return SingletonObject<ItemManager>.GetInst().GetItemNum(item, true); }
+
+    [Fact]
+    public void UsingAndSellingAPouchChangeTheRolesBagAndGold()
+    {
+        Role role;
+        using (Game game = NewGame(out role))
+        {
+            foreach (string step in new[] { "(Button)backpack", "(Toggle)item3", "(Button)use", "(Button)use1", "(Toggle)item3", "(Button)sell", "(Button)sell1" })
+                Assert.True(game.Driver.ClickWhen(step, 10), step);
+            game.Driver.Run(1);
+            Assert.Equal(1u, role.Count(42000001));
+            Assert.Equal(1000u + 200 + 10, role.Gold);
+            Assert.Equal(role.Gold, (uint)game.Driver.Call(() => ClientGold()));
+            Assert.Equal(1u, (uint)game.Driver.Call(() => ClientCount(42000001)));
+        }
+    }
+
+    [Fact]
+    public void StrengtheningTheWeaponTakesGoldAndAShard()
+    {
+        Role role;
+        using (Game game = NewGame(out role))
+        {
+            uint weapon = role.Slot(0).uiItemId;
+            game.Driver.Call(() => { SingletonObject<EquipItemManager>.GetInst().StrengthenEquipRequese(0); return null; });
+            game.Driver.Run(1);
+            Assert.Equal(weapon + 1, role.Slot(0).uiItemId);
+            Assert.Equal(700u, role.Gold);
+            Assert.Equal(5u, role.Count(48000001));
+            Assert.Equal(weapon + 1, (uint)game.Driver.Call(() => SingletonObject<ItemManager>.GetInst().GetRoleEquipList().Find(p => p.uiIndex == 0).uiItemId));
+        }
+    }
+
+    [Fact]
+    public void ThreeShardsMakeABlade()
+    {
+        Role role;
+        using (Game game = NewGame(out role))
+        {
+            game.Driver.Call(() => { SingletonObject<ItemManager>.GetInst().HechengItem(1, 1, false); return null; });
+            game.Driver.Run(1);
+            Assert.Equal(3u, role.Count(48000001));
+            Assert.Equal(900u, role.Gold);
+            Assert.Equal(1u, (uint)game.Driver.Call(() => ClientCount(31900301)));
+            Assert.Equal(3u, (uint)game.Driver.Call(() => ClientCount(48000001)));
+        }
+    }
+
+    [Fact]
+    public void MeltingTwoPiecesGivesTheSmeltCurrency()
+    {
+        Role role;
+        using (Game game = NewGame(out role))
+        {
+            game.Driver.Call(() => { SingletonObject<EquipItemManager>.GetInst().RongLian(new List<ushort> { 1000, 1001 }); return null; });
+            game.Driver.Run(1);
+            Assert.Equal(5u + 12, role.Count(41900108));
+            Assert.Null(role.Slot(1000));
+            Assert.Equal(17u, (uint)game.Driver.Call(() => ClientCount(41900108)));
+            Assert.Equal(0, (int)game.Driver.Call(() => SingletonObject<EquipItemManager>.GetInst().ItemList.Count));
+        }
+    }
+
+    // Each refusal leaves the role as it was and answers with the game's own code.
+    [Fact]
+    public void RequestsTheRoleCantAffordAreRefused()
+    {
+        Role role;
+        using (Game game = NewGame(out role))
+        {
+            role.Gold = 100;
+            Func<object>[] steps =
+            {
+                () => { SingletonObject<ItemManager>.GetInst().UseItem(42000002, 2001, 1); return null; },
+                () => { SingletonObject<ItemManager>.GetInst().SellItem(2000, 9); return null; },
+                () => { SingletonObject<EquipItemManager>.GetInst().StrengthenEquipRequese(0); return null; },
+                () => { SingletonObject<ItemManager>.GetInst().HechengItem(1, 3, false); return null; },
+                () => { SingletonObject<EquipItemManager>.GetInst().RongLian(new List<ushort> { 0 }); return null; },
+                () => { SingletonObject<ShopManager>.GetInst().BuyItem(eBuyItemType.Gems, 84000004, 10); return null; },
+            };
+            foreach (Func<object> step in steps)
+            {
+                game.Driver.Call(step);
+                game.Driver.Run(0.5f);
+            }
+            string[] codes;
+            lock (m_log) codes = m_log.Where(l => l.Contains(" -> ") && (l.Contains(": use ") || l.Contains(": sell ") || l.Contains(": strengthen ") || l.Contains(": synthesis ") || l.Contains(": melt ") || l.Contains(": buy "))).Select(l => l.Substring(l.LastIndexOf(" -> ") + 4).Split(' ')[0]).ToArray();
+            Assert.Equal(new[] { "1063", "200", "8", "101", "1074", "1073" }, codes);
+            Assert.Equal(100u, role.Gold);
+            Assert.Equal(6u, role.Count(48000001));
+            Assert.Equal(3u, role.Count(42000001));
+            Assert.Equal(6u, (uint)game.Driver.Call(() => ClientCount(48000001)));
+        }
+    }
+}
