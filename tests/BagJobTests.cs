@@ -74,8 +74,10 @@ public class BagJobTests : IDisposable
         Role role;
         using (Game game = NewGame(out role))
         {
-            game.Driver.Call(() => { SingletonObject<ItemManager>.GetInst().HechengItem(1, 1, false); return null; });
-            game.Driver.Run(1);
+            // The smithy (reached by walking to its NPC) opens the synthesis screen on its first recipe.
+            game.Driver.Call(() => { SingletonObject<SmeltMediator>.GetInst().Open(); return null; });
+            Assert.True(game.Driver.ClickWhen("(Button)equipsmelt", 10));
+            game.Driver.Run(2);
             Assert.Equal(3u, role.Count(48000001));
             Assert.Equal(900u, role.Gold);
             Assert.Equal(1u, (uint)game.Driver.Call(() => ClientCount(31900301)));
