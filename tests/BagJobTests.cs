@@ -59,11 +59,14 @@ public class BagJobTests : IDisposable
         using (Game game = NewGame(out role))
         {
             uint weapon = role.Slot(0).uiItemId;
+            float fight = (float)game.Driver.Call(() => SingletonObject<CPlayer>.GetInst().GetPlayerGS());
             game.Driver.Call(() => { SingletonObject<EquipItemManager>.GetInst().StrengthenEquipRequese(0); return null; });
             game.Driver.Run(1);
             Assert.Equal(weapon + 1, role.Slot(0).uiItemId);
             Assert.Equal(700u, role.Gold);
             Assert.Equal(5u, role.Count(48000001));
+            // The +1 weapon's attack (parts table) reaches the role's attributes and fighting value.
+            Assert.Equal(fight + 5, (float)game.Driver.Call(() => SingletonObject<CPlayer>.GetInst().GetPlayerGS()));
             Assert.Equal(weapon + 1, (uint)game.Driver.Call(() => SingletonObject<ItemManager>.GetInst().GetRoleEquipList().Find(p => p.uiIndex == 0).uiItemId));
         }
     }

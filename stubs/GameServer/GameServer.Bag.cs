@@ -100,6 +100,7 @@ namespace StandIn
         private void GiveStartingItems(Role role)
         {
             for (int i = 0; i < StartingItems.GetLength(0); i++) role.Give(StartingItems[i, 0], StartingItems[i, 1], null);
+            foreach (PackItemInfo slot in role.Items) SetPieceAttributes(slot);
         }
 
         // Reports what changed for the role: its gold, diamonds and experience as they were before
@@ -110,6 +111,7 @@ namespace StandIn
             if (role.Diamond != diamond) SendAvatarValue(c, EnumUpdateAvatarType.UpdateAvatarType_Diamond, role.Diamond);
             if (role.Exp != exp) SendAvatarValue(c, EnumUpdateAvatarType.UpdateAvatarType_Exp, role.Exp);
             if (slots == null || slots.Count == 0) return;
+            foreach (PackItemInfo slot in slots) SetPieceAttributes(slot);
             G2CNotifyAddItem add = new G2CNotifyAddItem();
             add.sItemInfoVec.AddRange(slots);
             c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_ADD_ITEM, add);

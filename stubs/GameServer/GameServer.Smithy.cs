@@ -41,6 +41,7 @@ namespace StandIn
                 role.Gold -= gold;
                 for (int i = 1; i < cost.Count; i++) if (cost[i].Length > 1) role.Take(cost[i][0], cost[i][1], changed);
                 worn.uiItemId = Tables.U(row, 8);
+                SetPieceAttributes(worn);
                 if (worn.uiIndex == 0) role.Weapon = worn.uiItemId;
                 if (worn.uiIndex == 1) role.Clothes = worn.uiItemId;
                 SendChanges(c, role, before, role.Diamond, role.Exp, changed);
@@ -48,6 +49,7 @@ namespace StandIn
             }
             if (worn != null) ack.sItemInfo = worn;
             c.Send((ushort)ProCG.GAME_ACK_CLIENT_STRENGTHEN_EQUIP, ack);
+            if (ack.uiResult == 0) SendAttributes(c, role);
             Write("connection " + c.Id + ": strengthen slot " + req.uiEquipPos + " -> " + ack.uiResult + (worn != null ? " (" + worn.uiItemId + ", gold " + role.Gold + ")" : ""));
         }
 

@@ -68,6 +68,7 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_SMELT_EQUIP] = OnSmeltEquip;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_LEARN_SKILL] = OnLearnSkill;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_SKILL_LEVELUP] = OnSkillLevelUp;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_ATTR_INFO] = OnRequestAttributes;
         }
 
         // The port given, or after Start the port bound (a free one when 0 was given).
@@ -445,6 +446,7 @@ namespace StandIn
             acc.LastLoginJob = role.Job;
             c.Send((ushort)ProCG.GAME_SEND_CLIENT_AVATAR_INFO, AvatarInfo(role));
             c.Send((ushort)ProCG.GAME_SEND_CLIENT_ITEMINFO, ItemInfo(role));
+            SendAttributes(c, role);
             G2CNotifyServerTime time = new G2CNotifyServerTime();
             time.uiTime = Now;
             time.uiOpenServerTime = m_openTime;
