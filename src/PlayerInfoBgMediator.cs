@@ -34,7 +34,9 @@ public class PlayerInfoBgMediator : BaseMediator
     public void OpenWindow(bool avatar, uint id)
     {
         // For both the player and the partner, an id of 0 or a missing config row hides the
-        // artwork and returns without opening the panel.
+        // artwork and returns without opening the panel. The panel is loaded first: m_role is
+        // looked up when it loads.
+        PreloadUI();
         m_ID = id;
         //玩家
         if (avatar == true)

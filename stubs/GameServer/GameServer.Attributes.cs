@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: the role's attributes (3018 C2GRespondAttrInfo), sent when it
 // enters the game, when its worn equipment changes and when asked (3371 C2GRequestAttr). They are
-// the job's row of the attribute table ("base~per level" for hp 4, mp 5, attack 6, defence 7, hit
+// the job's row of the player table ("base~per level" for hp 4, mp 5, attack 6, defence 7, hit
 // 8, dodge 9, crit 10, crit damage 11, move speed 13) plus the worn pieces' attributes, which each
 // piece carries as the parts table lists them (column 7, "attribute~amount"). The fighting value
 // weighs them as the client weighs a piece's (Common.CalPartsGS).
@@ -37,8 +37,10 @@ namespace StandIn
 
         private C2GRespondAttrInfo AttributeInfo(Role role)
         {
+            // Every attribute is sent, those the tables don't give as 0.
             Dictionary<uint, double> values = new Dictionary<uint, double>();
-            string[] row = m_tables.Row("attribute", role.Job);
+            for (uint key = 0; key < (uint)EnumAttr.ATTR_NUM; key++) values[key] = 0;
+            string[] row = m_tables.Row("player", role.Job);
             for (int i = 0; i < AttributeColumns.GetLength(0); i++)
             {
                 List<uint[]> cell = Tables.Groups(row, (int)AttributeColumns[i, 1]);
