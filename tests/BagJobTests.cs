@@ -60,7 +60,8 @@ public class BagJobTests : IDisposable
         {
             uint weapon = role.Slot(0).uiItemId;
             float fight = (float)game.Driver.Call(() => SingletonObject<CPlayer>.GetInst().GetPlayerGS());
-            game.Driver.Call(() => { SingletonObject<EquipItemManager>.GetInst().StrengthenEquipRequese(0); return null; });
+            foreach (string step in new[] { "playerinfo/(Button)playerinfo", "(Toggle)equip", "(Button)QH" })
+                Assert.True(game.Driver.ClickWhen(step, 10), step);
             game.Driver.Run(1);
             Assert.Equal(weapon + 1, role.Slot(0).uiItemId);
             Assert.Equal(700u, role.Gold);

@@ -15,7 +15,8 @@ namespace StandIn
     {
         private readonly Random m_random = new Random();
 
-        // 3161 C2GReqStrengthenEquip -> 3162 G2CStrengthenEquipResult with the piece: 0 done, 1 no
+        // 3161 C2GReqStrengthenEquip -> the gold, materials and piece changed (3091, 3045), then 3162
+        // G2CStrengthenEquipResult with the piece: 0 done, 1 no
         // next piece, 2 the role's level too low, 3 nothing worn there, 7 not enough materials, 8
         // not enough gold.
         private void OnStrengthenEquip(Connection c, BinaryReader br)
@@ -42,6 +43,7 @@ namespace StandIn
                 for (int i = 1; i < cost.Count; i++) if (cost[i].Length > 1) role.Take(cost[i][0], cost[i][1], changed);
                 worn.uiItemId = Tables.U(row, 8);
                 SetPieceAttributes(worn);
+                changed.Add(worn);
                 if (worn.uiIndex == 0) role.Weapon = worn.uiItemId;
                 if (worn.uiIndex == 1) role.Clothes = worn.uiItemId;
                 SendChanges(c, role, before, role.Diamond, role.Exp, changed);
