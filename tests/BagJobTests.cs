@@ -6,7 +6,7 @@ using StandIn;
 using UnityEngine;
 using Xunit;
 
-// The bag, strengthening, synthesis and melting, played against the stand-in server of
+// The bag, strengthening, skills, synthesis and melting, played against the stand-in server of
 // this domain with a new role's starting items (GameServer.StartingItems).
 public class BagJobTests : IDisposable
 {
@@ -73,6 +73,23 @@ public class BagJobTests : IDisposable
     }
 
     [Fact]
+    public void LearningASkillTakesItsGold()
+    {
+        Role role;
+        using (Game game = NewGame(out role))
+        {
+            foreach (string step in new[] { "playerinfo/(Button)playerinfo", "(Toggle)skill" })
+                Assert.True(game.Driver.ClickWhen(step, 10), step);
+            game.Driver.Run(1.5f);
+            Assert.True(game.Driver.ClickWhen("(Button)m_Upgrate", 10));
+            game.Driver.Run(1);
+            Assert.Equal(1u, role.Skills[5100101]);
+            Assert.Equal(900u, role.Gold);
+            Assert.Equal(1, (int)(ushort)game.Driver.Call(() => SingletonObject<SkillManager>.GetInst().GetstSkillInfo(5100101).uiLvl));
+        }
+    }
+
+    [Fact]
     public void ThreeShardsMakeABlade()
     {
         Role role;
@@ -111,12 +128,16 @@ public class BagJobTests : IDisposable
         Role role;
         using (Game game = NewGame(out role))
         {
-            role.Gold = 100;
+            role.Gold = 50;
+            foreach (string step in new[] { "playerinfo/(Button)playerinfo", "(Toggle)skill" })
+                Assert.True(game.Driver.ClickWhen(step, 10), step);
             Func<object>[] steps =
             {
                 () => { SingletonObject<ItemManager>.GetInst().UseItem(42000002, 2001, 1); return null; },
                 () => { SingletonObject<ItemManager>.GetInst().SellItem(2000, 9); return null; },
                 () => { SingletonObject<EquipItemManager>.GetInst().StrengthenEquipRequese(0); return null; },
+                () => { SingletonObject<SkillManager>.GetInst().RequestLearnSkill(5200100, 0); return null; },
+                () => { SingletonObject<SkillManager>.GetInst().RequestLearnSkill(5100100, 0); return null; },
                 () => { SingletonObject<ItemManager>.GetInst().HechengItem(1, 3, false); return null; },
                 () => { SingletonObject<EquipItemManager>.GetInst().RongLian(new List<ushort> { 0 }); return null; },
                 () => { SingletonObject<ShopManager>.GetInst().BuyItem(eBuyItemType.Gems, 84000004, 10); return null; },
@@ -127,9 +148,9 @@ public class BagJobTests : IDisposable
                 game.Driver.Run(0.5f);
             }
             string[] codes;
-            lock (m_log) codes = m_log.Where(l => l.Contains(" -> ") && (l.Contains(": use ") || l.Contains(": sell ") || l.Contains(": strengthen ") || l.Contains(": synthesis ") || l.Contains(": melt ") || l.Contains(": buy "))).Select(l => l.Substring(l.LastIndexOf(" -> ") + 4).Split(' ')[0]).ToArray();
-            Assert.Equal(new[] { "1063", "200", "8", "101", "1074", "1073" }, codes);
-            Assert.Equal(100u, role.Gold);
+            lock (m_log) codes = m_log.Where(l => l.Contains(" -> ") && (l.Contains(": use ") || l.Contains(": sell ") || l.Contains(": strengthen ") || l.Contains(" skill ") || l.Contains(": synthesis ") || l.Contains(": melt ") || l.Contains(": buy "))).Select(l => l.Substring(l.LastIndexOf(" -> ") + 4).Split(' ')[0]).ToArray();
+            Assert.Equal(new[] { "1063", "200", "8", "1091", "1092", "101", "1074", "1073" }, codes);
+            Assert.Equal(50u, role.Gold);
             Assert.Equal(6u, role.Count(48000001));
             Assert.Equal(3u, role.Count(42000001));
             Assert.Equal(6u, (uint)game.Driver.Call(() => ClientCount(48000001)));
