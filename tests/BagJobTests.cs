@@ -20,10 +20,7 @@ public class BagJobTests : IDisposable
         m_server.Start();
     }
 
-    public void Dispose()
-    {
-        m_server.Stop();
-    }
+    public void Dispose() { m_server.Stop(); }
 
     Game NewGame(out Role role)
     {
@@ -33,17 +30,20 @@ public class BagJobTests : IDisposable
         return game;
     }
 
+    static void Click(Game game, params string[] steps)
+    {
+        foreach (string step in steps) Assert.True(game.Driver.ClickWhen(step, 10), step);
+    }
+
     static uint ClientGold() { return SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiGoldCoin; }
     static uint ClientCount(uint item) { return SingletonObject<ItemManager>.GetInst().GetItemNum(item, true); }
 
     [Fact]
     public void UsingAndSellingAPouchChangeTheRolesBagAndGold()
     {
-        Role role;
-        using (Game game = NewGame(out role))
+        using (Game game = NewGame(out Role role))
         {
-            foreach (string step in new[] { "(Button)backpack", "(Toggle)item3", "(Button)use", "(Button)use1", "(Toggle)item3", "(Button)sell", "(Button)sell1" })
-                Assert.True(game.Driver.ClickWhen(step, 10), step);
+            Click(game, "(Button)backpack", "(Toggle)item3", "(Button)use", "(Button)use1", "(Toggle)item3", "(Button)sell", "(Button)sell1");
             game.Driver.Run(1);
             Assert.Equal(1u, role.Count(42000001));
             Assert.Equal(1000u + 200 + 10, role.Gold);
@@ -55,13 +55,11 @@ public class BagJobTests : IDisposable
     [Fact]
     public void StrengtheningTheWeaponTakesGoldAndAShard()
     {
-        Role role;
-        using (Game game = NewGame(out role))
+        using (Game game = NewGame(out Role role))
         {
             uint weapon = role.Slot(0).uiItemId;
             float fight = (float)game.Driver.Call(() => SingletonObject<CPlayer>.GetInst().GetPlayerGS());
-            foreach (string step in new[] { "playerinfo/(Button)playerinfo", "(Toggle)equip", "(Button)QH" })
-                Assert.True(game.Driver.ClickWhen(step, 10), step);
+            Click(game, "playerinfo/(Button)playerinfo", "(Toggle)equip", "(Button)QH");
             game.Driver.Run(1);
             Assert.Equal(weapon + 1, role.Slot(0).uiItemId);
             Assert.Equal(700u, role.Gold);
@@ -75,13 +73,11 @@ public class BagJobTests : IDisposable
     [Fact]
     public void LearningASkillTakesItsGold()
     {
-        Role role;
-        using (Game game = NewGame(out role))
+        using (Game game = NewGame(out Role role))
         {
-            foreach (string step in new[] { "playerinfo/(Button)playerinfo", "(Toggle)skill" })
-                Assert.True(game.Driver.ClickWhen(step, 10), step);
+            Click(game, "playerinfo/(Button)playerinfo", "(Toggle)skill");
             game.Driver.Run(1.5f);
-            Assert.True(game.Driver.ClickWhen("(Button)m_Upgrate", 10));
+            Click(game, "(Button)m_Upgrate");
             game.Driver.Run(1);
             Assert.Equal(1u, role.Skills[5100101]);
             Assert.Equal(900u, role.Gold);
@@ -92,12 +88,11 @@ public class BagJobTests : IDisposable
     [Fact]
     public void ThreeShardsMakeABlade()
     {
-        Role role;
-        using (Game game = NewGame(out role))
+        using (Game game = NewGame(out Role role))
         {
             // The smithy (reached by walking to its NPC) opens the synthesis screen on its first recipe.
             game.Driver.Call(() => { SingletonObject<SmeltMediator>.GetInst().Open(); return null; });
-            Assert.True(game.Driver.ClickWhen("(Button)equipsmelt", 10));
+            Click(game, "(Button)equipsmelt");
             game.Driver.Run(2);
             Assert.Equal(3u, role.Count(48000001));
             Assert.Equal(900u, role.Gold);
@@ -109,8 +104,7 @@ public class BagJobTests : IDisposable
     [Fact]
     public void MeltingTwoPiecesGivesTheSmeltCurrency()
     {
-        Role role;
-        using (Game game = NewGame(out role))
+        using (Game game = NewGame(out Role role))
         {
             game.Driver.Call(() => { SingletonObject<EquipItemManager>.GetInst().RongLian(new List<ushort> { 1000, 1001 }); return null; });
             game.Driver.Run(1);
@@ -121,16 +115,32 @@ public class BagJobTests : IDisposable
         }
     }
 
+    [Fact]
+    public void BoughtGemsLevelARelicsHole()
+    {
+        using (Game game = NewGame(out Role role))
+        {
+            role.Diamond = 100;
+            game.Driver.Call(() => { SingletonObject<ShopManager>.GetInst().BuyItem(eBuyItemType.Gems, 84000004, 3); return null; });
+            game.Driver.Run(1);
+            game.Driver.Call(() => { SingletonObject<WELRETECItemManager>.GetInst().RequestUpRelice(7100001, 1,
+                new Protocol.stGemConsumeList { new Protocol.stGemConsumeInfo { uiGemId = 44000201, uiNum = 3 } }); return null; });
+            game.Driver.Run(1);
+            Assert.Equal(25u, role.Diamond);
+            Assert.Equal(0u, role.Count(44000201));
+            Assert.Equal("2/50", role.Relics[7100001][1].uiLevel + "/" + role.Relics[7100001][1].uiCurExp);
+            Assert.Equal(2, (int)(ushort)game.Driver.Call(() => SingletonObject<WELRETECItemManager>.GetInst().GetReliceInfo(7100001).holeList[1].uiLevel));
+        }
+    }
+
     // Each refusal leaves the role as it was and answers with the game's own code.
     [Fact]
     public void RequestsTheRoleCantAffordAreRefused()
     {
-        Role role;
-        using (Game game = NewGame(out role))
+        using (Game game = NewGame(out Role role))
         {
             role.Gold = 50;
-            foreach (string step in new[] { "playerinfo/(Button)playerinfo", "(Toggle)skill" })
-                Assert.True(game.Driver.ClickWhen(step, 10), step);
+            Click(game, "playerinfo/(Button)playerinfo", "(Toggle)skill");
             Func<object>[] steps =
             {
                 () => { SingletonObject<ItemManager>.GetInst().UseItem(42000002, 2001, 1); return null; },

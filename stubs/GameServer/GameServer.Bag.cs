@@ -1,9 +1,10 @@
 // Stand-in for the game's servers: the role's bag. Items are kept in the role's pack slots (bag 1
-// from slot 1000 for equipment, ids 3xxxxxxx, one piece a slot; bag 2 from 2000 for the other
-// items, one stack an id); gold (41900101), diamonds (41900102) and experience (41900104) are the
-// role's own values. A new role starts with a few items of the item table. Using an item (3046)
-// gives what its script argument lists (item table column 9, "item~count$..."); selling one (3253)
-// pays its sell price (column 12 of the item table, 14 of the parts table).
+// from slot 1000 for equipment, ids 3xxxxxxx, one piece a slot; bag 6 from 6000 for the relics'
+// gems, 44xxxxxx; bag 2 from 2000 for the other items; one stack an id); gold (41900101),
+// diamonds (41900102) and experience (41900104) are the role's own values. A new role starts with
+// a few items of the item table. Using an item (3046) gives what its script argument lists (item
+// table column 9, "item~count$..."); selling one (3253) pays its sell price (column 12 of the item
+// table, 14 of the parts table).
 using System.Collections.Generic;
 using System.IO;
 using Protocol;
@@ -37,12 +38,13 @@ namespace StandIn
                 case GameServer.EXP: Exp += count; return;
             }
             bool equip = itemId / 10000000 == 3;
+            ushort bag = BagOf(itemId);
             for (uint i = 0; i < (equip ? count : 1); i++)
             {
-                PackItemInfo slot = equip ? null : Items.Find(p => p.uiIndex >= 2000 && p.uiItemId == itemId);
+                PackItemInfo slot = equip ? null : Items.Find(p => p.uiIndex >= bag && p.uiItemId == itemId);
                 if (slot == null)
                 {
-                    ushort index = (ushort)(equip ? 1000 : 2000);
+                    ushort index = bag;
                     while (Slot(index) != null) index++;
                     slot = new PackItemInfo { uiIndex = index, uiItemId = itemId };
                     Items.Add(slot);
@@ -50,6 +52,13 @@ namespace StandIn
                 slot.uiItemNum += equip ? 1 : count;
                 Changed(changed, slot);
             }
+        }
+
+        // The first slot of the item's bag: equipment (3xxxxxxx) 1000, relic gems (44xxxxxx) 6000,
+        // the other items 2000.
+        public static ushort BagOf(uint itemId)
+        {
+            return (ushort)(itemId / 10000000 == 3 ? 1000 : itemId / 1000000 == 44 ? 6000 : 2000);
         }
 
         // Takes count of the item from the slots that hold it; false (nothing taken) without enough.

@@ -69,6 +69,7 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_LEARN_SKILL] = OnLearnSkill;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_SKILL_LEVELUP] = OnSkillLevelUp;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_ATTR_INFO] = OnRequestAttributes;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_UPGRADE_RELICE] = OnUpgradeGem;
         }
 
         // The port given, or after Start the port bound (a free one when 0 was given).
@@ -447,6 +448,7 @@ namespace StandIn
             c.Send((ushort)ProCG.GAME_SEND_CLIENT_AVATAR_INFO, AvatarInfo(role));
             c.Send((ushort)ProCG.GAME_SEND_CLIENT_ITEMINFO, ItemInfo(role));
             SendAttributes(c, role);
+            SendRelics(c, role);
             G2CNotifyServerTime time = new G2CNotifyServerTime();
             time.uiTime = Now;
             time.uiOpenServerTime = m_openTime;
