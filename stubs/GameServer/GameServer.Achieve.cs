@@ -87,8 +87,7 @@ namespace StandIn
 
         private IEnumerable<uint> Keys(string table)
         {
-            Dictionary<uint, string[]> rows;
-            return m_tables.TryGetValue(table, out rows) ? rows.Keys : (IEnumerable<uint>)new uint[0];
+            return m_tables.Rows(table).Keys;
         }
 
         private Achieve Entry(Role role, string table, uint id)

@@ -28,8 +28,8 @@ namespace StandIn
         // The gift codes this server holds, and what each gives (once per role).
         private readonly Dictionary<string, string> m_giftCodes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
         {
-            { "WELCOME", "40000001~500$40000002~20" },
-            { "HEROES", "40000001~1000" },
+            { "WELCOME", "41900101~500$41900102~20" },
+            { "HEROES", "41900101~1000" },
         };
 
         private static DateTime Today { get { return DateTime.Now.Date; } }

@@ -23,37 +23,12 @@ namespace StandIn
 
     public partial class GameServer
     {
-        public const uint GoldItem = 40000001;
-        public const uint DiamondItem = 40000002;
-
-        // Rows of the client's tables by key (vip, sign, achieve, goal, tempactivitiebase).
-        private readonly Dictionary<string, Dictionary<uint, string[]>> m_tables = new Dictionary<string, Dictionary<uint, string[]>>();
-
-        private void LoadRewardTables(string assetsPath)
-        {
-            foreach (string name in new[] { "vip", "sign", "achieve", "goal", "tempactivitiebase" })
-            {
-                Dictionary<uint, string[]> rows = new Dictionary<uint, string[]>();
-                string path = assetsPath == null ? null : Path.Combine(assetsPath, "resources", "staticdata", name + ".unity3d");
-                if (path != null && File.Exists(path))
-                {
-                    foreach (string raw in File.ReadAllLines(path))
-                    {
-                        string[] cols = raw.Split('\t');
-                        uint key;
-                        if (raw.Length > 0 && raw[0] != '#' && uint.TryParse(cols[0], out key)) rows[key] = cols;
-                    }
-                }
-                m_tables[name] = rows;
-            }
-        }
+        public const uint GoldItem = 41900101;
+        public const uint DiamondItem = 41900102;
 
         private string[] Row(string table, uint key)
         {
-            Dictionary<uint, string[]> rows;
-            string[] row = null;
-            if (m_tables.TryGetValue(table, out rows)) rows.TryGetValue(key, out row);
-            return row;
+            return m_tables.Row(table, key);
         }
 
         // The VIP level of an exp: the highest row whose recharge amount (column 1) is reached.

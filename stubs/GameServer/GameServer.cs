@@ -74,6 +74,16 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_ACHIEVE_LIST] = OnAchieveList;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_ACHIEVE_AWARD] = OnGetAchieveAward;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_GOAL_AWARD] = OnGetGoalAward;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_USE_ITEM] = OnUseItem;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_SELL_ITEM] = OnSellItem;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_BUY_ITEM] = OnBuyItem;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_STRENGTHEN_EQUIP] = OnStrengthenEquip;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_SYNTHESIS] = OnSynthesis;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_SMELT_EQUIP] = OnSmeltEquip;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_LEARN_SKILL] = OnLearnSkill;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_SKILL_LEVELUP] = OnSkillLevelUp;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_ATTR_INFO] = OnRequestAttributes;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_UPGRADE_RELICE] = OnUpgradeGem;
         }
 
         // The port given, or after Start the port bound (a free one when 0 was given).
@@ -99,7 +109,7 @@ namespace StandIn
             {
                 LoadQuests(assetsPath);
                 LoadPlayerTable(assetsPath);
-                LoadRewardTables(assetsPath);
+                m_tables.AssetsPath = assetsPath;
                 return m_jobs.LoadFromAssets(assetsPath);
             }
         }
@@ -416,6 +426,7 @@ namespace StandIn
                 {
                     role = m_jobs.NewRole(acc.Id, m_nextPlayerId++, name, req.uiProfessionId);
                     role.Wear(role.Weapon, role.Clothes);
+                    GiveStartingItems(role);
                     role.Chapter = NewRoleChapter;
                     role.QuestId = NewRoleQuest;
                     acc.Roles.Add(role);
@@ -458,6 +469,8 @@ namespace StandIn
             c.Send((ushort)ProCG.GAME_SEND_CLIENT_AVATAR_INFO, AvatarInfo(role));
             c.Send((ushort)ProCG.GAME_SEND_CLIENT_ITEMINFO, ItemInfo(role));
             SendRewardState(c, role);
+            SendAttributes(c, role);
+            SendRelics(c, role);
             G2CNotifyServerTime time = new G2CNotifyServerTime();
             time.uiTime = Now;
             time.uiOpenServerTime = m_openTime;
