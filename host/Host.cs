@@ -123,7 +123,7 @@ public class Host
         else if (label != null && !string.IsNullOrEmpty(label.text) && label.GetComponentInParent<UIButton>() == null)
             sb.AppendLine("  " + t.name + ": " + label.text.Replace("\n", " "));
         for (int i = 0; i < t.childCount; i++)
-            if (t.GetChild(i).GetComponent<UIPanel>() == null) Print(t.GetChild(i), sb);
+            Print(t.GetChild(i), sb);
     }
 
     // A thumb on the joystick of that name: pressed, moved by (dx, dy) screen units, held for the
@@ -208,6 +208,8 @@ public class Host
                 case "wait":
                     host.RunFor(parts.Length > 1 ? float.Parse(parts[1]) : 1f);
                     break;
+                case "contacts": // the phone's contacts, "number~name$number~name", as its Java side hands them over
+                    SingletonBehaviour<ExternalInterface>.GetInst().SetAddressList(parts.Length > 1 ? command.Substring(9).Trim() : ""); break;
                 case "quit":
                     EngineHost.Quit();
                     break;

@@ -886,7 +886,7 @@ public class CPlayer : CBaseHomeAvatar
     {
         G2CAckPhoneNum msg = new G2CAckPhoneNum();
         msg.Read(br);
-        mPhoneNumber = 1;
+        mPhoneNumber = msg.uiPhoneNum;
 
     }
 

@@ -60,6 +60,25 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_ASYN_AROUND_PLAYER] = OnAroundPlayers;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_NOTICE] = OnGetNotice;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_DISCONNECTBACK] = OnDisconnectBack;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_MAIL_LIST] = OnMailList;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_READ_MAIL] = OnReadMail;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_READ_ALL_MAILS] = OnReadAllMails;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_SEND_MAIL] = OnSendMail;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_QUERY_FRIEND_INFO] = OnFriendInfo;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_GIVE_FRIEND_VIGOR] = OnGiveFriendVigorByPhone;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_APPLY_FRIEND] = OnApplyFriend;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_AGREE_ADD_FRIEND] = OnAgreeFriend;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_REFUSE_FRIEND] = OnRefuseFriend;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_RECOMMEND_FRIEND] = OnRecommendFriends;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_DELETE_FRIEND] = OnDeleteFriend;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GIVE_VIGOR] = OnGiveVigor;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_SEARCH_FRIEND] = OnSearchFriend;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_BIND_PHONE_AUTH_CODE] = OnAuthCode;
+            m_handlers[(ushort)ProCG.CLIENT_CONFIRM_AUTH_CODE] = OnConfirmAuthCode;
+            m_handlers[(ushort)ProCG.CLIENT_UPLOADING_ADDRESS_LIST] = OnUploadContacts;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_ALL_RANKLIST] = OnRankList;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_PALYER_RANK_INFO] = OnRankPlayerInfo;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_WORSHIP] = OnWorship;
         }
 
         // The port given, or after Start the port bound (a free one when 0 was given).
@@ -393,7 +412,8 @@ namespace StandIn
                     created.uiResult = (ushort)EnumLoginResult.EnumCreateRoleResult_JobAlreadyExist;
                 else
                 {
-                    role = m_jobs.NewRole(acc.Id, m_nextPlayerId++, name, req.uiProfessionId);
+                    // A player id ends in its job's digit: RankManager reads the job back from it.
+                    role = m_jobs.NewRole(acc.Id, m_nextPlayerId++ * 10 + req.uiProfessionId % 10, name, req.uiProfessionId);
                     role.Wear(role.Weapon, role.Clothes);
                     role.Chapter = NewRoleChapter;
                     role.QuestId = NewRoleQuest;
@@ -441,6 +461,7 @@ namespace StandIn
             time.uiOpenServerTime = m_openTime;
             c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_SERVER_TIME, time);
             c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_SEND_OVER, null);
+            EnterGameSocial(c, role);
             Write("connection " + c.Id + ": player " + role.PlayerId + " \"" + role.Name + "\" entered the game (level " + role.Level + ", chapter " + role.Chapter + ")");
         }
 
