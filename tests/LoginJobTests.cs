@@ -149,6 +149,7 @@ public class GameDriver : MarshalByRefObject
     public void Quit() { EngineHost.Quit(); }
     public bool Drag(string name, float dx, float dy, float seconds) { return m_host.Drag(name, dx, dy, seconds); }
     public void Run(float seconds) { m_host.RunFor(seconds); }
+    public bool WaitForText(string text, float seconds) { return m_host.RunUntil(() => Host.Screen().Contains(text), seconds); }
     // The position of the object of that name in the scene (the player's model is named by its account id).
     public float[] PositionOf(string name)
     {
