@@ -233,8 +233,8 @@ namespace StandIn
             Write("connection " + c.Id + ": player " + me.PlayerId + " deletes " + deleted + " friend(s) -> " + result);
         }
 
-        // Gives a friend vigor: one gift a friend a day, arriving as a vigor mail. 0, or the code
-        // of notFriend / given for the caller's protocol.
+        // Gives a friend vigor, one gift a friend a day, arriving as a vigor mail; false (given: the
+        // gift was made today) when refused.
         private bool GiveVigor(Role me, Role to, out bool given)
         {
             if (me.VigorDay != Today) { me.VigorDay = Today; me.VigorGivenTo.Clear(); }

@@ -225,9 +225,21 @@ namespace UnityEngine
                     byPath[path] = go;
                     foreach (string c in comps)
                     {
-                        Type t = ComponentType(c);
+                        // A component may give values to public fields of its own, as a prefab
+                        // does: UIGrid(maxPerLine=1,cellHeight=100).
+                        int open = c.IndexOf('(');
+                        Type t = ComponentType(open < 0 ? c : c.Substring(0, open));
                         if (t == null) throw Error(file, i, "unknown component '" + c + "'");
-                        try { go.AddComponent(t); }
+                        try
+                        {
+                            Component added = go.AddComponent(t);
+                            if (open >= 0)
+                                foreach (string kv in c.Substring(open + 1).TrimEnd(')').Split(','))
+                                {
+                                    FieldInfo f = t.GetField(kv.Split('=')[0]);
+                                    f.SetValue(added, Convert.ChangeType(kv.Split('=')[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                                }
+                        }
                         catch (Exception e) { throw Error(file, i, "cannot add component '" + c + "': " + e.Message); }
                     }
                 }
