@@ -383,7 +383,8 @@ namespace StandIn
         // 3010 C2GEnterGameInfo. Player id 0 creates a role of the job and name given: 3009
         // G2CCreateRoleResult 1038 with it, or 1037 (empty name, unknown job), 1039 (name taken),
         // 1041 (the account has a role of that job). Then the role enters: 3015 G2CSendAvatarInfo,
-        // 3063 its items, 3026 G2CNotifyServerTime, 3019 (the game can start). An account that didn't check in on
+        // 3063 its items, 3026 G2CNotifyServerTime, 3019 (the game can start), then its phone, friends and
+        // unread mail (EnterGameSocial). An account that didn't check in on
         // this connection gets 3023 PwdExpired; an unknown player id 3009 1037.
         private void OnEnterGame(Connection c, BinaryReader br)
         {
