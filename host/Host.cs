@@ -212,6 +212,8 @@ public class Host
                 case "wait":
                     host.RunFor(parts.Length > 1 ? float.Parse(parts[1]) : 1f);
                     break;
+                case "contacts": // the phone's contacts, "number~name$number~name", as its Java side hands them over
+                    SingletonBehaviour<ExternalInterface>.GetInst().SetAddressList(parts.Length > 1 ? command.Substring(9).Trim() : ""); break;
                 case "quit":
                     EngineHost.Quit();
                     break;

@@ -84,6 +84,25 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_SKILL_LEVELUP] = OnSkillLevelUp;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_ATTR_INFO] = OnRequestAttributes;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_UPGRADE_RELICE] = OnUpgradeGem;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_MAIL_LIST] = OnMailList;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_READ_MAIL] = OnReadMail;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_READ_ALL_MAILS] = OnReadAllMails;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_SEND_MAIL] = OnSendMail;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_QUERY_FRIEND_INFO] = OnFriendInfo;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_GIVE_FRIEND_VIGOR] = OnGiveFriendVigorByPhone;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_APPLY_FRIEND] = OnApplyFriend;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_AGREE_ADD_FRIEND] = OnAgreeFriend;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_REFUSE_FRIEND] = OnRefuseFriend;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_RECOMMEND_FRIEND] = OnRecommendFriends;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_DELETE_FRIEND] = OnDeleteFriend;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GIVE_VIGOR] = OnGiveVigor;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_SEARCH_FRIEND] = OnSearchFriend;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_BIND_PHONE_AUTH_CODE] = OnAuthCode;
+            m_handlers[(ushort)ProCG.CLIENT_CONFIRM_AUTH_CODE] = OnConfirmAuthCode;
+            m_handlers[(ushort)ProCG.CLIENT_UPLOADING_ADDRESS_LIST] = OnUploadContacts;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_ALL_RANKLIST] = OnRankList;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_PALYER_RANK_INFO] = OnRankPlayerInfo;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_WORSHIP] = OnWorship;
         }
 
         // The port given, or after Start the port bound (a free one when 0 was given).
@@ -395,7 +414,8 @@ namespace StandIn
         // 3010 C2GEnterGameInfo. Player id 0 creates a role of the job and name given: 3009
         // G2CCreateRoleResult 1038 with it, or 1037 (empty name, unknown job), 1039 (name taken),
         // 1041 (the account has a role of that job). Then the role enters: 3015 G2CSendAvatarInfo,
-        // 3063 its items, 3026 G2CNotifyServerTime, 3019 (the game can start). An account that didn't check in on
+        // 3063 its items, 3026 G2CNotifyServerTime, 3019 (the game can start), then its phone, friends and
+        // unread mail (EnterGameSocial). An account that didn't check in on
         // this connection gets 3023 PwdExpired; an unknown player id 3009 1037.
         private void OnEnterGame(Connection c, BinaryReader br)
         {
@@ -424,7 +444,8 @@ namespace StandIn
                     created.uiResult = (ushort)EnumLoginResult.EnumCreateRoleResult_JobAlreadyExist;
                 else
                 {
-                    role = m_jobs.NewRole(acc.Id, m_nextPlayerId++, name, req.uiProfessionId);
+                    // A player id ends in its job's digit: RankManager reads the job back from it.
+                    role = m_jobs.NewRole(acc.Id, m_nextPlayerId++ * 10 + req.uiProfessionId % 10, name, req.uiProfessionId);
                     role.Wear(role.Weapon, role.Clothes);
                     GiveStartingItems(role);
                     role.Chapter = NewRoleChapter;
@@ -476,6 +497,7 @@ namespace StandIn
             time.uiOpenServerTime = m_openTime;
             c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_SERVER_TIME, time);
             c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_SEND_OVER, null);
+            EnterGameSocial(c, role);
             Write("connection " + c.Id + ": player " + role.PlayerId + " \"" + role.Name + "\" entered the game (level " + role.Level + ", chapter " + role.Chapter + ")");
         }
 
