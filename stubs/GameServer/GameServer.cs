@@ -61,6 +61,7 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_NOTICE] = OnGetNotice;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_DISCONNECTBACK] = OnDisconnectBack;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_DELIVERY_QUEST] = OnDeliveryQuest;
+            RegisterPartnerHandlers();
         }
 
         // The port given, or after Start the port bound (a free one when 0 was given).
@@ -85,6 +86,7 @@ namespace StandIn
             lock (m_lock)
             {
                 LoadQuests(assetsPath);
+                LoadCompanionTables(assetsPath);
                 return m_jobs.LoadFromAssets(assetsPath);
             }
         }
@@ -442,6 +444,7 @@ namespace StandIn
             acc.LastLoginJob = role.Job;
             c.Send((ushort)ProCG.GAME_SEND_CLIENT_AVATAR_INFO, AvatarInfo(role));
             c.Send((ushort)ProCG.GAME_SEND_CLIENT_ITEMINFO, ItemInfo(role));
+            SendCompanions(c, role);
             G2CNotifyServerTime time = new G2CNotifyServerTime();
             time.uiTime = Now;
             time.uiOpenServerTime = m_openTime;

@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Protocol;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+// The tavern, partners, the pet and the soul, asked through the game's own managers against the
+// stand-in server. The checks that run in the game's domain are static methods (their delegates
+// cross the domains).
+public class PartnerJobTests : IDisposable
+{
+    const uint SWORDMAIDEN = 12000001, ARCHER = 12000002, SWORDMAIDEN_SHARD = 61100001, PET_FOOD = 31000001, SOUL_FOOD = 41000001;
+
+    readonly GameServer m_server = new GameServer("127.0.0.1", 0);
+    readonly List<string> m_log = new List<string>();
+    readonly string m_data = Path.Combine(Path.GetTempPath(), "partner-" + Guid.NewGuid().ToString("N"));
+
+    public PartnerJobTests()
+    {
+        m_server.Log = line => { lock (m_log) m_log.Add(line); };
+        m_server.LoadPlayerConfig(EngineHost.AssetsPath);
+        m_server.Start();
+    }
+
+    public void Dispose()
+    {
+        m_server.Stop();
+    }
+
+    Role TheRole() { return m_server.GetAccounts().Single().Roles.Single(); }
+
+    uint Count(uint item) { return (uint)TheRole().Items.Where(i => i.uiItemId == item).Sum(i => i.uiItemNum); }
+
+    void Give(uint item, ushort slot, uint count) { TheRole().Items.Add(new PackItemInfo { uiIndex = slot, uiItemId = item, uiItemNum = count }); }
+
+    bool Logged(string end) { lock (m_log) return m_log.Any(l => l.EndsWith(end)); }
+
+    [Fact]
+    public void ATavernDrawIsFreeThenPaidAndItsCardsAreTheRolesAndRevealed()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            game.MakeRole("Hero");
+            Assert.True(game.Driver.Until(NormalDraw, 0));
+            Assert.True(game.Driver.Until(() => RevealedCards() == 1, 5), "the free draw is not revealed");
+            Assert.Equal(1u, TheRole().RaffleNormalUsed);
+            Assert.Equal(1000u, TheRole().Gold);
+            Assert.Single(TheRole().Items, i => i.uiIndex >= 5000);
+
+            TheRole().Gold = 60000;
+            Assert.True(game.Driver.Until(NormalTenDraw, 0));
+            Assert.True(game.Driver.Until(() => RevealedCards() == 10, 5), "the ten cards are not revealed");
+            Assert.Equal(10000u, TheRole().Gold);
+            Assert.True(game.Driver.Until(() => ClientGold() == 10000, 2));
+            Assert.True(Logged("draws ten from box 2 -> 0, 10 cards"));
+            Assert.True(TheRole().Items.Where(i => i.uiIndex >= 5000).Sum(i => i.uiItemNum) >= 11);
+        }
+    }
+
+    [Fact]
+    public void APartnerActivatedWithItsShardsIsDeployedAsTheServedPartner()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            game.MakeRole("Hero");
+            Give(SWORDMAIDEN_SHARD, 5000, 12);
+            Assert.True(game.Driver.Until(ActivateSwordmaiden, 0));
+            Assert.True(game.Driver.Until(ClientHasSwordmaiden, 5), "the client does not list the partner");
+            Assert.Equal(2u, Count(SWORDMAIDEN_SHARD));
+            Assert.True(game.Driver.Until(DeploySwordmaiden, 0));
+            Assert.True(game.Driver.Until(SwordmaidenServes, 5), "the partner is not the served one");
+            Assert.Equal(SWORDMAIDEN, TheRole().ServedPartner);
+        }
+    }
+
+    [Fact]
+    public void APetLevelUpEatsItsFoodAndMovesToItsNextRow()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            game.MakeRole("Hero");
+            Give(PET_FOOD, 3000, 6);
+            Assert.True(game.Driver.Until(PetUp, 0) && game.Driver.Until(() => PetExp() == 20, 5));
+            Assert.True(game.Driver.Until(PetUp, 0) && game.Driver.Until(() => PetId() == 10100002 && PetExp() == 0, 5), "the pet did not move on");
+            Assert.True(game.Driver.Until(PetUp, 0));
+            Assert.True(game.Driver.Until(() => PetExp() == 20, 5));
+            Assert.Equal(0u, Count(PET_FOOD));
+        }
+    }
+
+    [Fact]
+    public void ASoulLevelUpEatsItsFood()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            game.MakeRole("Hero");
+            Give(SOUL_FOOD, 4000, 2);
+            Assert.True(game.Driver.Until(SoulUp, 0));
+            Assert.True(game.Driver.Until(() => SoulExp() == 20, 5), "the soul gained no exp");
+            Assert.Equal(0u, Count(SOUL_FOOD));
+            Assert.Equal(20u, TheRole().Soul.Exp);
+        }
+    }
+
+    [Fact]
+    public void WithoutTheirCostDrawsActivationsLevelUpsAndSkinsAreRefused()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            game.MakeRole("Hero");
+            game.Driver.Until(AdvancedDraw, 0);      // the day's free advanced draw
+            game.Driver.Until(AdvancedDraw, 0);      // no diamonds
+            game.Driver.Until(NormalTenDraw, 0);     // 1000 gold
+            game.Driver.Until(ActivateArcher, 0);    // no card, no shards
+            game.Driver.Until(DeploySwordmaiden, 0); // not had
+            game.Driver.Until(PetUp, 0);             // no food
+            game.Driver.Until(SoulSkillUp, 0);       // no skill book
+            game.Driver.Until(WearOtherPetSkin, 0);  // not had
+            game.Driver.Until(Never, 2);
+            lock (m_log) Assert.Contains(m_log, l => l.Contains("draws box 1 free -> 0, "));
+            Assert.True(Logged("draws box 1 -> " + (ushort)EnumErrorType.EnumErrorType_DiamondNotEnough));
+            Assert.True(Logged("draws ten from box 2 -> " + (ushort)EnumErrorType.EnumErrorType_GoldNotEnough + ", 0 cards"));
+            Assert.True(Logged("activates partner " + ARCHER + " -> " + (ushort)EnumPartnerErr.PartnerErr_SummonMaterialNotEnough));
+            Assert.True(Logged("deploys partner " + SWORDMAIDEN + " -> " + (ushort)EnumPartnerErr.PartnerErr_PartnerNotExist));
+            Assert.True(Logged("levels pet -> " + (ushort)EnumUpgradePetResult.EnumUpgradePetResult_NotEnought + ", now 10100001 exp 0"));
+            Assert.True(Logged("skills up soul skill 901100 -> " + (ushort)EnumUpgradePassiveSkill.EnumUpgradePassiveSkill_NotEnoughBook));
+            Assert.True(Logged("changes pet skin to 11200002 -> " + (ushort)EnumErrorType.EnumErrorType_NoThisSkin));
+            Assert.Equal(1000u, TheRole().Gold);
+            Assert.Equal(0u, TheRole().ServedPartner);
+        }
+    }
+
+    static bool Never() { return false; }
+    static bool NormalDraw() { SingletonObject<OpenBoxManager>.GetInst().OpenOneBoxReq((ushort)EnumBoxType.BoxType_NormalBox); return true; }
+    static bool AdvancedDraw() { SingletonObject<OpenBoxManager>.GetInst().OpenOneBoxReq((ushort)EnumBoxType.BoxType_GreatBox); return true; }
+    static bool NormalTenDraw() { SingletonObject<OpenBoxManager>.GetInst().OpenTenBoxReq((ushort)EnumBoxType.BoxType_NormalTenBox); return true; }
+    static int RevealedCards() { List<ShowReward> cards = SingletonObject<CardAnimationMediator>.GetInst().boxItemsList; return cards == null ? 0 : cards.Count; }
+    static uint ClientGold() { return SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiGoldCoin; }
+    static bool ActivateSwordmaiden() { SingletonObject<PartnerManager>.GetInst().OnC2GActivePartner(SWORDMAIDEN); return true; }
+    static bool ActivateArcher() { SingletonObject<PartnerManager>.GetInst().OnC2GActivePartner(ARCHER); return true; }
+    static bool DeploySwordmaiden() { SingletonObject<PartnerManager>.GetInst().OnC2GChuZhanPartner(SWORDMAIDEN); return true; }
+    static bool ClientHasSwordmaiden() { return SingletonObject<PartnerManager>.GetInst().GetPartnerInfo(SWORDMAIDEN) != null; }
+    static bool SwordmaidenServes() { return SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiFightPartnerID == SWORDMAIDEN; }
+    static bool PetUp() { SingletonObject<PetManager>.GetInst().SendPetUpgradeReq(); return true; }
+    static uint PetExp() { return SingletonObject<PetManager>.GetInst().CurPetExp; }
+    static uint PetId() { return SingletonObject<PetManager>.GetInst().CurPetID; }
+    static bool SoulUp() { SingletonObject<SoulManager>.GetInst().SoulUpgradeReq(); return true; }
+    static uint SoulExp() { return SingletonObject<SoulManager>.GetInst().CurSoulExp; }
+    static bool SoulSkillUp() { SingletonObject<SoulManager>.GetInst().SoulUpgradeSkillReq(901100); return true; }
+    static bool WearOtherPetSkin() { SingletonObject<PetManager>.GetInst().PetChangeSkinReq(11200002); return true; }
+}
