@@ -101,8 +101,8 @@ public class PlayerInfoBgMediator : BaseMediator
     /// </summary>
     public void OpenOther()
     {
-        m_role.SetActive(false);
         Open();
+        m_role.SetActive(false);
     }
 
     public override void Open()
