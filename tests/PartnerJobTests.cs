@@ -48,7 +48,7 @@ public class PartnerJobTests : IDisposable
             Assert.True(game.Driver.Until(() => RevealedCards() == 1, 5), "the free draw is not revealed");
             Assert.Equal(1u, TheRole().RaffleNormalUsed);
             Assert.Equal(1000u, TheRole().Gold);
-            Assert.Single(TheRole().Items, i => i.uiIndex >= 5000);
+            Assert.Single(TheRole().Items, i => i.uiIndex >= 2000);
 
             TheRole().Gold = 60000;
             Assert.True(game.Driver.Until(NormalTenDraw, 0));
@@ -56,7 +56,7 @@ public class PartnerJobTests : IDisposable
             Assert.Equal(10000u, TheRole().Gold);
             Assert.True(game.Driver.Until(() => ClientGold() == 10000, 2));
             Assert.True(Logged("draws ten from box 2 -> 0, 10 cards"));
-            Assert.True(TheRole().Items.Where(i => i.uiIndex >= 5000).Sum(i => i.uiItemNum) >= 11);
+            Assert.True(TheRole().Items.Where(i => i.uiIndex >= 2000).Sum(i => i.uiItemNum) >= 11);
         }
     }
 

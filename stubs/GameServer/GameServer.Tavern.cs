@@ -3,8 +3,9 @@
 // client shows; a role has 10 free normal draws and 1 free advanced draw a day, counted as used
 // (UpdateAvatarType 20 and 22) until the free timer (21, the next day) starts them again. Each card
 // is drawn with the server's own random numbers from the partner table: a partner (the reward is
-// the partner's id, the role gets its card, column 9) or some of a partner's shards (column 10);
-// the advanced box gives partners more often and more shards. What was drawn goes on the role and
+// the partner's id, the role gets its card, column 9) or some of a partner's shards (column 10),
+// and from the normal box sometimes the food of the pet or the soul (their tables' column 6); the
+// advanced box gives partners more often and more shards. What was drawn goes on the role and
 // is shown as a reward (C2GShowReward 5063 normal, 5065 advanced, 5064 and 5066 for ten).
 using System;
 using System.Collections.Generic;
@@ -61,7 +62,7 @@ namespace StandIn
             return (ushort)EnumErrorType.EnumErrorType_Success;
         }
 
-        // One card from the partner table: a partner (its card to the role) or some of its shards.
+        // One card: a partner (its card to the role), some of its shards, or (normal box) pet or soul food.
         private ShowReward DrawCard(Role role, bool senior, List<PackItemInfo> changed)
         {
             List<string[]> partners = new List<string[]>();
@@ -70,7 +71,18 @@ namespace StandIn
             string[] row = partners[m_random.Next(partners.Count)];
             List<uint[]> card = Pairs(row, 9), shards = Pairs(row, 10);
             ShowReward reward = new ShowReward();
-            if (card.Count > 0 && m_random.Next(100) < (senior ? 30 : 5))
+            List<uint> food = new List<uint>();
+            foreach (string table in new[] { "pet", "soul" })
+                foreach (KeyValuePair<uint, string[]> r in Rows(table))
+                    foreach (uint[] pair in Pairs(r.Value, 6))
+                        if (!food.Contains(pair[0])) food.Add(pair[0]);
+            if (!senior && food.Count > 0 && m_random.Next(3) == 0)
+            {
+                reward.id = food[m_random.Next(food.Count)];
+                reward.count = (uint)m_random.Next(2, 5);
+                changed.Add(PutInPack(role, reward.id, reward.count));
+            }
+            else if (card.Count > 0 && m_random.Next(100) < (senior ? 30 : 5))
             {
                 reward.id = QuestCol(row, 0);
                 reward.count = 1;
