@@ -36,7 +36,15 @@ public class PartnerJobTests : IDisposable
 
     void Give(uint item, ushort slot, uint count) { TheRole().Items.Add(new PackItemInfo { uiIndex = slot, uiItemId = item, uiItemNum = count }); }
 
-    bool Logged(string end) { lock (m_log) return m_log.Any(l => l.EndsWith(end)); }
+    bool Logged(string text) { lock (m_log) return m_log.Any(l => l.Contains(text)); }
+
+    // The request sent from the game, and the server's answer logged.
+    bool Answered(Game game, Func<bool> request, string answer)
+    {
+        game.Driver.Until(request, 0);
+        for (int i = 0; i < 50 && !Logged(answer); i++) game.Driver.Run(0.1f);
+        return Logged(answer);
+    }
 
     [Fact]
     public void ATavernDrawIsFreeThenPaidAndItsCardsAreTheRolesAndRevealed()
@@ -111,29 +119,19 @@ public class PartnerJobTests : IDisposable
         using (Game game = new Game(m_server.Port, m_data, null))
         {
             game.MakeRole("Hero");
-            game.Driver.Until(AdvancedDraw, 0);      // the day's free advanced draw
-            game.Driver.Until(AdvancedDraw, 0);      // no diamonds
-            game.Driver.Until(NormalTenDraw, 0);     // 1000 gold
-            game.Driver.Until(ActivateArcher, 0);    // no card, no shards
-            game.Driver.Until(DeploySwordmaiden, 0); // not had
-            game.Driver.Until(PetUp, 0);             // no food
-            game.Driver.Until(SoulSkillUp, 0);       // no skill book
-            game.Driver.Until(WearOtherPetSkin, 0);  // not had
-            game.Driver.Until(Never, 2);
-            lock (m_log) Assert.Contains(m_log, l => l.Contains("draws box 1 free -> 0, "));
-            Assert.True(Logged("draws box 1 -> " + (ushort)EnumErrorType.EnumErrorType_DiamondNotEnough));
-            Assert.True(Logged("draws ten from box 2 -> " + (ushort)EnumErrorType.EnumErrorType_GoldNotEnough + ", 0 cards"));
-            Assert.True(Logged("activates partner " + ARCHER + " -> " + (ushort)EnumPartnerErr.PartnerErr_SummonMaterialNotEnough));
-            Assert.True(Logged("deploys partner " + SWORDMAIDEN + " -> " + (ushort)EnumPartnerErr.PartnerErr_PartnerNotExist));
-            Assert.True(Logged("levels pet -> " + (ushort)EnumUpgradePetResult.EnumUpgradePetResult_NotEnought + ", now 10100001 exp 0"));
-            Assert.True(Logged("skills up soul skill 901100 -> " + (ushort)EnumUpgradePassiveSkill.EnumUpgradePassiveSkill_NotEnoughBook));
-            Assert.True(Logged("changes pet skin to 11200002 -> " + (ushort)EnumErrorType.EnumErrorType_NoThisSkin));
+            Assert.True(Answered(game, AdvancedDraw, "draws box 1 free -> 0, "));   // the day's free advanced draw
+            Assert.True(Answered(game, AdvancedDraw, "draws box 1 -> " + (ushort)EnumErrorType.EnumErrorType_DiamondNotEnough));
+            Assert.True(Answered(game, NormalTenDraw, "draws ten from box 2 -> " + (ushort)EnumErrorType.EnumErrorType_GoldNotEnough + ", 0 cards"));
+            Assert.True(Answered(game, ActivateArcher, "activates partner " + ARCHER + " -> " + (ushort)EnumPartnerErr.PartnerErr_SummonMaterialNotEnough));
+            Assert.True(Answered(game, DeploySwordmaiden, "deploys partner " + SWORDMAIDEN + " -> " + (ushort)EnumPartnerErr.PartnerErr_PartnerNotExist));
+            Assert.True(Answered(game, PetUp, "levels pet -> " + (ushort)EnumUpgradePetResult.EnumUpgradePetResult_NotEnought + ", now 10100001 exp 0"));
+            Assert.True(Answered(game, SoulSkillUp, "skills up soul skill 901100 -> " + (ushort)EnumUpgradePassiveSkill.EnumUpgradePassiveSkill_NotEnoughBook));
+            Assert.True(Answered(game, WearOtherPetSkin, "changes pet skin to 11200002 -> " + (ushort)EnumErrorType.EnumErrorType_NoThisSkin));
             Assert.Equal(1000u, TheRole().Gold);
             Assert.Equal(0u, TheRole().ServedPartner);
         }
     }
 
-    static bool Never() { return false; }
     static bool NormalDraw() { SingletonObject<OpenBoxManager>.GetInst().OpenOneBoxReq((ushort)EnumBoxType.BoxType_NormalBox); return true; }
     static bool AdvancedDraw() { SingletonObject<OpenBoxManager>.GetInst().OpenOneBoxReq((ushort)EnumBoxType.BoxType_GreatBox); return true; }
     static bool NormalTenDraw() { SingletonObject<OpenBoxManager>.GetInst().OpenTenBoxReq((ushort)EnumBoxType.BoxType_NormalTenBox); return true; }
