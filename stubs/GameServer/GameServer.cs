@@ -103,6 +103,7 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_ALL_RANKLIST] = OnRankList;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_PALYER_RANK_INFO] = OnRankPlayerInfo;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_WORSHIP] = OnWorship;
+            RegisterPartnerHandlers();
         }
 
         // The port given, or after Start the port bound (a free one when 0 was given).
@@ -492,6 +493,7 @@ namespace StandIn
             SendRewardState(c, role);
             SendAttributes(c, role);
             SendRelics(c, role);
+            SendCompanions(c, role);
             G2CNotifyServerTime time = new G2CNotifyServerTime();
             time.uiTime = Now;
             time.uiOpenServerTime = m_openTime;
