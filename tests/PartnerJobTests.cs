@@ -52,11 +52,12 @@ public class PartnerJobTests : IDisposable
         using (Game game = new Game(m_server.Port, m_data, null))
         {
             game.MakeRole("Hero");
+            int stacks = TheRole().Items.Count;
             Assert.True(game.Driver.Until(NormalDraw, 0));
             Assert.True(game.Driver.Until(() => RevealedCards() == 1, 5), "the free draw is not revealed");
             Assert.Equal(1u, TheRole().RaffleNormalUsed);
             Assert.Equal(1000u, TheRole().Gold);
-            Assert.Single(TheRole().Items, i => i.uiIndex >= 2000);
+            Assert.Equal(stacks + 1, TheRole().Items.Count);
 
             TheRole().Gold = 60000;
             Assert.True(game.Driver.Until(NormalTenDraw, 0));
