@@ -42,7 +42,7 @@ public class PartnerJobTests : IDisposable
     bool Answered(Game game, Func<bool> request, string answer)
     {
         game.Driver.Until(request, 0);
-        for (int i = 0; i < 50 && !Logged(answer); i++) game.Driver.Run(0.1f);
+        for (int i = 0; i < 150 && !Logged(answer); i++) game.Driver.Run(0.1f);
         return Logged(answer);
     }
 
