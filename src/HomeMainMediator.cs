@@ -587,7 +587,6 @@ public class HomeMainMediator : BaseMediator
 		m_storeButton.SetClickDelegate(OnStroeClick);
 		m_smeltButton.SetClickDelegate(OnSmeltClick);
 		m_unionButton.SetClickDelegate(OnUnionClick);
-		m_unionButton.SetActive(false);
 		m_ronglianButton.SetClickDelegate(OnRongLianClick);
 		m_rankButton.SetClickDelegate(OnRankClick);
 		playerIcon = panel.GetElementBase("(Sprite)playericon") as CSprite;

@@ -63,6 +63,7 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_OTHER_PLAYER_DETAIL_INFO] = OnOtherDetailInfo;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_DISCONNECTBACK] = OnDisconnectBack;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_DELIVERY_QUEST] = OnDeliveryQuest;
+            RegisterUnion();
         }
 
         // The port given, or after Start the port bound (a free one when 0 was given).
@@ -88,6 +89,7 @@ namespace StandIn
             {
                 LoadQuests(assetsPath);
                 LoadPlayerTable(assetsPath);
+                LoadUnionTables(assetsPath);
                 return m_jobs.LoadFromAssets(assetsPath);
             }
         }
@@ -478,6 +480,7 @@ namespace StandIn
             info.uiGuideStep = role.GuideStep;
             info.uiCurQuestID = role.QuestId;
             info.IsFinishQuest = role.QuestState;
+            UnionAvatar(role, info);
             return info;
         }
 

@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+// Unions with two programs against one stand-in server of this domain: a role makes a union from the
+// home screen's union button, another applies from the union list and joins once the leader agrees;
+// the hall's donations, the techs, the daily sign-in and a union battle's reward, then refusals.
+public class UnionJobTests : IDisposable
+{
+    readonly GameServer m_server = new GameServer("127.0.0.1", 0) { Log = null };
+    readonly string m_data = Path.Combine(Path.GetTempPath(), "union-" + Guid.NewGuid().ToString("N"));
+
+    public UnionJobTests()
+    {
+        m_server.LoadPlayerConfig(EngineHost.AssetsPath);
+        m_server.Start();
+    }
+
+    public void Dispose()
+    {
+        m_server.Stop();
+    }
+
+    // A new role named so makes a union of that name and stands in its hall.
+    static void MakeUnion(Game g, string role, string union)
+    {
+        g.MakeRole(role);
+        Assert.True(g.Driver.ClickWhen("(Button)union", 10), "no union button");
+        Assert.True(g.Driver.ClickWhen("(Button)createunion", 10));
+        Assert.True(g.Driver.Type("(Input)cjgh", union) && g.Driver.ClickWhen("(Button)cjgh", 5));
+        Assert.True(g.Driver.RunUntil(ScreenHas, "(Label)ghmc: " + union, 15), "not in the union's hall");
+    }
+
+    [Fact]
+    public void ARoleMakesAUnionAndAnotherJoinsWhenTheLeaderAgrees()
+    {
+        using (Game alice = new Game(m_server.Port, m_data + "-a", null))
+        using (Game bob = new Game(m_server.Port, m_data + "-b", null))
+        {
+            MakeUnion(alice, "Alice", "Lions");
+            Assert.True(alice.Driver.RunUntil(ScreenHas, "(Label)cyjb: 500", 5), "creating didn't cost 500 gold");
+
+            bob.MakeRole("Bob");
+            Assert.True(bob.Driver.ClickWhen("(Button)union", 10));
+            Assert.True(bob.Driver.RunUntil(ScreenHas, "(Label)unionname: Lions", 10), "Bob doesn't see the union");
+            Assert.True(bob.Driver.RunUntil(ScreenHas, "(Label)huizhangname: Alice", 1));
+            Assert.True(bob.Driver.ClickWhen("(Button)sqjr", 5), "no apply button");
+            Assert.True(bob.Driver.WaitFor("(Button)sqz", 10), "the application doesn't show");
+
+            // Alice's member tab lists Bob as an applicant (3614 reaches her program); she agrees.
+            Assert.True(alice.Driver.ClickWhen("(Toggle)shenqingliebiao", 5));
+            Assert.True(alice.Driver.RunUntil(ScreenHas, "(Label)name: Bob", 10), "Alice doesn't see Bob's application");
+            Assert.True(alice.Driver.ClickWhen("(Button)agree", 5));
+            Assert.True(alice.Driver.RunUntil(ScreenHas, "(Label)cynum: 2/10", 10), "Alice's hall doesn't count Bob");
+
+            // Bob's list closes and his program enters the union's hall.
+            Assert.True(bob.Driver.RunUntil(ScreenHas, "(Label)ghmc: Lions", 15), "Bob isn't taken into the hall");
+            Assert.True(bob.Driver.RunUntil(ScreenHas, "(Label)zhiwei: Member", 5));
+            Union u = m_server.GetUnions().Single();
+            Assert.Equal(new[] { "Alice:16", "Bob:1" }, u.Members.Select(m => m.Role.Name + ":" + m.Duty));
+        }
+    }
+
+    // ---- run in the game's domain ----
+
+    static bool ScreenHas(string text)
+    {
+        return Host.Screen().Contains(text);
+    }
+}
