@@ -64,6 +64,50 @@ public class UnionJobTests : IDisposable
         }
     }
 
+    [Fact]
+    public void DonationsFillTheFundsThatRaiseATech()
+    {
+        using (Game alice = new Game(m_server.Port, m_data + "-a", null))
+        {
+            MakeUnion(alice, "Alice", "Lions");
+            for (int i = 1; i <= 3; i++)
+            {
+                Assert.True(alice.Driver.ClickWhen("(Button)jxjb", 5));
+                Assert.True(alice.Driver.RunUntil(ScreenHas, "(Label)ghzjprecent: " + i * 10 + "/100", 10), "donation " + i + " not in the funds");
+            }
+            Assert.True(alice.Driver.RunUntil(ScreenHas, "(Label)cyjb: 200", 5) && alice.Driver.RunUntil(ScreenHas, "(Label)jxcs: 7", 1));
+
+            // The first tech costs 30 of the funds and shows its first level.
+            Assert.True(alice.Driver.ClickWhen("(Toggle)ghjn", 5));
+            Assert.True(alice.Driver.RunUntil(ScreenHas, "(Label)ghgx: 30", 5) && alice.Driver.ClickWhen("(Button)ghsj", 5));
+            Assert.True(alice.Driver.RunUntil(ScreenHas, "(Label)hdlv: 1/30", 10), "the tech's level doesn't show");
+            Assert.True(alice.Driver.RunUntil(ScreenHas, "(Label)ghzjprecent: 0/100", 5), "the tech didn't take the funds");
+            Union u = m_server.GetUnions().Single();
+            Assert.Equal(7000100u, u.Techs[7000100]);
+            Assert.Equal(30u, u.Members.Single().Contribution);
+        }
+    }
+
+    [Fact]
+    public void SignInOnceADayGivesContribution()
+    {
+        using (Game alice = new Game(m_server.Port, m_data + "-a", null))
+        {
+            MakeUnion(alice, "Alice", "Lions");
+            Assert.True(alice.Driver.ClickWhen("(Toggle)ghhd", 5));
+            Assert.True(alice.Driver.RunUntil(ScreenHas, "(Button)event: Sign in", 5));
+            Assert.True(alice.Driver.ClickWhen("(Button)event", 5));
+            Assert.True(alice.Driver.RunUntil(ScreenHas, "(Button)event: Signed", 10), "not signed in");
+            Assert.True(alice.Driver.RunUntil(ScreenHas, "(Label)kygx: 10", 5) && alice.Driver.RunUntil(ScreenHas, "(Label)ghzjprecent: 10/100", 5));
+            Role r = m_server.GetAccounts().Single().Roles.Single();
+            Assert.Equal(1u, r.UnionSign);
+            // A second sign-in the same day is refused and gives nothing.
+            Assert.True(alice.Driver.ClickWhen("(Button)event", 5));
+            alice.Driver.Run(1);
+            Assert.Equal(10u, r.Contribution);
+        }
+    }
+
     // ---- run in the game's domain ----
 
     static bool ScreenHas(string text)
