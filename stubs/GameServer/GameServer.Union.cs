@@ -505,6 +505,7 @@ namespace StandIn
                 else Notice(u, EnumUnionNoticeType.EnumUnionNoticeType_Appointed, target.Role, req.uiDuty);
             }
             Result(c, ProCG.GAME_ACK_MODIFY_DUTY_RESULT, result);
+            Write("connection " + c.Id + ": duty " + req.uiDuty + " for player " + req.uiPid + " -> " + result);
         }
 
         // 3632 -> 3633: the role leaves (its leave time starts the hour's wait); a chairman's office
@@ -514,6 +515,7 @@ namespace StandIn
             Union u = UnionOf(c.Role);
             if (u != null) Leave(u, u.Find(c.Role.PlayerId), EnumUnionNoticeType.EnumUnionNoticeType_Exit);
             Result(c, ProCG.GAME_ACK_EXIT_UNION_RESULT, u != null ? EnumErrorType.EnumErrorType_Success : EnumErrorType.EnumErrorType_NotAtUnion);
+            Write("connection " + c.Id + ": leave union -> " + (u != null ? "left " + u.Name : "in no union"));
         }
 
         private void Leave(Union u, UnionMember m, EnumUnionNoticeType how)
@@ -559,6 +561,7 @@ namespace StandIn
                 Update(target.Role, EnumUpdateAvatarType.UpdateAvatarType_LeaveUnionTime, 0);
             }
             Result(c, ProCG.GAME_ACK_UNION_KICK_RESULT, result);
+            Write("connection " + c.Id + ": put out player " + req.uiPlayerId + " -> " + result);
         }
 
         // 3634 C2GUnionDonor -> 3635: 1 gives 100 gold for 10 contribution, 2 gives 10 diamonds for
