@@ -108,6 +108,25 @@ public class UnionJobTests : IDisposable
         }
     }
 
+    [Fact]
+    public void TheMagicTowersDailyRewardPaysTheFloorsCleared()
+    {
+        using (Game alice = new Game(m_server.Port, m_data + "-a", null))
+        {
+            MakeUnion(alice, "Alice", "Lions");
+            // The battle (not this job) records the highest floor cleared: here the second.
+            Role r = m_server.GetAccounts().Single().Roles.Single();
+            r.MagicTowerMax = 16000002;
+            Assert.True(alice.Driver.ClickWhen("(Toggle)ghhd", 5) && alice.Driver.ClickWhen("(Button)event#3", 5));
+            Assert.True(alice.Driver.RunUntil(ScreenHas, "(Label)magictowerLv: 3 F", 10), "no magic tower");
+            Assert.True(alice.Driver.ClickWhen("(Button)baoxiang", 5) && alice.Driver.ClickWhen("(Button)onekeyget", 10));
+            Assert.True(alice.Driver.RunUntil(ScreenHas, "(Button)onekeyget: yilingqu", 10), "the reward isn't taken");
+            // Floors 1 and 2 give 100 and 200 gold, once a day.
+            Assert.Equal(800u, r.Gold);
+            Assert.Equal(4u, r.UnionSign);
+        }
+    }
+
     // ---- run in the game's domain ----
 
     static bool ScreenHas(string text)

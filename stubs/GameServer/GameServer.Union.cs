@@ -6,7 +6,7 @@
 // table's job 7 rows: 2 next row, 8 union level needed "base~step", 9 cost "kind~amount" taken
 // from the funds). Members donate (3634: gold or diamonds for contribution, ten a day), sign in
 // (3646) and take wages (3648) once a day, and the daily magic tower and escort rewards (3650,
-// 3652) once the role has cleared a floor or an escort. Every change goes out to the members on
+// 3652) of the floors or escorts the role has cleared (its highest, set by the battle). Every change goes out to the members on
 // line (3605, 3610/3611, 3614/3615, 3618/3619, 3626, 3629, 3638, 3645), with a notice line in the
 // union chat (3655 from account 0, "type|name|duty"), where members also speak (3654).
 using System;
@@ -25,8 +25,8 @@ namespace StandIn
         public byte ContributionCount;   // donations today
         public uint TodayContribution;   // contribution earned today
         public uint UnionSign;           // today's union deeds: EnumIsDo bits (sign, wages, tower, escort)
-        public uint MagicTowerMax;       // highest magic tower floor cleared (set by the battle)
-        public uint EscortMax;           // escorts cleared (set by the battle)
+        public uint MagicTowerMax;       // the highest magic tower floor cleared, its scene id (set by the battle)
+        public uint EscortMax;           // the highest escort cleared, its scene id (set by the battle)
         public uint UnionDay;            // the day the daily counts belong to
     }
 
@@ -64,6 +64,7 @@ namespace StandIn
         private readonly List<Union> m_unions = new List<Union>();
         private readonly Dictionary<uint, string[]> m_unionLevels = new Dictionary<uint, string[]>();
         private readonly Dictionary<uint, string[]> m_techRows = new Dictionary<uint, string[]>();
+        private readonly Dictionary<uint, string[]> m_sceneRows = new Dictionary<uint, string[]>();
         private byte m_nextUnionId = 1;
 
         private void RegisterUnion()
@@ -100,11 +101,12 @@ namespace StandIn
             lock (m_lock) return new List<Union>(m_unions);
         }
 
-        // The union and skill-up tables the client reads.
+        // The union, skill-up and map tables the client reads.
         private void LoadUnionTables(string assetsPath)
         {
             LoadRows(assetsPath, "union.unity3d", m_unionLevels);
             LoadRows(assetsPath, "skillup.unity3d", m_techRows);
+            LoadRows(assetsPath, "map.unity3d", m_sceneRows);
         }
 
         private static void LoadRows(string assetsPath, string file, Dictionary<uint, string[]> rows)
@@ -721,32 +723,45 @@ namespace StandIn
             Write("connection " + c.Id + ": union wages -> " + result);
         }
 
-        // 3650 / 3652 -> 3651 / 3653: once a day, for the highest magic tower floor cleared (100
-        // gold a floor) or the escorts cleared (200 gold each); refused before any was cleared.
+        // 3650 / 3652 -> 3651 / 3653: once a day, the daily rewards (map table column 22, "item~count"
+        // groups, taken as gold) of the magic tower floors (16xxxxxx) or escorts (12xxxxxx) up to
+        // the highest the role has cleared; refused before any was cleared.
         private void OnDailyReward(Connection c, EnumIsDo what)
         {
             Role role = c.Role;
             Union u = UnionOf(role);
             bool tower = what == EnumIsDo.EnumIsDo_MagicTower;
             ProCG ack = tower ? ProCG.GAME_ACK_GET_MAGIC_TOWER_REWARD_RESULT : ProCG.GAME_ACK_GET_ESCORT_REWARD_RESULT;
-            uint cleared = role == null ? 0 : tower ? role.MagicTowerMax : role.EscortMax;
+            uint max = role == null ? 0 : tower ? role.MagicTowerMax : role.EscortMax;
+            uint kind = tower ? (uint)UNIONEVENT.UNIONEVENT_MAGICTOWER : (uint)UNIONEVENT.UNIONEVENT_APERATE;
+            uint gold = 0;
+            foreach (KeyValuePair<uint, string[]> row in m_sceneRows)
+            {
+                if (row.Key / 1000000 != kind || row.Key > max || row.Value.Length <= 22) continue;
+                foreach (string award in row.Value[22].Split('$'))
+                {
+                    string[] v = award.Split('~');
+                    uint n;
+                    if (v.Length > 1 && uint.TryParse(v[1], out n)) gold += n;
+                }
+            }
             EnumErrorType result = EnumErrorType.EnumErrorType_Success;
             if (u == null) result = EnumErrorType.EnumErrorType_NotAtUnion;
             else
             {
                 NewDay(role);
-                if (cleared == 0) result = tower ? EnumErrorType.EnumErrorType_NotPassMagicTower : EnumErrorType.EnumErrorType_NotPassEscort;
+                if (gold == 0) result = tower ? EnumErrorType.EnumErrorType_NotPassMagicTower : EnumErrorType.EnumErrorType_NotPassEscort;
                 else if ((role.UnionSign & (uint)what) != 0) result = tower ? EnumErrorType.EnumErrorType_MagicTowered : EnumErrorType.EnumErrorType_Escorted;
             }
             if (result == EnumErrorType.EnumErrorType_Success)
             {
                 role.UnionSign |= (uint)what;
-                role.Gold += cleared * (tower ? 100u : 200u);
+                role.Gold += gold;
                 Update(role, EnumUpdateAvatarType.UpdateAvatarType_GoldCoin, role.Gold);
                 Update(role, EnumUpdateAvatarType.UpdateAvatarType_UnionSign, role.UnionSign);
             }
             Result(c, ack, result);
-            Write("connection " + c.Id + ": " + (tower ? "magic tower" : "escort") + " reward -> " + result);
+            Write("connection " + c.Id + ": " + (tower ? "magic tower" : "escort") + " reward -> " + result + ", " + gold + " gold");
         }
 
         // 3654 (a C2GReqPublicChat) -> 3655 to every member of the speaker's union.
