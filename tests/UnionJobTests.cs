@@ -127,6 +127,39 @@ public class UnionJobTests : IDisposable
         }
     }
 
+    [Fact]
+    public void TakenNamesEarlyWithdrawalsShortGoldAndLeavingWithinTheHourAreRefused()
+    {
+        using (Game alice = new Game(m_server.Port, m_data + "-a", null))
+        using (Game bob = new Game(m_server.Port, m_data + "-b", null))
+        {
+            MakeUnion(alice, "Alice", "Lions");
+            bob.MakeRole("Bob");
+            Assert.True(bob.Driver.ClickWhen("(Button)union", 10) && bob.Driver.ClickWhen("(Button)createunion", 10));
+            Assert.True(bob.Driver.Type("(Input)cjgh", "lions") && bob.Driver.ClickWhen("(Button)cjgh", 5));
+            Assert.True(bob.Driver.RunUntil(ScreenHas, "A union of that name exists.", 10), "a taken name is made");
+            // An application is withdrawn 15 minutes after it was made at the earliest.
+            Assert.True(bob.Driver.ClickWhen("(Button)sqjr", 5) && bob.Driver.ClickWhen("(Button)sqz", 10), "no withdrawal");
+            bob.Driver.Run(1);
+            Assert.Single(m_server.GetUnions().Single().Applicants);
+
+            // 500 gold are five donations of 100; the sixth is short.
+            for (int i = 1; i <= 6; i++) Assert.True(alice.Driver.ClickWhen("(Button)jxjb", 5) && alice.Driver.RunUntil(ScreenHas, "(Label)jxcs: " + (10 - Math.Min(i, 5)), 5), "donation " + i);
+            Assert.True(alice.Driver.RunUntil(ScreenHas, "Not enough gold.", 5), "a donation without gold is taken");
+            Assert.Equal(50u, m_server.GetUnions().Single().Funds);
+
+            // The last member's leaving ends the union (four confirmations); its union button then
+            // refuses her for an hour.
+            Assert.True(alice.Driver.ClickWhen("(Button)tuichugonghui", 5), "no leave button");
+            for (int i = 0; i < 3; i++) Assert.True(alice.Driver.ClickWhen("(Button)qrtc", 5), "no confirmation " + i);
+            Assert.True(alice.Driver.InHome(20), "not back in the home town");
+            Assert.Empty(m_server.GetUnions());
+            alice.Driver.Run(1.5f); // the game's clock counts whole seconds of the server's
+            Assert.True(alice.Driver.ClickWhen("(Button)union", 10), "no union button");
+            Assert.True(alice.Driver.RunUntil(ScreenHas, "You left a union less than an hour ago.", 5), "no refusal");
+        }
+    }
+
     // ---- run in the game's domain ----
 
     static bool ScreenHas(string text)

@@ -1,14 +1,15 @@
 // Stand-in for the game's servers: unions. A role makes a union (3603; 500 gold, a name no other
 // union has, not in a union, not within the hour after leaving one), others apply (3612; three
-// applications at most) and an officer agrees (3622) or refuses (3620); the union holds its members
-// and their duties, its funds and level (the union table: 0 level, 1 funds to the next level, 2 the
-// functions open, 3 members at most), its manifesto, auto-approve limits and techs (the skill-up
-// table's job 7 rows: 2 next row, 8 union level needed "base~step", 9 cost "kind~amount" taken
-// from the funds). Members donate (3634: gold or diamonds for contribution, ten a day), sign in
-// (3646) and take wages (3648) once a day, and the daily magic tower and escort rewards (3650,
-// 3652) of the floors or escorts the role has cleared (its highest, set by the battle). Every change goes out to the members on
-// line (3605, 3610/3611, 3614/3615, 3618/3619, 3626, 3629, 3638, 3645), with a notice line in the
-// union chat (3655 from account 0, "type|name|duty"), where members also speak (3654).
+// applications at most, withdrawn after 15 minutes) and an officer agrees (3622) or refuses
+// (3620); the union holds its members and their duties, its funds and level (the union table: 0
+// level, 1 funds to the next level, 2 the functions open, 3 members at most), its manifesto,
+// auto-approve limits and techs (the skill-up table's job 7 rows: 2 next row, 8 union level needed
+// "base~step", 9 cost "kind~amount" taken from the funds). Members donate (3634: gold or diamonds
+// for contribution, ten a day), sign in (3646) and take wages (3648) once a day, and the daily
+// magic tower and escort rewards (3650, 3652) of the floors or escorts the role has cleared (its
+// highest, set by the battle). Every change goes out to the members on line (3605, 3610/3611,
+// 3614/3615, 3618/3619, 3626, 3629, 3638, 3645), with a notice line in the union chat (3655 from
+// account 0, "type|name|duty"), where members also speak (3654).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -61,6 +62,7 @@ namespace StandIn
         private const int MaxUnionApplications = 3;
         private const int MaxDonations = 10;
         private const uint LeaveWait = 3600;
+        private const uint WithdrawWait = 900;
         private readonly List<Union> m_unions = new List<Union>();
         private readonly Dictionary<uint, string[]> m_unionLevels = new Dictionary<uint, string[]>();
         private readonly Dictionary<uint, string[]> m_techRows = new Dictionary<uint, string[]>();
@@ -389,21 +391,27 @@ namespace StandIn
             Write("connection " + c.Id + ": \"" + role.Name + "\" applies to union " + req.uiUnionId + " -> " + result);
         }
 
-        // 3616 -> 3617: the role's application withdrawn (3619 to it, 3618 to the union).
+        // 3616 -> 3617: the role's application withdrawn (3619 to it, 3618 to the union), 15 minutes
+        // after it was made at the earliest.
         private void OnCancelApply(Connection c, BinaryReader br)
         {
             C2GApplyUnion req = new C2GApplyUnion();
             req.Read(br);
             Union u = m_unions.Find(x => x.Id == req.uiUnionId);
-            bool had = c.Role != null && u != null && u.Applicants.Remove(c.Role);
-            if (had)
+            uint time = 0;
+            bool had = c.Role != null && u != null && u.Applicants.TryGetValue(c.Role, out time);
+            bool early = had && Now - time < WithdrawWait;
+            if (had && !early)
             {
+                u.Applicants.Remove(c.Role);
                 c.Send((ushort)ProCG.GAME_NOTIFY_DEL_PLAYER_UNION_APPLY, new G2CNotifyDelPlayerApplyUnion { uiUnionId = u.Id });
                 G2CNotifyDelApplyUnion del = new G2CNotifyDelApplyUnion();
                 del.sPlayerIdVec.Add(c.Role.PlayerId);
                 SendToMembers(u, ProCG.GAME_NOTIFY_DEL_UNION_APPLY, del);
             }
-            Result(c, ProCG.GAME_ACK_CANCEL_APPLY_UNION_RESULT, had ? EnumErrorType.EnumErrorType_Success : EnumErrorType.EnumErrorType_NoApplyUnion);
+            EnumErrorType result = !had ? EnumErrorType.EnumErrorType_NoApplyUnion : early ? EnumErrorType.EnumErrorType_ApplyTimeWait : EnumErrorType.EnumErrorType_Success;
+            Result(c, ProCG.GAME_ACK_CANCEL_APPLY_UNION_RESULT, result);
+            Write("connection " + c.Id + ": withdraw from union " + req.uiUnionId + " -> " + result);
         }
 
         // 3622 / 3620 C2GUnionPlayerBat -> 3623 / 3621: an officer takes in or turns away applicants.
