@@ -5,9 +5,10 @@ using Protocol;
 /// </summary>
 public enum ErrorCodeUnion
 {
-    EC_UNION_GOLD_NOT_ENOUGH = (int)EnumErrorType.EnumErrorType_GoldNotEnough,
+    // "Gold" is the diamonds here, "gold bag" the gold coins: their tips are the two the helper and
+    // blessing screens show for missing diamonds (9999320) and missing gold (9999321).
+    EC_UNION_GOLD_NOT_ENOUGH = (int)EnumErrorType.EnumErrorType_DiamondNotEnough,
     EC_UNION_FULL = (int)EnumErrorType.EnumErrorType_UnionMemberLimit,
     EC_UNION_NO_AUTHORITY = (int)EnumErrorType.EnumErrorType_DutyLimit,
-    // The donation refusal other than missing gold: the gold donations of the day are used up.
-    EC_UNION_GOLD_BAG_NOT_ENOUGH = (int)EnumErrorType.EnumErrorType_GoldDonorLimit,
+    EC_UNION_GOLD_BAG_NOT_ENOUGH = (int)EnumErrorType.EnumErrorType_GoldNotEnough,
 }
