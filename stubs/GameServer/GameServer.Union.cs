@@ -9,7 +9,8 @@
 // magic tower and escort rewards (3650, 3652) of the floors or escorts the role has cleared (its
 // highest, set by the battle). Every change goes out to the members on line (3605, 3610/3611,
 // 3614/3615, 3618/3619, 3626, 3629, 3638, 3645), with a notice line in the union chat (3655 from
-// account 0, "type|name|duty"), where members also speak (3654).
+// account 0, "type|name|duty"), where members also speak (3654). The union's goods of the points
+// shop are bought with contribution (3403).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,6 +30,7 @@ namespace StandIn
         public uint MagicTowerMax;       // the highest magic tower floor cleared, its scene id (set by the battle)
         public uint EscortMax;           // the highest escort cleared, its scene id (set by the battle)
         public uint UnionDay;            // the day the daily counts belong to
+        public readonly Dictionary<uint, uint> Bought = new Dictionary<uint, uint>();   // shop row -> bought
     }
 
     public class UnionMember
@@ -67,6 +69,7 @@ namespace StandIn
         private readonly Dictionary<uint, string[]> m_unionLevels = new Dictionary<uint, string[]>();
         private readonly Dictionary<uint, string[]> m_techRows = new Dictionary<uint, string[]>();
         private readonly Dictionary<uint, string[]> m_sceneRows = new Dictionary<uint, string[]>();
+        private readonly Dictionary<uint, string[]> m_shopRows = new Dictionary<uint, string[]>();
         private byte m_nextUnionId = 1;
 
         private void RegisterUnion()
@@ -93,6 +96,7 @@ namespace StandIn
             Handle(ProCG.CLIENT_REQUEST_GET_MAGIC_TOWER_REWARD, (c, br) => OnDailyReward(c, EnumIsDo.EnumIsDo_MagicTower));
             Handle(ProCG.CLIENT_REQUEST_GET_ESCORT_REWARD, (c, br) => OnDailyReward(c, EnumIsDo.EnumIsDo_Escort));
             Handle(ProCG.CLIENT_REQUEST_UNION_CHAT, OnUnionChat);
+            Handle(ProCG.CLIENT_REQUEST_BUY_MERCENARY_ITEM, OnExchange);
         }
 
         private void Handle(ProCG id, Handler h) { m_handlers[(ushort)id] = h; }
@@ -103,12 +107,13 @@ namespace StandIn
             lock (m_lock) return new List<Union>(m_unions);
         }
 
-        // The union, skill-up and map tables the client reads.
+        // The union, skill-up, map and points-shop tables the client reads.
         private void LoadUnionTables(string assetsPath)
         {
             LoadRows(assetsPath, "union.unity3d", m_unionLevels);
             LoadRows(assetsPath, "skillup.unity3d", m_techRows);
             LoadRows(assetsPath, "map.unity3d", m_sceneRows);
+            LoadRows(assetsPath, "pubshop.unity3d", m_shopRows);
         }
 
         private static void LoadRows(string assetsPath, string file, Dictionary<uint, string[]> rows)
@@ -787,6 +792,56 @@ namespace StandIn
             msg.szContent = text;
             SendToMembers(u, ProCG.GAME_NOTIFY_UNION_CHAT, msg);
             Write("connection " + c.Id + ": \"" + msg.szPlayerName + "\" says \"" + text + "\" to union " + u.Name);
+        }
+
+        // 3403 C2GBuyMercenaryShop -> 3404: goods of the points shop (pubshop: 1 type, 2 item, 4
+        // count, 5 "currency~price", 6 buys at most) for their points; the union's goods (types
+        // 201-299) for contribution, the only points this server holds of a role. The goods go to
+        // the material bag (3045).
+        private void OnExchange(Connection c, BinaryReader br)
+        {
+            C2GBuyMercenaryShop req = new C2GBuyMercenaryShop();
+            req.Read(br);
+            Role role = c.Role;
+            if (role == null) return;
+            string[] row;
+            uint type = 0, item = 0, count = 0, price = 0, most = 0, had;
+            if (m_shopRows.TryGetValue(req.uiId, out row) && row.Length > 6)
+            {
+                uint.TryParse(row[1], out type);
+                uint.TryParse(row[2], out item);
+                uint.TryParse(row[4], out count);
+                string[] p = row[5].Split('~');
+                if (p.Length > 1) uint.TryParse(p[1], out price);
+                uint.TryParse(row[6], out most);
+            }
+            role.Bought.TryGetValue(req.uiId, out had);
+            uint num = Math.Max(1u, req.uiItemNum);
+            EnumErrorType result = EnumErrorType.EnumErrorType_Success;
+            if (item == 0) result = EnumErrorType.EnumErrorType_ShopDataError;
+            else if (type > 200 && type < 300 && role.UnionId == 0) result = EnumErrorType.EnumErrorType_NotAtUnion;
+            else if (most != 0 && had + num > most) result = EnumErrorType.EnumErrorType_MercenaryTimesLimit;
+            else if (!(type > 200 && type < 300) || role.Contribution < price * num) result = EnumErrorType.EnumErrorType_ItemNotEnough;
+            if (result == EnumErrorType.EnumErrorType_Success)
+            {
+                role.Contribution -= price * num;
+                role.Bought[req.uiId] = had + num;
+                PackItemInfo slot = role.Items.Find(x => x.uiItemId == item && x.uiIndex >= 2000 && x.uiIndex < 3000);
+                if (slot == null)
+                {
+                    ushort index = 2000;
+                    while (role.Items.Exists(x => x.uiIndex == index)) index++;
+                    slot = new PackItemInfo { uiIndex = index, uiItemId = item };
+                    role.Items.Add(slot);
+                }
+                slot.uiItemNum += count * num;
+                G2CNotifyAddItem add = new G2CNotifyAddItem();
+                add.sItemInfoVec.Add(slot);
+                c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_ADD_ITEM, add);
+                Update(role, EnumUpdateAvatarType.UpdateAvatarType_Contribution, role.Contribution);
+            }
+            Result(c, ProCG.GAME_ACK_BUY_MERCENARY_ITEM, result);
+            Write("connection " + c.Id + ": exchange " + num + " of shop row " + req.uiId + " -> " + result);
         }
     }
 }
