@@ -664,9 +664,9 @@ namespace StandIn
             req.Read(br);
             Union u = UnionOf(c.Role);
             uint first = req.uiSkillId / 100 * 100;
-            uint had;
+            uint had = 0;
             bool learnt = u != null && u.Techs.TryGetValue(first, out had);
-            uint row = learnt ? u.Techs[first] : first;
+            uint row = learnt ? had : first;
             uint next = learnt ? TechCol(row, 2) : row;
             EnumErrorType result = EnumErrorType.EnumErrorType_Success;
             if (u == null) result = EnumErrorType.EnumErrorType_NotAtUnion;
