@@ -104,6 +104,7 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_PALYER_RANK_INFO] = OnRankPlayerInfo;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_WORSHIP] = OnWorship;
             RegisterPartnerHandlers();
+            RegisterUnion();
         }
 
         // The port given, or after Start the port bound (a free one when 0 was given).
@@ -130,6 +131,7 @@ namespace StandIn
                 LoadQuests(assetsPath);
                 LoadPlayerTable(assetsPath);
                 m_tables.AssetsPath = assetsPath;
+                LoadUnionTables(assetsPath);
                 return m_jobs.LoadFromAssets(assetsPath);
             }
         }
@@ -529,6 +531,7 @@ namespace StandIn
             info.uiCurQuestID = role.QuestId;
             info.IsFinishQuest = role.QuestState;
             RewardAvatarInfo(role, info);
+            UnionAvatar(role, info);
             return info;
         }
 
