@@ -1,7 +1,7 @@
 using XLua;
 
 /// <summary>
-/// Loads the convoy sea (ConvoyScene) and enters eGameState.Convoy.
+/// Loads the convoy sea (ConvoyScene), enters eGameState.Convoy and asks for the ships that sail.
 /// </summary>
 [LuaCallCSharp(GenFlag.No)]
 [Hotfix(HotfixFlag.Stateless)]
@@ -26,5 +26,6 @@ public class CConvoyLoading : SingletonObject<CConvoyLoading>
     private void EnterState(params object[] args)
     {
         SingletonBehaviour<ClientMain>.GetInst().SetGameState(eGameState.Convoy);
+        SingletonObject<ConvoyManager>.GetInst().getConvoyInfo(Protocol.EnumConvoyType.EnumConvoyType_supplies);
     }
 }

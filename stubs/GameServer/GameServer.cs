@@ -103,6 +103,11 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_ALL_RANKLIST] = OnRankList;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_PALYER_RANK_INFO] = OnRankPlayerInfo;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_WORSHIP] = OnWorship;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_CONVOY_DATA] = OnConvoyData;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_CONVOY_REFRESH] = OnConvoyRefresh;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_CONVOY_START] = OnConvoyStart;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_CONVOY_PLUNDER] = OnConvoyPlunder;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_CONVOY_LOG] = OnConvoyLog;
         }
 
         // The port given, or after Start the port bound (a free one when 0 was given).
@@ -527,6 +532,7 @@ namespace StandIn
             info.uiCurQuestID = role.QuestId;
             info.IsFinishQuest = role.QuestState;
             RewardAvatarInfo(role, info);
+            ConvoyAvatarInfo(role, info);
             return info;
         }
 

@@ -1,0 +1,108 @@
+using System;
+using System.IO;
+using System.Linq;
+using Protocol;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+// The convoy at sea and reiki gathering against the stand-in server of this domain: a ship refreshed
+// and sailed, plundered by another role, paid at its end; an island gathered; the refusals. Runs
+// end when the test says (GameServer.EndRunIn), not after the convoy table's minutes.
+public class ConvoyJobTests : IDisposable
+{
+    readonly GameServer m_server = new GameServer("127.0.0.1", 0) { Log = null };
+    readonly string m_data = Path.Combine(Path.GetTempPath(), "convoy-" + Guid.NewGuid().ToString("N"));
+
+    public ConvoyJobTests()
+    {
+        m_server.LoadPlayerConfig(EngineHost.AssetsPath);
+        m_server.Start();
+    }
+
+    public void Dispose() { m_server.Stop(); }
+
+    Role RoleOf(ulong playerId) { return m_server.GetAccounts().SelectMany(a => a.Roles).Single(r => r.PlayerId == playerId); }
+
+    static void Click(Game game, params string[] steps)
+    {
+        foreach (string step in steps) Assert.True(game.Driver.ClickWhen(step, 10), step);
+    }
+
+    [Fact]
+    public void ARefreshedShipSailsIsPlunderedAndPaysWhatIsLeft()
+    {
+        using (Game alice = new Game(m_server.Port, m_data + "-a", null))
+        using (Game bob = new Game(m_server.Port, m_data + "-b", null))
+        {
+            ulong aliceId = alice.MakeRole("Alice");
+            ulong bobId = bob.MakeRole("Bob");
+            Role a = RoleOf(aliceId), b = RoleOf(bobId);
+            // The sampan (row 1) refreshed to the junk (row 2) for 100 gold, then started.
+            Click(alice, "(Button)husong", "(Button)convoy", "(Button)fresh");
+            Assert.True(alice.Driver.Shows("(Label)coinnum: x300", 10), "not the junk's gold");
+            Assert.Equal(900u, a.Gold);
+            Click(alice, "(Button)startconvoy");
+            Assert.True(alice.Driver.Shows("Convoy runs left: 9/10", 10), "no run started");
+
+            // Bob won the plunder fight: a tenth of the junk's 300 gold is his, and Alice is told.
+            Assert.True(bob.Driver.RunUntil(Plunder, aliceId, 1));
+            Assert.True(bob.Driver.Until(() => SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiConvoyPlunderCount == 1, 10), "no plunder counted");
+            Assert.Equal(1030u, b.Gold);
+
+            m_server.EndRunIn(aliceId, EnumConvoyType.EnumConvoyType_supplies, 0);
+            Assert.True(alice.Driver.Shows("(Label)plundercount: 1", 10), "no payout showing the plunder");
+            Assert.True(alice.Driver.Shows("(Label)awardnumber1: x270", 1), "not the gold left");
+            Assert.Equal(1170u, a.Gold);
+            Assert.Equal(1u, a.ConvoyId);
+        }
+    }
+
+    [Fact]
+    public void AnIslandGathersAndPays()
+    {
+        using (Game alice = new Game(m_server.Port, m_data + "-a", null))
+        {
+            ulong aliceId = alice.MakeRole("Alice");
+            Click(alice, "(Button)caiji", "(Button)convoy");
+            Assert.True(alice.Driver.Shows("(Label)expnum: x100", 10), "not the pebble isle");
+            Click(alice, "(Button)startconvoy");
+            Assert.True(alice.Driver.WaitFor("(Button)dao1", 10), "no own island");
+            m_server.EndRunIn(aliceId, EnumConvoyType.EnumConvoyType_reiki, 0);
+            Assert.True(alice.Driver.Shows("(Label)title: Gathering done", 10), "no payout");
+            Assert.True(alice.Driver.Shows("(Label)awardnumber3: x1", 1), "no tool award");
+            Assert.Equal(100u, RoleOf(aliceId).Exp);
+            Assert.Equal(4u, RoleOf(aliceId).Count(42000001));
+        }
+    }
+
+    [Fact]
+    public void ASecondRunWhileOneSailsAndARefreshWithoutGoldAreRefused()
+    {
+        using (Game alice = new Game(m_server.Port, m_data + "-a", null))
+        {
+            Role a = RoleOf(alice.MakeRole("Alice"));
+            Click(alice, "(Button)caiji", "(Button)convoy", "(Button)startconvoy");
+            Assert.True(alice.Driver.WaitFor("(Button)dao1", 10), "no own island");
+            alice.Driver.Call(() => { SingletonObject<ConvoyManager>.GetInst().StartConvoy(EnumConvoyType.EnumConvoyType_reiki); return null; });
+            Assert.True(alice.Driver.Shows("A gathering run is already under way.", 10), "a second run not refused");
+            Assert.Equal(1u, a.ReikiCount);
+
+            a.Gold = 50;
+            alice.Driver.Call(() => { SingletonObject<ConvoyManager>.GetInst().RefreshConvoy(EnumConvoyType.EnumConvoyType_supplies); return null; });
+            Assert.True(alice.Driver.Shows("Not enough gold to refresh.", 10), "a refresh without gold not refused");
+            Assert.Equal(1u, a.ConvoyId);
+            Assert.Equal(50u, a.Gold);
+        }
+    }
+
+    // ---- run in the game's domain ----
+
+    // The plunder fight's outcome as the game reports it (3497; the fight itself is the arena's).
+    static bool Plunder(ulong playerId)
+    {
+        C2GConvoyPlunder msg = new C2GConvoyPlunder { uiType = (uint)EnumConvoyType.EnumConvoyType_supplies, uiPlayerId = playerId, challengeRst = 1 };
+        Network.NetworkClient.GetNetworkClient().SendMessage((ushort)ProCG.CLIENT_REQUEST_CONVOY_PLUNDER, (ushort)ProCG.GAME_ACK_CONVOY_PLUNDER, msg);
+        return true;
+    }
+}
