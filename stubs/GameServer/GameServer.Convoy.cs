@@ -6,7 +6,8 @@
 // ten-thousandths a plunder) pushed as 3022 5060, its tool award (column 9) as 3022 5061; the ship
 // goes back to the first of its type. Other roles' sailing ships are listed to everyone; one may be
 // plundered (3497) up to three times, the plundered role told (3499); each end and plunder is a log
-// line (3500).
+// line (3500). The escort runs left a day are sent with the role (3015); an escort is an Escort
+// battle (12011001-12011003) entered through 3016.
 using System.Collections.Generic;
 using System.IO;
 using Protocol;
@@ -20,11 +21,13 @@ namespace StandIn
         public uint ConvoyPlunderCount, ReikiPlunderCount;      // plunders won (10 a day)
         public readonly Dictionary<uint, ConvoyInfo> Runs = new Dictionary<uint, ConvoyInfo>();  // sailing, by type
         public readonly List<ConvoyLog> ConvoyLogs = new List<ConvoyLog>();
+        public ushort EscortTimes = GameServer.EscortLimit;     // escort runs left (EscortMediator)
     }
 
     public partial class GameServer
     {
         private const uint ConvoyLimit = 10, PlunderedLimit = 3;
+        public const ushort EscortLimit = 3;
         private System.Threading.Timer m_convoyTimer;
         private uint m_nextConvoyLog = 1;
 
@@ -37,6 +40,8 @@ namespace StandIn
             info.uiReikiCount = role.ReikiCount;
             info.uiConvoyPlunderCount = role.ConvoyPlunderCount;
             info.uiReikiPlunderCount = role.ReikiPlunderCount;
+            info.uiEscortTimes = role.EscortTimes;
+            info.uiEscortMax = EscortLimit;
         }
 
         // A run of the player ends in that many seconds (a test's call; players sail the table's time).
