@@ -22,6 +22,7 @@ namespace StandIn
         public readonly Dictionary<uint, ConvoyInfo> Runs = new Dictionary<uint, ConvoyInfo>();  // sailing, by type
         public readonly List<ConvoyLog> ConvoyLogs = new List<ConvoyLog>();
         public ushort EscortTimes = GameServer.EscortLimit;     // escort runs left (EscortMediator)
+        public uint ConvoyDay;                                  // the day the counts are of
     }
 
     public partial class GameServer
@@ -31,9 +32,19 @@ namespace StandIn
         private System.Threading.Timer m_convoyTimer;
         private uint m_nextConvoyLog = 1;
 
+        // A new day gives the day's runs and plunders back.
+        private static void ConvoyDay(Role role)
+        {
+            if (role.ConvoyDay == Now / 86400) return;
+            role.ConvoyDay = Now / 86400;
+            role.ConvoyCount = role.ReikiCount = role.ConvoyPlunderCount = role.ReikiPlunderCount = 0;
+            role.EscortTimes = EscortLimit;
+        }
+
         // The role's values in 3015.
         private static void ConvoyAvatarInfo(Role role, G2CSendAvatarInfo info)
         {
+            ConvoyDay(role);
             info.uiConvoyId = role.ConvoyId;
             info.uiReikiId = role.ReikiId;
             info.uiConvoyCount = role.ConvoyCount;
@@ -119,6 +130,7 @@ namespace StandIn
             req.Read(br);
             Role role = c.Role;
             if (role == null) return;
+            ConvoyDay(role);
             bool reiki = req.uiType == (uint)EnumConvoyType.EnumConvoyType_reiki;
             G2CNotifyConvoyStart ack = new G2CNotifyConvoyStart();
             ack.convoyInfo.strPlayerName = string.Empty;
@@ -215,6 +227,7 @@ namespace StandIn
             req.Read(br);
             Role role = c.Role;
             if (role == null) return;
+            ConvoyDay(role);
             bool reiki = req.uiType == (uint)EnumConvoyType.EnumConvoyType_reiki;
             Role target = FindPlayer(req.uiPlayerId);
             ConvoyInfo run = null;
