@@ -105,6 +105,11 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_WORSHIP] = OnWorship;
             RegisterPartnerHandlers();
             RegisterUnion();
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_CONVOY_DATA] = OnConvoyData;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_CONVOY_REFRESH] = OnConvoyRefresh;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_CONVOY_START] = OnConvoyStart;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_CONVOY_PLUNDER] = OnConvoyPlunder;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_CONVOY_LOG] = OnConvoyLog;
         }
 
         // The port given, or after Start the port bound (a free one when 0 was given).
@@ -532,6 +537,7 @@ namespace StandIn
             info.IsFinishQuest = role.QuestState;
             RewardAvatarInfo(role, info);
             UnionAvatar(role, info);
+            ConvoyAvatarInfo(role, info);
             return info;
         }
 
