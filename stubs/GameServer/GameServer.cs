@@ -103,6 +103,25 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_ALL_RANKLIST] = OnRankList;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_PALYER_RANK_INFO] = OnRankPlayerInfo;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_WORSHIP] = OnWorship;
+            m_handlers[(ushort)ProCG.C2G_OPEN_ARENA] = OnOpenArena;
+            m_handlers[(ushort)ProCG.CLIENT_QUERY_ARENAATTRINFO] = OnQueryArenaFighter;
+            m_handlers[(ushort)ProCG.C2G_REPORT_CHALLENGE] = OnReportChallenge;
+            m_handlers[(ushort)ProCG.C2G_CLEAR_CHALLENGE_CD] = OnClearArenaCd;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_ADD_ARENA_TIMES] = OnAddArenaTries;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_ARENA_RANK] = OnArenaRank;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_ARENA_LOG] = OnArenaLog;
+            m_handlers[(ushort)ProCG.CLIENT_QUERY_GET_ARENA_REWARD] = OnArenaReward;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_OPEN_PVPSHOP] = OnOpenPvpShop;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_REFRESH_PVPSHOP] = OnRefreshPvpShop;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_BUY_PVPSHOP_ITEM] = OnBuyPvpShop;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_BUY_MERCENARY_ITEM] = OnExchange;
+            m_handlers[(ushort)ProCG.CLIENT_QUERY_TOWERRANK] = OnTowerRank;
+            m_handlers[(ushort)ProCG.CLIENT_QUERY_FRIEND_TOWERRANK] = OnFriendTowerRank;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_WIDE_TOWER] = OnSweepTower;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_RESET_TOWER] = OnResetTower;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_OPEN_TOWERSHOP] = OnOpenTowerShop;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_REFRESH_TOWERSHOP] = OnRefreshTowerShop;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_BUY_TOWERSHOP_ITEM] = OnBuyTowerShop;
         }
 
         // The port given, or after Start the port bound (a free one when 0 was given).
@@ -527,6 +546,8 @@ namespace StandIn
             info.uiCurQuestID = role.QuestId;
             info.IsFinishQuest = role.QuestState;
             RewardAvatarInfo(role, info);
+            info.uiTowerWideTimes = role.TowerDay == DayNumber ? role.TowerSweeps : 1;
+            info.uiTowerResetCount = role.TowerDay == DayNumber ? role.TowerResets : 0;
             return info;
         }
 
