@@ -2505,7 +2505,9 @@ public class CPlayer : CBaseHomeAvatar
             }
             if (home.Key== m_npcID)
             {
+                // The NPC's feature may leave the town (the arena's loading), which clears the NPCs.
                 SingletonObject<NpcTaskManager>.GetInst().CheckTaskIsActive(m_npcID);
+                return;
             }
         }
     }

@@ -1,7 +1,8 @@
 // Stand-in for the game's servers: the arena. Every rank is held by a role of this server or, when
-// no role holds it, by a computer opponent (player id 1000 on the wire, which the client builds
-// from the rank with ArenaNpcManager). A role enters at the first free rank from ArenaEntryRank
-// on, with ArenaTries tries a day. The client works a fight out itself and reports it (3215): a
+// no role holds it, by a computer fighter the server makes for that rank as ArenaNpcManager picks
+// one (the job by the rank's last digit, a name of the randomname table), a role of no account:
+// so the client asks for its fighter (3226) as for a player's. A role enters at the first free
+// rank from ArenaEntryRank on, with ArenaTries tries a day. The client works a fight out itself and reports it (3215): a
 // try is spent, a cool-down starts, and a win over a better rank swaps the two ranks; both sides
 // get a line in their log (3223). Yesterday's rank (the rank held when the day began) earns the
 // award table's row for it once a day (3228). Buying a try (3219) costs ArenaTryPrice diamonds, as
@@ -32,7 +33,7 @@ namespace StandIn
         public const uint ArenaEntryRank = 50, ArenaTries = 5, ArenaCooldown = 600, ArenaTryPrice = 20, ArenaClearCdPrice = 5;
         // ArenaMediator shows ten opponent cards and reads ten.
         public const uint ArenaOpponents = 10;
-        public const ulong ArenaRobotId = 1000;
+        public const ulong ArenaFighterBase = 900000;
         public const uint PvpCurrency = 41900105;
 
         private readonly Dictionary<uint, Role> m_arenaRanks = new Dictionary<uint, Role>();
@@ -54,13 +55,30 @@ namespace StandIn
             role.ArenaBuys = 0;
         }
 
+        private static readonly uint[] ArenaFighterJobs = { 11000001, 11000002, 11000003, 11000002 };
+
+        // The role or computer fighter at that rank; a computer one is made when first needed.
+        private Role ArenaHolder(uint rank)
+        {
+            Role r;
+            if (m_arenaRanks.TryGetValue(rank, out r)) return r;
+            Dictionary<uint, string[]> names = m_tables.Rows("randomname");
+            string[] first, second;
+            names.TryGetValue(rank / 10 % (uint)Math.Max(1, names.Count), out first);
+            names.TryGetValue(rank % (uint)Math.Max(1, names.Count), out second);
+            string name = first != null && second != null ? first[1].Trim() + second[2].Trim() : "Fighter" + rank;
+            r = m_jobs.NewRole(0, ArenaFighterBase + rank, name, ArenaFighterJobs[rank % 10 % 4]);
+            r.Level = (ushort)Math.Max(1, 60 - (int)rank);
+            r.ArenaRank = rank;
+            return m_arenaRanks[rank] = r;
+        }
+
         private uint ArenaCdLeft(Role role) { return role.ArenaCdEnd > Now ? role.ArenaCdEnd - Now : 0; }
 
         private CArenaBasicInfo ArenaInfo(uint rank)
         {
-            Role r;
-            CArenaBasicInfo info = new CArenaBasicInfo { uiNum = rank, uiPlayerID = ArenaRobotId, uiName = string.Empty };
-            if (!m_arenaRanks.TryGetValue(rank, out r)) return info;
+            Role r = ArenaHolder(rank);
+            CArenaBasicInfo info = new CArenaBasicInfo { uiNum = rank };
             info.uiAccountID = r.AccountId;
             info.uiPlayerID = r.PlayerId;
             info.uiName = r.Name ?? string.Empty;
@@ -98,8 +116,8 @@ namespace StandIn
         {
             C2GQueryRoleAttr req = new C2GQueryRoleAttr();
             req.Read(br);
-            Role r = FindRoleById(req.uiOtherPlayerID);
-            if (c.Role == null || r == null) return;
+            Role r = req.uiOtherPlayerID > ArenaFighterBase ? ArenaHolder((uint)(req.uiOtherPlayerID - ArenaFighterBase)) : FindRoleById(req.uiOtherPlayerID);
+            if (c.Role == null || r == null || r.PlayerId != req.uiOtherPlayerID) return;
             G2CACKQueryRoleAttr ack = new G2CACKQueryRoleAttr();
             PVPFightPlayerInfo p = ack.sPlayerInfo;
             p.uiOtherPlayerID = r.PlayerId;
@@ -112,7 +130,7 @@ namespace StandIn
             c.Send((ushort)ProCG.GAME_ACK_QUERY_ARENAATTRINFO_RESULT, ack);
         }
 
-        // 3215 C2GReportChallenge (the opponent's id, 0 for a computer one, its rank, won) -> 3216:
+        // 3215 C2GReportChallenge (the opponent's id, its rank, won) -> 3216:
         // 0 and the new rank, tries and cool-down; 2 no try left, 3 cool-down running, 4 the rank
         // asked is no longer that opponent's.
         private void OnReportChallenge(Connection c, BinaryReader br)
@@ -122,12 +140,11 @@ namespace StandIn
             Role role = c.Role;
             if (role == null) return;
             ArenaDayOf(role);
-            Role enemy;
-            m_arenaRanks.TryGetValue(req.uiNum, out enemy);
+            Role enemy = req.uiNum == 0 ? null : ArenaHolder(req.uiNum);
             G2CReportChallengeResult ack = new G2CReportChallengeResult();
             if (role.ArenaTries == 0) ack.uiResult = 2;
             else if (ArenaCdLeft(role) > 0) ack.uiResult = 3;
-            else if ((enemy == null ? 0 : enemy.PlayerId) != (req.uiPlayerID == ArenaRobotId ? 0 : req.uiPlayerID) || enemy == role) ack.uiResult = 4;
+            else if (enemy == null || enemy.PlayerId != req.uiPlayerID || enemy == role) ack.uiResult = 4;
             else
             {
                 role.ArenaTries--;
@@ -135,19 +152,20 @@ namespace StandIn
                 uint mine = role.ArenaRank, theirs = req.uiNum;
                 if (req.uiIsSuc == 1 && theirs < mine)
                 {
-                    m_arenaRanks.Remove(mine);
                     m_arenaRanks[theirs] = role;
                     role.ArenaRank = theirs;
-                    if (enemy != null) { enemy.ArenaRank = mine; m_arenaRanks[mine] = enemy; }
+                    enemy.ArenaRank = mine;
+                    m_arenaRanks[mine] = enemy;
                 }
+                // The log holds the ranks before the fight (ArenaBattleFieldComponent tells a swap by them).
                 CArenaLogInfo log = new CArenaLogInfo
                 {
-                    challengerid = role.PlayerId, challengername = role.Name ?? string.Empty, challengernum = role.ArenaRank,
-                    bechallengerid = enemy == null ? ArenaRobotId : enemy.PlayerId, bechallengername = enemy == null ? string.Empty : enemy.Name ?? string.Empty,
-                    bechallengernum = enemy == null ? theirs : enemy.ArenaRank, challengeRst = req.uiIsSuc, uiTime = Now,
+                    challengerid = role.PlayerId, challengername = role.Name ?? string.Empty, challengernum = mine,
+                    bechallengerid = enemy.PlayerId, bechallengername = enemy.Name ?? string.Empty, bechallengernum = theirs,
+                    challengeRst = req.uiIsSuc, uiTime = Now,
                 };
                 role.ArenaLog.Insert(0, log);
-                if (enemy != null) enemy.ArenaLog.Insert(0, log);
+                enemy.ArenaLog.Insert(0, log);
             }
             ack.uiNum = (ushort)role.ArenaRank;
             ack.uiChallengeTimes = (ushort)role.ArenaTries;
