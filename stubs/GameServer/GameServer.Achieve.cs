@@ -36,6 +36,7 @@ namespace StandIn
         private static uint CountOf(Role role, int kind, bool today)
         {
             if (kind == AchieveLevel) return role.Level;
+            if (kind == AchieveTowerLayer) return role.TowerTop;
             uint n;
             (today ? role.TodayCounts : role.Counts).TryGetValue(kind, out n);
             return n;

@@ -22,6 +22,9 @@ namespace StandIn
     public partial class GameServer
     {
         public const uint TowerBattleBase = 11000000, TowerCoin = 41900106;
+        // The kind of achievement (achieve column 1, eTargetGotoType.GotoTower) counted by the top
+        // layer: the tower's chests.
+        public const int AchieveTowerLayer = 2;
         public const int TowerShopSize = 6;
 
         private void TowerDayOf(Role role)
