@@ -96,7 +96,6 @@ namespace StandIn
             Handle(ProCG.CLIENT_REQUEST_GET_MAGIC_TOWER_REWARD, (c, br) => OnDailyReward(c, EnumIsDo.EnumIsDo_MagicTower));
             Handle(ProCG.CLIENT_REQUEST_GET_ESCORT_REWARD, (c, br) => OnDailyReward(c, EnumIsDo.EnumIsDo_Escort));
             Handle(ProCG.CLIENT_REQUEST_UNION_CHAT, OnUnionChat);
-            Handle(ProCG.CLIENT_REQUEST_BUY_MERCENARY_ITEM, OnExchange);
         }
 
         private void Handle(ProCG id, Handler h) { m_handlers[(ushort)id] = h; }
@@ -794,16 +793,12 @@ namespace StandIn
             Write("connection " + c.Id + ": \"" + msg.szPlayerName + "\" says \"" + text + "\" to union " + u.Name);
         }
 
-        // 3403 C2GBuyMercenaryShop -> 3404: goods of the points shop (pubshop: 1 type, 2 item, 4
+        // 3403 C2GBuyMercenaryShop of a union row -> 3404: goods of the points shop (pubshop: 1 type, 2 item, 4
         // count, 5 "currency~price", 6 buys at most) for their points; the union's goods (types
         // 201-299) for contribution, the only points this server holds of a role. The goods go to
         // the material bag (3045).
-        private void OnExchange(Connection c, BinaryReader br)
+        private void OnUnionExchange(Connection c, Role role, C2GBuyMercenaryShop req)
         {
-            C2GBuyMercenaryShop req = new C2GBuyMercenaryShop();
-            req.Read(br);
-            Role role = c.Role;
-            if (role == null) return;
             string[] row;
             uint type = 0, item = 0, count = 0, price = 0, most = 0, had;
             if (m_shopRows.TryGetValue(req.uiId, out row) && row.Length > 6)
