@@ -24,9 +24,12 @@ public class CCamera
     {
         if (m_defaultCameraObj == null)
         {
+            // The camera hangs under a rig that the scenes place (WorldMapScene resets the parent).
+            GameObject rig = new GameObject("Main Camera Rig");
+            Object.DontDestroyOnLoad(rig);
             m_defaultCameraObj = new GameObject("Main Camera");
             m_defaultCameraObj.AddComponent<Camera>();
-            Object.DontDestroyOnLoad(m_defaultCameraObj);
+            m_defaultCameraObj.transform.parent = rig.transform;
         }
         m_defaultCameraObj.SetActive(true);
         UseCamera(m_defaultCameraObj);

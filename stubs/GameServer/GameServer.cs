@@ -60,6 +60,7 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_ASYN_AROUND_PLAYER] = OnAroundPlayers;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_NOTICE] = OnGetNotice;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_DISCONNECTBACK] = OnDisconnectBack;
+            RegisterBattleHandlers();
         }
 
         // The port given, or after Start the port bound (a free one when 0 was given).
@@ -76,11 +77,15 @@ namespace StandIn
         // Where the server's log lines go (Console by default; null for none).
         public Action<string> Log { get; set; }
 
-        // Takes new roles' starting values from <assetsPath>/resources/staticdata/playerconfig.unity3d;
-        // false (built-in values) when the table isn't there.
+        // Takes new roles' starting values from <assetsPath>/resources/staticdata/playerconfig.unity3d
+        // (false, built-in values, when the table isn't there), and the PVE levels' tables.
         public bool LoadPlayerConfig(string assetsPath)
         {
-            lock (m_lock) return m_jobs.LoadFromAssets(assetsPath);
+            lock (m_lock)
+            {
+                LoadBattleTables(assetsPath);
+                return m_jobs.LoadFromAssets(assetsPath);
+            }
         }
 
         public void Start()
@@ -438,6 +443,7 @@ namespace StandIn
             time.uiTime = Now;
             time.uiOpenServerTime = m_openTime;
             c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_SERVER_TIME, time);
+            SendPveState(c, role);
             c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_SEND_OVER, null);
             Write("connection " + c.Id + ": player " + role.PlayerId + " \"" + role.Name + "\" entered the game (level " + role.Level + ", chapter " + role.Chapter + ")");
         }

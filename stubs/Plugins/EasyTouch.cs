@@ -21,10 +21,11 @@ public static class EasyTouch
     public static void SetEnable2FingersGesture(bool enable) { sTwoFingers = enable; }
     public static void SetCamera(Camera cam) { sCamera = cam; }
 
-    // A tap at a screen position: On_TouchStart, On_TouchDown, On_TouchUp, while EasyTouch is enabled.
-    // Nothing is picked (there is no physics).
+    // A tap at a screen position: the mouse button for Input's readers, and On_TouchStart,
+    // On_TouchDown, On_TouchUp while EasyTouch is enabled. Nothing is picked (there is no physics).
     public static void RaiseTouch(Vector2 position)
     {
+        Input.Tap(position);
         if (!sEnabled) return;
         Gesture g = new Gesture { position = position, pickObject = null };
         if (On_TouchStart != null) On_TouchStart(g);

@@ -165,7 +165,7 @@ namespace UnityEngine
             string stem = Path.GetFileNameWithoutExtension(file);
             Object o;
             if (type == typeof(GameObject)) o = LoadView(file);
-            else if (type == typeof(Texture) || type == typeof(Texture2D)) o = BlankTexture();
+            else if (type == typeof(Texture) || type == typeof(Texture2D)) o = ReadTexture(file);
             else if (type == typeof(AudioClip)) o = new AudioClip();
             else if (type == typeof(RuntimeAnimatorController)) o = new RuntimeAnimatorController();
             else if (type == typeof(Font)) o = new Font();
@@ -176,7 +176,7 @@ namespace UnityEngine
                 switch (KindOf(file))
                 {
                     case Kind.Tree: o = LoadView(file); break;
-                    case Kind.Texture: o = BlankTexture(); break;
+                    case Kind.Texture: o = ReadTexture(file); break;
                     case Kind.Audio: o = new AudioClip(); break;
                     default: o = new TextAsset(File.ReadAllBytes(file)); break;
                 }
@@ -186,6 +186,26 @@ namespace UnityEngine
         }
 
         static Texture2D BlankTexture() { return new Texture2D(64, 64, TextureFormat.RGBA32, false); }
+
+        // A texture file is blank when empty; one the code reads pixels from (a colour mask) holds
+        // "width height", then a line "x y w h r g b a" (0..255) for each filled rectangle.
+        static Texture2D ReadTexture(string file)
+        {
+            string[] lines = File.Exists(file) ? File.ReadAllLines(file) : new string[0];
+            if (lines.Length == 0) return BlankTexture();
+            Func<string, int[]> ints = l => Array.ConvertAll(l.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries), int.Parse);
+            int[] size = ints(lines[0]);
+            Texture2D t = new Texture2D(size[0], size[1], TextureFormat.RGBA32, false);
+            for (int i = 1; i < lines.Length; i++)
+            {
+                int[] r = ints(lines[i]);
+                if (r.Length < 8) continue;
+                Color[] fill = new Color[r[2] * r[3]];
+                for (int k = 0; k < fill.Length; k++) fill[k] = new Color(r[4] / 255f, r[5] / 255f, r[6] / 255f, r[7] / 255f);
+                t.SetPixels(r[0], r[1], r[2], r[3], fill);
+            }
+            return t;
+        }
 
         // A view: one object per line, "path/from/root<TAB>Component Component ...". The tree is built
         // as a template: its root is an asset, so nothing on it wakes up until it is instantiated.

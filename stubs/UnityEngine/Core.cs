@@ -118,17 +118,27 @@ namespace UnityEngine
 
     public static class Input
     {
-        // There is no keyboard, mouse or touch screen: no key is ever pressed.
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        // There is no keyboard, mouse or touch screen: no key is ever pressed; a tap of the host's
+        // hand (Tap) holds the left button down the next frame at its position, up the frame after.
+        static int s_TapFrame = -10;
+        static Vector3 s_TapPosition;
+
+        public static void Tap(Vector2 position)
+        {
+            s_TapPosition = position;
+            s_TapFrame = Time.frameCount + 1;
+        }
+
+        public static Vector3 mousePosition { get { return s_TapPosition; } }
         public static int touchCount { get { return 0; } }
         public static float GetAxis(string axisName) { return 0f; }
 
         public static bool GetKey(KeyCode key) { return false; }
         public static bool GetKeyDown(KeyCode key) { return false; }
         public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetMouseButton(int button) { return button == 0 && Time.frameCount == s_TapFrame; }
+        public static bool GetMouseButtonDown(int button) { return GetMouseButton(button); }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && Time.frameCount == s_TapFrame + 1; }
     }
 
     public sealed class Event
