@@ -238,6 +238,15 @@ public class ItemManager : SingletonObject<ItemManager>
         {
             UpdateItem(items[i]);
         }
+        // The worn weapon and clothes are the player's model.
+        stHomeAvatarInfo avatar = SingletonObject<CPlayer>.GetInst().GetHomeAvatarInfo();
+        uint weapon = avatar.uiWeaponID, clothes = avatar.uiClothesID;
+        foreach (PackItemInfo worn in GetRoleEquipList())
+        {
+            if (worn.uiIndex == (ushort)eChaarcterEquipType.Weapon) weapon = worn.uiItemId;
+            else if (worn.uiIndex == (ushort)eChaarcterEquipType.Clothes) clothes = worn.uiItemId;
+        }
+        SingletonObject<CPlayer>.GetInst().SetWeaponClothesID(weapon, clothes);
         SingletonObject<EquipItemManager>.GetInst().SetEquipNewTip();
     }
 

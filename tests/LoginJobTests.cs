@@ -147,6 +147,14 @@ public class GameDriver : MarshalByRefObject
     public ulong AccountId() { return SingletonObject<LoginScene>.GetInst().getAccountId(); }
     public bool LoginScreenOpen() { return m_host.RunUntil(() => SingletonObject<LoginMediator>.GetInst().IsOpen, 5); }
     public void Quit() { EngineHost.Quit(); }
+    public bool Drag(string name, float dx, float dy, float seconds) { return m_host.Drag(name, dx, dy, seconds); }
+    public void Run(float seconds) { m_host.RunFor(seconds); }
+    // The position of the object of that name in the scene (the player's model is named by its account id).
+    public float[] PositionOf(string name)
+    {
+        GameObject go = Host.Find(name);
+        return go == null ? null : new[] { go.transform.position.x, go.transform.position.y, go.transform.position.z };
+    }
 
     // The game sees its connection drop, then connects again.
     public bool RunUntilReconnected(float seconds)

@@ -369,7 +369,7 @@ namespace StandIn
         // 3010 C2GEnterGameInfo. Player id 0 creates a role of the job and name given: 3009
         // G2CCreateRoleResult 1038 with it, or 1037 (empty name, unknown job), 1039 (name taken),
         // 1041 (the account has a role of that job). Then the role enters: 3015 G2CSendAvatarInfo,
-        // 3026 G2CNotifyServerTime, 3019 (the game can start). An account that didn't check in on
+        // 3063 its items, 3026 G2CNotifyServerTime, 3019 (the game can start). An account that didn't check in on
         // this connection gets 3023 PwdExpired; an unknown player id 3009 1037.
         private void OnEnterGame(Connection c, BinaryReader br)
         {
@@ -399,6 +399,7 @@ namespace StandIn
                 else
                 {
                     role = m_jobs.NewRole(acc.Id, m_nextPlayerId++, name, req.uiProfessionId);
+                    role.Wear(role.Weapon, role.Clothes);
                     role.Chapter = NewRoleChapter;
                     role.QuestId = NewRoleQuest;
                     acc.Roles.Add(role);
@@ -439,6 +440,7 @@ namespace StandIn
             acc.CurrentRole = role;
             acc.LastLoginJob = role.Job;
             c.Send((ushort)ProCG.GAME_SEND_CLIENT_AVATAR_INFO, AvatarInfo(role));
+            c.Send((ushort)ProCG.GAME_SEND_CLIENT_ITEMINFO, ItemInfo(role));
             G2CNotifyServerTime time = new G2CNotifyServerTime();
             time.uiTime = Now;
             time.uiOpenServerTime = m_openTime;
