@@ -74,6 +74,8 @@ public class PauseGameMediator : BaseMediator
     private void OnChangeRoleClick(CButton button)
     {
         Close();
+        // The town is left as every way out of it does: its player and NPCs released.
+        SingletonObject<HomeScene>.GetInst().Release();
         SingletonObject<CPlayer>.GetInst().ChangeRoleRequest();
         SingletonObject<LoginScene>.GetInst().HomeBackToLogin();
     }
