@@ -257,21 +257,25 @@ namespace StandIn
             SendLevels(c, role);
         }
 
-        // 3018: the role's attributes at its level, from its job's row of the player table (life 4,
-        // attack 6, defence 7, hit 8, dodge 9, crit 10, move speed 13; "base~per level").
+        // 3018: the role's attributes at its level, every one the client keeps: from its job's row
+        // of the player table ("base~per level": life 4, energy 5, attack 6, defence 7, hit 8,
+        // dodge 9, crit 10, crit damage 11, move speed 13), the others 0.
         private void SendAttributes(Connection c, Role role)
         {
             string[] row = Row("player", role.Job);
+            var cols = new Dictionary<EnumAttr, int> {
+                { EnumAttr.ATTR_HP, 4 }, { EnumAttr.ATTR_MP, 5 }, { EnumAttr.ATTR_ATTACK, 6 }, { EnumAttr.ATTR_DEFENSE, 7 },
+                { EnumAttr.ATTR_HIT, 8 }, { EnumAttr.ATTR_DODGE, 9 }, { EnumAttr.ATTR_CRIT, 10 }, { EnumAttr.ATTR_CRITHURT, 11 },
+                { EnumAttr.ATTR_SPEED, 13 } };
             C2GRespondAttrInfo msg = new C2GRespondAttrInfo();
-            var cols = new[] { 4, 6, 7, 8, 9, 10, 13 };
-            var keys = new[] { EnumAttr.ATTR_HP, EnumAttr.ATTR_ATTACK, EnumAttr.ATTR_DEFENSE, EnumAttr.ATTR_HIT, EnumAttr.ATTR_DODGE, EnumAttr.ATTR_CRIT, EnumAttr.ATTR_SPEED };
-            for (int i = 0; row != null && i < cols.Length; i++)
+            for (EnumAttr key = EnumAttr.ATTR_HP; key <= EnumAttr.ATTR_SPIRIT; key++)
             {
-                string[] v = cols[i] < row.Length ? row[cols[i]].Split('~') : new[] { "0" };
+                int col;
+                string[] v = row != null && cols.TryGetValue(key, out col) && col < row.Length ? row[col].Split('~') : new[] { "0" };
                 double b, per = 0;
                 double.TryParse(v[0], out b);
                 if (v.Length > 1) double.TryParse(v[1], out per);
-                msg.attrVec.Add(new CAttrValue { uiKey = (uint)keys[i], uiValue = b + per * (role.Level - 1) });
+                msg.attrVec.Add(new CAttrValue { uiKey = (uint)key, uiValue = b + per * (role.Level - 1) });
             }
             c.Send((ushort)ProCG.GAME_ASYN_ATTR_INFO, msg);
         }
