@@ -142,6 +142,8 @@ public class GameDriver : MarshalByRefObject
     public bool WaitFor(string name, float seconds) { return m_host.RunUntil(() => Host.Find(name) != null, seconds); }
     public bool ClickWhen(string name, float seconds) { return WaitFor(name, seconds) && m_host.Click(name); }
     public bool Type(string name, string text) { return m_host.Type(name, text); }
+    public void Touch(float x, float y) { EasyTouch.RaiseTouch(new Vector2(x, y)); }
+    public string Text(string name) { GameObject go = Host.Find(name); return go == null ? null : go.GetComponent<UILabel>().text; }
     public bool InHome(float seconds) { return m_host.RunUntil(() => m_host.Client.GetCurrentState() == eGameState.Home && Host.Find("(Button)systemset") != null, seconds); }
     public ulong PlayerId() { return SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiPlayerId; }
     public ulong AccountId() { return SingletonObject<LoginScene>.GetInst().getAccountId(); }

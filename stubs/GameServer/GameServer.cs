@@ -401,6 +401,8 @@ namespace StandIn
                     role = m_jobs.NewRole(acc.Id, m_nextPlayerId++, name, req.uiProfessionId);
                     role.Wear(role.Weapon, role.Clothes);
                     role.Chapter = NewRoleChapter;
+                    // a role that skips the teaching battle has the new player's guides behind it
+                    if (NewRoleChapter != 0) role.GuideStep = (uint)eGuideType.Partner;
                     role.QuestId = NewRoleQuest;
                     acc.Roles.Add(role);
                     created.uiResult = (ushort)EnumLoginResult.EnumCreateRoleResult_Success;

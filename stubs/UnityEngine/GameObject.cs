@@ -186,7 +186,9 @@ namespace UnityEngine
             string[] parts = name.Trim('/').Split('/');
             foreach (GameObject g in Engine.AllObjects())
             {
-                if (g.m_Destroyed || g.name != parts[0] || !g.activeInHierarchy) continue;
+                // an object destroyed in this frame is passed over: a scene left is gone for the next
+                // (the engine's loads take frames, the stand-in's are at once)
+                if (g.m_Destroyed || g.m_DestroyPending || g.name != parts[0] || !g.activeInHierarchy) continue;
                 if (rooted && g.m_Transform.m_Parent != null) continue;
                 if (parts.Length == 1) return g;
                 Transform t = g.m_Transform.Find(string.Join("/", parts, 1, parts.Length - 1));

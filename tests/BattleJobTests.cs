@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+// The PVE levels played through the host's hand against the stand-in server of this domain: the
+// world map, the chapter's levels, a level's information, the fight and its result.
+public class BattleJobTests : IDisposable
+{
+    readonly GameServer m_server = new GameServer("127.0.0.1", 0) { Log = null };
+    readonly string m_data = Path.Combine(Path.GetTempPath(), "battle-jobs-" + Guid.NewGuid().ToString("N"));
+
+    public BattleJobTests()
+    {
+        m_server.LoadPlayerConfig(EngineHost.AssetsPath);
+        m_server.Start();
+    }
+
+    public void Dispose()
+    {
+        m_server.Stop();
+    }
+
+    // From the home town to the first level's information: the battle button, the first area of
+    // the world map, the level's button.
+    static void OpenFirstLevel(Game game)
+    {
+        Assert.True(game.Driver.ClickWhen("(Button)battlepve", 10));
+        Assert.True(game.Driver.WaitFor("(Button)fanhui", 10), "no world map");
+        game.Driver.Touch(200, 300);
+        Assert.True(game.Driver.ClickWhen("(Button)levelbutton", 20), "no level map");
+        Assert.True(game.Driver.WaitFor("(Button)level", 10), "no level information");
+    }
+
+    [Fact]
+    public void ALevelWonIsRewardedByTheServerAndOpensTheNext()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            game.MakeRole("Hero");
+            Role role = m_server.GetAccounts().Single().Roles.Single();
+            uint gold = role.Gold, vigor = role.Vigor;
+            OpenFirstLevel(game);
+            Assert.True(game.Driver.ClickWhen("(Button)level", 10));
+            Assert.True(game.Driver.WaitFor("(Button)auto", 30), "no battle");
+            game.Driver.Run(3);   // the fighters come in
+            Assert.True(game.Driver.ClickWhen("(Button)auto", 1));
+            Assert.True(game.Driver.WaitFor("(Label)goldnumber", 60), "no result");
+            for (int s = 0; s < 15 && game.Driver.Text("(Label)expnumer") != "60"; s++) game.Driver.Run(1);   // the numbers count up
+
+            // the level's row: 6 vigor, 120 gold, 60 experience; its stars kept, the next level open
+            Assert.Equal(vigor - 6, role.Vigor);
+            Assert.Equal(gold + 120, role.Gold);
+            Assert.Equal(60u, role.Exp);
+            Assert.NotEqual(0u, role.Levels[100101] & 7);
+            Assert.Equal("120", game.Driver.Text("(Label)goldnumber"));
+            Assert.Equal("60", game.Driver.Text("(Label)expnumer"));
+        }
+    }
+}
