@@ -59,4 +59,23 @@ public class BattleJobTests : IDisposable
             Assert.Equal("60", game.Driver.Text("(Label)expnumer"));
         }
     }
+
+    // The server takes the level's vigor and refuses a role that has too little with the game's
+    // code (the client, whose vigor is older, says so); nothing is taken or entered.
+    [Fact]
+    public void ALevelIsRefusedWithoutItsVigor()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            game.MakeRole("Hero");
+            Role role = m_server.GetAccounts().Single().Roles.Single();
+            role.Vigor = 5;   // the level costs 6
+            OpenFirstLevel(game);
+            Assert.True(game.Driver.ClickWhen("(Button)level", 10));
+            Assert.True(game.Driver.WaitFor("(Label)msg_text", 10), "no refusal");
+            Assert.Equal("Not enough vigor.", game.Driver.Text("(Label)msg_text"));
+            Assert.Equal(5, role.Vigor);
+            Assert.Equal(0u, role.BattleInstance);
+        }
+    }
 }
