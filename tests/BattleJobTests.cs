@@ -78,4 +78,36 @@ public class BattleJobTests : IDisposable
             Assert.Equal(0u, role.BattleInstance);
         }
     }
+
+    // A chapter's chest n opens with n thirds of its stars (18 in chapter 1), once; the level map
+    // asks for it (3546) whatever the stars, the server decides.
+    [Fact]
+    public void AChapterChestOpensOnlyWithItsStars()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            game.MakeRole("Hero");
+            Role role = m_server.GetAccounts().Single().Roles.Single();
+            uint gold = role.Gold;
+            role.Levels[100101] = 7;   // three stars: 3 of 18
+            OpenFirstLevel(game);
+            Assert.True(game.Driver.ClickWhen("(Button)Close", 10));
+            Assert.True(game.Driver.ClickWhen("(Button)box1", 10));
+            Assert.True(game.Driver.ClickWhen("(Button)signrewards_ok", 10));
+            game.Driver.Run(2);
+            Assert.Equal(gold, role.Gold);
+            Assert.False(role.ChapterChests.ContainsKey(1));
+
+            role.Levels[100102] = 7;   // 6 of 18: the first chest, not the second
+            Assert.True(game.Driver.ClickWhen("(Button)box2", 10));
+            Assert.True(game.Driver.ClickWhen("(Button)signrewards_ok", 10));
+            game.Driver.Run(2);
+            Assert.Equal(gold, role.Gold);
+            Assert.True(game.Driver.ClickWhen("(Button)box1", 10));
+            Assert.True(game.Driver.ClickWhen("(Button)signrewards_ok", 10));
+            game.Driver.Run(2);
+            Assert.Equal(gold + 100, role.Gold);
+            Assert.Equal(1, role.ChapterChests[1]);
+        }
+    }
 }
