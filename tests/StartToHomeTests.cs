@@ -79,7 +79,7 @@ public class HomeTownRun : MarshalByRefObject
             CPlayer player = SingletonObject<CPlayer>.GetInst();
             Assert.Equal(role.PlayerId, player.GetPlayerInfo().uiPlayerId);
             Assert.Equal(role.Name, player.GetHomeAvatarInfo().szPlayerName);
-            Assert.Contains("Hero", Host.Screen());
+            Assert.True(host.RunUntil(() => Host.Screen().Contains("Hero"), 5), Host.Screen());
         }
         finally
         {
