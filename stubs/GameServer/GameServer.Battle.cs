@@ -350,7 +350,7 @@ namespace StandIn
 
         // 3431 C2GRequestWideBattle (level, times) -> 3432 G2CACKWideBattle: a level won with three
         // stars on its difficulty is swept for its vigor each time, with its reward each time
-        // (the reward in DataVec: item, count); else NotOpen, or NotEnoughVigor.
+        // (in DataVec: the round, the item, its count); else NotOpen, or NotEnoughVigor.
         private void OnSweep(Connection c, BinaryReader br)
         {
             C2GRequestWideBattle req = new C2GRequestWideBattle();
@@ -376,9 +376,13 @@ namespace StandIn
                 role.Vigor -= (ushort)(Num(scene, 10) * times);
                 SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_CurVigor, role.Vigor);
                 var award = new List<uint[]>();
-                for (uint t = 0; t < times; t++) award.AddRange(Pairs(scene[13]));
+                for (uint t = 1; t <= times; t++)
+                    foreach (uint[] a in Pairs(scene[13]))
+                    {
+                        award.Add(a);
+                        ack.DataVec.Add(new CBattleData { uiKey = t, uiValue = a[0], uiValue1 = a[1] });
+                    }
                 Award(c, role, award, new List<uint[]>());
-                foreach (uint[] a in award) ack.DataVec.Add(new CBattleData { uiKey = a[0], uiValue = a[1] });
             }
             c.Send((ushort)ProCG.GAME_ACK_WIDE_BATTLE, ack);
             Write("connection " + c.Id + ": sweep " + req.uiBattleID + " x" + times + " -> " + ack.uiRst + " (vigor " + role.Vigor + ")");
