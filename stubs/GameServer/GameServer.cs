@@ -129,6 +129,7 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_OPEN_TOWERSHOP] = OnOpenTowerShop;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_REFRESH_TOWERSHOP] = OnRefreshTowerShop;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_BUY_TOWERSHOP_ITEM] = OnBuyTowerShop;
+            RegisterBattleHandlers();
         }
 
         // The port given, or after Start the port bound (a free one when 0 was given).
@@ -146,8 +147,8 @@ namespace StandIn
         public Action<string> Log { get; set; }
 
         // Takes new roles' starting values from <assetsPath>/resources/staticdata/playerconfig.unity3d
-        // (their attributes from player.unity3d, and the quests from the quest table); false
-        // (built-in values) when the table isn't there.
+        // (their attributes from player.unity3d, the quests from the quest table, the PVE levels'
+        // tables); false (built-in values) when the table isn't there.
         public bool LoadPlayerConfig(string assetsPath)
         {
             lock (m_lock)
@@ -476,6 +477,8 @@ namespace StandIn
                     role.Wear(role.Weapon, role.Clothes);
                     GiveStartingItems(role);
                     role.Chapter = NewRoleChapter;
+                    // a role that skips the teaching battle has the new player's guides behind it
+                    if (NewRoleChapter != 0) role.GuideStep = (uint)eGuideType.Partner;
                     role.QuestId = NewRoleQuest;
                     acc.Roles.Add(role);
                     created.uiResult = (ushort)EnumLoginResult.EnumCreateRoleResult_Success;
@@ -524,6 +527,7 @@ namespace StandIn
             time.uiTime = Now;
             time.uiOpenServerTime = m_openTime;
             c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_SERVER_TIME, time);
+            SendPveState(c, role);
             c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_SEND_OVER, null);
             EnterGameSocial(c, role);
             Write("connection " + c.Id + ": player " + role.PlayerId + " \"" + role.Name + "\" entered the game (level " + role.Level + ", chapter " + role.Chapter + ")");
