@@ -14,6 +14,9 @@ public class BattleJobTests : IDisposable
 
     public BattleJobTests()
     {
+        // The roles are on the stage quest: a talk quest done and not handed in keeps them out of
+        // the levels (NpcTaskManager.CheckAllowBattle).
+        m_server.NewRoleQuest = 3;
         m_server.LoadPlayerConfig(EngineHost.AssetsPath);
         m_server.Start();
     }
