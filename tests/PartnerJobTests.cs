@@ -43,7 +43,9 @@ public class PartnerJobTests : IDisposable
     {
         game.Driver.Until(request, 0);
         for (int i = 0; i < 150 && !Logged(answer); i++) game.Driver.Run(0.1f);
-        return Logged(answer);
+        game.Driver.Run(0.5f);   // the game takes the answer in before the next request
+        lock (m_log) Assert.True(Logged(answer), "no \"" + answer + "\" in:\n" + string.Join("\n", m_log.Where(l => l.Contains("player") || l.Contains("draw"))));
+        return true;
     }
 
     [Fact]
@@ -120,11 +122,12 @@ public class PartnerJobTests : IDisposable
         using (Game game = new Game(m_server.Port, m_data, null))
         {
             game.MakeRole("Hero");
+            // Before any draw the role has no partner, card or shard.
+            Assert.True(Answered(game, ActivateArcher, "activates partner " + ARCHER + " -> " + (ushort)EnumPartnerErr.PartnerErr_SummonMaterialNotEnough));
+            Assert.True(Answered(game, DeploySwordmaiden, "deploys partner " + SWORDMAIDEN + " -> " + (ushort)EnumPartnerErr.PartnerErr_PartnerNotExist));
             Assert.True(Answered(game, AdvancedDraw, "draws box 1 free -> 0, "));   // the day's free advanced draw
             Assert.True(Answered(game, AdvancedDraw, "draws box 1 -> " + (ushort)EnumErrorType.EnumErrorType_DiamondNotEnough));
             Assert.True(Answered(game, NormalTenDraw, "draws ten from box 2 -> " + (ushort)EnumErrorType.EnumErrorType_GoldNotEnough + ", 0 cards"));
-            Assert.True(Answered(game, ActivateArcher, "activates partner " + ARCHER + " -> " + (ushort)EnumPartnerErr.PartnerErr_SummonMaterialNotEnough));
-            Assert.True(Answered(game, DeploySwordmaiden, "deploys partner " + SWORDMAIDEN + " -> " + (ushort)EnumPartnerErr.PartnerErr_PartnerNotExist));
             Assert.True(Answered(game, PetUp, "levels pet -> " + (ushort)EnumUpgradePetResult.EnumUpgradePetResult_NotEnought + ", now 10100001 exp 0"));
             Assert.True(Answered(game, SoulSkillUp, "skills up soul skill 901100 -> " + (ushort)EnumUpgradePassiveSkill.EnumUpgradePassiveSkill_NotEnoughBook));
             Assert.True(Answered(game, WearOtherPetSkin, "changes pet skin to 11200002 -> " + (ushort)EnumErrorType.EnumErrorType_NoThisSkin));
