@@ -37,7 +37,7 @@ public class ArenaJobTests : IDisposable
     {
         game.MakeRole("Hero");
         Assert.True(game.Driver.ClickWhen("(Button)pvp", 5));
-        Assert.True(game.Driver.WaitForText("(Label)paiming: Rank 49", 20), "no arena lobby with its fighters");
+        Assert.True(game.Driver.Shows("(Label)paiming: Rank 49", 20), "no arena lobby with its fighters");
     }
 
     static ArenaManager Arena { get { return SingletonObject<ArenaManager>.GetInst(); } }

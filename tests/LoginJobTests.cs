@@ -154,7 +154,6 @@ public class GameDriver : MarshalByRefObject
     public bool Shows(string text, float seconds) { return m_host.RunUntil(() => Host.Screen().Contains(text), seconds); }
     // Runs a step of a test in the game's domain (a lambda without captures) and hands back its result.
     public object Call(Func<object> step) { return step(); }
-    public bool WaitForText(string text, float seconds) { return m_host.RunUntil(() => Host.Screen().Contains(text), seconds); }
     // The position of the object of that name in the scene (the player's model is named by its account id).
     public float[] PositionOf(string name)
     {

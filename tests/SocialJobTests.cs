@@ -59,14 +59,14 @@ public class SocialJobTests : IDisposable
         using (Game game = new Game(m_server.Port, m_data, null))
         {
             game.MakeRole("Hero");
-            Assert.True(game.Driver.WaitForText("(Label)mailcount: 1", 10), "no unread mail shown");
+            Assert.True(game.Driver.Shows("(Label)mailcount: 1", 10), "no unread mail shown");
             Assert.True(Click(game, "(Button)mail", 10));
             Assert.True(Click(game, "(Toggle)systemmail", 10));
             Assert.True(Click(game, "(Button)systemmail", 10));
-            Assert.True(game.Driver.WaitForText("button (Button)AwardItem: X2", 10));
+            Assert.True(game.Driver.Shows("button (Button)AwardItem: X2", 10));
             Assert.True(Click(game, "(Button)receive", 5));
             for (int i = 0; i < 50 && !Logged("opens mail 1 -> 2510"); i++) game.Driver.Run(0.1f);
-            Assert.False(game.Driver.WaitForText("(Label)mailcount", 0.5f), "the mail is still unread");
+            Assert.False(game.Driver.Shows("(Label)mailcount", 0.5f), "the mail is still unread");
             PackItemInfo potion = RoleNamed("Hero").Items.Single(i => i.uiItemId == GameServer.WelcomeGiftItem);
             Assert.Equal(2u, potion.uiItemNum);
             Assert.InRange(potion.uiIndex, 2000, 2999);
@@ -88,11 +88,11 @@ public class SocialJobTests : IDisposable
             Assert.True(Click(bob, "(Toggle)search", 10) && bob.Driver.Type("(Input)searchcontent", "ali"));
             Assert.True(Click(bob, "(Button)search", 5));
             Assert.True(Click(bob, "component_searchfrienditem/(Button)addfriend", 10));
-            Assert.True(bob.Driver.WaitForText("(Button)addfriend: shenqingzhong", 10), "the request was not sent");
+            Assert.True(bob.Driver.Shows("(Button)addfriend: shenqingzhong", 10), "the request was not sent");
 
             Assert.True(Click(alice, "(Toggle)yanzheng", 10));
             Assert.True(Click(alice, "(Button)agree", 10), "no request on Alice's side");
-            Assert.True(alice.Driver.WaitForText("(Label)glfriendnum: 1/100", 10));
+            Assert.True(alice.Driver.Shows("(Label)glfriendnum: 1/100", 10));
             Assert.True(Click(alice, "(Button)close", 5));
             Assert.True(Click(alice, "(Button)give", 10));
             Assert.True(alice.Driver.WaitFor("(Label)given", 10) && !alice.Driver.WaitFor("(Button)give", 0.5f));
@@ -100,9 +100,9 @@ public class SocialJobTests : IDisposable
             Assert.Equal(new[] { RoleNamed("Alice").PlayerId }, RoleNamed("Bob").Friends);
             Assert.True(Click(bob, "(Button)close", 5) && Click(bob, "(Button)close", 5));
             Assert.True(Click(bob, "(Button)mail", 10));
-            Assert.True(bob.Driver.WaitForText("(Label)friendname: Alice", 10));
+            Assert.True(bob.Driver.Shows("(Label)friendname: Alice", 10));
             Assert.True(Click(bob, "(Button)friendmail", 5));
-            Assert.True(bob.Driver.WaitForText("(Label)pwoervalue: 102/100", 10), "the gift did not raise Bob's vigor");
+            Assert.True(bob.Driver.Shows("(Label)pwoervalue: 102/100", 10), "the gift did not raise Bob's vigor");
         }
     }
 
@@ -117,10 +117,10 @@ public class SocialJobTests : IDisposable
             bob.MakeRole("Bob");
             Assert.True(Click(bob, "(Button)paihangbang", 10));
             Assert.True(Click(bob, "(Toggle)lv", 10));
-            Assert.True(bob.Driver.WaitForText("(Label)myname: Alice\n  (Label)mylv: Lv.1\n  (Label)mystuff: Level 1\n  button (Button)all\n  (Label)myname: Bob", 10));
+            Assert.True(bob.Driver.Shows("(Label)myname: Alice\n  (Label)mylv: Lv.1\n  (Label)mystuff: Level 1\n  button (Button)all\n  (Label)myname: Bob", 10));
             Assert.True(Logged("rank board 1 -> 2 role(s), own place 2"));
             Assert.True(Click(bob, "(Button)all", 5));
-            Assert.True(bob.Driver.WaitForText("(Label)namedesc: Alice", 10));
+            Assert.True(bob.Driver.Shows("(Label)namedesc: Alice", 10));
             Assert.True(Click(bob, "(Button)mobai", 5));
             for (int i = 0; i < 50 && RoleNamed("Bob").WorshipDay == 0; i++) bob.Driver.Run(0.1f);
             Assert.NotEqual(0u, RoleNamed("Bob").WorshipDay);
@@ -146,23 +146,23 @@ public class SocialJobTests : IDisposable
             Assert.True(Click(bob, "(Button)close", 5));
             BindPhone(bob, "13800000002");
             Assert.True(Click(bob, "component_tuijianfrienditem/(Button)addfriend", 10));
-            Assert.True(bob.Driver.WaitForText("(Button)addfriend: shenqingzhong", 10));
+            Assert.True(bob.Driver.Shows("(Button)addfriend: shenqingzhong", 10));
             Assert.True(Click(bob, "(Toggle)search", 5) && bob.Driver.Type("(Input)searchcontent", "Alice"));
             Assert.True(Click(bob, "(Button)search", 5));
             Assert.True(Click(bob, "component_searchfrienditem/(Button)addfriend", 10));
-            Assert.True(bob.Driver.WaitForText("You have asked that player already.", 10));
+            Assert.True(bob.Driver.Shows("You have asked that player already.", 10));
 
             Assert.True(Click(bob, "(Button)close", 5) && Click(bob, "(Button)close", 5));
             Assert.True(Click(bob, "(Button)mail", 10) && Click(bob, "(Toggle)systemmail", 10));
             for (int claim = 0; claim < 2; claim++)
                 Assert.True(Click(bob, "(Button)systemmail", 10) && Click(bob, "(Button)receive", 5));
-            Assert.True(bob.Driver.WaitForText("That mail has been claimed already.", 10));
+            Assert.True(bob.Driver.Shows("That mail has been claimed already.", 10));
             Assert.True(Click(bob, "(Button)close", 5));
 
             Assert.True(Click(bob, "(Button)paihangbang", 10) && Click(bob, "(Button)all", 10));
             for (int worship = 0; worship < 2; worship++)
                 Assert.True(Click(bob, "(Button)mobai", 10) && bob.Driver.WaitFor("(Label)namedesc", 1));
-            Assert.True(bob.Driver.WaitForText("You have worshipped today already.", 10));
+            Assert.True(bob.Driver.Shows("You have worshipped today already.", 10));
         }
     }
 }

@@ -16,19 +16,7 @@ namespace StandIn
     {
         // The chat input's limit (ChattingMediator.OnSubmit): longer texts are not passed on.
         private const int MaxChatBytes = 127;
-        private readonly Dictionary<uint, string[]> m_playerRows = new Dictionary<uint, string[]>();
-
-        private void LoadPlayerTable(string assetsPath)
-        {
-            string path = Path.Combine(assetsPath ?? string.Empty, "resources", "staticdata", "player.unity3d");
-            if (!File.Exists(path)) return;
-            foreach (string raw in File.ReadAllLines(path))
-            {
-                string[] cols = raw.Split('\t');
-                uint job;
-                if (raw.Length > 0 && raw[0] != '#' && uint.TryParse(cols[0], out job)) m_playerRows[job] = cols;
-            }
-        }
+        private Dictionary<uint, string[]> m_playerRows { get { return m_tables.Rows("player"); } }
 
         // The roles in the home town on a live connection, but the asking one's.
         private IEnumerable<Role> RolesInTown(Connection except)

@@ -66,10 +66,10 @@ namespace StandIn
         private const uint LeaveWait = 3600;
         private const uint WithdrawWait = 900;
         private readonly List<Union> m_unions = new List<Union>();
-        private readonly Dictionary<uint, string[]> m_unionLevels = new Dictionary<uint, string[]>();
-        private readonly Dictionary<uint, string[]> m_techRows = new Dictionary<uint, string[]>();
-        private readonly Dictionary<uint, string[]> m_sceneRows = new Dictionary<uint, string[]>();
-        private readonly Dictionary<uint, string[]> m_shopRows = new Dictionary<uint, string[]>();
+        private Dictionary<uint, string[]> m_unionLevels { get { return m_tables.Rows("union"); } }
+        private Dictionary<uint, string[]> m_techRows { get { return m_tables.Rows("skillup"); } }
+        private Dictionary<uint, string[]> m_sceneRows { get { return m_tables.Rows("map"); } }
+        private Dictionary<uint, string[]> m_shopRows { get { return m_tables.Rows("pubshop"); } }
         private byte m_nextUnionId = 1;
 
         private void RegisterUnion()
@@ -106,26 +106,6 @@ namespace StandIn
             lock (m_lock) return new List<Union>(m_unions);
         }
 
-        // The union, skill-up, map and points-shop tables the client reads.
-        private void LoadUnionTables(string assetsPath)
-        {
-            LoadRows(assetsPath, "union.unity3d", m_unionLevels);
-            LoadRows(assetsPath, "skillup.unity3d", m_techRows);
-            LoadRows(assetsPath, "map.unity3d", m_sceneRows);
-            LoadRows(assetsPath, "pubshop.unity3d", m_shopRows);
-        }
-
-        private static void LoadRows(string assetsPath, string file, Dictionary<uint, string[]> rows)
-        {
-            string path = Path.Combine(assetsPath ?? string.Empty, "resources", "staticdata", file);
-            if (!File.Exists(path)) return;
-            foreach (string raw in File.ReadAllLines(path))
-            {
-                string[] cols = raw.Split('\t');
-                uint key;
-                if (raw.Length > 0 && raw[0] != '#' && uint.TryParse(cols[0], out key)) rows[key] = cols;
-            }
-        }
 
         private uint LevelCol(byte level, int col)
         {

@@ -154,9 +154,7 @@ namespace StandIn
             lock (m_lock)
             {
                 LoadQuests(assetsPath);
-                LoadPlayerTable(assetsPath);
                 m_tables.AssetsPath = assetsPath;
-                LoadUnionTables(assetsPath);
                 return m_jobs.LoadFromAssets(assetsPath);
             }
         }
