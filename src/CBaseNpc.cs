@@ -2459,7 +2459,13 @@ public class CBaseNpc
             m_pAI.OnBeHit(attacker, damage);
         }
         PlayBehitSound();
+        int hp = m_nHp;
         AddHp(-damage, bCritical);
+        // A world boss fight counts the HP its monsters lose; CompleteBossBattle reports it.
+        if (m_npcSort == eNpcSort.Monster && m_pBattleScene != null && m_pBattleScene.BattleType == eBattleType.GlobalBoss)
+        {
+            SingletonObject<WorldBossManager>.GetInst().m_uiDamage += hp - m_nHp;
+        }
         if (IsDead())
         {
             return;

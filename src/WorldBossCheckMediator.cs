@@ -550,7 +550,7 @@ public class WorldBossCheckMediator : BaseMediator
     /// <summary>
     /// Checks the selected resource before a challenge. When energy is short, the buy prompt is
     /// shown. When no challenge item is held, a red tip is shown. Only when the check passes is the
-    /// boss info handed to the emerge mediator.
+    /// boss info handed to the emerge mediator and the fight asked for.
     /// </summary>
     void OnStartChallenge(CButton button)
     {
@@ -583,6 +583,7 @@ public class WorldBossCheckMediator : BaseMediator
         }
         WorldBossEmergeMediator WBEM = SingletonObject<WorldBossEmergeMediator>.GetInst();
         WBEM.BossInfo = m_stbiBossInfo;
+        SingletonObject<WorldBossManager>.GetInst().AskStartChallenge(m_stbiBossInfo);
     }
 
     public void SetEnergy()

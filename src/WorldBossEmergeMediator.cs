@@ -477,6 +477,7 @@ public class WorldBossEmergeMediator : BaseMediator
             // Whatever boss is centred at the moment of the press is stored as the boss to
             // challenge.
             BossInfo = m_bicBossInfoPanel.GetBossinfo();
+            SingletonObject<WorldBossManager>.GetInst().AskStartChallenge(BossInfo);
         }
     }
 }

@@ -130,6 +130,7 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_REFRESH_TOWERSHOP] = OnRefreshTowerShop;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_BUY_TOWERSHOP_ITEM] = OnBuyTowerShop;
             RegisterBattleHandlers();
+            RegisterBossHandlers();
         }
 
         // The port given, or after Start the port bound (a free one when 0 was given).

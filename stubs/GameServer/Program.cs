@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: the command line. Starts the login and game server on one port
 // and runs until Ctrl+C (or until standard input closes when it is started with --until-eof); the
-// line "drop" on its input closes the clients' connections, as a dropped network does.
+// line "drop" on its input closes the clients' connections, as a dropped network does, and
+// "boss INDEX NAME" makes the role NAME find a world boss of that boss table row.
 //   GameServer.exe [--host 127.0.0.1] [--port 7001] [--assets DIR] [--name NAME] [--server-id N]
 // --assets is the game's assets folder (its playerconfig table gives new roles their starting
 // values); without it the folder "assets" is looked for in the current folder and above.
@@ -60,7 +61,13 @@ namespace StandIn
             {
                 string line;
                 while ((line = Console.In.ReadLine()) != null)
+                {
+                    string[] words = line.Trim().Split(' ');
+                    uint index;
                     if (line.Trim() == "drop") server.DropConnections();
+                    // "boss INDEX NAME": the role of that name finds a boss of that boss table row
+                    else if (words.Length == 3 && words[0] == "boss" && uint.TryParse(words[1], out index)) server.FindBoss(index, words[2]);
+                }
                 if (untilEof) done.Set();
             });
             reader.IsBackground = true;
