@@ -64,10 +64,15 @@ public class MoorManager : SingletonObject<MoorManager>
     }
 
     /// <summary>
-    /// Reports the end of the stage's fight; success is 1 when the player won.
+    /// Reports the end of the stage's fight; success is 1 when the player won. The report has no
+    /// answer: a win is kept here too, which opens the stage's chest.
     /// </summary>
     public void OnC2GFinishWildBattle(uint battle, ushort success)
     {
+        if (success == 1)
+        {
+            SetWildBattle(battle, success, 0, false);
+        }
         C2GFinishWildBattle msg = new C2GFinishWildBattle();
         msg.uiBattleID = battle;
         msg.bSuccessed = success;

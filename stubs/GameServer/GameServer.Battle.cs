@@ -110,6 +110,8 @@ namespace StandIn
                 case EnumBattleOper.EnumBattleOper_CompleteReport:
                     if (role.BattleInstance == 0 || req.uiBattleInstanceID != role.BattleInstance || req.uiBattleID != role.BattleId)
                         ack.uiResultCode = (uint)EnumBattleResult.EnumBattleResult_EXCEPTION;
+                    else if (HuodongOfMap(req.uiBattleID) != null)
+                        CompleteActivity(c, role, req.uiBattleID);
                     else
                         CompleteBattle(c, role, req);
                     ack.uiBattleInstanceID = req.uiBattleInstanceID;
@@ -129,6 +131,8 @@ namespace StandIn
 
         private EnumBattleResult EnterBattle(Connection c, Role role, uint battleId)
         {
+            string[] tier = HuodongOfMap(battleId);
+            if (tier != null) return EnterActivity(c, role, tier, battleId);
             string[] scene = Row("map", battleId);
             int difficulty;
             string[] pve = PveOf(battleId, out difficulty);

@@ -224,6 +224,7 @@ namespace StandIn
             req.Read(br);
             Role role = c.Role;
             if (role == null) return;
+            if (req.uiActBaseId <= HuodongLastId) { OnHuodongReward(c, role, req.uiActBaseId); return; }
             string[] row = Row("tempactivitiebase", req.uiActBaseId);
             string[] need = row == null ? null : row[2].Split('~');
             EnumErrorType result = EnumErrorType.EnumErrorType_Success;
@@ -246,6 +247,7 @@ namespace StandIn
             push.taskDataVec.Add(new TaskData { uiId = TaskRecharged, uiCount = Recharged(role) });
             foreach (uint id in Keys("tempactivitiebase"))
                 push.actDataVec.Add(new ActivityData { uiId = id, uiGetTimes = role.ActivityClaimed.Contains(id) ? 1u : 0u, uiInitTime = m_openTime });
+            AddHuodongState(push, role);
             c.Send((ushort)ProCG.GAME_NOTIGY_ACTIVITY_DATA_CHANGE, push);
         }
 

@@ -130,6 +130,7 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_REFRESH_TOWERSHOP] = OnRefreshTowerShop;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_BUY_TOWERSHOP_ITEM] = OnBuyTowerShop;
             RegisterBattleHandlers();
+            RegisterMoor();
         }
 
         // The port given, or after Start the port bound (a free one when 0 was given).
@@ -559,6 +560,7 @@ namespace StandIn
             RewardAvatarInfo(role, info);
             UnionAvatar(role, info);
             ConvoyAvatarInfo(role, info);
+            MoorAvatarInfo(role, info);
             info.uiTowerWideTimes = role.TowerDay == DayNumber ? role.TowerSweeps : 1;
             info.uiTowerResetCount = role.TowerDay == DayNumber ? role.TowerResets : 0;
             return info;
