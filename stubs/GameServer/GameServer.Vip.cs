@@ -217,7 +217,7 @@ namespace StandIn
 
         // 3386 C2GReqGetActivityReward -> 3387: the reward of a pay activity (tempactivitiebase: 1
         // group, 2 "count~needed", 3 rewards; 121 the first recharge) once its count is reached,
-        // once; 234 before, 235 claimed before.
+        // once; 234 before, 235 claimed before. A key up to 100 is an activity tier (OnHuodongReward).
         private void OnActivityReward(Connection c, BinaryReader br)
         {
             C2GReqGetActivityReward req = new C2GReqGetActivityReward();
@@ -239,7 +239,8 @@ namespace StandIn
             Write("connection " + c.Id + ": activity " + req.uiActBaseId + " reward -> " + (uint)result);
         }
 
-        // 3542: the pay activities with the times each was claimed, and the recharge count.
+        // 3542: the pay activities with the times each was claimed, and the recharge count; the
+        // activity tiers with theirs (AddHuodongState).
         private void SendActivityState(Connection c, Role role)
         {
             if (c == null) return;
