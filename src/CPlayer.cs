@@ -1190,7 +1190,12 @@ public class CPlayer : CBaseHomeAvatar
         {
             caijiRefresh.SetCaijiState();
         }
-        
+
+        UnionShopMediator unionShop = SingletonObject<UnionShopMediator>.GetInst();
+        if (unionShop.IsOpen)
+        {
+            unionShop.RefreshMyPub();
+        }
     }
 
     /// <summary>

@@ -121,6 +121,7 @@ namespace StandIn
             if (role.Exp != exp) SendAvatarValue(c, EnumUpdateAvatarType.UpdateAvatarType_Exp, role.Exp);
             if (slots == null || slots.Count == 0) return;
             foreach (PackItemInfo slot in slots) SetPieceAttributes(slot);
+            SendPoints(c, role, slots);
             G2CNotifyAddItem add = new G2CNotifyAddItem();
             add.sItemInfoVec.AddRange(slots);
             c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_ADD_ITEM, add);

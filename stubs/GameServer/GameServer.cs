@@ -559,6 +559,7 @@ namespace StandIn
             RewardAvatarInfo(role, info);
             UnionAvatar(role, info);
             ConvoyAvatarInfo(role, info);
+            PointsAvatarInfo(role, info);
             info.uiTowerWideTimes = role.TowerDay == DayNumber ? role.TowerSweeps : 1;
             info.uiTowerResetCount = role.TowerDay == DayNumber ? role.TowerResets : 0;
             return info;

@@ -1,0 +1,27 @@
+// Stand-in for the game's servers: the points the shop of points spends from the bag, told to the
+// client as the role's values it shows and checks there (UnionShopMediator, ExchangeMediator): the
+// smelt essence (item 41900108, melting's yield) as uiSmeltExp, the tower coin (41900106, the
+// tavern tab's currency) as uiPubIntegral; both at entering and whenever their slots change.
+using System;
+using System.Collections.Generic;
+using Protocol;
+
+namespace StandIn
+{
+    public partial class GameServer
+    {
+        public const uint SmeltEssence = 41900108;
+
+        private static void PointsAvatarInfo(Role role, G2CSendAvatarInfo info)
+        {
+            info.uiSmeltExp = (ushort)Math.Min(role.Count(SmeltEssence), ushort.MaxValue);
+            info.uiPubIntegral = role.Count(TowerCoin);
+        }
+
+        private static void SendPoints(Connection c, Role role, List<PackItemInfo> slots)
+        {
+            if (slots.Exists(s => s.uiItemId == SmeltEssence)) SendAvatarValue(c, EnumUpdateAvatarType.UpdateAvatarType_Smelt, role.Count(SmeltEssence));
+            if (slots.Exists(s => s.uiItemId == TowerCoin)) SendAvatarValue(c, EnumUpdateAvatarType.UpdateAvatarType_PubIntegral, role.Count(TowerCoin));
+        }
+    }
+}
