@@ -91,8 +91,8 @@ public class BagJobTests : IDisposable
         using (Game game = NewGame(out Role role))
         {
             // The smithy (reached by walking to its NPC) opens the synthesis screen on its first recipe.
-            game.Driver.Call(() => { SingletonObject<SmeltMediator>.GetInst().Open(); return null; });
-            Click(game, "(Button)equipsmelt");
+            game.Driver.Call(() => { SingletonObject<SmithyMainMediator>.GetInst().Open(); return null; });
+            Click(game, "(Button)5smeltequip", "(Button)equipsmelt");
             game.Driver.Run(2);
             Assert.Equal(3u, role.Count(48000001));
             Assert.Equal(900u, role.Gold);
@@ -112,6 +112,12 @@ public class BagJobTests : IDisposable
             Assert.Null(role.Slot(1000));
             Assert.Equal(17u, (uint)game.Driver.Call(() => ClientCount(41900108)));
             Assert.Equal(0, (int)game.Driver.Call(() => SingletonObject<EquipItemManager>.GetInst().ItemList.Count));
+            // The smelt shop (the exchange shop's tab 4) spends it: 3 healing draughts at 4 each.
+            Click(game, "(Button)ronglian", "(Button)duihuan", "(Button)duihuan#8", "(Button)addnumber", "(Button)addnumber", "(Button)msg_ok");
+            game.Driver.Run(1);
+            Assert.Equal(17u - 12, role.Count(41900108));
+            Assert.Equal(3u, role.Count(41000102));
+            Assert.Equal(5u, (uint)game.Driver.Call(() => SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiSmeltExp));
         }
     }
 
