@@ -12,7 +12,7 @@ using Xunit;
 // cross the domains).
 public class PartnerJobTests : IDisposable
 {
-    const uint SWORDMAIDEN = 12000001, ARCHER = 12000002, SWORDMAIDEN_SHARD = 61100001, PET_FOOD = 31000001, SOUL_FOOD = 41000001;
+    const uint SWORDMAIDEN = 12000001, ARCHER = 12000002, SWORDMAIDEN_SHARD = 61100001, PET_FOOD = 31000001, SOUL_FOOD = 41000001, IRON_CONTRACT = 46000001;
 
     readonly GameServer m_server = new GameServer("127.0.0.1", 0);
     readonly List<string> m_log = new List<string>();
@@ -87,6 +87,32 @@ public class PartnerJobTests : IDisposable
         }
     }
 
+    // Contracts bought with tower coins at the tavern's exchange, fed to the served partner.
+    [Fact]
+    public void ContractsFromTheTavernsExchangeRaiseThePartnersLevel()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            game.MakeRole("Hero");
+            Give(SWORDMAIDEN_SHARD, 5000, 10);
+            Give(GameServer.TowerCoin, 2600, 15);
+            Click(game, "(Button)systemset", "(Button)changerole", "(Button)jinruyouxi");   // in again: the coins are shown
+            Assert.True(game.Driver.InHome(30));
+            game.Driver.Call(() => { SingletonObject<ChoukaMediator>.GetInst().Open(); return null; });
+            Click(game, "panel_ui_chouka/(Button)duihuan", "(Button)duihuan#5", "(Button)addnumber", "(Button)addnumber", "(Button)msg_ok");
+            Assert.True(game.Driver.Until(() => ClientCount(IRON_CONTRACT) == 3, 5), "no contracts bought");
+            Click(game, "(Button)closeshop", "panel_ui_chouka/(Button)fanhui", "(Button)team", "(Button)choosebuddy", "(Button)active");
+            Assert.True(game.Driver.Until(ClientHasSwordmaiden, 5));
+            Click(game, "(Button)chuzhan");
+            Assert.True(game.Driver.Until(SwordmaidenServes, 5));
+            Click(game, "panel_ui_choosebuddies/(Button)close", "(Button)SJ", "(Button)qiyue1", "(Button)addnumber", "(Button)addnumber", "(Button)addnumber", "(Button)shengji");
+            // 150 exp: level 1 (100) to 2, 50 of the next 200.
+            Assert.True(game.Driver.Until(() => SwordmaidenLevel() == 2, 5), "the partner did not level");
+            Assert.Equal(0u, Count(IRON_CONTRACT) + Count(GameServer.TowerCoin));
+            Assert.Equal(50u, TheRole().FindPartner(SWORDMAIDEN).uiPartnerExp);
+        }
+    }
+
     [Fact]
     public void APetLevelUpEatsItsFoodAndMovesToItsNextRow()
     {
@@ -136,6 +162,11 @@ public class PartnerJobTests : IDisposable
         }
     }
 
+    static void Click(Game game, params string[] steps)
+    {
+        foreach (string step in steps) Assert.True(game.Driver.ClickWhen(step, 10), step);
+    }
+
     static bool NormalDraw() { SingletonObject<OpenBoxManager>.GetInst().OpenOneBoxReq((ushort)EnumBoxType.BoxType_NormalBox); return true; }
     static bool AdvancedDraw() { SingletonObject<OpenBoxManager>.GetInst().OpenOneBoxReq((ushort)EnumBoxType.BoxType_GreatBox); return true; }
     static bool NormalTenDraw() { SingletonObject<OpenBoxManager>.GetInst().OpenTenBoxReq((ushort)EnumBoxType.BoxType_NormalTenBox); return true; }
@@ -145,6 +176,8 @@ public class PartnerJobTests : IDisposable
     static bool ActivateArcher() { SingletonObject<PartnerManager>.GetInst().OnC2GActivePartner(ARCHER); return true; }
     static bool DeploySwordmaiden() { SingletonObject<PartnerManager>.GetInst().OnC2GChuZhanPartner(SWORDMAIDEN); return true; }
     static bool ClientHasSwordmaiden() { return SingletonObject<PartnerManager>.GetInst().GetPartnerInfo(SWORDMAIDEN) != null; }
+    static uint ClientCount(uint item) { return SingletonObject<ItemManager>.GetInst().GetItemNum(item, true); }
+    static uint SwordmaidenLevel() { return SingletonObject<PartnerManager>.GetInst().GetPartnerInfo(SWORDMAIDEN).info.uiPartnerLv; }
     static bool SwordmaidenServes() { return SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiFightPartnerID == SWORDMAIDEN; }
     static bool PetUp() { SingletonObject<PetManager>.GetInst().SendPetUpgradeReq(); return true; }
     static uint PetExp() { return SingletonObject<PetManager>.GetInst().CurPetExp; }
