@@ -87,12 +87,8 @@ public class HomeTownTests : IDisposable
         Assert.True(game.Driver.Until(PlayerInTown, 10), "no player in the town");
     }
 
-    // The smithy's Open was called (its window may have no view to show yet).
-    static bool SmithyOpen()
-    {
-        return (bool)typeof(BaseMediator).GetField("isOpen", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-            .GetValue(SingletonObject<SmithyMainMediator>.GetInst());
-    }
+    // The smithy's window shows its way to synthesis.
+    static bool SmithyOpen() { return Host.Find("panel_ui_smithy/(Button)5smeltequip") != null; }
     static bool DialogueOpen() { return Host.Find("panel_ui_task") != null; }
     static bool DialogueClosed() { return !DialogueOpen(); }
     static bool PlayerInTown() { return SingletonObject<CPlayer>.GetInst().gameObject != null; }

@@ -161,4 +161,25 @@ public class RewardJobTests : IDisposable
             Assert.True(game.Driver.Shows("[panel_ui_vip]", 10), "no diamond packs");
         }
     }
+
+    // A diamond pack asked for from the VIP window is answered unpaid; paid (the test's call), its
+    // diamonds buy a gem on the item mall's page.
+    [Fact]
+    public void ADiamondPackIsAnsweredUnpaidAndPaidDiamondsBuyInTheMall()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            Role role = Enter(game);
+            foreach (string step in new[] { "(Button)vip", "(Toggle)chongzhi", "(Button)diamondgoods01", "box/msg/(Button)msg_ok" })
+                Assert.True(game.Driver.ClickWhen(step, 10), step);
+            game.Driver.Run(1);
+            Assert.Equal(0u, role.Diamond);
+            m_server.MarkPaid(role.PlayerId, 86000002, 300);
+            foreach (string step in new[] { "panel_ui_vip/top/(Button)fanhui", "(Button)store", "(Button)buy03", "messagepanel/(Button)msg_ok", "box/msg/(Button)msg_ok" })
+                Assert.True(game.Driver.ClickWhen(step, 10), step);
+            Assert.True(Until(game, () => role.Count(44000301) == 1), "no gem bought");
+            Assert.Equal(280u, role.Diamond);   // the row's 200 buys 10: one costs 20
+            Assert.True(game.Driver.Shows("(Label)zuanshi: 280", 10), "the mall doesn't show the diamonds left");
+        }
+    }
 }

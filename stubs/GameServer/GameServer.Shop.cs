@@ -12,9 +12,10 @@ namespace StandIn
 {
     public partial class GameServer
     {
-        // 3251 -> the wealth and slots changed (3091, 3045), then 3252 G2CAckBuyItem: 2500 bought,
-        // 2501 no such row or nothing asked, 1082 not enough gold, 1073 not enough diamonds, 200
-        // not enough of the currency item, 304 a real-money row.
+        // 3251 -> the wealth and slots changed (3091, 3045), then 3252 G2CAckBuyItem: 304 a
+        // real-money row (a diamond pack asks for no number), 2501 no such row or nothing asked,
+        // 1082 not enough gold, 1073 not enough diamonds, 200 not enough of the currency item,
+        // 2500 bought.
         private void OnBuyItem(Connection c, BinaryReader br)
         {
             C2GReqBuyItem req = new C2GReqBuyItem();
@@ -28,8 +29,8 @@ namespace StandIn
             G2CAckBuyItem ack = new G2CAckBuyItem();
             uint gold = role.Gold, diamond = role.Diamond, exp = role.Exp;
             List<PackItemInfo> changed = new List<PackItemInfo>();
-            if (row == null || item == 0 || req.uiItemNum == 0) ack.uiResult = (ushort)EnumShopErr.ShopErr_NotExist;
-            else if (payId.Length > 0 && payId != "0") ack.uiResult = (ushort)EnumErrorType.EnumErrorType_ShopDataError;
+            if (payId.Length > 0 && payId != "0") ack.uiResult = (ushort)EnumErrorType.EnumErrorType_ShopDataError;
+            else if (row == null || item == 0 || req.uiItemNum == 0) ack.uiResult = (ushort)EnumShopErr.ShopErr_NotExist;
             else if (!role.Take(currency, cost, changed))
                 ack.uiResult = currency == GOLD ? (ushort)1082 : currency == DIAMOND ? (ushort)EnumItemErr.ItemErr_NotEnoughDiamond : (ushort)EnumErrorType.EnumErrorType_ItemNotEnough;
             else
