@@ -1190,7 +1190,7 @@ public class CPlayer : CBaseHomeAvatar
         {
             caijiRefresh.SetCaijiState();
         }
-
+        
         UnionShopMediator unionShop = SingletonObject<UnionShopMediator>.GetInst();
         if (unionShop.IsOpen)
         {
