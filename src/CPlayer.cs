@@ -1191,6 +1191,11 @@ public class CPlayer : CBaseHomeAvatar
             caijiRefresh.SetCaijiState();
         }
         
+        UnionShopMediator unionShop = SingletonObject<UnionShopMediator>.GetInst();
+        if (unionShop.IsOpen)
+        {
+            unionShop.RefreshMyPub();
+        }
     }
 
     /// <summary>

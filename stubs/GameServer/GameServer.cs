@@ -562,6 +562,7 @@ namespace StandIn
             UnionAvatar(role, info);
             ConvoyAvatarInfo(role, info);
             MoorAvatarInfo(role, info);
+            PointsAvatarInfo(role, info);
             info.uiTowerWideTimes = role.TowerDay == DayNumber ? role.TowerSweeps : 1;
             info.uiTowerResetCount = role.TowerDay == DayNumber ? role.TowerResets : 0;
             return info;
