@@ -69,14 +69,17 @@ public class BossJobTests : IDisposable
             Assert.True(game.Driver.ClickWhen("(Button)startchallenge", 10), "no boss details");
             Assert.True(game.Driver.WaitFor("(Label)msg_text", 10), "no offer");
             Assert.Equal("Buy 120 boss energy for 100 diamonds?", game.Driver.Text("(Label)msg_text"));
-            Assert.True(game.Driver.ClickWhen("(Button)msg_cancel", 5));
+            role.Diamond = 100;
+            Assert.True(game.Driver.ClickWhen("(Button)msg_ok", 5));
+            Assert.True(game.Until(() => role.BossVigor == 121), "energy not bought");
+            Assert.Equal(0u, role.Diamond);
             Assert.True(game.Driver.ClickWhen("(Button)return", 5));
 
             m_server.FindBoss(3, "Hero");   // "ss": a ticket a fight
             Assert.True(game.Driver.ClickWhen("(Button)startchallenge", 10), "no boss details");
             Assert.True(game.Driver.Shows("No challenge ticket.", 5));
             game.Driver.Run(1);
-            Assert.Equal(1u, role.BossVigor);
+            Assert.Equal(121u, role.BossVigor);
             Assert.Equal(0u, role.BossFight);
         }
     }

@@ -118,6 +118,13 @@ sealed class Game : IDisposable
         return Driver.PlayerId();
     }
 
+    // Runs the game until a condition of this domain (the server's state) holds, up to ten seconds.
+    public bool Until(Func<bool> condition)
+    {
+        for (int i = 0; i < 50 && !condition(); i++) Driver.Run(0.2f);
+        return condition();
+    }
+
     public void Dispose()
     {
         Driver.Quit();

@@ -45,7 +45,7 @@ public class MoorJobTests : IDisposable
             Assert.True(game.Driver.ClickWhen("(Button)goto#3", 1));
             Assert.True(game.Driver.ClickWhen("(Button)openlevel", 10), "no wasteland");
             Fight(game, "(Button)quit");
-            Assert.True(Until(game, () => role.WildDone == 1), "the stage wasn't won");
+            Assert.True(game.Until(() => role.WildDone == 1), "the stage wasn't won");
             Assert.Equal(96, role.Vigor);
             Assert.True(game.Driver.ClickWhen("(Button)quit", 1));
             Assert.True(game.Driver.ClickWhen("(Button)openbox", 30), "the wasteland didn't reopen");
@@ -83,12 +83,6 @@ public class MoorJobTests : IDisposable
     static bool Restart() { Moor.OnRefreshChanglle(); return true; }
     static bool ClaimTier1() { SingletonObject<HuodongManager>.GetInst().onC2RRequestGetReward(1); return true; }
 
-    bool Until(Game game, Func<bool> condition)
-    {
-        for (int i = 0; i < 50 && !condition(); i++) game.Driver.Run(0.2f);
-        return condition();
-    }
-
     // A chest before its fight is won, a stage not reached, a second restart today, an activity
     // tier before its battle is won or claimed again: the server refuses each with the game's code.
     [Fact]
@@ -99,7 +93,7 @@ public class MoorJobTests : IDisposable
             Role role = Enter(game);
             Assert.True(game.Driver.Until(OpenChest, 0) && game.Driver.Shows("HUDText: Win the stage's fight first.", 10));
             Assert.True(game.Driver.Until(ChallengeStage3, 0) && game.Driver.Shows("HUDText: That stage is not open yet.", 10));
-            Assert.True(game.Driver.Until(Restart, 0) && Until(game, () => role.WildRestarts == 0));
+            Assert.True(game.Driver.Until(Restart, 0) && game.Until(() => role.WildRestarts == 0));
             Assert.True(game.Driver.Until(Restart, 0) && game.Driver.Shows("HUDText: No restarts left today.", 10));
             Assert.Equal(100, role.Vigor);
 

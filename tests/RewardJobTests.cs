@@ -31,12 +31,6 @@ public class RewardJobTests : IDisposable
         return game.Driver.WaitFor("(Input)searchcontent", 10) && game.Driver.Type("(Input)searchcontent", code) && game.Driver.ClickWhen("(Button)duihuan", 10);
     }
 
-    bool Until(Game game, Func<bool> condition)
-    {
-        for (int i = 0; i < 50 && !condition(); i++) game.Driver.Run(0.2f);
-        return condition();
-    }
-
     [Fact]
     public void ARechargedRoleClaimsItsVipLevelGiftDailyChestAndRechargeReward()
     {
@@ -47,13 +41,13 @@ public class RewardJobTests : IDisposable
             Assert.True(game.Driver.ClickWhen("(Button)vip", 10));
             Assert.True(game.Driver.ClickWhen("(Toggle)libao", 10));
             Assert.True(game.Driver.ClickWhen("(Button)baoxiang", 10));
-            Assert.True(Until(game, () => role.VipReach == 1), "the VIP 1 gift was not given");
+            Assert.True(game.Until(() => role.VipReach == 1), "the VIP 1 gift was not given");
             Assert.True(game.Driver.ClickWhen("(Button)libaolingqu", 10));
-            Assert.True(Until(game, () => role.VipNextDaily != 0), "the daily chest was not opened");
+            Assert.True(game.Until(() => role.VipNextDaily != 0), "the daily chest was not opened");
             Assert.True(game.Driver.Shows("(Label)zuanshi: 120", 10), "the VIP window doesn't show the diamonds");
             Assert.True(game.Driver.ClickWhen("(Button)fanhui", 10) && game.Driver.ClickWhen("(Button)jiangli", 10));
             Assert.True(game.Driver.ClickWhen("component_payactivity0/(Button)get", 10));
-            Assert.True(Until(game, () => role.ActivityClaimed.Contains(122)), "the 100-diamond recharge reward was not given");
+            Assert.True(game.Until(() => role.ActivityClaimed.Contains(122)), "the 100-diamond recharge reward was not given");
             Assert.Equal(120u, role.Diamond);           // 100 paid, 20 in the VIP 1 gift
             Assert.Equal(6000u, role.Gold);             // 1000, 3000 in the VIP 3 chest, 2000 for 100 recharged
         }
@@ -69,7 +63,7 @@ public class RewardJobTests : IDisposable
             Assert.True(game.Driver.Shows("HUDText: Signed.", 10));
             Assert.Equal(new[] { DateTime.Now.Day }, role.MonthSigned.ToArray());
             Assert.True(Redeem(game, "WELCOME"));
-            Assert.True(Until(game, () => role.UsedCodes.Contains("WELCOME")));
+            Assert.True(game.Until(() => role.UsedCodes.Contains("WELCOME")));
             Assert.Equal(1000u + 200 + 20u * (uint)DateTime.Now.Day + 500, role.Gold);
             Assert.True(game.Driver.Shows("(Label)diamondvalue: " + role.Diamond, 10), "the home town doesn't show the diamonds");
         }
@@ -100,7 +94,7 @@ public class RewardJobTests : IDisposable
             Assert.True(game.Driver.Shows("(Label)achievementtitle: Regular", 10), "the achievements are not listed");
             game.Driver.Run(0.5f);
             Assert.True(game.Driver.ClickWhen("(Button)get", 10));
-            Assert.True(Until(game, () => role.AchieveClaimed.Contains(1001)), "level 1 achievement not claimed");
+            Assert.True(game.Until(() => role.AchieveClaimed.Contains(1001)), "level 1 achievement not claimed");
             Assert.Equal(1500u, role.Gold);
             Assert.True(game.Driver.Shows("(Label)goldvalue: 1500", 10));
         }
@@ -116,7 +110,7 @@ public class RewardJobTests : IDisposable
             Assert.True(game.Driver.ClickWhen("(Button)goldresouce", 10));
             Assert.True(game.Driver.Shows("(Label)diamonnum: 10", 10) && game.Driver.Shows("(Label)goldnumber: 857", 1));
             Assert.True(game.Driver.ClickWhen("(Button)single", 10));
-            Assert.True(Until(game, () => role.GoldBuyCount == 1));
+            Assert.True(game.Until(() => role.GoldBuyCount == 1));
             Assert.Equal(10u, role.Diamond);
             Assert.Equal(1857u, role.Gold);
             Assert.True(game.Driver.Shows("(Label)goldvalue: 1857", 10));
@@ -145,7 +139,7 @@ public class RewardJobTests : IDisposable
 
             Assert.True(game.Driver.ClickWhen("(Button)sign", 10));
             Assert.True(Redeem(game, "NOSUCHCODE") && game.Driver.Shows("HUDText: That code is not valid.", 10));
-            Assert.True(Redeem(game, "HEROES") && Until(game, () => role.Gold == 2000));
+            Assert.True(Redeem(game, "HEROES") && game.Until(() => role.Gold == 2000));
             Assert.True(Redeem(game, "HEROES") && game.Driver.Shows("HUDText: Already claimed.", 10));
             Assert.True(game.Driver.ClickWhen("Panel_ui_sign/(Button)sign", 10) && game.Driver.Shows("HUDText: Signed.", 10));
             Assert.True(game.Driver.ClickWhen("Panel_ui_sign/(Button)sign", 10) && game.Driver.Shows("HUDText: Already signed.", 10));
@@ -177,7 +171,7 @@ public class RewardJobTests : IDisposable
             m_server.MarkPaid(role.PlayerId, 86000002, 300);
             foreach (string step in new[] { "panel_ui_vip/top/(Button)fanhui", "(Button)store", "(Button)buy03", "messagepanel/(Button)msg_ok", "box/msg/(Button)msg_ok" })
                 Assert.True(game.Driver.ClickWhen(step, 10), step);
-            Assert.True(Until(game, () => role.Count(44000301) == 1), "no gem bought");
+            Assert.True(game.Until(() => role.Count(44000301) == 1), "no gem bought");
             Assert.Equal(280u, role.Diamond);   // the row's 200 buys 10: one costs 20
             Assert.True(game.Driver.Shows("(Label)zuanshi: 280", 10), "the mall doesn't show the diamonds left");
         }

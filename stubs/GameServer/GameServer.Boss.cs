@@ -34,7 +34,7 @@ namespace StandIn
 
     public partial class GameServer
     {
-        const uint ChallengeTicket = 41900109;
+        const uint ChallengeTicket = 41900109, BossEnergy = 41900110;
         const int BossLife = 5400, BossEscape = 1800;
 
         private readonly List<WorldBoss> m_bosses = new List<WorldBoss>();

@@ -1,8 +1,9 @@
 // Stand-in for the game's servers: buying from the game's shops (3251 C2GReqBuyItem), for every
 // shop that sells through it (gems, pet and soul food, the smelt shop...). The shop table's row
 // (CShopLoader: 2 item, 4 number of items the price buys, 6 currency item id, 7 pay id, 8 price)
-// decides: the number asked costs (price / number) each in the row's currency (gold, diamonds or
-// an item of the bag, such as the smelt currency), taken before the items are given. A row with a
+// decides: the number asked costs price * asked / number in the row's currency (gold, diamonds or
+// an item of the bag, such as the smelt currency), taken before the items are given (the boss
+// energy item fills the role's world boss energy). A row with a
 // pay id is bought with real money, through the platform: answered unpaid.
 using System.Collections.Generic;
 using System.IO;
@@ -24,7 +25,7 @@ namespace StandIn
             if (role == null) return;
             string[] row = m_tables.Row("shop", req.uiShopItemId);
             uint item = Tables.U(row, 2), bundle = System.Math.Max(1u, Tables.U(row, 4)), currency = Tables.U(row, 6);
-            uint cost = Tables.U(row, 8) / bundle * req.uiItemNum;
+            uint cost = Tables.U(row, 8) * req.uiItemNum / bundle;
             string payId = row != null && row.Length > 7 ? row[7].Trim() : string.Empty;
             G2CAckBuyItem ack = new G2CAckBuyItem();
             uint gold = role.Gold, diamond = role.Diamond, exp = role.Exp;
@@ -35,7 +36,8 @@ namespace StandIn
                 ack.uiResult = currency == GOLD ? (ushort)1082 : currency == DIAMOND ? (ushort)EnumItemErr.ItemErr_NotEnoughDiamond : (ushort)EnumErrorType.EnumErrorType_ItemNotEnough;
             else
             {
-                role.Give(item, req.uiItemNum, changed);
+                if (item == BossEnergy) Update(c, EnumUpdateAvatarType.UpdateAvatarType_BossVigor, role.BossVigor += req.uiItemNum);
+                else role.Give(item, req.uiItemNum, changed);
                 SendChanges(c, role, gold, diamond, exp, changed);
                 ack.uiResult = (ushort)EnumShopErr.ShopErr_Success;
             }
