@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Protocol;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -113,4 +114,37 @@ public class BattleJobTests : IDisposable
             Assert.Equal(1, role.ChapterChests[1]);
         }
     }
+
+    // A partner deployed from the level's information fights beside the player: the battle
+    // builds it (BattleScene.CreateAIYongbing) after the player's soul.
+    [Fact]
+    public void ADeployedPartnerFightsBesideThePlayer()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            game.MakeRole("Hero");
+            Role role = m_server.GetAccounts().Single().Roles.Single();
+            role.Items.Add(new PackItemInfo { uiIndex = 5000, uiItemId = 61100001, uiItemNum = 12 });   // the swordmaiden's shards
+            Assert.True(game.Driver.Until(ActivateSwordmaiden, 0));
+            Assert.True(Within(game, () => role.Partners.Count == 1), "not activated");
+            OpenFirstLevel(game);
+            Assert.True(game.Driver.ClickWhen("(Button)partner", 5));
+            Assert.True(game.Driver.ClickWhen("(Button)chuzhan", 5));
+            Assert.True(Within(game, () => role.ServedPartner == 12000001), "not deployed");
+            Assert.True(game.Driver.ClickWhen("(Button)close", 5));
+            Assert.True(game.Driver.ClickWhen("(Button)level", 5));
+            Assert.True(game.Driver.WaitFor("(Button)auto", 30), "no battle");
+            Assert.True(game.Driver.Until(PartnerFights, 5), "no partner in the battle");
+        }
+    }
+
+    // The server's state, checked while the game runs on.
+    static bool Within(Game game, Func<bool> condition)
+    {
+        for (int i = 0; i < 25 && !condition(); i++) game.Driver.Run(0.2f);
+        return condition();
+    }
+
+    static bool ActivateSwordmaiden() { SingletonObject<PartnerManager>.GetInst().OnC2GActivePartner(12000001); return true; }
+    static bool PartnerFights() { return SingletonObject<AIPartner>.GetInst().GetTransform() != null; }
 }
