@@ -4,8 +4,9 @@
 // client reads them (3062: 3 star bits per difficulty, the tries above bit 9); clearing a level
 // opens those of its unlock list, and the next chapter with them. The chapter's star chests
 // (3546) open once a third, two thirds, all of the chapter's stars are won; a level won with three
-// stars can be swept (3431) for its vigor and its reward. Levels, chests and levels-up come from
-// the client's own tables (battlepve, map, chapterawards, levelup).
+// stars can be swept (3431) for its vigor, a sweep ticket a round where the role's VIP row asks for
+// tickets, and its reward. Items won go to the bag. Levels, chests, VIP rows and levels-up come
+// from the client's own tables (battlepve, map, chapterawards, vip, levelup).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,15 +20,13 @@ namespace StandIn
         public readonly Dictionary<uint, uint> Levels = new Dictionary<uint, uint>();
         // Per chapter: the star chests opened (bit 0, 1, 2).
         public readonly Dictionary<uint, byte> ChapterChests = new Dictionary<uint, byte>();
-        // Items won in battles, sweeps and chests (item id -> count).
-        public readonly Dictionary<uint, uint> Loot = new Dictionary<uint, uint>();
         public uint BattleInstance;   // the battle entered and not yet reported, 0 for none
         public uint BattleId;         // its scene id
     }
 
     public partial class GameServer
     {
-        const uint ExpItem = 41900104;
+        const uint ExpItem = 41900104, SweepTicket = 41900107;
         const int StarBits = 3, TryBits = 7;
 
         private uint m_nextBattleInstance = 1;
@@ -179,9 +178,10 @@ namespace StandIn
         }
 
         // Gold, diamonds and experience (with its levels-up) of an award list; the other entries
-        // are items, added to the given list; all of it is the role's.
+        // are items, added to the given list; all of it is the role's, the items in its bag.
         private void Award(Connection c, Role role, List<uint[]> award, List<uint[]> items)
         {
+            var slots = new List<PackItemInfo>();
             uint level = role.Level;
             foreach (uint[] a in award)
             {
@@ -192,12 +192,8 @@ namespace StandIn
             }
             for (uint need; (need = Num(Row("levelup", role.Level), 1)) > 0 && role.Exp >= need; role.Level++)
                 role.Exp -= need;
-            foreach (uint[] i in items)
-            {
-                uint n;
-                role.Loot.TryGetValue(i[0], out n);
-                role.Loot[i[0]] = n + i[1];
-            }
+            foreach (uint[] i in items) role.Give(i[0], i[1], slots);
+            SendChanges(c, role, role.Gold, role.Diamond, role.Exp, slots);
             SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_GoldCoin, role.Gold);
             SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_Diamond, role.Diamond);
             SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_Exp, role.Exp);
@@ -298,8 +294,10 @@ namespace StandIn
         }
 
         // 3431 C2GRequestWideBattle (level, times) -> 3432 G2CACKWideBattle: a level won with three
-        // stars on its difficulty is swept for its vigor each time, with its reward each time
-        // (in DataVec: the round, the item, its count); else NotOpen, or NotEnoughVigor.
+        // stars on its difficulty is swept for its vigor each time, and a sweep ticket each time
+        // where the role's VIP row has no free sweeps (column saodang 0), with its reward each time
+        // (in DataVec: the round, the item, its count); else NotOpen, NotEnoughVigor or
+        // NotEnoughWide (tickets).
         private void OnSweep(Connection c, BinaryReader br)
         {
             C2GRequestWideBattle req = new C2GRequestWideBattle();
@@ -314,14 +312,20 @@ namespace StandIn
             string[] pve = PveOf(req.uiBattleID, out difficulty);
             string[] scene = Row("map", req.uiBattleID);
             uint value = 0, times = Math.Max(1u, req.uiWideType);
+            uint tickets = Num(Row("vip", VipLevel(role)), 7) == 0 ? times : 0;
+            var slots = new List<PackItemInfo>();
             if (pve != null) role.Levels.TryGetValue(Num(pve, 0), out value);
             if (scene == null || Stars(value, difficulty) < 3)
                 ack.uiRst = (uint)EnumBattleResult.EnumBattleResult_NotOpen;
             else if (role.Vigor < Num(scene, 10) * times)
                 ack.uiRst = (uint)EnumBattleResult.EnumBattleResult_NotEnoughVigor;
+            else if (role.Count(SweepTicket) < tickets)
+                ack.uiRst = (uint)EnumBattleResult.EnumBattleResult_NotEnoughWide;
             else
             {
                 ack.uiRst = (uint)EnumBattleResult.EnumBattleResult_SUCCESS;
+                role.Take(SweepTicket, tickets, slots);
+                SendChanges(c, role, role.Gold, role.Diamond, role.Exp, slots);
                 role.Vigor -= (ushort)(Num(scene, 10) * times);
                 SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_CurVigor, role.Vigor);
                 var award = new List<uint[]>();
@@ -334,7 +338,7 @@ namespace StandIn
                 Award(c, role, award, new List<uint[]>());
             }
             c.Send((ushort)ProCG.GAME_ACK_WIDE_BATTLE, ack);
-            Write("connection " + c.Id + ": sweep " + req.uiBattleID + " x" + times + " -> " + ack.uiRst + " (vigor " + role.Vigor + ")");
+            Write("connection " + c.Id + ": sweep " + req.uiBattleID + " x" + times + " -> " + ack.uiRst + " (vigor " + role.Vigor + ", tickets " + role.Count(SweepTicket) + ")");
         }
     }
 }
