@@ -115,6 +115,32 @@ public class BattleJobTests : IDisposable
         }
     }
 
+    // A level won with three stars is swept from its information for its vigor and a sweep
+    // ticket (VIP 0 has no free sweeps); the sweep's reward is the role's and is shown.
+    [Fact]
+    public void AThreeStarLevelIsSweptForItsVigorAndATicket()
+    {
+        using (Game first = new Game(m_server.Port, m_data, null)) first.MakeRole("Hero");
+        Role role = m_server.GetAccounts().Single().Roles.Single();
+        role.Levels[100101] = 7;
+        role.Give(41900107, 2, null);
+        uint gold = role.Gold, vigor = role.Vigor;
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            Assert.True(game.Driver.ClickWhen("(Button)start", 30));
+            Assert.True(game.Driver.ClickWhen("(Button)jinruyouxi", 30));
+            Assert.True(game.Driver.InHome(30), "no home town");
+            OpenFirstLevel(game);
+            Assert.True(game.Driver.ClickWhen("(Toggle)1easy", 5));   // the won level's hard one comes chosen
+            Assert.True(game.Driver.ClickWhen("(Button)mopup", 5));
+            Assert.True(game.Driver.ClickWhen("(Button)sweepOne", 5));
+            Assert.True(game.Driver.Shows("(Label)gold_value: 120", 10), "no sweep result");
+            Assert.Equal(vigor - 6, role.Vigor);
+            Assert.Equal(gold + 120, role.Gold);
+            Assert.Equal(1u, role.Count(41900107));
+        }
+    }
+
     // A partner deployed from the level's information fights beside the player: the battle
     // builds it (BattleScene.CreateAIYongbing) after the player's soul.
     [Fact]
