@@ -103,7 +103,7 @@ namespace StandIn
             {
                 case EnumBattleOper.EnumBattleOper_Enter:
                 case EnumBattleOper.EnumBattleOper_Restart:
-                    ack.uiResultCode = (uint)EnterBattle(c, role, req.uiBattleID);
+                    ack.uiResultCode = (uint)EnterBattle(c, role, req.uiBattleID, req.uiFriendID);
                     ack.uiBattleInstanceID = role.BattleInstance;
                     break;
                 case EnumBattleOper.EnumBattleOper_CompleteReport:
@@ -126,20 +126,35 @@ namespace StandIn
                 + " (vigor " + role.Vigor + ", gold " + role.Gold + ", level " + role.Level + ", exp " + role.Exp + ")");
         }
 
-        private EnumBattleResult EnterBattle(Connection c, Role role, uint battleId)
+        // A friend chosen as helper must be the role's friend; the friend's fighter (3545) goes
+        // with the level.
+        private EnumBattleResult EnterBattle(Connection c, Role role, uint battleId, ulong friendId)
         {
             string[] scene = Row("map", battleId);
             int difficulty;
             string[] pve = PveOf(battleId, out difficulty);
             if (scene == null || pve == null) return EnumBattleResult.EnumBattleResult_NOBATTLE;
             if (!IsOpen(role, Num(pve, 0))) return EnumBattleResult.EnumBattleResult_NotOpen;
+            if (friendId != 0 && !role.Friends.Contains(friendId)) return EnumBattleResult.EnumBattleResult_NotFriend;
             uint cost = Num(scene, 10);
             if (role.Vigor < cost) return EnumBattleResult.EnumBattleResult_NotEnoughVigor;
+            if (friendId != 0) SendHelper(c, FindRoleById(friendId));
             role.Vigor -= (ushort)cost;
             SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_CurVigor, role.Vigor);
             role.BattleInstance = m_nextBattleInstance++;
             role.BattleId = battleId;
             return EnumBattleResult.EnumBattleResult_SUCCESS;
+        }
+
+        // 3545 G2CNotifyAssistFriend: the helper's looks, its pet and soul, its attributes.
+        private void SendHelper(Connection c, Role friend)
+        {
+            G2CNotifyAssistFriend msg = new G2CNotifyAssistFriend { uiName = friend.Name ?? string.Empty, uiLv = friend.Level, uiJob = friend.Job,
+                uiEquipID = friend.Clothes, uiWeaponID = friend.Weapon };
+            if (friend.Pet != null) { msg.uiOutPetID = friend.Pet.Id; msg.uiPetModelID = friend.Pet.Skin; }
+            if (friend.Soul != null) { msg.uiOutMountID = friend.Soul.Id; msg.uiMountModelID = friend.Soul.Skin; }
+            msg.attrValueVec.AddRange(AttributeInfo(friend).attrVec);
+            c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_ASSIST_FRIEND, msg);
         }
 
         // The won battle: its stars (no more than the level's targets), its reward and its drops
