@@ -76,7 +76,7 @@ namespace StandIn
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GET_GOAL_AWARD] = OnGetGoalAward;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_USE_ITEM] = OnUseItem;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_SELL_ITEM] = OnSellItem;
-            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_BUY_ITEM] = OnBuyItem;
+            m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_BUY_ITEM] = OnBuyVigorOrItem;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_STRENGTHEN_EQUIP] = OnStrengthenEquip;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_SYNTHESIS] = OnSynthesis;
             m_handlers[(ushort)ProCG.CLIENT_REQUEST_GAME_SMELT_EQUIP] = OnSmeltEquip;
