@@ -41,9 +41,6 @@ public class UICamera : MonoBehaviour
     public static bool SimulateClick(GameObject target)
     {
         if (target == null || !target.activeInHierarchy) return false;
-        // a collider switched off is not hit by the touch
-        Collider collider = target.GetComponent<Collider>();
-        if (collider != null && !collider.enabled) return false;
         MouseOrTouch touch = new MouseOrTouch { current = target, pressed = target };
         currentTouch = touch;
         currentTouchID = -1;
