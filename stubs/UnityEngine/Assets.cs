@@ -256,8 +256,14 @@ namespace UnityEngine
                             if (open >= 0)
                                 foreach (string kv in c.Substring(open + 1).TrimEnd(')').Split(','))
                                 {
-                                    FieldInfo f = t.GetField(kv.Split('=')[0]);
-                                    f.SetValue(added, Convert.ChangeType(kv.Split('=')[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                                    // A transform's place too: Transform(localPosition=0;0;6).
+                                    string[] v = kv.Split('=');
+                                    FieldInfo f = t.GetField(v[0]);
+                                    PropertyInfo p = f == null ? t.GetProperty(v[0]) : null;
+                                    Type type = f != null ? f.FieldType : p.PropertyType;
+                                    float[] xyz = type == typeof(Vector3) ? Array.ConvertAll(v[1].Split(';'), n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)) : null;
+                                    object value = xyz != null ? new Vector3(xyz[0], xyz[1], xyz[2]) : Convert.ChangeType(v[1], type, System.Globalization.CultureInfo.InvariantCulture);
+                                    if (f != null) f.SetValue(added, value); else p.SetValue(added, value, null);
                                 }
                         }
                         catch (Exception e) { throw Error(file, i, "cannot add component '" + c + "': " + e.Message); }
