@@ -49,20 +49,29 @@ public class ArenaJobTests : IDisposable
         return true;
     }
     static bool Win() { return Fight(1); }
+    static bool AskAttributes(ulong id) { SingletonObject<CPlayer>.GetInst().RequestPlayerAttribute(id); return true; }
+    static bool Grown() { return SingletonObject<CPlayer>.GetInst().GetPlayerAttr().nMaxHp == 500; }
     static bool RankedAt49() { return Arena.playerRanking == 49 && Arena.remainingNumber == GameServer.ArenaTries - 1; }
     static bool Sweep() { Network.NetworkClient.GetNetworkClient().SendMessage(3325, 3326, new C2GRequestWideTower()); return true; }
     static bool Reset() { SingletonObject<ClimbTowerManager>.GetInst().onRestTower(); return true; }
     static bool Swept() { return SingletonObject<ClimbTowerManager>.GetInst().TowerWideTime == 0; }
     static bool SweepGivenBack() { ClimbTowerManager t = SingletonObject<ClimbTowerManager>.GetInst(); return t.TowerWideTime == 1 && t.TowerResetCount == 1; }
 
+    // The fighter of rank 49 (the last card) chosen, fought alone through the game's own fight by a
+    // role that outgrows it; the fight shown, and the ranks swapped by the server.
     [Fact]
-    public void AWonChallengeIsReportedAndSwapsTheTwoRanks()
+    public void AChallengeWonInTheFightSwapsTheTwoRanks()
     {
         using (Game game = new Game(m_server.Port, m_data, null))
         {
             EnterArena(game);
-            Assert.Equal(GameServer.ArenaEntryRank, Hero().ArenaRank);
-            Assert.True(game.Driver.Until(Win, 0));
+            Hero().Level = 40;
+            Assert.True(game.Driver.RunUntil(AskAttributes, Hero().PlayerId, 0));
+            Assert.True(game.Driver.Until(Grown, 10), "no new attributes");
+            Assert.True(game.Driver.ClickWhen("(Button)selectplayer#11", 5));
+            Assert.True(game.Driver.ClickWhen("(Button)startbattle", 5));
+            Assert.True(game.Driver.ClickWhen("(Button)msg_ok", 5));
+            Assert.True(game.Driver.Shows("[panel_ui_arenasettlement]", 30), "no fight shown");
             Assert.True(game.Driver.Until(RankedAt49, 10), "the client does not hold the new rank");
             Assert.Equal(49u, Hero().ArenaRank);
             Assert.True(Hero().ArenaCdEnd > 0);
