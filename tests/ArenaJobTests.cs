@@ -52,6 +52,7 @@ public class ArenaJobTests : IDisposable
     static bool AskAttributes(ulong id) { SingletonObject<CPlayer>.GetInst().RequestPlayerAttribute(id); return true; }
     static bool Grown() { return SingletonObject<CPlayer>.GetInst().GetPlayerAttr().nMaxHp == 500; }
     static bool RankedAt49() { return Arena.playerRanking == 49 && Arena.remainingNumber == GameServer.ArenaTries - 1; }
+    static bool OnLayer2() { return SingletonObject<ClimbTowerMediator>.GetInst().TowerLayer == 2 && SingletonObject<BattleScene>.GetInst().GetSceneLoader().GetKey() == 11000002; }
     static bool Sweep() { Network.NetworkClient.GetNetworkClient().SendMessage(3325, 3326, new C2GRequestWideTower()); return true; }
     static bool Reset() { SingletonObject<ClimbTowerManager>.GetInst().onRestTower(); return true; }
     static bool Swept() { return SingletonObject<ClimbTowerManager>.GetInst().TowerWideTime == 0; }
@@ -78,6 +79,25 @@ public class ArenaJobTests : IDisposable
             // The fighter beaten now holds the player's old rank; the fight is in the log.
             Assert.True(Logged(game, "reports a win against rank 49 -> 0, rank 49, 4 tries"));
             Assert.Equal(GameServer.ArenaFighterBase + 49, Hero().ArenaLog.Single().bechallengerid);
+        }
+    }
+
+    // The tower keeper's next layer fought on auto: the server clears it and gives its award, and
+    // the climb goes on to the layer above.
+    [Fact]
+    public void ATowerLayerWonIsClearedAndTheNextOneFought()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            game.MakeRole("Hero");
+            uint gold = Hero().Gold;
+            Assert.True(game.Driver.ClickWhen("(Button)endless", 5));
+            Assert.True(game.Driver.ClickWhen("(Button)tiaozhannext", 20), "no tower");
+            Assert.True(game.Driver.ClickWhen("(Button)auto", 30), "no battle");
+            Assert.True(game.Driver.Shows("to the next layer.", 60), "no layer won");
+            Assert.Equal(1u, Hero().TowerTop);
+            Assert.Equal(gold + 50, Hero().Gold);
+            Assert.True(game.Driver.Until(OnLayer2, 10), "the next layer is not fought");
         }
     }
 

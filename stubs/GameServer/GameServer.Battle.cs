@@ -104,7 +104,7 @@ namespace StandIn
             {
                 case EnumBattleOper.EnumBattleOper_Enter:
                 case EnumBattleOper.EnumBattleOper_Restart:
-                    ack.uiResultCode = (uint)EnterBattle(c, role, req.uiBattleID);
+                    ack.uiResultCode = (uint)(req.uiBattleID > TowerBattleBase && req.uiBattleID < 12011001 ? EnterTower(role, req.uiBattleID) : EnterBattle(c, role, req.uiBattleID));
                     ack.uiBattleInstanceID = role.BattleInstance;
                     break;
                 case EnumBattleOper.EnumBattleOper_CompleteReport:
@@ -112,6 +112,10 @@ namespace StandIn
                         ack.uiResultCode = (uint)EnumBattleResult.EnumBattleResult_EXCEPTION;
                     else
                         CompleteBattle(c, role, req);
+                    ack.uiBattleInstanceID = req.uiBattleInstanceID;
+                    break;
+                case EnumBattleOper.EnumBattleOper_TowerReport:
+                    ack.uiResultCode = (uint)TowerReport(c, role, req);
                     ack.uiBattleInstanceID = req.uiBattleInstanceID;
                     break;
                 case EnumBattleOper.EnumBattleOper_Exit:

@@ -1,5 +1,7 @@
-// Stand-in for the game's servers: the endless tower, all but its fights. A role's top layer
-// (TowerTop, the highest layer cleared) is set by the tower's battles. A day gives one sweep
+// Stand-in for the game's servers: the endless tower. A role's top layer (TowerTop, the highest
+// layer cleared) is set by the tower's battles: a climb enters the layer above it (3016 Enter
+// 11000000 + layer, refused 1106 otherwise) and reports each layer won on the way up (3016
+// TowerReport of the climb's battle), which clears the next layer and gives its award (column 13). A day gives one sweep
 // (avatar value 28): a sweep (3325) of the cleared layers gives each layer's award (column 13 of the
 // scene table's row 11000000 + layer, "item~count$..."); a reset (3327) gives the sweep back, as
 // many times a day as the VIP table's column 5 allows (avatar value 27 counts them). The ranks
@@ -76,6 +78,27 @@ namespace StandIn
             c.Send((ushort)ProCG.GAME_ACK_QUERY_FRIEND_TOWERRANK, ack);
         }
 
+        // A climb begins on the layer above the top one cleared.
+        private EnumBattleResult EnterTower(Role role, uint battleId)
+        {
+            TowerDayOf(role);
+            if (battleId != TowerBattleBase + role.TowerTop + 1 || Row("map", battleId) == null) return EnumBattleResult.EnumBattleResult_NOBATTLE;
+            role.BattleInstance = m_nextBattleInstance++;
+            role.BattleId = battleId;
+            return EnumBattleResult.EnumBattleResult_SUCCESS;
+        }
+
+        // A layer of the climb won: the next layer is cleared and its award given.
+        private EnumBattleResult TowerReport(Connection c, Role role, C2GRequestOperBattle req)
+        {
+            string[] layer = Row("map", TowerBattleBase + role.TowerTop + 1);
+            if (role.BattleInstance == 0 || req.uiBattleInstanceID != role.BattleInstance || layer == null) return EnumBattleResult.EnumBattleResult_EXCEPTION;
+            role.TowerTop++;
+            Award(c, role, Pairs(layer[13]), new List<uint[]>());
+            Write("connection " + c.Id + ": player " + role.PlayerId + " clears tower layer " + role.TowerTop);
+            return EnumBattleResult.EnumBattleResult_SUCCESS;
+        }
+
         // 3325 -> 3326: 5000 and each cleared layer's award (layer, item, number), the sweep spent;
         // 5002 nothing cleared, 5001 no sweep left.
         private void OnSweepTower(Connection c, BinaryReader br)
@@ -90,7 +113,7 @@ namespace StandIn
             {
                 List<uint[]> awards = new List<uint[]>();
                 for (uint layer = 1; layer <= role.TowerTop; layer++)
-                    foreach (uint[] g in Tables.Groups(m_tables.Row("scene", TowerBattleBase + layer), 13))
+                    foreach (uint[] g in Tables.Groups(m_tables.Row("map", TowerBattleBase + layer), 13))
                         if (g.Length > 1) { awards.Add(g); ack.uiDataVec.Add(new CBattleData { uiKey = layer, uiValue = g[0], uiValue1 = g[1] }); }
                 role.TowerSweeps--;
                 GiveGroups(c, role, awards);
