@@ -95,6 +95,7 @@ public class ArenaJobTests : IDisposable
             Assert.True(game.Driver.ClickWhen("(Button)tiaozhannext", 20), "no tower");
             Assert.True(game.Driver.ClickWhen("(Button)auto", 30), "no battle");
             Assert.True(game.Driver.Shows("to the next layer.", 60), "no layer won");
+            Assert.True(Logged(game, "clears tower layer 1"));
             Assert.Equal(1u, Hero().TowerTop);
             Assert.Equal(gold + 50, Hero().Gold);
             Assert.True(game.Driver.Until(OnLayer2, 10), "the next layer is not fought");
