@@ -454,7 +454,7 @@ public class CBaseNpc
             card.nHitRate = (int)LevelValue(m_pNpcInfo.GetHitRate(), wLevel);
             card.nDodge = (int)LevelValue(m_pNpcInfo.GetDodge(), wLevel);
             card.nBingo = (int)LevelValue(m_pNpcInfo.GetBingo(), wLevel);
-            // A soul's row has none of the other stats (CSoulsLoader doesn't give them).
+            // A soul's row holds only the stats above (CSoulsLoader throws on the others).
             if (!(m_pNpcInfo is CSoulsLoader))
             {
                 card.fMagicAttack = (int)LevelValue(m_pNpcInfo.GetMagicAttack(), wLevel);

@@ -103,7 +103,7 @@ namespace StandIn
             {
                 case EnumBattleOper.EnumBattleOper_Enter:
                 case EnumBattleOper.EnumBattleOper_Restart:
-                    ack.uiResultCode = (uint)EnterBattle(c, role, req.uiBattleID, req.uiFriendID);
+                    ack.uiResultCode = (uint)(req.uiBattleID > TowerBattleBase && req.uiBattleID < 12011001 ? EnterTower(role, req.uiBattleID) : EnterBattle(c, role, req.uiBattleID, req.uiFriendID));
                     ack.uiBattleInstanceID = role.BattleInstance;
                     break;
                 case EnumBattleOper.EnumBattleOper_CompleteReport:
@@ -113,6 +113,10 @@ namespace StandIn
                         CompleteActivity(c, role, req.uiBattleID);
                     else
                         CompleteBattle(c, role, req);
+                    ack.uiBattleInstanceID = req.uiBattleInstanceID;
+                    break;
+                case EnumBattleOper.EnumBattleOper_TowerReport:
+                    ack.uiResultCode = (uint)TowerReport(c, role, req);
                     ack.uiBattleInstanceID = req.uiBattleInstanceID;
                     break;
                 case EnumBattleOper.EnumBattleOper_Exit:
