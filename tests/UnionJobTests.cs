@@ -7,7 +7,7 @@ using Xunit;
 
 // Unions with two programs against one stand-in server of this domain: a role makes a union from the
 // home screen's union button, another applies from the union list and joins once the leader agrees;
-// the hall's donations, the techs, the daily sign-in and a union battle's reward, then refusals.
+// the hall's donations, the techs, the daily sign-in, a magic tower floor and its reward, then refusals.
 public class UnionJobTests : IDisposable
 {
     readonly GameServer m_server = new GameServer("127.0.0.1", 0) { Log = null };
@@ -108,22 +108,36 @@ public class UnionJobTests : IDisposable
         }
     }
 
+    // A floor of the magic tower fought from its window: refused without a try left, then won;
+    // the server keeps the floor cleared, which its window and daily reward then follow.
     [Fact]
-    public void TheMagicTowersDailyRewardPaysTheFloorsCleared()
+    public void AMagicTowerFloorWonIsKeptAndPaysTheDailyReward()
     {
         using (Game alice = new Game(m_server.Port, m_data + "-a", null))
         {
             MakeUnion(alice, "Alice", "Lions");
-            // The battle (not this job) records the highest floor cleared: here the second.
             Role r = m_server.GetAccounts().Single().Roles.Single();
-            r.MagicTowerMax = 16000002;
+            r.MagicTowerCount = 3;   // the day's three tries used
             Assert.True(alice.Driver.ClickWhen("(Toggle)ghhd", 5) && alice.Driver.ClickWhen("(Button)event#3", 5));
-            Assert.True(alice.Driver.RunUntil(ScreenHas, "(Label)magictowerLv: 3 F", 10), "no magic tower");
+            Assert.True(alice.Driver.ClickWhen("(Button)enter", 10));
+            Assert.True(alice.Driver.RunUntil(ScreenHas, "No tries left today.", 10), "no refusal");
+            r.MagicTowerCount = 0;
+            Assert.True(alice.Driver.ClickWhen("(Button)msg_ok", 5) && alice.Driver.ClickWhen("(Button)enter", 10));
+            Assert.True(alice.Driver.WaitFor("(Button)auto", 30), "no battle");
+            alice.Driver.Run(3);   // the fighters come in
+            Assert.True(alice.Driver.ClickWhen("(Button)auto", 1));
+            Assert.True(alice.Driver.WaitFor("(Label)goldnumber", 90), "no result");
+            Assert.Equal(16000001u, r.MagicTowerMax);
+            Assert.Equal(1u, r.MagicTowerCount);
+            Assert.Equal(650u, r.Gold);   // 500 left after the union, 150 the floor's
+            Assert.Equal(2u, r.Level);
+
+            // Back in the hall, the floor shows cleared and its daily reward (100 gold) is paid.
+            Assert.True(alice.Driver.ClickWhen("(Button)back", 10) && alice.Driver.ClickWhen("(Toggle)ghhd", 20));
+            Assert.True(alice.Driver.ClickWhen("(Button)event#3", 5) && alice.Driver.RunUntil(ScreenHas, "(Label)tzcs: 2/3", 10));
             Assert.True(alice.Driver.ClickWhen("(Button)baoxiang", 5) && alice.Driver.ClickWhen("(Button)onekeyget", 10));
             Assert.True(alice.Driver.RunUntil(ScreenHas, "(Button)onekeyget: yilingqu", 10), "the reward isn't taken");
-            // Floors 1 and 2 give 100 and 200 gold, once a day.
-            Assert.Equal(800u, r.Gold);
-            Assert.Equal(4u, r.UnionSign);
+            Assert.Equal(750u, r.Gold);
         }
     }
 

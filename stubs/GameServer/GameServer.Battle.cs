@@ -100,7 +100,8 @@ namespace StandIn
             ack.uiOperType = req.uiOperType;
             ack.uiBattleID = req.uiBattleID;
             ack.uiResultCode = (uint)EnumBattleResult.EnumBattleResult_SUCCESS;
-            switch ((EnumBattleOper)req.uiOperType)
+            if (IsUnionBattle(req.uiBattleID)) UnionBattle(c, role, req, ack);
+            else switch ((EnumBattleOper)req.uiOperType)
             {
                 case EnumBattleOper.EnumBattleOper_Enter:
                 case EnumBattleOper.EnumBattleOper_Restart:

@@ -125,6 +125,8 @@ namespace StandIn
             info.uiTodayContribution = role.TodayContribution;
             info.uiUnionSign = role.UnionSign;
             info.uiMagicTowerMax = role.MagicTowerMax;
+            UnionBattleDay(role);
+            info.uiMagicTowerCount = (byte)role.MagicTowerCount;
             info.uiEscortMax = role.EscortMax;
         }
 
