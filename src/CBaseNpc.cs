@@ -445,7 +445,9 @@ public class CBaseNpc
     /// </summary>
     protected virtual void InitCharacterCard(ushort wLevel)
     {
-        if (m_pOriginCard.nMaxHp <= 0 && m_pNpcInfo != null)
+        // A soul rides on its master and has no card of its own (its table has no magic, strength
+        // or spirit).
+        if (m_pOriginCard.nMaxHp <= 0 && m_pNpcInfo != null && m_npcSort != eNpcSort.Soul)
         {
             stCharacterCard card = new stCharacterCard();
             card.nMaxHp = (int)LevelValue(m_pNpcInfo.GetHp(), wLevel);

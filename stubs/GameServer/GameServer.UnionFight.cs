@@ -1,8 +1,11 @@
-// Stand-in for the game's servers: the union's magic tower battles (map rows 16xxxxxx). A member
-// of a union enters a floor (3016 Enter) when the role's level reaches the floor's (column 8), the
-// floor below it is cleared and a try of the day is left (the VIP row's column 11); the try is
-// counted. The won floor's report (3016 MagicTower) raises the highest floor cleared, which the
-// windows and the daily reward read, and gives the floor's award (column 13).
+// Stand-in for the game's servers: the union's battles, the magic tower (map rows 16xxxxxx) and
+// the escort of the goddess (the union's own 12011xxx rows, after the escort window's three). A
+// member of a union enters a floor or escort (3016 Enter) when the role's level reaches its
+// (column 8), the one below it is cleared and a try of the day is left (the VIP row's column 11
+// for the tower, 12 for the escort); the try is counted. The escort's blessing (the Enter's battle
+// type) costs 30000 gold for the second tier, 20 diamonds for the third. The won battle's report
+// (3016 MagicTower or Escort) raises the highest floor or escort cleared, which the windows and
+// the daily rewards read, and gives its award (column 13).
 using System;
 using System.Collections.Generic;
 using Protocol;
@@ -12,14 +15,22 @@ namespace StandIn
     public partial class Role
     {
         public uint MagicTowerCount;     // magic tower tries today
+        public uint UnionEscortCount;    // union escort tries today
         public uint UnionBattleDay;      // the day the tries belong to
     }
 
     public partial class GameServer
     {
+        private const uint LastEscortMode = 12011003;   // EscortMediator's three modes come before the union's escorts
+
         private static bool IsUnionBattle(uint battleId)
         {
-            return battleId / 1000000 == (uint)UNIONEVENT.UNIONEVENT_MAGICTOWER;
+            return battleId / 1000000 == (uint)UNIONEVENT.UNIONEVENT_MAGICTOWER || IsUnionEscort(battleId);
+        }
+
+        private static bool IsUnionEscort(uint battleId)
+        {
+            return battleId / 1000 == LastEscortMode / 1000 && battleId > LastEscortMode;
         }
 
         private static void UnionBattleDay(Role role)
@@ -28,6 +39,7 @@ namespace StandIn
             if (role.UnionBattleDay == today) return;
             role.UnionBattleDay = today;
             role.MagicTowerCount = 0;
+            role.UnionEscortCount = 0;
         }
 
         // Enter and the won floor's report of a union battle; the other operations as any battle's.
@@ -38,14 +50,15 @@ namespace StandIn
             {
                 case EnumBattleOper.EnumBattleOper_Enter:
                 case EnumBattleOper.EnumBattleOper_Restart:
-                    ack.uiResultCode = (uint)EnterMagicTower(c, role, req.uiBattleID);
+                    ack.uiResultCode = (uint)EnterUnionBattle(c, role, req.uiBattleID, req.uiBattleType);
                     ack.uiBattleInstanceID = role.BattleInstance;
                     break;
                 case EnumBattleOper.EnumBattleOper_MagicTower:
+                case EnumBattleOper.EnumBattleOper_Escort:
                     if (role.BattleInstance == 0 || req.uiBattleInstanceID != role.BattleInstance || req.uiBattleID != role.BattleId)
                         ack.uiResultCode = (uint)EnumBattleResult.EnumBattleResult_EXCEPTION;
                     else
-                        MagicTowerWon(c, role, req.uiBattleID);
+                        UnionBattleWon(c, role, req.uiBattleID);
                     ack.uiBattleInstanceID = req.uiBattleInstanceID;
                     break;
                 case EnumBattleOper.EnumBattleOper_Exit:
@@ -57,26 +70,43 @@ namespace StandIn
             }
         }
 
-        private EnumBattleResult EnterMagicTower(Connection c, Role role, uint battleId)
+        private EnumBattleResult EnterUnionBattle(Connection c, Role role, uint battleId, uint blessing)
         {
             string[] scene = Row("map", battleId);
             if (scene == null || UnionOf(role) == null) return EnumBattleResult.EnumBattleResult_NOBATTLE;
+            bool escort = IsUnionEscort(battleId);
             uint below = 0;
             foreach (uint key in m_sceneRows.Keys)
-                if (IsUnionBattle(key) && key < battleId) below = Math.Max(below, key);
-            if (role.Level < Num(scene, 8) || below > role.MagicTowerMax) return EnumBattleResult.EnumBattleResult_NotOpen;
-            if (role.MagicTowerCount >= Num(Row("vip", VipLevel(role)), 11)) return EnumBattleResult.EnumBattleResult_NotEnoughTowerTimes;
-            role.MagicTowerCount++;
-            SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_MagicTowerCount, role.MagicTowerCount);
+                if (IsUnionBattle(key) && IsUnionEscort(key) == escort && key < battleId) below = Math.Max(below, key);
+            if (role.Level < Num(scene, 8) || below > (escort ? role.EscortMax : role.MagicTowerMax)) return EnumBattleResult.EnumBattleResult_NotOpen;
+            uint tries = escort ? role.UnionEscortCount : role.MagicTowerCount;
+            if (tries >= Num(Row("vip", VipLevel(role)), escort ? 12 : 11)) return EnumBattleResult.EnumBattleResult_NotEnoughTowerTimes;
+            if (escort && (blessing == 2 && role.Gold < 30000 || blessing == 3 && role.Diamond < 20)) return EnumBattleResult.EnumBattleResult_ItemNotEnough;
+            if (escort)
+            {
+                role.UnionEscortCount++;
+                if (blessing == 2) SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_GoldCoin, role.Gold -= 30000);
+                if (blessing == 3) SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_Diamond, role.Diamond -= 20);
+            }
+            else
+            {
+                role.MagicTowerCount++;
+                SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_MagicTowerCount, role.MagicTowerCount);
+            }
             role.BattleInstance = m_nextBattleInstance++;
             role.BattleId = battleId;
             return EnumBattleResult.EnumBattleResult_SUCCESS;
         }
 
-        private void MagicTowerWon(Connection c, Role role, uint battleId)
+        private void UnionBattleWon(Connection c, Role role, uint battleId)
         {
             role.BattleInstance = 0;
-            if (battleId > role.MagicTowerMax)
+            if (IsUnionEscort(battleId) && battleId > role.EscortMax)
+            {
+                role.EscortMax = battleId;
+                SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_EscortMax, role.EscortMax);
+            }
+            else if (!IsUnionEscort(battleId) && battleId > role.MagicTowerMax)
             {
                 role.MagicTowerMax = battleId;
                 SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_MagicTowerMax, role.MagicTowerMax);
