@@ -42,7 +42,7 @@ namespace StandIn
             role.UnionEscortCount = 0;
         }
 
-        // Enter and the won floor's report of a union battle; the other operations as any battle's.
+        // Enter and the won battle's report of a union battle; Exit as any battle's.
         private void UnionBattle(Connection c, Role role, C2GRequestOperBattle req, C2GRespondOperBattle ack)
         {
             UnionBattleDay(role);
@@ -84,6 +84,7 @@ namespace StandIn
             if (escort && (blessing == 2 && role.Gold < 30000 || blessing == 3 && role.Diamond < 20)) return EnumBattleResult.EnumBattleResult_ItemNotEnough;
             if (escort)
             {
+                // kept here only: the client's count (uiEscortNum) is the escort window's runs left
                 role.UnionEscortCount++;
                 if (blessing == 2) SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_GoldCoin, role.Gold -= 30000);
                 if (blessing == 3) SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_Diamond, role.Diamond -= 20);
@@ -101,15 +102,11 @@ namespace StandIn
         private void UnionBattleWon(Connection c, Role role, uint battleId)
         {
             role.BattleInstance = 0;
-            if (IsUnionEscort(battleId) && battleId > role.EscortMax)
+            bool escort = IsUnionEscort(battleId);
+            if (battleId > (escort ? role.EscortMax : role.MagicTowerMax))
             {
-                role.EscortMax = battleId;
-                SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_EscortMax, role.EscortMax);
-            }
-            else if (!IsUnionEscort(battleId) && battleId > role.MagicTowerMax)
-            {
-                role.MagicTowerMax = battleId;
-                SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_MagicTowerMax, role.MagicTowerMax);
+                if (escort) role.EscortMax = battleId; else role.MagicTowerMax = battleId;
+                SendUpdate(c, escort ? EnumUpdateAvatarType.UpdateAvatarType_EscortMax : EnumUpdateAvatarType.UpdateAvatarType_MagicTowerMax, battleId);
             }
             var items = new List<uint[]>();
             Award(c, role, Pairs(Row("map", battleId)[13]), items);
