@@ -127,6 +127,7 @@ public class UnionJobTests : IDisposable
             alice.Driver.Run(3);   // the fighters come in
             Assert.True(alice.Driver.ClickWhen("(Button)auto", 1));
             Assert.True(alice.Driver.WaitFor("(Label)goldnumber", 90), "no result");
+            Assert.True(alice.Driver.RunUntil(ScreenHas, "(Label)goldnumber: 150", 20), "the award doesn't show");   // it counts up
             Assert.Equal(16000001u, r.MagicTowerMax);
             Assert.Equal(1u, r.MagicTowerCount);
             Assert.Equal(650u, r.Gold);   // 500 left after the union, 150 the floor's
