@@ -3,7 +3,10 @@
 // member of a union enters a floor or escort (3016 Enter) when the role's level reaches its
 // (column 8), the one below it is cleared and a try of the day is left (the VIP row's column 11
 // for the tower, 12 for the escort); the try is counted. The escort's blessing (the Enter's battle
-// type) costs 30000 gold for the second tier, 20 diamonds for the third. The won battle's report
+// type) costs 30000 gold for the second tier, 20 diamonds for the third; a member hired as helper
+// (the Enter's friend) costs gold the first time that day (10000, and 2000 for each level of his
+// above the role's level less five), then 20 diamonds and 10 more each time, as the helper list
+// shows them (3656), and fights beside the role (3545). The won battle's report
 // (3016 MagicTower or Escort) raises the highest floor or escort cleared, which the windows and
 // the daily rewards read, and gives its award (column 13).
 using System;
@@ -16,7 +19,8 @@ namespace StandIn
     {
         public uint MagicTowerCount;     // magic tower tries today
         public uint UnionEscortCount;    // union escort tries today
-        public uint UnionBattleDay;      // the day the tries belong to
+        public uint UnionBattleDay;      // the day the tries and hires belong to
+        public readonly Dictionary<ulong, byte> Hires = new Dictionary<ulong, byte>();   // helper -> hires today
     }
 
     public partial class GameServer
@@ -40,6 +44,7 @@ namespace StandIn
             role.UnionBattleDay = today;
             role.MagicTowerCount = 0;
             role.UnionEscortCount = 0;
+            role.Hires.Clear();
         }
 
         // Enter and the won battle's report of a union battle; Exit as any battle's.
@@ -50,7 +55,7 @@ namespace StandIn
             {
                 case EnumBattleOper.EnumBattleOper_Enter:
                 case EnumBattleOper.EnumBattleOper_Restart:
-                    ack.uiResultCode = (uint)EnterUnionBattle(c, role, req.uiBattleID, req.uiBattleType);
+                    ack.uiResultCode = (uint)EnterUnionBattle(c, role, req.uiBattleID, req.uiBattleType, req.uiFriendID);
                     ack.uiBattleInstanceID = role.BattleInstance;
                     break;
                 case EnumBattleOper.EnumBattleOper_MagicTower:
@@ -70,10 +75,11 @@ namespace StandIn
             }
         }
 
-        private EnumBattleResult EnterUnionBattle(Connection c, Role role, uint battleId, uint blessing)
+        private EnumBattleResult EnterUnionBattle(Connection c, Role role, uint battleId, uint blessing, ulong helperId)
         {
             string[] scene = Row("map", battleId);
-            if (scene == null || UnionOf(role) == null) return EnumBattleResult.EnumBattleResult_NOBATTLE;
+            Union u = UnionOf(role);
+            if (scene == null || u == null) return EnumBattleResult.EnumBattleResult_NOBATTLE;
             bool escort = IsUnionEscort(battleId);
             uint below = 0;
             foreach (uint key in m_sceneRows.Keys)
@@ -81,13 +87,20 @@ namespace StandIn
             if (role.Level < Num(scene, 8) || below > (escort ? role.EscortMax : role.MagicTowerMax)) return EnumBattleResult.EnumBattleResult_NotOpen;
             uint tries = escort ? role.UnionEscortCount : role.MagicTowerCount;
             if (tries >= Num(Row("vip", VipLevel(role)), escort ? 12 : 11)) return EnumBattleResult.EnumBattleResult_NotEnoughTowerTimes;
-            if (escort && (blessing == 2 && role.Gold < 30000 || blessing == 3 && role.Diamond < 20)) return EnumBattleResult.EnumBattleResult_ItemNotEnough;
+            UnionMember helper = helperId == 0 ? null : u.Find(helperId);
+            if (helperId != 0 && (!escort || helper == null || helper.Role == role)) return EnumBattleResult.EnumBattleResult_ParamError;
+            byte hires = 0;
+            if (helper != null) role.Hires.TryGetValue(helperId, out hires);
+            uint gold = (blessing == 2 ? 30000u : 0) + (helper != null && hires == 0 ? (uint)Math.Max(0, helper.Role.Level - role.Level + 5) * 2000u + 10000 : 0u);
+            uint diamonds = (blessing == 3 ? 20u : 0) + (helper != null && hires > 0 ? (hires - 1u) * 10 + 20 : 0u);
+            if (escort && (role.Gold < gold || role.Diamond < diamonds)) return EnumBattleResult.EnumBattleResult_ItemNotEnough;
             if (escort)
             {
                 // kept here only: the client's count (uiEscortNum) is the escort window's runs left
                 role.UnionEscortCount++;
-                if (blessing == 2) SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_GoldCoin, role.Gold -= 30000);
-                if (blessing == 3) SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_Diamond, role.Diamond -= 20);
+                SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_GoldCoin, role.Gold -= gold);
+                SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_Diamond, role.Diamond -= diamonds);
+                if (helper != null) Hire(c, role, helper.Role);
             }
             else
             {
@@ -97,6 +110,20 @@ namespace StandIn
             role.BattleInstance = m_nextBattleInstance++;
             role.BattleId = battleId;
             return EnumBattleResult.EnumBattleResult_SUCCESS;
+        }
+
+        // 3656 the role's hires of the day, and 3545 the helper who fights beside it.
+        private void Hire(Connection c, Role role, Role helper)
+        {
+            byte hires;
+            role.Hires.TryGetValue(helper.PlayerId, out hires);
+            role.Hires[helper.PlayerId] = (byte)(hires + 1);
+            G2CNotifyEscortAssistChanged list = new G2CNotifyEscortAssistChanged();
+            foreach (var h in role.Hires) list.sAssistDataVec.Add(new EscortAssistData { uiPlayerId = h.Key, uiCount = h.Value });
+            c.Send((ushort)ProCG.GAME_NOTIFY_ESCORT_ASSIST_CHANGED, list);
+            G2CNotifyAssistFriend info = new G2CNotifyAssistFriend { uiName = helper.Name, uiLv = helper.Level, uiJob = helper.Job, uiEquipID = helper.Clothes, uiWeaponID = helper.Weapon };
+            info.attrValueVec.AddRange(AttributeInfo(helper).attrVec);
+            c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_ASSIST_FRIEND, info);
         }
 
         private void UnionBattleWon(Connection c, Role role, uint battleId)
