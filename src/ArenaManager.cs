@@ -196,6 +196,8 @@ public class ArenaManager : SingletonObject<ArenaManager>
     {
         m_battleType = type;
         playerBeforeRank = playerRanking;
+        // The plunder's result screen names the opponent from the convoy's side.
+        SingletonObject<ConvoyManager>.GetInst().enemyAvatarInfo = arenaAvatarInfo;
         SingletonBehaviour<ClientMain>.GetInst().SimArenaFignt(type);
     }
 

@@ -451,16 +451,20 @@ public class CBaseNpc
             card.nMaxHp = (int)LevelValue(m_pNpcInfo.GetHp(), wLevel);
             card.nAttack = (int)LevelValue(m_pNpcInfo.GetAttack(), wLevel);
             card.nDefence = (int)LevelValue(m_pNpcInfo.GetDefence(), wLevel);
-            card.fMagicAttack = (int)LevelValue(m_pNpcInfo.GetMagicAttack(), wLevel);
-            card.fMagicDefence = (int)LevelValue(m_pNpcInfo.GetMagicDefence(), wLevel);
             card.nHitRate = (int)LevelValue(m_pNpcInfo.GetHitRate(), wLevel);
             card.nDodge = (int)LevelValue(m_pNpcInfo.GetDodge(), wLevel);
             card.nBingo = (int)LevelValue(m_pNpcInfo.GetBingo(), wLevel);
-            card.fTenaticy = LevelValue(m_pNpcInfo.GetTenaticy(), wLevel);
-            card.fStrenth = LevelValue(m_pNpcInfo.GetSTR(), wLevel);
-            card.fIntel = LevelValue(m_pNpcInfo.GetIntel(), wLevel);
-            card.fPhysique = LevelValue(m_pNpcInfo.GetPhysique(), wLevel);
-            card.fSpirit = LevelValue(m_pNpcInfo.GetSpirit(), wLevel);
+            // The soul table holds no magic, tenacity or base attributes (CSoulsLoader has none).
+            if (!(m_pNpcInfo is CSoulsLoader))
+            {
+                card.fMagicAttack = (int)LevelValue(m_pNpcInfo.GetMagicAttack(), wLevel);
+                card.fMagicDefence = (int)LevelValue(m_pNpcInfo.GetMagicDefence(), wLevel);
+                card.fTenaticy = LevelValue(m_pNpcInfo.GetTenaticy(), wLevel);
+                card.fStrenth = LevelValue(m_pNpcInfo.GetSTR(), wLevel);
+                card.fIntel = LevelValue(m_pNpcInfo.GetIntel(), wLevel);
+                card.fPhysique = LevelValue(m_pNpcInfo.GetPhysique(), wLevel);
+                card.fSpirit = LevelValue(m_pNpcInfo.GetSpirit(), wLevel);
+            }
             card.fMoveSpeed = m_pNpcInfo.GetMoveSpeed();
             card.fWalkSpeed = card.fMoveSpeed / 1.5f;
             if (card.nMaxHp <= 0)

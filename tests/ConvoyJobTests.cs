@@ -96,6 +96,27 @@ public class ConvoyJobTests : IDisposable
         }
     }
 
+    [Fact]
+    public void AnIslandPlunderedThroughTheFightTellsItsOwner()
+    {
+        using (Game alice = new Game(m_server.Port, m_data + "-a", null))
+        using (Game bob = new Game(m_server.Port, m_data + "-b", null))
+        {
+            ulong aliceId = alice.MakeRole("Alice");
+            Role b = RoleOf(bob.MakeRole("Bob"));
+            Click(alice, "(Button)caiji", "(Button)convoy", "(Button)startconvoy");
+            Assert.True(alice.Driver.WaitFor("(Button)dao1", 10), "no own island");
+            // Bob's sea lists Alice's island first, then the computer ones; its window's plunder
+            // button fights her through the arena's fight.
+            Click(bob, "(Button)caiji", "(Button)dao2");
+            Assert.True(bob.Driver.Shows("(Label)playername: Alice", 10), "not Alice's island");
+            Click(bob, "(Button)plunter");
+            Assert.True(bob.Driver.WaitFor("panel_ui_arenasettlement", 30), "no plunder fight");
+            Click(alice, "(Button)showconvoyinfo");
+            Assert.True(alice.Driver.Shows("Bob", 10), "Alice not told");
+        }
+    }
+
     // ---- run in the game's domain ----
 
     // The plunder fight's outcome as the game reports it (3497; the fight itself is the arena's).

@@ -5,8 +5,9 @@
 // resources (column 8 "item~count$item~count", the first less what plunderers took: column 5 in
 // ten-thousandths a plunder) pushed as 3022 5060, its tool award (column 9) as 3022 5061; the ship
 // goes back to the first of its type. Other roles' sailing ships are listed to everyone; one may be
-// plundered (3497) up to three times, the plundered role told (3499); each end and plunder is a log
-// line (3500). The escort runs left a day are sent with the role (3015); an escort is an Escort
+// plundered (3497) up to three times, the plundered role told (3499), as may the computer ships
+// the client draws beside them (ids up to 2000, each the first ship of its type); each end and
+// plunder is a log line (3500). The escort runs left a day are sent with the role (3015); an escort is an Escort
 // battle (12011001-12011003) entered through 3016.
 using System.Collections.Generic;
 using System.IO;
@@ -27,7 +28,7 @@ namespace StandIn
 
     public partial class GameServer
     {
-        private const uint ConvoyLimit = 10, PlunderedLimit = 3;
+        private const uint ConvoyLimit = 10, PlunderedLimit = 3, ComputerShipMax = 2000;
         public const ushort EscortLimit = 3;
         private System.Threading.Timer m_convoyTimer;
         private uint m_nextConvoyLog = 1;
@@ -217,10 +218,11 @@ namespace StandIn
             owner.ConvoyLogs.Add(log);
         }
 
-        // 3497 C2GConvoyPlunder (the plunder fight's outcome, challengeRst 1 won) -> 3498: 5047 taken
-        // (the winner gets the row's loss share of its first resource; the plundered role's run
-        // loses it, 3499 tells it), 5050 the attacker's plunders used, 5048 no such run, 5049 its
-        // time over, 5051 plundered three times already.
+        // 3497 C2GConvoyPlunder (the plunder fight's outcome, challengeRst 1 won) -> 3498: 5061 (the
+        // code the client reads for a plunder, as in its log) the fight stands: a won one gives the
+        // winner the row's loss share of its first resource, the plundered role's run loses it and
+        // 3499 tells it; 5050 the attacker's plunders used, 5048 no such run, 5049 its time over,
+        // 5051 plundered three times already.
         private void OnConvoyPlunder(Connection c, BinaryReader br)
         {
             C2GConvoyPlunder req = new C2GConvoyPlunder();
@@ -232,6 +234,8 @@ namespace StandIn
             Role target = FindPlayer(req.uiPlayerId);
             ConvoyInfo run = null;
             if (target != null) target.Runs.TryGetValue(req.uiType, out run);
+            // A computer ship (ids up to 2000) is drawn by the client as the first of its type.
+            else if (req.uiPlayerId <= ComputerShipMax) run = new ConvoyInfo { uiPlayerId = req.uiPlayerId, uiConvoyId = (ushort)(reiki ? 6 : 1), uiEndTime = Now + 1, strPlayerName = string.Empty };
             G2CAckConvoyPlunder ack = new G2CAckConvoyPlunder();
             if ((reiki ? role.ReikiPlunderCount : role.ConvoyPlunderCount) >= ConvoyLimit) ack.uiResult = (uint)EnumConvoy.EnumConvoyPlunder_CountLimit;
             else if (run == null || target == role) ack.uiResult = (uint)EnumConvoy.EnumConvoyPlunder_ErrConvoy;
@@ -239,7 +243,7 @@ namespace StandIn
             else if (run.uiplunderedCount >= PlunderedLimit) ack.uiResult = (uint)EnumConvoy.EnumConvoyPlunder_Protect;
             else
             {
-                ack.uiResult = (uint)EnumConvoy.EnumConvoyPlunder_Success;
+                ack.uiResult = (uint)EnumConvoyLogType.EnumConvoyLogType_Plunder;
                 ShowRewardVec won = new ShowRewardVec();
                 if (req.challengeRst == 1)
                 {
@@ -248,7 +252,7 @@ namespace StandIn
                     run.uiplunderedCount++;
                     if (resources.Count > 0 && resources[0].Length > 1)
                     {
-                        uint share = (uint)((ulong)resources[0][1] * target.Level * Tables.U(row, 5) / 10000);
+                        uint share = (uint)((ulong)resources[0][1] * (target ?? role).Level * Tables.U(row, 5) / 10000);
                         uint gold = role.Gold, diamond = role.Diamond, exp = role.Exp;
                         List<PackItemInfo> changed = new List<PackItemInfo>();
                         role.Give(resources[0][0], share, changed);
@@ -257,11 +261,11 @@ namespace StandIn
                     }
                     if (reiki) Update(c, EnumUpdateAvatarType.UpdateAvatarType_ReikiPlunderCount, ++role.ReikiPlunderCount);
                     else Update(c, EnumUpdateAvatarType.UpdateAvatarType_ConvoyPlunderCount, ++role.ConvoyPlunderCount);
-                    Connection tc = ConnectionOf(target);
+                    Connection tc = target == null ? null : ConnectionOf(target);
                     if (tc != null) tc.Send((ushort)ProCG.GAME_ACK_CONVOY_PLUNDERED, new C2GConvoyPlundered { uiType = req.uiType, uiPlayerId = role.PlayerId });
                 }
                 AddConvoyLog(role, run, role, EnumConvoyLogType.EnumConvoyLogType_Plunder, won);
-                AddConvoyLog(target, run, role, EnumConvoyLogType.EnumConvoyLogType_Plundered, new ShowRewardVec());
+                if (target != null) AddConvoyLog(target, run, role, EnumConvoyLogType.EnumConvoyLogType_Plundered, new ShowRewardVec());
             }
             c.Send((ushort)ProCG.GAME_ACK_CONVOY_PLUNDER, ack);
             Write("connection " + c.Id + ": plunder player " + req.uiPlayerId + " type " + req.uiType + " won " + req.challengeRst + " -> " + ack.uiResult);

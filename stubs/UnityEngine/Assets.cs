@@ -256,6 +256,14 @@ namespace UnityEngine
                             if (open >= 0)
                                 foreach (string kv in c.Substring(open + 1).TrimEnd(')').Split(','))
                                 {
+                                    // A transform's values are its local position: Transform(z=10).
+                                    if (added is Transform)
+                                    {
+                                        Vector3 p = go.transform.localPosition;
+                                        p["xyz".IndexOf(kv[0])] = float.Parse(kv.Split('=')[1], System.Globalization.CultureInfo.InvariantCulture);
+                                        go.transform.localPosition = p;
+                                        continue;
+                                    }
                                     FieldInfo f = t.GetField(kv.Split('=')[0]);
                                     f.SetValue(added, Convert.ChangeType(kv.Split('=')[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
                                 }
