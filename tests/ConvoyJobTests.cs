@@ -102,18 +102,24 @@ public class ConvoyJobTests : IDisposable
         using (Game alice = new Game(m_server.Port, m_data + "-a", null))
         using (Game bob = new Game(m_server.Port, m_data + "-b", null))
         {
-            ulong aliceId = alice.MakeRole("Alice");
+            Role a = RoleOf(alice.MakeRole("Alice"));
             Role b = RoleOf(bob.MakeRole("Bob"));
             Click(alice, "(Button)caiji", "(Button)convoy", "(Button)startconvoy");
             Assert.True(alice.Driver.WaitFor("(Button)dao1", 10), "no own island");
-            // Bob's sea lists Alice's island first, then the computer ones; its window's plunder
-            // button fights her through the arena's fight.
+            // Bob, back in at level 60, is sure to win the fight the game works out.
+            b.Level = 60;
+            Click(bob, "(Button)systemset", "(Button)changerole", "(Button)jinruyouxi");
+            Assert.True(bob.Driver.InHome(30), "Bob not back");
+            // Bob's sea lists Alice's island first, then the computer ones.
             Click(bob, "(Button)caiji", "(Button)dao2");
             Assert.True(bob.Driver.Shows("(Label)playername: Alice", 10), "not Alice's island");
             Click(bob, "(Button)plunter");
-            Assert.True(bob.Driver.WaitFor("panel_ui_arenasettlement", 30), "no plunder fight");
+            Assert.True(bob.Driver.Shows("(Label)enemyname: Alice", 30), "no plunder fight");
+            Assert.True(alice.Driver.Until(() => true, 1));
+            Assert.Equal(1u, a.Runs[(uint)EnumConvoyType.EnumConvoyType_reiki].uiplunderedCount);
+            Assert.Equal(1u, b.ReikiPlunderCount);
             Click(alice, "(Button)showconvoyinfo");
-            Assert.True(alice.Driver.Shows("Bob", 10), "Alice not told");
+            Assert.True(alice.Driver.Shows("Bob[FFFFFF]", 10), "Alice not told");
         }
     }
 

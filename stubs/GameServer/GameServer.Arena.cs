@@ -116,7 +116,7 @@ namespace StandIn
         {
             C2GQueryRoleAttr req = new C2GQueryRoleAttr();
             req.Read(br);
-            Role r = req.uiOtherPlayerID > ArenaFighterBase ? ArenaHolder((uint)(req.uiOtherPlayerID - ArenaFighterBase)) : FindRoleById(req.uiOtherPlayerID);
+            Role r = FindRoleById(req.uiOtherPlayerID) ?? (req.uiOtherPlayerID > ArenaFighterBase ? ArenaHolder((uint)(req.uiOtherPlayerID - ArenaFighterBase)) : null);
             if (c.Role == null || r == null || r.PlayerId != req.uiOtherPlayerID) return;
             G2CACKQueryRoleAttr ack = new G2CACKQueryRoleAttr();
             PVPFightPlayerInfo p = ack.sPlayerInfo;
