@@ -114,6 +114,9 @@ namespace StandIn
                         CompleteBattle(c, role, req);
                     ack.uiBattleInstanceID = req.uiBattleInstanceID;
                     break;
+                case EnumBattleOper.EnumBattleOper_Escort:
+                    ack.uiResultCode = (uint)CompleteEscort(c, role, req);
+                    break;
                 case EnumBattleOper.EnumBattleOper_Exit:
                     // a lost or abandoned battle: its vigor is spent, nothing is won
                     role.BattleInstance = 0;
@@ -129,6 +132,7 @@ namespace StandIn
 
         private EnumBattleResult EnterBattle(Connection c, Role role, uint battleId)
         {
+            if (battleId / 1000 == 12011) return EnterEscort(c, role, battleId);
             string[] scene = Row("map", battleId);
             int difficulty;
             string[] pve = PveOf(battleId, out difficulty);

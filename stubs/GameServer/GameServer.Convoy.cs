@@ -7,8 +7,9 @@
 // goes back to the first of its type. Other roles' sailing ships are listed to everyone; one may be
 // plundered (3497) up to three times, the plundered role told (3499), as may the computer ships
 // the client draws beside them (ids up to 2000, each the first ship of its type); each end and
-// plunder is a log line (3500). The escort runs left a day are sent with the role (3015); an escort is an Escort
-// battle (12011001-12011003) entered through 3016.
+// plunder is a log line (3500). The escort runs left a day are sent with the role (3015); an
+// escort is an Escort battle (12011001-12011003) entered through 3016 for a run and the map row's
+// vigor, and reported won (EnumBattleOper_Escort) for the row's award.
 using System.Collections.Generic;
 using System.IO;
 using Protocol;
@@ -283,6 +284,38 @@ namespace StandIn
             foreach (ConvoyLog log in role.ConvoyLogs)
                 if (log.uiID > req.uiLastId && (log.uiConvoyId > 5) == reiki) ack.vecLog.Add(log);
             c.Send((ushort)ProCG.GAME_NOTIFY_CONVOY_LOG, ack);
+        }
+
+        // 3016 Enter an escort: 1124 no run left today, 1112 not enough vigor (the map row's
+        // column 10); else a run and the vigor are taken (3091 EscortTimes, CurVigor).
+        private EnumBattleResult EnterEscort(Connection c, Role role, uint battleId)
+        {
+            string[] scene = Row("map", battleId);
+            ConvoyDay(role);
+            if (scene == null) return EnumBattleResult.EnumBattleResult_NOBATTLE;
+            if (role.EscortTimes == 0) return EnumBattleResult.EnumBattleResult_EscortNum;
+            uint cost = Num(scene, 10);
+            if (role.Vigor < cost) return EnumBattleResult.EnumBattleResult_NotEnoughVigor;
+            role.Vigor -= (ushort)cost;
+            SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_CurVigor, role.Vigor);
+            Update(c, EnumUpdateAvatarType.UpdateAvatarType_EscortTimes, --role.EscortTimes);
+            role.BattleInstance = m_nextBattleInstance++;
+            role.BattleId = battleId;
+            return EnumBattleResult.EnumBattleResult_SUCCESS;
+        }
+
+        // 3016 EnumBattleOper_Escort, the escort won: the map row's award (column 13); the highest
+        // escort cleared is kept for the union's daily reward.
+        private EnumBattleResult CompleteEscort(Connection c, Role role, C2GRequestOperBattle req)
+        {
+            if (role.BattleInstance == 0 || req.uiBattleInstanceID != role.BattleInstance || req.uiBattleID != role.BattleId)
+                return EnumBattleResult.EnumBattleResult_EXCEPTION;
+            role.BattleInstance = 0;
+            List<uint[]> items = new List<uint[]>();
+            Award(c, role, Pairs(Row("map", req.uiBattleID)[13]), items);
+            SendItems(c, req.uiBattleID, items);
+            role.EscortMax = System.Math.Max(role.EscortMax, req.uiBattleID);
+            return EnumBattleResult.EnumBattleResult_SUCCESS;
         }
     }
 }
