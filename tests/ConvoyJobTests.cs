@@ -123,6 +123,25 @@ public class ConvoyJobTests : IDisposable
         }
     }
 
+    [Fact]
+    public void AnEscortWonPaysTheMapsAward()
+    {
+        using (Game game = new Game(m_server.Port, m_data + "-a", null))
+        {
+            Role r = RoleOf(game.MakeRole("Alice"));
+            // The daily target "Escort" (below the first recharge window) leads to the escort
+            // window; its mode 1 is map 12011001, whose row pays 100 gold for 20 vigor.
+            Click(game, "(Button)Next", "(Button)activity");
+            Assert.True(game.Driver.Shows("Escort a carriage today.", 10), "no escort target");
+            game.Driver.Run(1);
+            Click(game, "(Button)goto#2", "(Button)escortbegin", "(Button)auto");
+            Assert.True(game.Driver.Shows("(Label)goldnumber: 100", 60), "no escort won");
+            Assert.Equal(1100u, r.Gold);
+            Assert.Equal(80u, (uint)r.Vigor);
+            Assert.Equal(GameServer.EscortLimit - 1, r.EscortTimes);
+        }
+    }
+
     // ---- run in the game's domain ----
 
     // The plunder fight's outcome as the game reports it (3497; the fight itself is the arena's).
