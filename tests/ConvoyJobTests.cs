@@ -77,7 +77,7 @@ public class ConvoyJobTests : IDisposable
     }
 
     [Fact]
-    public void ASecondRunWhileOneSailsAndARefreshWithoutGoldAreRefused()
+    public void ASecondRunARefreshWithoutGoldAndAnEscortWithoutVigorAreRefused()
     {
         using (Game alice = new Game(m_server.Port, m_data + "-a", null))
         {
@@ -93,6 +93,11 @@ public class ConvoyJobTests : IDisposable
             Assert.True(alice.Driver.Shows("Not enough gold to refresh.", 10), "a refresh without gold not refused");
             Assert.Equal(1u, a.ConvoyId);
             Assert.Equal(50u, a.Gold);
+
+            a.Vigor = 10;
+            alice.Driver.Call(() => { SingletonObject<CPlayer>.GetInst().OperBattle(EnumBattleOper.EnumBattleOper_Enter, 0, 12011001, 1, null, 0); return null; });
+            Assert.True(alice.Driver.Shows("Not enough vigor.", 10), "an escort without vigor not refused");
+            Assert.Equal(GameServer.EscortLimit, a.EscortTimes);
         }
     }
 
