@@ -77,7 +77,7 @@ public class ConvoyJobTests : IDisposable
     }
 
     [Fact]
-    public void ASecondRunWhileOneSailsAndARefreshWithoutGoldAreRefused()
+    public void ASecondRunARefreshWithoutGoldAndAnEscortWithoutVigorAreRefused()
     {
         using (Game alice = new Game(m_server.Port, m_data + "-a", null))
         {
@@ -93,6 +93,57 @@ public class ConvoyJobTests : IDisposable
             Assert.True(alice.Driver.Shows("Not enough gold to refresh.", 10), "a refresh without gold not refused");
             Assert.Equal(1u, a.ConvoyId);
             Assert.Equal(50u, a.Gold);
+
+            a.Vigor = 10;
+            alice.Driver.Call(() => { SingletonObject<CPlayer>.GetInst().OperBattle(EnumBattleOper.EnumBattleOper_Enter, 0, 12011001, 1, null, 0); return null; });
+            Assert.True(alice.Driver.Shows("Not enough vigor.", 10), "an escort without vigor not refused");
+            Assert.Equal(GameServer.EscortLimit, a.EscortTimes);
+        }
+    }
+
+    [Fact]
+    public void AnIslandPlunderedThroughTheFightTellsItsOwner()
+    {
+        using (Game alice = new Game(m_server.Port, m_data + "-a", null))
+        using (Game bob = new Game(m_server.Port, m_data + "-b", null))
+        {
+            Role a = RoleOf(alice.MakeRole("Alice"));
+            Role b = RoleOf(bob.MakeRole("Bob"));
+            Click(alice, "(Button)caiji", "(Button)convoy", "(Button)startconvoy");
+            Assert.True(alice.Driver.WaitFor("(Button)dao1", 10), "no own island");
+            // Bob, back in at level 60, is sure to win the fight the game works out.
+            b.Level = 60;
+            Click(bob, "(Button)systemset", "(Button)changerole", "(Button)jinruyouxi");
+            Assert.True(bob.Driver.InHome(30), "Bob not back");
+            // Bob's sea lists Alice's island first, then the computer ones.
+            Click(bob, "(Button)caiji", "(Button)dao2");
+            Assert.True(bob.Driver.Shows("(Label)playername: Alice", 10), "not Alice's island");
+            Click(bob, "(Button)plunter");
+            Assert.True(bob.Driver.Shows("(Label)enemyname: Alice", 30), "no plunder fight");
+            Assert.True(alice.Driver.Until(() => true, 1));
+            Assert.Equal(1u, a.Runs[(uint)EnumConvoyType.EnumConvoyType_reiki].uiplunderedCount);
+            Assert.Equal(1u, b.ReikiPlunderCount);
+            Click(alice, "(Button)showconvoyinfo");
+            Assert.True(alice.Driver.Shows("Bob[FFFFFF]", 10), "Alice not told");
+        }
+    }
+
+    [Fact]
+    public void AnEscortWonPaysTheMapsAward()
+    {
+        using (Game game = new Game(m_server.Port, m_data + "-a", null))
+        {
+            Role r = RoleOf(game.MakeRole("Alice"));
+            // The daily target "Escort" (below the first recharge window) leads to the escort
+            // window; its mode 1 is map 12011001, whose row pays 100 gold for 20 vigor.
+            Click(game, "(Button)Next", "(Button)activity");
+            Assert.True(game.Driver.Shows("Escort a carriage today.", 10), "no escort target");
+            game.Driver.Run(1);
+            Click(game, "(Button)goto#2", "(Button)escortbegin", "(Button)auto");
+            Assert.True(game.Driver.Shows("(Label)goldnumber: 100", 60), "no escort won");
+            Assert.Equal(1100u, r.Gold);
+            Assert.Equal(80u, (uint)r.Vigor);
+            Assert.Equal(GameServer.EscortLimit - 1, r.EscortTimes);
         }
     }
 

@@ -120,6 +120,9 @@ namespace StandIn
                     ack.uiResultCode = (uint)TowerReport(c, role, req);
                     ack.uiBattleInstanceID = req.uiBattleInstanceID;
                     break;
+                case EnumBattleOper.EnumBattleOper_Escort:
+                    ack.uiResultCode = (uint)CompleteEscort(c, role, req);
+                    break;
                 case EnumBattleOper.EnumBattleOper_Exit:
                     // a lost or abandoned battle: its vigor is spent, nothing is won
                     role.BattleInstance = 0;
@@ -139,6 +142,7 @@ namespace StandIn
         {
             string[] tier = HuodongOfMap(battleId);
             if (tier != null) return EnterActivity(c, role, tier, battleId);
+            if (battleId / 1000 == 12011) return EnterEscort(c, role, battleId);
             string[] scene = Row("map", battleId);
             int difficulty;
             string[] pve = PveOf(battleId, out difficulty);

@@ -5,9 +5,11 @@
 // resources (column 8 "item~count$item~count", the first less what plunderers took: column 5 in
 // ten-thousandths a plunder) pushed as 3022 5060, its tool award (column 9) as 3022 5061; the ship
 // goes back to the first of its type. Other roles' sailing ships are listed to everyone; one may be
-// plundered (3497) up to three times, the plundered role told (3499); each end and plunder is a log
-// line (3500). The escort runs left a day are sent with the role (3015); an escort is an Escort
-// battle (12011001-12011003) entered through 3016.
+// plundered (3497) up to three times, the plundered role told (3499), as may the computer ships
+// the client draws beside them (ids up to 2000, each the first ship of its type); each end and
+// plunder is a log line (3500). The escort runs left a day are sent with the role (3015); an
+// escort is an Escort battle (12011001-12011003) entered through 3016 for a run and the map row's
+// vigor, and reported won (EnumBattleOper_Escort) for the row's award.
 using System.Collections.Generic;
 using System.IO;
 using Protocol;
@@ -27,7 +29,7 @@ namespace StandIn
 
     public partial class GameServer
     {
-        private const uint ConvoyLimit = 10, PlunderedLimit = 3;
+        private const uint ConvoyLimit = 10, PlunderedLimit = 3, ComputerShipMax = 2000;
         public const ushort EscortLimit = 3;
         private System.Threading.Timer m_convoyTimer;
         private uint m_nextConvoyLog = 1;
@@ -217,10 +219,11 @@ namespace StandIn
             owner.ConvoyLogs.Add(log);
         }
 
-        // 3497 C2GConvoyPlunder (the plunder fight's outcome, challengeRst 1 won) -> 3498: 5047 taken
-        // (the winner gets the row's loss share of its first resource; the plundered role's run
-        // loses it, 3499 tells it), 5050 the attacker's plunders used, 5048 no such run, 5049 its
-        // time over, 5051 plundered three times already.
+        // 3497 C2GConvoyPlunder (the plunder fight's outcome, challengeRst 1 won) -> 3498: 5061 (the
+        // code the client reads for a plunder, as in its log) the fight stands: a won one gives the
+        // winner the row's loss share of its first resource, the plundered role's run loses it and
+        // 3499 tells it; 5050 the attacker's plunders used, 5048 no such run, 5049 its time over,
+        // 5051 plundered three times already.
         private void OnConvoyPlunder(Connection c, BinaryReader br)
         {
             C2GConvoyPlunder req = new C2GConvoyPlunder();
@@ -232,6 +235,8 @@ namespace StandIn
             Role target = FindPlayer(req.uiPlayerId);
             ConvoyInfo run = null;
             if (target != null) target.Runs.TryGetValue(req.uiType, out run);
+            // A computer ship (ids up to 2000) is drawn by the client as the first of its type.
+            else if (req.uiPlayerId <= ComputerShipMax) run = new ConvoyInfo { uiPlayerId = req.uiPlayerId, uiConvoyId = (ushort)(reiki ? 6 : 1), uiEndTime = Now + 1, strPlayerName = string.Empty };
             G2CAckConvoyPlunder ack = new G2CAckConvoyPlunder();
             if ((reiki ? role.ReikiPlunderCount : role.ConvoyPlunderCount) >= ConvoyLimit) ack.uiResult = (uint)EnumConvoy.EnumConvoyPlunder_CountLimit;
             else if (run == null || target == role) ack.uiResult = (uint)EnumConvoy.EnumConvoyPlunder_ErrConvoy;
@@ -239,7 +244,7 @@ namespace StandIn
             else if (run.uiplunderedCount >= PlunderedLimit) ack.uiResult = (uint)EnumConvoy.EnumConvoyPlunder_Protect;
             else
             {
-                ack.uiResult = (uint)EnumConvoy.EnumConvoyPlunder_Success;
+                ack.uiResult = (uint)EnumConvoyLogType.EnumConvoyLogType_Plunder;
                 ShowRewardVec won = new ShowRewardVec();
                 if (req.challengeRst == 1)
                 {
@@ -248,7 +253,7 @@ namespace StandIn
                     run.uiplunderedCount++;
                     if (resources.Count > 0 && resources[0].Length > 1)
                     {
-                        uint share = (uint)((ulong)resources[0][1] * target.Level * Tables.U(row, 5) / 10000);
+                        uint share = (uint)((ulong)resources[0][1] * (target ?? role).Level * Tables.U(row, 5) / 10000);
                         uint gold = role.Gold, diamond = role.Diamond, exp = role.Exp;
                         List<PackItemInfo> changed = new List<PackItemInfo>();
                         role.Give(resources[0][0], share, changed);
@@ -257,11 +262,11 @@ namespace StandIn
                     }
                     if (reiki) Update(c, EnumUpdateAvatarType.UpdateAvatarType_ReikiPlunderCount, ++role.ReikiPlunderCount);
                     else Update(c, EnumUpdateAvatarType.UpdateAvatarType_ConvoyPlunderCount, ++role.ConvoyPlunderCount);
-                    Connection tc = ConnectionOf(target);
+                    Connection tc = target == null ? null : ConnectionOf(target);
                     if (tc != null) tc.Send((ushort)ProCG.GAME_ACK_CONVOY_PLUNDERED, new C2GConvoyPlundered { uiType = req.uiType, uiPlayerId = role.PlayerId });
                 }
                 AddConvoyLog(role, run, role, EnumConvoyLogType.EnumConvoyLogType_Plunder, won);
-                AddConvoyLog(target, run, role, EnumConvoyLogType.EnumConvoyLogType_Plundered, new ShowRewardVec());
+                if (target != null) AddConvoyLog(target, run, role, EnumConvoyLogType.EnumConvoyLogType_Plundered, new ShowRewardVec());
             }
             c.Send((ushort)ProCG.GAME_ACK_CONVOY_PLUNDER, ack);
             Write("connection " + c.Id + ": plunder player " + req.uiPlayerId + " type " + req.uiType + " won " + req.challengeRst + " -> " + ack.uiResult);
@@ -279,6 +284,38 @@ namespace StandIn
             foreach (ConvoyLog log in role.ConvoyLogs)
                 if (log.uiID > req.uiLastId && (log.uiConvoyId > 5) == reiki) ack.vecLog.Add(log);
             c.Send((ushort)ProCG.GAME_NOTIFY_CONVOY_LOG, ack);
+        }
+
+        // 3016 Enter an escort: 1124 no run left today, 1112 not enough vigor (the map row's
+        // column 10); else a run and the vigor are taken (3091 EscortTimes, CurVigor).
+        private EnumBattleResult EnterEscort(Connection c, Role role, uint battleId)
+        {
+            string[] scene = Row("map", battleId);
+            ConvoyDay(role);
+            if (scene == null) return EnumBattleResult.EnumBattleResult_NOBATTLE;
+            if (role.EscortTimes == 0) return EnumBattleResult.EnumBattleResult_EscortNum;
+            uint cost = Num(scene, 10);
+            if (role.Vigor < cost) return EnumBattleResult.EnumBattleResult_NotEnoughVigor;
+            role.Vigor -= (ushort)cost;
+            SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_CurVigor, role.Vigor);
+            Update(c, EnumUpdateAvatarType.UpdateAvatarType_EscortTimes, --role.EscortTimes);
+            role.BattleInstance = m_nextBattleInstance++;
+            role.BattleId = battleId;
+            return EnumBattleResult.EnumBattleResult_SUCCESS;
+        }
+
+        // 3016 EnumBattleOper_Escort, the escort won: the map row's award (column 13); the highest
+        // escort cleared is kept for the union's daily reward.
+        private EnumBattleResult CompleteEscort(Connection c, Role role, C2GRequestOperBattle req)
+        {
+            if (role.BattleInstance == 0 || req.uiBattleInstanceID != role.BattleInstance || req.uiBattleID != role.BattleId)
+                return EnumBattleResult.EnumBattleResult_EXCEPTION;
+            role.BattleInstance = 0;
+            List<uint[]> items = new List<uint[]>();
+            Award(c, role, Pairs(Row("map", req.uiBattleID)[13]), items);
+            SendItems(c, req.uiBattleID, items);
+            role.EscortMax = System.Math.Max(role.EscortMax, req.uiBattleID);
+            return EnumBattleResult.EnumBattleResult_SUCCESS;
         }
     }
 }
