@@ -1,8 +1,9 @@
 // Stand-in for the game's servers: the command line. Starts the login and game server on one port
 // and runs until Ctrl+C (or until standard input closes when it is started with --until-eof); the
 // line "drop" on its input closes the clients' connections, as a dropped network does.
-//   GameServer.exe [--host 127.0.0.1] [--port 7001] [--assets DIR] [--name NAME] [--server-id N]
-// --assets is the game's assets folder (its playerconfig table gives new roles their starting
+//   GameServer.exe [--host 127.0.0.1] [--port 7001] [--assets DIR] [--name NAME] [--server-id N] [--teaching]
+// --teaching starts new roles at chapter 0, as a first role starts in the game: the client takes
+// them through the teaching battle before the home town. --assets is the game's assets folder (its playerconfig table gives new roles their starting
 // values); without it the folder "assets" is looked for in the current folder and above.
 using System;
 using System.IO;
@@ -20,6 +21,7 @@ namespace StandIn
             string name = null;
             uint serverId = 1;
             bool untilEof = false;
+            bool teaching = false;
             for (int i = 0; i < args.Length; i++)
             {
                 string arg = args[i];
@@ -38,16 +40,18 @@ namespace StandIn
                         i++;
                         break;
                     case "--until-eof": untilEof = true; break;
+                    case "--teaching": teaching = true; break;
                     case "-h":
                     case "--help": return Usage(null);
                     default: return Usage("unknown argument: " + arg);
                 }
-                if (host == null || (arg != "--until-eof" && value == null)) return Usage("missing value for " + arg);
+                if (host == null || (arg != "--until-eof" && arg != "--teaching" && value == null)) return Usage("missing value for " + arg);
             }
 
             GameServer server = new GameServer(host, port);
             server.ServerId = serverId;
             if (name != null) server.ServerName = name;
+            if (teaching) server.NewRoleChapter = 0;
             string dir = assets ?? FindAssets();
             if (server.LoadPlayerConfig(dir)) Console.WriteLine("[GameServer] starting values from " + dir);
             else if (assets != null) Console.WriteLine("[GameServer] no playerconfig table under " + assets + ", built-in starting values");
@@ -83,7 +87,7 @@ namespace StandIn
         private static int Usage(string error)
         {
             if (error != null) Console.Error.WriteLine(error);
-            Console.Error.WriteLine("usage: GameServer.exe [--host 127.0.0.1] [--port 7001] [--assets DIR] [--name NAME] [--server-id N] [--until-eof]");
+            Console.Error.WriteLine("usage: GameServer.exe [--host 127.0.0.1] [--port 7001] [--assets DIR] [--name NAME] [--server-id N] [--until-eof] [--teaching]");
             return error != null ? 2 : 0;
         }
     }
