@@ -571,22 +571,6 @@ namespace StandIn
             c.Role = null;
         }
 
-        // 3027 C2GGuideStep: the role's guide progress, sent back in 3015.
-        private void OnGuideStep(Connection c, BinaryReader br)
-        {
-            C2GGuideStep req = new C2GGuideStep();
-            req.Read(br);
-            if (c.Role != null) c.Role.GuideStep = req.uiGuideStep;
-        }
-
-        // 3065 C2GClearTeachChapter: the teaching battle is done, the role moves on to chapter 1.
-        private void OnClearTeachChapter(Connection c, BinaryReader br)
-        {
-            C2GClearTeachChapter req = new C2GClearTeachChapter();
-            req.Read(br);
-            if (c.Role != null && c.Role.Chapter == 0) c.Role.Chapter = 1;
-        }
-
         // 3066 C2GEnterHome -> 3067 G2CEnterHomeResult 4000 (4002 for a role without a name).
         private void OnEnterHome(Connection c, BinaryReader br)
         {

@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+// The new player's way in, played through the host's hand against the stand-in server of this
+// domain: a role made at chapter 0 fights the teaching battle, then enters the home town.
+public class GuideJobTests : IDisposable
+{
+    readonly GameServer m_server = new GameServer("127.0.0.1", 0) { Log = null, NewRoleChapter = 0 };
+    readonly string m_data = Path.Combine(Path.GetTempPath(), "guide-jobs-" + Guid.NewGuid().ToString("N"));
+
+    public GuideJobTests()
+    {
+        m_server.LoadPlayerConfig(EngineHost.AssetsPath);
+        m_server.Start();
+    }
+
+    public void Dispose()
+    {
+        m_server.Stop();
+    }
+
+    [Fact]
+    public void ANewRoleFightsTheTeachingBattleThenEntersTheHomeTown()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            Assert.True(game.Driver.ClickWhen("(Button)start", 30));
+            Assert.True(game.Driver.ClickWhen("(Button)jinruyouxi", 30));
+            Assert.True(game.Driver.WaitFor("(Input)shurukuang", 10) && game.Driver.Type("(Input)shurukuang", "Hero"));
+            Assert.True(game.Driver.ClickWhen("(Button)queding", 10));
+            Assert.True(game.Driver.ClickWhen("(Button)Next", 30), "no intro");
+            Role role = m_server.GetAccounts().Single().Roles.Single();
+            Assert.Equal(0, role.Chapter);
+            for (int i = 0; i < 30 && !game.Driver.InHome(1); i++) game.Driver.ClickWhen("(Button)Attack", 1);
+            Assert.True(game.Driver.InHome(1), "no home town");
+            // the server moved the role on to chapter 1 and told the client so
+            Assert.Equal(1, role.Chapter);
+            Assert.Equal(1u, (uint)game.Driver.Call(() => SingletonObject<CPlayer>.GetInst().GetCurChapter()));
+        }
+    }
+}
