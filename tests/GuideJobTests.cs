@@ -42,4 +42,33 @@ public class GuideJobTests : IDisposable
             Assert.Equal(1u, (uint)game.Driver.Call(() => SingletonObject<CPlayer>.GetInst().GetCurChapter()));
         }
     }
+
+    // The first home screen's guide (its finger on the quest button) follows the battle's guide
+    // (step 1): it is shown once, its step saved by the server, and not shown again at the next
+    // entry.
+    [Fact]
+    public void TheHomeGuideIsSavedAndNotShownAgain()
+    {
+        m_server.NewRoleChapter = 1;
+        using (Game first = new Game(m_server.Port, m_data, null))
+            first.MakeRole("Hero");
+        Role role = m_server.GetAccounts().Single().Roles.Single();
+        role.GuideStep = (uint)eGuideType.BattleGuide;
+        using (Game second = new Game(m_server.Port, m_data, null))
+        {
+            Assert.True(second.Driver.ClickWhen("(Button)start", 30));
+            Assert.True(second.Driver.ClickWhen("(Button)jinruyouxi", 30));
+            Assert.True(second.Driver.InHome(30));
+            Assert.True(second.Driver.WaitFor("(Button)maintask(Clone)", 10), "no finger on the quest button");
+            Assert.Equal((uint)eGuideType.FirstHomeMain, role.GuideStep);
+        }
+        using (Game third = new Game(m_server.Port, m_data, null))
+        {
+            Assert.True(third.Driver.ClickWhen("(Button)start", 30));
+            Assert.True(third.Driver.ClickWhen("(Button)jinruyouxi", 30));
+            Assert.True(third.Driver.InHome(30));
+            Assert.False(third.Driver.WaitFor("(Button)maintask(Clone)", 3), "the guide again");
+            Assert.Equal((uint)eGuideType.FirstHomeMain, role.GuideStep);
+        }
+    }
 }
