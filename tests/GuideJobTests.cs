@@ -71,4 +71,38 @@ public class GuideJobTests : IDisposable
             Assert.Equal((uint)eGuideType.FirstHomeMain, role.GuideStep);
         }
     }
+
+    // A friend's help before a level opens once the Shore is cleared (the open table): until then
+    // its button tells so; the first home screen after the clear shows the feature's banner.
+    [Fact]
+    public void AClearedLevelOpensAFeatureWithItsBanner()
+    {
+        m_server.NewRoleChapter = 1;
+        m_server.NewRoleQuest = 3;
+        using (Game first = new Game(m_server.Port, m_data, null))
+        {
+            first.MakeRole("Hero");
+            Assert.True(first.Driver.ClickWhen("(Button)battlepve", 10));
+            Assert.True(first.Driver.WaitFor("(Button)fanhui", 10), "no world map");
+            first.Driver.Touch(200, 300);
+            Assert.True(first.Driver.ClickWhen("(Button)levelbutton", 20), "no level map");
+            Assert.True(first.Driver.ClickWhen("(Button)friend", 10));
+            Assert.True(first.Driver.Shows("Clear the Shore to call a friend's help.", 5));
+        }
+        Role role = m_server.GetAccounts().Single().Roles.Single();
+        role.GuideStep = 0;
+        role.Levels[100101] = 7;
+        using (Game second = new Game(m_server.Port, m_data, null))
+        {
+            Assert.True(second.Driver.ClickWhen("(Button)start", 30));
+            Assert.True(second.Driver.ClickWhen("(Button)jinruyouxi", 30));
+            Assert.True(second.Driver.InHome(30));
+            Assert.True(second.Driver.WaitFor("(Label)opened", 10), "no banner");
+            Assert.Equal("Friend help", second.Driver.Text("(Label)opened"));
+            second.Driver.Run(1.5f);   // the banner pops in, then a tap puts it away
+            Assert.True(second.Driver.ClickWhen("battleguide/mask", 1));
+            Assert.True(second.Driver.Until(() => Host.Find("(Label)opened") == null, 5), "the banner stays");
+        }
+    }
 }
+
