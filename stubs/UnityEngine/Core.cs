@@ -119,7 +119,8 @@ namespace UnityEngine
     public static class Input
     {
         // There is no keyboard, mouse or touch screen: no key is ever pressed; a tap of the host's
-        // hand (Tap) holds the left button down the next frame at its position, up the frame after.
+        // hand (Tap) holds the left button (also read as KeyCode.Mouse0) down the next frame at its
+        // position, up the frame after.
         static int s_TapFrame = -10;
         static Vector3 s_TapPosition;
 
@@ -133,9 +134,9 @@ namespace UnityEngine
         public static int touchCount { get { return 0; } }
         public static float GetAxis(string axisName) { return 0f; }
 
-        public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
+        public static bool GetKey(KeyCode key) { return key == KeyCode.Mouse0 && GetMouseButton(0); }
+        public static bool GetKeyDown(KeyCode key) { return key == KeyCode.Mouse0 && GetMouseButtonDown(0); }
+        public static bool GetKeyUp(KeyCode key) { return key == KeyCode.Mouse0 && GetMouseButtonUp(0); }
         public static bool GetMouseButton(int button) { return button == 0 && Time.frameCount == s_TapFrame; }
         public static bool GetMouseButtonDown(int button) { return GetMouseButton(button); }
         public static bool GetMouseButtonUp(int button) { return button == 0 && Time.frameCount == s_TapFrame + 1; }
