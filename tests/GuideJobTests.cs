@@ -35,10 +35,15 @@ public class GuideJobTests : IDisposable
             Assert.True(game.Driver.ClickWhen("(Button)Next", 30), "no intro");
             Role role = m_server.GetAccounts().Single().Roles.Single();
             Assert.Equal(0, role.Chapter);
-            // the battle waits on its step: a tap on the enemy
-            Assert.True(game.Driver.Shows("Tap the enemy to attack it.", 10), "no step");
-            game.Driver.Touch(500, 300);
-            Assert.True(game.Driver.Until(() => !SingletonObject<NewBieGuidMediator>.GetInst().IsOpen, 5), "the step stays");
+            // the opening story, a tap a line, and the battle's step "Tap the enemy to attack it." (once
+            // the enemies come), a tap: the battle waits for both; the steps then are at their end
+            Assert.True(game.Driver.Shows("Where am I? The shore is full of goblins.", 10), "no story");
+            for (int i = 0; i < 10 && (bool)game.Driver.Call(() => CBaseStory.IsInGameStory || SingletonObject<NewBieGuidManager>.GetInst().guidId != 0); i++)
+            {
+                game.Driver.Touch(500, 300);
+                game.Driver.Run(1);
+            }
+            Assert.Equal(0u, (uint)game.Driver.Call(() => SingletonObject<NewBieGuidManager>.GetInst().guidId));
             for (int i = 0; i < 30 && !game.Driver.InHome(1); i++) game.Driver.ClickWhen("(Button)Attack", 1);
             Assert.True(game.Driver.InHome(1), "no home town");
             // the server moved the role on to chapter 1 and told the client so
