@@ -45,8 +45,15 @@ public class ConvoyJobTests : IDisposable
             Click(alice, "(Button)startconvoy");
             Assert.True(alice.Driver.Shows("Convoy runs left: 9/10", 10), "no run started");
 
-            // Bob won the plunder fight: a tenth of the junk's 300 gold is his, and Alice is told.
-            Assert.True(bob.Driver.RunUntil(Plunder, aliceId, 1));
+            // Bob, back in at level 60, taps Alice's ship (the sea lists other roles' ships first)
+            // and wins the plunder fight: a tenth of the junk's 300 gold is his, and Alice is told.
+            b.Level = 60;
+            Click(bob, "(Button)systemset", "(Button)changerole", "(Button)jinruyouxi");
+            Assert.True(bob.Driver.InHome(30), "Bob not back");
+            Click(bob, "(Button)husong");
+            Assert.True(bob.Driver.WaitFor("ship0", 10) && bob.Driver.TouchObject("ship0"), "no ship at sea");
+            Assert.True(bob.Driver.Shows("(Label)playername: Alice", 10), "not Alice's ship");
+            Click(bob, "(Button)plunter");
             Assert.True(bob.Driver.Until(() => SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiConvoyPlunderCount == 1, 10), "no plunder counted");
             Assert.Equal(1030u, b.Gold);
 
@@ -145,15 +152,5 @@ public class ConvoyJobTests : IDisposable
             Assert.Equal(80u, (uint)r.Vigor);
             Assert.Equal(GameServer.EscortLimit - 1, r.EscortTimes);
         }
-    }
-
-    // ---- run in the game's domain ----
-
-    // The plunder fight's outcome as the game reports it (3497; the fight itself is the arena's).
-    static bool Plunder(ulong playerId)
-    {
-        C2GConvoyPlunder msg = new C2GConvoyPlunder { uiType = (uint)EnumConvoyType.EnumConvoyType_supplies, uiPlayerId = playerId, challengeRst = 1 };
-        Network.NetworkClient.GetNetworkClient().SendMessage((ushort)ProCG.CLIENT_REQUEST_CONVOY_PLUNDER, (ushort)ProCG.GAME_ACK_CONVOY_PLUNDER, msg);
-        return true;
     }
 }

@@ -150,6 +150,7 @@ public class GameDriver : MarshalByRefObject
     public bool ClickWhen(string name, float seconds) { return WaitFor(name, seconds) && m_host.Click(name); }
     public bool Type(string name, string text) { return m_host.Type(name, text); }
     public void Touch(float x, float y) { EasyTouch.RaiseTouch(new Vector2(x, y)); }
+    public bool TouchObject(string name) { Vector3 p = SingletonObject<CCamera>.GetInst().GetCamera().WorldToScreenPoint(Host.Find(name).transform.position); Touch(p.x, p.y); return true; }
     public string Text(string name) { GameObject go = Host.Find(name); return go == null ? null : go.GetComponent<UILabel>().text; }
     public bool InHome(float seconds) { return m_host.RunUntil(() => m_host.Client.GetCurrentState() == eGameState.Home && Host.Find("(Button)systemset") != null, seconds); }
     public ulong PlayerId() { return SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiPlayerId; }

@@ -54,7 +54,6 @@ namespace StandIn
             info.uiConvoyPlunderCount = role.ConvoyPlunderCount;
             info.uiReikiPlunderCount = role.ReikiPlunderCount;
             info.uiEscortTimes = role.EscortTimes;
-            info.uiEscortMax = EscortLimit;
         }
 
         // A run of the player ends in that many seconds (a test's call; players sail the table's time).

@@ -435,7 +435,7 @@ namespace UnityEngine
 
     public struct Ray
     {
-        Vector3 m_Origin, m_Direction;
+        internal Vector3 m_Origin, m_Direction;
         public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
         public override string ToString() { return string.Format("Origin: {0}, Dir: {1}", m_Origin, m_Direction); }
     }

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: colliders, rigidbodies, character controllers and Physics (no simulation; raycasts hit nothing).
+// Stand-in for the Unity engine: colliders, rigidbodies, character controllers and Physics (no
+// simulation; a ray with no layer mask hits the nearest collider's box, a masked one hits nothing).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -83,7 +84,32 @@ namespace UnityEngine
         public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore) { }
 
         // No colliders are simulated, so no ray hits anything.
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
+        // The nearest enabled collider of an active object whose box the ray enters (slab test).
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
+        {
+            hitInfo = new RaycastHit();
+            float best = float.MaxValue;
+            foreach (GameObject go in Engine.AllObjects())
+            {
+                Collider col = go.m_Destroyed || !go.activeInHierarchy ? null : go.GetComponent<Collider>();
+                if (col == null || !col.enabled) continue;
+                Bounds b = col.bounds;
+                float near = 0f, far = float.MaxValue;
+                for (int i = 0; i < 3 && near <= far; i++)
+                {
+                    float o = ray.m_Origin[i], d = ray.m_Direction[i];
+                    if (Mathf.Abs(d) < 1e-6f) { if (o < b.min[i] || o > b.max[i]) near = float.MaxValue; continue; }
+                    float t1 = (b.min[i] - o) / d, t2 = (b.max[i] - o) / d;
+                    near = Mathf.Max(near, Mathf.Min(t1, t2));
+                    far = Mathf.Min(far, Mathf.Max(t1, t2));
+                }
+                if (near > far || near >= best) continue;
+                best = near;
+                hitInfo.m_Collider = col;
+                hitInfo.m_Point = ray.m_Origin + ray.m_Direction * near;
+            }
+            return hitInfo.m_Collider != null;
+        }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return false; }
 
