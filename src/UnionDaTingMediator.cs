@@ -101,7 +101,7 @@ class UnionDaTingMediator
     /// </summary>
     public void InitPanel()
     {
-        if (!m_parentMediator.IsOpen)
+        if (!SingletonObject<UnionMediator>.GetInst().IsOpen)
         {
             return;
         }

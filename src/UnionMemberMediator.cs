@@ -317,7 +317,7 @@ internal class UnionMemberMediator
     /// </summary>
     public void InitPanel()
     {
-        if (!m_parentMediator.IsOpen)
+        if (!SingletonObject<UnionMediator>.GetInst().IsOpen)
         {
             return;
         }

@@ -84,7 +84,7 @@ public class ConvoyJobTests : IDisposable
     }
 
     [Fact]
-    public void ASecondRunARefreshWithoutGoldAndAnEscortWithoutVigorAreRefused()
+    public void ASecondRunARefreshWithoutGoldAndAnEscortWithoutVigorOrRunsAreRefused()
     {
         using (Game alice = new Game(m_server.Port, m_data + "-a", null))
         {
@@ -105,6 +105,14 @@ public class ConvoyJobTests : IDisposable
             alice.Driver.Call(() => { SingletonObject<CPlayer>.GetInst().OperBattle(EnumBattleOper.EnumBattleOper_Enter, 0, 12011001, 1, null, 0); return null; });
             Assert.True(alice.Driver.Shows("Not enough vigor.", 10), "an escort without vigor not refused");
             Assert.Equal(GameServer.EscortLimit, a.EscortTimes);
+
+            // With the day's runs spent (the window's own count aside), the server refuses too.
+            Click(alice, "(Button)msg_ok");
+            a.Vigor = 100;
+            a.EscortTimes = 0;
+            alice.Driver.Call(() => { SingletonObject<CPlayer>.GetInst().OperBattle(EnumBattleOper.EnumBattleOper_Enter, 0, 12011001, 1, null, 0); return null; });
+            Assert.True(alice.Driver.Shows("No tries left today.", 10), "an escort without runs not refused");
+            Assert.Equal(100u, (uint)a.Vigor);
         }
     }
 

@@ -285,14 +285,15 @@ namespace StandIn
             c.Send((ushort)ProCG.GAME_NOTIFY_CONVOY_LOG, ack);
         }
 
-        // 3016 Enter an escort: 1124 no run left today, 1112 not enough vigor (the map row's
-        // column 10); else a run and the vigor are taken (3091 EscortTimes, CurVigor).
+        // 3016 Enter an escort: 1121 no run left today (the code the client shows as no tries
+        // left), 1112 not enough vigor (the map row's column 10); else a run and the vigor are
+        // taken (3091 EscortTimes, CurVigor).
         private EnumBattleResult EnterEscort(Connection c, Role role, uint battleId)
         {
             string[] scene = Row("map", battleId);
             ConvoyDay(role);
             if (scene == null) return EnumBattleResult.EnumBattleResult_NOBATTLE;
-            if (role.EscortTimes == 0) return EnumBattleResult.EnumBattleResult_EscortNum;
+            if (role.EscortTimes == 0) return EnumBattleResult.EnumBattleResult_NotEnoughTowerTimes;
             uint cost = Num(scene, 10);
             if (role.Vigor < cost) return EnumBattleResult.EnumBattleResult_NotEnoughVigor;
             role.Vigor -= (ushort)cost;
