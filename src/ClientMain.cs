@@ -398,6 +398,8 @@ public class ClientMain : SingletonBehaviour<ClientMain> {
     }
 
     void EnterBattle(params object[] args) {
+        // The opening story is over: the player's taps move and attack again.
+        Avatar.m_OffHandelClick = false;
         SingletonObject<ChatBubbleMediator>.GetInst().Open();
         if (SingletonObject<CBattleSceneLoading>.GetInst().BattleType == eBattleType.Arena)
         {

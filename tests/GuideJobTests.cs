@@ -35,9 +35,11 @@ public class GuideJobTests : IDisposable
             Assert.True(game.Driver.ClickWhen("(Button)Next", 30), "no intro");
             Role role = m_server.GetAccounts().Single().Roles.Single();
             Assert.Equal(0, role.Chapter);
-            // the opening story, a tap a line, and the battle's step "Tap the enemy to attack it." (once
-            // the enemies come), a tap: the battle waits for both; the steps then are at their end
+            // the opening story, a tap a line; the battle's steps: a tap walks the role into the
+            // region that lets the enemies come, then "Tap the enemy to attack it.", a tap: the
+            // battle waits for each; the steps then are at their end
             Assert.True(game.Driver.Shows("Where am I? The shore is full of goblins.", 10), "no story");
+            Assert.True(game.Driver.Until(() => SingletonObject<NewBieGuidManager>.GetInst().guidTarget == eGuidTarget.Move && SingletonObject<NewBieGuidManager>.GetInst().guidId != 0, 10), "no walk step");
             for (int i = 0; i < 10 && (bool)game.Driver.Call(() => CBaseStory.IsInGameStory || SingletonObject<NewBieGuidManager>.GetInst().guidId != 0); i++)
             {
                 game.Driver.Touch(500, 300);

@@ -375,6 +375,7 @@ namespace UnityEngine
                 if (routine != null && mb.isActiveAndEnabled) StartCoroutine(mb, routine, "Start");
             }
             RunCoroutines(Coroutine.Wait.FixedUpdate);
+            Physics.CheckTriggers();
             foreach (MonoBehaviour mb in all)
                 if (mb.m_Started && mb.isActiveAndEnabled) Call(mb, "Update");
             RunCoroutines(Coroutine.Wait.Frame);
