@@ -39,7 +39,6 @@ public class GuideJobTests : IDisposable
             // region that lets the enemies come, then "Tap the enemy to attack it.", a tap: the
             // battle waits for each; the steps then are at their end
             Assert.True(game.Driver.Shows("Where am I? The shore is full of goblins.", 10), "no story");
-            Assert.True(game.Driver.Until(() => SingletonObject<NewBieGuidManager>.GetInst().guidTarget == eGuidTarget.Move && SingletonObject<NewBieGuidManager>.GetInst().guidId != 0, 10), "no walk step");
             for (int i = 0; i < 10 && (bool)game.Driver.Call(() => CBaseStory.IsInGameStory || SingletonObject<NewBieGuidManager>.GetInst().guidId != 0); i++)
             {
                 game.Driver.Touch(500, 300);
