@@ -37,7 +37,8 @@ public class GuideJobTests : IDisposable
             Assert.Equal(0, role.Chapter);
             // the opening story, a tap a line; the battle's steps: a tap walks the role into the
             // region that lets the enemies come, then "Tap the enemy to attack it.", a tap: the
-            // battle waits for each; the steps then are at their end
+            // battle waits for each; the steps then are at their end (the second wave, the chief, comes
+            // when the first is down)
             Assert.True(game.Driver.Shows("Where am I? The shore is full of goblins.", 10), "no story");
             for (int i = 0; i < 10 && (bool)game.Driver.Call(() => CBaseStory.IsInGameStory || SingletonObject<NewBieGuidManager>.GetInst().guidId != 0); i++)
             {
