@@ -137,7 +137,6 @@ namespace UnityEngine
             if (!p.Key.m_Destroyed && !p.Value.m_Destroyed) Engine.SendMessageTo(p.Value.m_GameObject, message, p.Key);
         }
 
-        // No colliders are simulated, so no ray hits anything.
         // The nearest enabled collider of an active object whose box the ray enters (slab test).
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
         {
