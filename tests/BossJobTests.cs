@@ -55,6 +55,34 @@ public class BossJobTests : IDisposable
         }
     }
 
+    // The fight that kills the boss shows its damage rank, and the boss's death mails each role that
+    // hurt it its rank's award (WorldBossCheckMediator's list): for rank 1 of an "s" boss of class
+    // 2, 2 x 20 x 5 gold and the award row's S world boss item, given when the mail is opened.
+    [Fact]
+    public void TheBossesDeathMailsTheRankAward()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            game.MakeRole("Hero");
+            Role role = m_server.GetAccounts().Single().Roles.Single();
+            m_server.FindBoss(1, "Hero").Hp = 1;
+            Assert.True(game.Driver.ClickWhen("(Button)startchallenge", 10), "no boss details");
+            Assert.True(game.Driver.WaitFor("(Button)auto", 30), "no fight");
+            game.Driver.Run(3);
+            Assert.True(game.Driver.ClickWhen("(Button)auto", 1));
+            Assert.True(game.Driver.WaitFor("(Label)getrankvalue", 60), "no rank award");
+            Assert.Equal("1", game.Driver.Text("(Label)getrankvalue"));
+
+            Protocol.MailMsgInfo mail = role.Mails.Single(m => m.uiMailType == (ushort)Protocol.MailType.MailType_BossAward);
+            Assert.Equal(200u, mail.uiMoney);
+            // The client has it in its system mail and opens it.
+            game.Driver.Call(() => { MailManager mails = SingletonObject<MailManager>.GetInst();
+                mails.RequsetOpenMail(mails.GetSystemMailList().Find(m => m.uiMailType == 10).uiMailId, 10); return null; });
+            Assert.True(game.Until(() => role.Count(41900105) == 100), "award not given");
+            Assert.Equal(1000u + 40 + 200, role.Gold);
+        }
+    }
+
     // Without the energy of an "s" boss the game offers to buy it, and without a ticket for an "ss"
     // boss it says so; no fight is asked for, nothing is taken.
     [Fact]

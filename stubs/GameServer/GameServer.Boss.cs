@@ -5,7 +5,8 @@
 // an "s" boss's energy or one challenge ticket of an "ss" boss; its finish (3354 -> 3355) takes the
 // damage the role reports from the boss's health, adds it to the role's damage, gives the class's
 // gold, and offers the role's friends who lack the boss as helpers (3356) first; the fight that
-// kills the boss is told so (2704, its damage rank) and every role that has it hears it die (3362).
+// kills the boss is told so (2704, its damage rank), every role that has it hears it die (3362),
+// and each role that hurt it is mailed its rank's award (PayBossAwards).
 // The damage rank (3363 -> 3364) is the roles' damage, highest first. A boss lives 90 minutes; the
 // client counts its last 30 as escaped, and so does the server.
 using System;
@@ -163,6 +164,7 @@ namespace StandIn
                         Connection h = r == null ? null : ConnectionOf(r);
                         if (h != null) h.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_BOSS_DIE, new G2CNotifyBossDie { uiBossGuid = boss.Guid });
                     }
+                    PayBossAwards(boss);
                 }
                 else
                 {
@@ -186,6 +188,33 @@ namespace StandIn
             List<KeyValuePair<ulong, uint>> list = new List<KeyValuePair<ulong, uint>>(boss.Damage);
             list.Sort((a, b) => b.Value.CompareTo(a.Value));
             return list;
+        }
+
+        // A dead boss's rank awards, mailed (MailType_BossAward) to each role that hurt it as
+        // WorldBossCheckMediator lists them: the award row whose rank section holds the role's rank
+        // (the one past the rows: "Others") gives gold of the boss's class times 20 for an "s" boss
+        // or 30 for an "ss" one, times 5 down by 0.5 for rows 1-5, 2.8 down by 0.2 for rows 6-10, 1
+        // for the others, and the row's S or SS world boss award (column 8 or 9).
+        private void PayBossAwards(WorldBoss boss)
+        {
+            string[] row = m_tables.Row("boss", boss.Index);
+            bool ss = row[3].Trim() != "s";
+            List<KeyValuePair<ulong, uint>> ranked = Ranked(boss);
+            for (int rank = 1; rank <= ranked.Count; rank++)
+            {
+                Role r = FindRoleById(ranked[rank - 1].Key);
+                if (r == null) continue;
+                string[] award = ArenaAward((uint)rank);
+                int n = (int)Tables.U(award, 0);
+                double times = award == null ? 1 : n < 6 ? 5 - (n - 1) * 0.5 : 2 + (10 - n) * 0.2;
+                uint gold = (uint)Math.Round(Tables.U(row, 4) * (ss ? 30 : 20) * times);
+                MailMsgInfo mail = SendMailTo(r, (ushort)MailType.MailType_BossAward, ServerName, row[1].Trim(), "Damage rank " + rank + ": " + gold + " gold.");
+                mail.uiMoney = gold;
+                foreach (uint[] g in Tables.Groups(award, ss ? 9 : 8))
+                    if (g.Length > 1) { mail.bHasItems = 1; mail.vecItem.Add(new MailItemInfo { uiItemId = g[0], uiItemNum = g[1] }); }
+                PushMail(r, mail);
+                Write("boss " + boss.Guid + ": " + r.Name + " ranks " + rank + ", mailed " + gold + " gold and " + mail.vecItem.Count + " item(s)");
+            }
         }
 
         // 3357: the invited roles get the boss (3358 to those online).
