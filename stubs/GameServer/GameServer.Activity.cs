@@ -65,7 +65,7 @@ namespace StandIn
             uint cost = Num(Row("map", map), 10);
             if (role.Vigor < cost) return EnumBattleResult.EnumBattleResult_NotEnoughVigor;
             role.Vigor -= (ushort)cost;
-            SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_CurVigor, role.Vigor);
+            Update(c, EnumUpdateAvatarType.UpdateAvatarType_CurVigor, role.Vigor);
             role.BattleInstance = m_nextBattleInstance++;
             role.BattleId = map;
             return EnumBattleResult.EnumBattleResult_SUCCESS;

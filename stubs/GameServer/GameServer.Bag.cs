@@ -116,9 +116,9 @@ namespace StandIn
         // (3091 G2CUpdateAvatarInfo for each that moved), then the slots changed (3045).
         private void SendChanges(Connection c, Role role, uint gold, uint diamond, uint exp, List<PackItemInfo> slots)
         {
-            if (role.Gold != gold) SendAvatarValue(c, EnumUpdateAvatarType.UpdateAvatarType_GoldCoin, role.Gold);
-            if (role.Diamond != diamond) SendAvatarValue(c, EnumUpdateAvatarType.UpdateAvatarType_Diamond, role.Diamond);
-            if (role.Exp != exp) SendAvatarValue(c, EnumUpdateAvatarType.UpdateAvatarType_Exp, role.Exp);
+            if (role.Gold != gold) Update(c, EnumUpdateAvatarType.UpdateAvatarType_GoldCoin, role.Gold);
+            if (role.Diamond != diamond) Update(c, EnumUpdateAvatarType.UpdateAvatarType_Diamond, role.Diamond);
+            if (role.Exp != exp) Update(c, EnumUpdateAvatarType.UpdateAvatarType_Exp, role.Exp);
             if (slots == null || slots.Count == 0) return;
             foreach (PackItemInfo slot in slots) SetPieceAttributes(slot);
             SendPoints(c, role, slots);
@@ -127,13 +127,6 @@ namespace StandIn
             c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_ADD_ITEM, add);
         }
 
-        private static void SendAvatarValue(Connection c, EnumUpdateAvatarType type, uint value)
-        {
-            G2CUpdateAvatarInfo msg = new G2CUpdateAvatarInfo();
-            msg.uiType = (ushort)type;
-            msg.uiValue = value;
-            c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_UPDATE_AVATAR_INFO, msg);
-        }
 
         // 3046 C2GReqUseItem -> what the item gives, then 3047 G2CUseItemResult 1050 (the client
         // takes the number used from the slot itself). Refused: 1054 no such slot, 1066 fewer

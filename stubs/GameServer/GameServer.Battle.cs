@@ -153,7 +153,7 @@ namespace StandIn
             if (role.Vigor < cost) return EnumBattleResult.EnumBattleResult_NotEnoughVigor;
             if (friendId != 0) SendHelper(c, FindRoleById(friendId));
             role.Vigor -= (ushort)cost;
-            SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_CurVigor, role.Vigor);
+            Update(c, EnumUpdateAvatarType.UpdateAvatarType_CurVigor, role.Vigor);
             role.BattleInstance = m_nextBattleInstance++;
             role.BattleId = battleId;
             return EnumBattleResult.EnumBattleResult_SUCCESS;
@@ -199,7 +199,7 @@ namespace StandIn
                 if (chapter > role.Chapter)
                 {
                     role.Chapter = (ushort)chapter;
-                    SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_CurChapter, role.Chapter);
+                    Update(c, EnumUpdateAvatarType.UpdateAvatarType_CurChapter, role.Chapter);
                 }
             }
             SendLevels(c, role);
@@ -222,21 +222,14 @@ namespace StandIn
                 role.Exp -= need;
             foreach (uint[] i in items) role.Give(i[0], i[1], slots);
             SendChanges(c, role, role.Gold, role.Diamond, role.Exp, slots);
-            SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_GoldCoin, role.Gold);
-            SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_Diamond, role.Diamond);
-            SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_Exp, role.Exp);
+            Update(c, EnumUpdateAvatarType.UpdateAvatarType_GoldCoin, role.Gold);
+            Update(c, EnumUpdateAvatarType.UpdateAvatarType_Diamond, role.Diamond);
+            Update(c, EnumUpdateAvatarType.UpdateAvatarType_Exp, role.Exp);
             if (role.Level == level) return;
-            SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_Level, role.Level);
+            Update(c, EnumUpdateAvatarType.UpdateAvatarType_Level, role.Level);
             SendAttributes(c, role);
         }
 
-        private static void SendUpdate(Connection c, EnumUpdateAvatarType type, uint value)
-        {
-            G2CUpdateAvatarInfo msg = new G2CUpdateAvatarInfo();
-            msg.uiType = (ushort)type;
-            msg.uiValue = value;
-            c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_UPDATE_AVATAR_INFO, msg);
-        }
 
         private static void SendItems(Connection c, uint battleId, List<uint[]> items)
         {
@@ -355,7 +348,7 @@ namespace StandIn
                 role.Take(SweepTicket, tickets, slots);
                 SendChanges(c, role, role.Gold, role.Diamond, role.Exp, slots);
                 role.Vigor -= (ushort)(Num(scene, 10) * times);
-                SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_CurVigor, role.Vigor);
+                Update(c, EnumUpdateAvatarType.UpdateAvatarType_CurVigor, role.Vigor);
                 var award = new List<uint[]>();
                 for (uint t = 1; t <= times; t++)
                     foreach (uint[] a in Pairs(scene[13]))

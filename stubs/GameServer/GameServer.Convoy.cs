@@ -297,7 +297,7 @@ namespace StandIn
             uint cost = Num(scene, 10);
             if (role.Vigor < cost) return EnumBattleResult.EnumBattleResult_NotEnoughVigor;
             role.Vigor -= (ushort)cost;
-            SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_CurVigor, role.Vigor);
+            Update(c, EnumUpdateAvatarType.UpdateAvatarType_CurVigor, role.Vigor);
             Update(c, EnumUpdateAvatarType.UpdateAvatarType_EscortTimes, --role.EscortTimes);
             role.BattleInstance = m_nextBattleInstance++;
             role.BattleId = battleId;

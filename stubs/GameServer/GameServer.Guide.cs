@@ -28,7 +28,7 @@ namespace StandIn
             Role role = c.Role;
             if (role == null || role.Chapter != 0) return;
             role.Chapter = 1;
-            SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_CurChapter, role.Chapter);
+            Update(c, EnumUpdateAvatarType.UpdateAvatarType_CurChapter, role.Chapter);
             Write("connection " + c.Id + ": player " + role.PlayerId + " cleared the teaching battle, chapter 1");
         }
     }

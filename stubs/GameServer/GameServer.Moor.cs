@@ -92,7 +92,7 @@ namespace StandIn
             else
             {
                 role.Vigor -= (ushort)Num(row, 10);
-                SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_CurVigor, role.Vigor);
+                Update(c, EnumUpdateAvatarType.UpdateAvatarType_CurVigor, role.Vigor);
                 role.WildStage = stage;
                 role.WildFighting = stage;
                 Role r = WildOpponent(role, stage);

@@ -134,7 +134,7 @@ namespace StandIn
         {
             if (role.Gold < gold) return false;
             role.Gold -= gold;
-            if (gold > 0) SendQuestUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_GoldCoin, role.Gold);
+            if (gold > 0) Update(c, EnumUpdateAvatarType.UpdateAvatarType_GoldCoin, role.Gold);
             return true;
         }
 
@@ -150,7 +150,7 @@ namespace StandIn
             SendSkins(c, role);
             RenewFreeDraws(c, role);
             SendFreeDraws(c, role);
-            SendQuestUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_ServedPartnerId, role.ServedPartner);
+            Update(c, EnumUpdateAvatarType.UpdateAvatarType_ServedPartnerId, role.ServedPartner);
         }
 
         // One bit a partner the role has, at its album index (partner column 24).
@@ -219,7 +219,7 @@ namespace StandIn
                 role.ServedPartner = req.uiPackIndex;
                 ack.uiResult = PARTNER_DEPLOYED;
                 ack.uiSelectPartnerId = role.ServedPartner;
-                SendQuestUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_ServedPartnerId, role.ServedPartner);
+                Update(c, EnumUpdateAvatarType.UpdateAvatarType_ServedPartnerId, role.ServedPartner);
             }
             c.Send(3250, ack);
             Write("connection " + c.Id + ": player " + role.PlayerId + " deploys partner " + req.uiPackIndex + " -> " + ack.uiResult);

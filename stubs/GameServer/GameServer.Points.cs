@@ -20,8 +20,8 @@ namespace StandIn
 
         private static void SendPoints(Connection c, Role role, List<PackItemInfo> slots)
         {
-            if (slots.Exists(s => s.uiItemId == SmeltEssence)) SendAvatarValue(c, EnumUpdateAvatarType.UpdateAvatarType_Smelt, role.Count(SmeltEssence));
-            if (slots.Exists(s => s.uiItemId == TowerCoin)) SendAvatarValue(c, EnumUpdateAvatarType.UpdateAvatarType_PubIntegral, role.Count(TowerCoin));
+            if (slots.Exists(s => s.uiItemId == SmeltEssence)) Update(c, EnumUpdateAvatarType.UpdateAvatarType_Smelt, role.Count(SmeltEssence));
+            if (slots.Exists(s => s.uiItemId == TowerCoin)) Update(c, EnumUpdateAvatarType.UpdateAvatarType_PubIntegral, role.Count(TowerCoin));
         }
     }
 }

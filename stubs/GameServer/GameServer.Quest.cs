@@ -75,18 +75,11 @@ namespace StandIn
             c.Send((ushort)ProCG.GAME_ACK_CLIENT_DELIVERY_QUEST_RESULT, ack);
             Write("connection " + c.Id + ": player " + role.PlayerId + " hands in quest " + req.uiInt32Value + " -> " + ack.uiResult + ", quest now " + role.QuestId);
             if (ack.uiResult != (ushort)EnumDeliveryQuest.EnumDeliveryQuest_Success) return;
-            SendQuestUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_GoldCoin, role.Gold);
-            SendQuestUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_Exp, role.Exp);
-            SendQuestUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_CurQuestState, role.QuestState);
-            SendQuestUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_QuestID, role.QuestId);
+            Update(c, EnumUpdateAvatarType.UpdateAvatarType_GoldCoin, role.Gold);
+            Update(c, EnumUpdateAvatarType.UpdateAvatarType_Exp, role.Exp);
+            Update(c, EnumUpdateAvatarType.UpdateAvatarType_CurQuestState, role.QuestState);
+            Update(c, EnumUpdateAvatarType.UpdateAvatarType_QuestID, role.QuestId);
         }
 
-        private static void SendQuestUpdate(Connection c, EnumUpdateAvatarType type, uint value)
-        {
-            G2CUpdateAvatarInfo update = new G2CUpdateAvatarInfo();
-            update.uiType = (ushort)type;
-            update.uiValue = value;
-            c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_UPDATE_AVATAR_INFO, update);
-        }
     }
 }

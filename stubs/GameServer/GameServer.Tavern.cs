@@ -45,9 +45,9 @@ namespace StandIn
 
         private static void SendFreeDraws(Connection c, Role role)
         {
-            SendQuestUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_RaffleNormalFreeCount, role.RaffleNormalUsed);
-            SendQuestUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_RaffleNormalNextFreeTime, role.RaffleNextFreeTime);
-            SendQuestUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_RaffleSeniorFreeCount, role.RaffleSeniorUsed);
+            Update(c, EnumUpdateAvatarType.UpdateAvatarType_RaffleNormalFreeCount, role.RaffleNormalUsed);
+            Update(c, EnumUpdateAvatarType.UpdateAvatarType_RaffleNormalNextFreeTime, role.RaffleNextFreeTime);
+            Update(c, EnumUpdateAvatarType.UpdateAvatarType_RaffleSeniorFreeCount, role.RaffleSeniorUsed);
         }
 
         // Takes a draw's price (gold for the normal box, diamonds for the advanced); 0 or the refusal.
@@ -57,7 +57,7 @@ namespace StandIn
                 return SpendGold(c, role, price) ? (ushort)EnumErrorType.EnumErrorType_Success : (ushort)EnumErrorType.EnumErrorType_GoldNotEnough;
             if (role.Diamond < price) return (ushort)EnumErrorType.EnumErrorType_DiamondNotEnough;
             role.Diamond -= price;
-            SendQuestUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_Diamond, role.Diamond);
+            Update(c, EnumUpdateAvatarType.UpdateAvatarType_Diamond, role.Diamond);
             return (ushort)EnumErrorType.EnumErrorType_Success;
         }
 

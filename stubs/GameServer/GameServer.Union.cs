@@ -163,7 +163,7 @@ namespace StandIn
 
         private void Update(Role role, EnumUpdateAvatarType type, uint value)
         {
-            foreach (Connection o in Online(role)) SendQuestUpdate(o, type, value);
+            foreach (Connection o in Online(role)) Update(o, type, value);
         }
 
         private static void Result(Connection c, ProCG id, EnumErrorType result)

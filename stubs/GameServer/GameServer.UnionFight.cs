@@ -98,14 +98,14 @@ namespace StandIn
             {
                 // kept here only: the client's count (uiEscortNum) is the escort window's runs left
                 role.UnionEscortCount++;
-                SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_GoldCoin, role.Gold -= gold);
-                SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_Diamond, role.Diamond -= diamonds);
+                Update(c, EnumUpdateAvatarType.UpdateAvatarType_GoldCoin, role.Gold -= gold);
+                Update(c, EnumUpdateAvatarType.UpdateAvatarType_Diamond, role.Diamond -= diamonds);
                 if (helper != null) Hire(c, role, helper.Role);
             }
             else
             {
                 role.MagicTowerCount++;
-                SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_MagicTowerCount, role.MagicTowerCount);
+                Update(c, EnumUpdateAvatarType.UpdateAvatarType_MagicTowerCount, role.MagicTowerCount);
             }
             role.BattleInstance = m_nextBattleInstance++;
             role.BattleId = battleId;
@@ -133,7 +133,7 @@ namespace StandIn
             if (battleId > (escort ? role.EscortMax : role.MagicTowerMax))
             {
                 if (escort) role.EscortMax = battleId; else role.MagicTowerMax = battleId;
-                SendUpdate(c, escort ? EnumUpdateAvatarType.UpdateAvatarType_EscortMax : EnumUpdateAvatarType.UpdateAvatarType_MagicTowerMax, battleId);
+                Update(c, escort ? EnumUpdateAvatarType.UpdateAvatarType_EscortMax : EnumUpdateAvatarType.UpdateAvatarType_MagicTowerMax, battleId);
             }
             var items = new List<uint[]>();
             Award(c, role, Pairs(Row("map", battleId)[13]), items);

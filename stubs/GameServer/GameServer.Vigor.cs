@@ -47,9 +47,9 @@ namespace StandIn
             {
                 role.Vigor += (ushort)Tables.U(row, 4);
                 role.VigorBought++;
-                SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_Diamond, role.Diamond);
-                SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_CurVigor, role.Vigor);
-                SendUpdate(c, EnumUpdateAvatarType.UpdateAvatarType_TodayBuyVigorCount, role.VigorBought);
+                Update(c, EnumUpdateAvatarType.UpdateAvatarType_Diamond, role.Diamond);
+                Update(c, EnumUpdateAvatarType.UpdateAvatarType_CurVigor, role.Vigor);
+                Update(c, EnumUpdateAvatarType.UpdateAvatarType_TodayBuyVigorCount, role.VigorBought);
                 ack.uiResult = (ushort)EnumShopErr.ShopErr_Success;
             }
             c.Send((ushort)ProCG.GAME_ACK_CLIENT_BUY_ITEM_RESULT, ack);

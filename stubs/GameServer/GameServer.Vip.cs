@@ -68,6 +68,7 @@ namespace StandIn
             return m_connections.Find(x => x.Role == role);
         }
 
+        // 3091 G2CUpdateAvatarInfo: one of the role's values changed (nothing for a role offline).
         private static void Update(Connection c, EnumUpdateAvatarType type, uint value)
         {
             if (c == null) return;
