@@ -27,8 +27,8 @@ namespace StandIn
 
         private static void CheckDay(Role role)
         {
-            if (role.CountDay == Now / 86400) return;
-            role.CountDay = Now / 86400;
+            if (role.CountDay == DayNumber) return;
+            role.CountDay = DayNumber;
             role.TodayCounts.Clear();
             role.GoalClaimed.Clear();
         }

@@ -37,8 +37,8 @@ namespace StandIn
         // A new day gives the day's runs and plunders back.
         private static void ConvoyDay(Role role)
         {
-            if (role.ConvoyDay == Now / 86400) return;
-            role.ConvoyDay = Now / 86400;
+            if (role.ConvoyDay == DayNumber) return;
+            role.ConvoyDay = DayNumber;
             role.ConvoyCount = role.ReikiCount = role.ConvoyPlunderCount = role.ReikiPlunderCount = 0;
             role.EscortTimes = EscortLimit;
         }

@@ -132,7 +132,7 @@ namespace StandIn
 
         private static void NewDay(Role role)
         {
-            uint today = Now / 86400;
+            uint today = DayNumber;
             if (role.UnionDay == today) return;
             role.UnionDay = today;
             role.ContributionCount = 0;

@@ -39,7 +39,7 @@ namespace StandIn
 
         private static void UnionBattleDay(Role role)
         {
-            uint today = Now / 86400;
+            uint today = DayNumber;
             if (role.UnionBattleDay == today) return;
             role.UnionBattleDay = today;
             role.MagicTowerCount = 0;
