@@ -85,6 +85,22 @@ public class BagJobTests : IDisposable
         }
     }
 
+    // A new role carries its Whirlwind on the battle's bar; levelled up, it stays there (the server
+    // sends the list again: the level-up reply alone leaves the skill off the bar).
+    [Fact]
+    public void ALevelledUpSkillStaysOnTheBar()
+    {
+        using (Game game = NewGame(out Role role))
+        {
+            role.Level = 3;
+            Click(game, "playerinfo/(Button)playerinfo", "(Toggle)skill");
+            game.Driver.Call(() => { SingletonObject<SkillManager>.GetInst().RequestUpSkill(6100201, 0); return null; });
+            game.Driver.Run(1);
+            Assert.Equal(2u, role.Skills[6100202]);
+            Assert.Equal(1, (int)(ushort)game.Driver.Call(() => SingletonObject<SkillManager>.GetInst().GetstSkillInfo(6100202).uiPos));
+        }
+    }
+
     [Fact]
     public void ThreeShardsMakeABlade()
     {

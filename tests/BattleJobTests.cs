@@ -50,6 +50,7 @@ public class BattleJobTests : IDisposable
             Assert.True(game.Driver.ClickWhen("(Button)level", 10));
             Assert.True(game.Driver.WaitFor("(Button)auto", 30), "no battle");
             game.Driver.Run(3);   // the fighters come in
+            Assert.True(game.Driver.WaitFor("(Button)Skill1", 1), "no skill on the bar");
             Assert.True(game.Driver.ClickWhen("(Button)auto", 1));
             Assert.True(game.Driver.WaitFor("(Label)goldnumber", 60), "no result");
             for (int s = 0; s < 15 && game.Driver.Text("(Label)expnumer") != "60"; s++) game.Driver.Run(1);   // the numbers count up

@@ -37,15 +37,20 @@ public class GuideJobTests : IDisposable
             Assert.Equal(0, role.Chapter);
             // the opening story, a tap a line; the battle's steps: a tap walks the role into the
             // region that lets the enemies come, then "Tap the enemy to attack it.", a tap: the
-            // battle waits for each; the steps then are at their end (the second wave, the chief, comes
-            // when the first is down)
+            // battle waits for each; the second wave, the chief, comes when the first is down
             Assert.True(game.Driver.Shows("Where am I? The shore is full of goblins.", 10), "no story");
-            for (int i = 0; i < 10 && (bool)game.Driver.Call(() => CBaseStory.IsInGameStory || SingletonObject<NewBieGuidManager>.GetInst().guidId != 0); i++)
+            for (int i = 0; i < 10 && (bool)game.Driver.Call(() => CBaseStory.IsInGameStory || SingletonObject<NewBieGuidManager>.GetInst().guidId != 10003); i++)
             {
                 game.Driver.Touch(500, 300);
                 game.Driver.Run(1);
             }
-            Assert.Equal(0u, (uint)game.Driver.Call(() => SingletonObject<NewBieGuidManager>.GetInst().guidId));
+            Assert.Equal(10003u, (uint)game.Driver.Call(() => SingletonObject<NewBieGuidManager>.GetInst().guidId));
+            // the second wave stops the fight with a finger on the bar's first skill (the new role's
+            // Whirlwind, the server's skill list); its tap casts it and the fight goes on
+            for (int i = 0; i < 30 && !game.Driver.WaitFor("(Button)Skill1(Clone)", 0.1f); i++) game.Driver.ClickWhen("(Button)Attack", 1);
+            Assert.True(game.Driver.ClickWhen("(Button)Skill1(Clone)", 1), "no finger on the skill");
+            game.Driver.Run(0.2f);
+            Assert.True((bool)game.Driver.Call(() => SingletonObject<Avatar>.GetInst().IsInCD(6100002)), "the skill wasn't cast");
             for (int i = 0; i < 30 && !game.Driver.InHome(1); i++) game.Driver.ClickWhen("(Button)Attack", 1);
             Assert.True(game.Driver.InHome(1), "no home town");
             // the server moved the role on to chapter 1 and told the client so

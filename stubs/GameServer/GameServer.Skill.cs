@@ -1,7 +1,11 @@
 // Stand-in for the game's servers: the role's skills, from the skill upgrade table (CSkillUpLoader:
 // 2 next row, 3 job code, 8 role level needed "base~per level", 9 cost "item~base~per level$...").
 // A skill is learned from its row x00 and then kept under the row of its level (x01, x02, ...);
-// learning and each level up cost the row's gold and materials at the skill's level.
+// learning and each level up cost the row's gold and materials at the skill's level. The client
+// has no way to put a skill on the battle's bar: the role's active (type 2) skills are carried in
+// the bar's slots 1-4 in the order of their rows, the others at 0 (3082, sent when the role enters
+// the game and when a skill changes). A new role knows its job's active skills its level allows, as
+// the teaching battle's guide points at the bar's first skill.
 using System.Collections.Generic;
 using System.IO;
 using Protocol;
@@ -28,6 +32,7 @@ namespace StandIn
             ack.uiResult = known ? (ushort)EnumSkillResult.EnumSkillResult_FAIL : SkillStep(c, req.uiSkillID, 0, out ack.uiSkillID);
             ack.uiSkillLVL = ack.uiResult == (ushort)EnumSkillResult.EnumSkillResult_SUCCESS ? 1u : 0u;
             c.Send((ushort)ProCG.GAME_ACK_LEARN_SKILL, ack);
+            if (ack.uiSkillLVL != 0) SendSkills(c, c.Role);
             Write("connection " + c.Id + ": learn skill " + req.uiSkillID + " -> " + ack.uiResult);
         }
 
@@ -43,6 +48,7 @@ namespace StandIn
             else ack.uiResult = SkillStep(c, req.uiSkillID, level, out ack.uiSkillID);
             ack.uiSkillLVL = level + 1;
             c.Send((ushort)ProCG.GAME_ACK_SKILL_LEVELUP, ack);
+            if (ack.uiResult == (ushort)EnumSkillResult.EnumSkillResult_SUCCESS) SendSkills(c, c.Role);
             Write("connection " + c.Id + ": level up skill " + req.uiSkillID + " -> " + ack.uiResult);
         }
 
@@ -72,6 +78,35 @@ namespace StandIn
             role.Skills[next] = level + 1;
             SendChanges(c, role, g, d, e, changed);
             return (ushort)EnumSkillResult.EnumSkillResult_SUCCESS;
+        }
+
+        // 3082 G2CSkillInfoResult: each skill's row and level, the active ones in the bar's slots.
+        private void SendSkills(Connection c, Role role)
+        {
+            G2CSkillInfoResult msg = new G2CSkillInfoResult();
+            msg.uiAccountId = role.AccountId;
+            List<uint> rows = new List<uint>(role.Skills.Keys);
+            rows.Sort();
+            ushort slot = 0;
+            foreach (uint id in rows)
+            {
+                bool active = Tables.U(m_tables.Row("skillup", id), 4) == 2 && slot < 4;
+                msg.skillDataVec.Add(new CSkillValue { uiSkillID = id, uiLvl = (ushort)role.Skills[id], uiPos = active ? ++slot : (ushort)0 });
+            }
+            c.Send((ushort)ProCG.GAME_SEND_CLIENT_SKILL, msg);
+        }
+
+        // A new role's first skills: its job's active rows (x00) whose level need it meets, at level 1.
+        private void GiveStartingSkills(Role role)
+        {
+            foreach (KeyValuePair<uint, string[]> row in m_tables.Rows("skillup"))
+            {
+                uint job = Tables.U(row.Value, 3);
+                List<uint[]> needLevel = Tables.Groups(row.Value, 8);
+                if (row.Key % 100 == 0 && Tables.U(row.Value, 4) == 2 && (job == 9 || job == SkillJobCode(role.Job))
+                    && Tables.U(row.Value, 2) != 0 && (needLevel.Count == 0 || needLevel[0][0] <= role.Level))
+                    role.Skills[Tables.U(row.Value, 2)] = 1;
+            }
         }
 
         // The job code of the skill table (CSkillUpLoader.GetAllSkillByJob).

@@ -476,6 +476,7 @@ namespace StandIn
                     role = m_jobs.NewRole(acc.Id, m_nextPlayerId++ * 10 + req.uiProfessionId % 10, name, req.uiProfessionId);
                     role.Wear(role.Weapon, role.Clothes);
                     GiveStartingItems(role);
+                    GiveStartingSkills(role);
                     role.Chapter = NewRoleChapter;
                     // a role that skips the teaching battle has the new player's guides behind it
                     if (NewRoleChapter != 0) role.GuideStep = (uint)eGuideType.Partner;
@@ -523,6 +524,7 @@ namespace StandIn
             SendAttributes(c, role);
             SendRelics(c, role);
             SendCompanions(c, role);
+            SendSkills(c, role);
             G2CNotifyServerTime time = new G2CNotifyServerTime();
             time.uiTime = Now;
             time.uiOpenServerTime = m_openTime;
