@@ -32,7 +32,7 @@ namespace StandIn
             ack.uiResult = known ? (ushort)EnumSkillResult.EnumSkillResult_FAIL : SkillStep(c, req.uiSkillID, 0, out ack.uiSkillID);
             ack.uiSkillLVL = ack.uiResult == (ushort)EnumSkillResult.EnumSkillResult_SUCCESS ? 1u : 0u;
             c.Send((ushort)ProCG.GAME_ACK_LEARN_SKILL, ack);
-            if (ack.uiSkillLVL != 0) SendSkills(c, c.Role);
+            if (ack.uiResult == (ushort)EnumSkillResult.EnumSkillResult_SUCCESS) SendSkills(c, c.Role);
             Write("connection " + c.Id + ": learn skill " + req.uiSkillID + " -> " + ack.uiResult);
         }
 
@@ -60,11 +60,10 @@ namespace StandIn
             Role role = c.Role;
             string[] row = m_tables.Row("skillup", id);
             next = Tables.U(row, 2);
-            uint job = Tables.U(row, 3);
-            List<uint[]> needLevel = Tables.Groups(row, 8), cost = Tables.Groups(row, 9);
-            if (row == null || (job != 9 && job != SkillJobCode(role.Job))) return (ushort)EnumSkillResult.EnumSkillResult_PlayerNotHaveThisSkill;
+            List<uint[]> cost = Tables.Groups(row, 9);
+            if (row == null || !ForJob(row, role)) return (ushort)EnumSkillResult.EnumSkillResult_PlayerNotHaveThisSkill;
             if (next == 0) return (ushort)EnumSkillResult.EnumSkillResult_MaxLvl;
-            if (needLevel.Count > 0 && needLevel[0].Length > 1 && role.Level < needLevel[0][0] + needLevel[0][1] * level) return (ushort)EnumSkillResult.EnumSkillResult_PlayerLvlLimit;
+            if (role.Level < NeedLevel(row, level)) return (ushort)EnumSkillResult.EnumSkillResult_PlayerLvlLimit;
             foreach (uint[] m in cost)
             {
                 uint n = m.Length > 2 ? m[1] + m[2] * level : 0;
@@ -100,13 +99,23 @@ namespace StandIn
         private void GiveStartingSkills(Role role)
         {
             foreach (KeyValuePair<uint, string[]> row in m_tables.Rows("skillup"))
-            {
-                uint job = Tables.U(row.Value, 3);
-                List<uint[]> needLevel = Tables.Groups(row.Value, 8);
-                if (row.Key % 100 == 0 && Tables.U(row.Value, 4) == 2 && (job == 9 || job == SkillJobCode(role.Job))
-                    && Tables.U(row.Value, 2) != 0 && (needLevel.Count == 0 || needLevel[0][0] <= role.Level))
+                if (row.Key % 100 == 0 && Tables.U(row.Value, 4) == 2 && ForJob(row.Value, role)
+                    && Tables.U(row.Value, 2) != 0 && NeedLevel(row.Value, 0) <= role.Level)
                     role.Skills[Tables.U(row.Value, 2)] = 1;
-            }
+        }
+
+        // Whether the row is of the role's job (job code 9: every job).
+        private static bool ForJob(string[] row, Role role)
+        {
+            uint job = Tables.U(row, 3);
+            return job == 9 || job == SkillJobCode(role.Job);
+        }
+
+        // The role level the row needs at the skill's level ("base~per level"; 0 without it).
+        private static uint NeedLevel(string[] row, uint level)
+        {
+            List<uint[]> need = Tables.Groups(row, 8);
+            return need.Count > 0 && need[0].Length > 1 ? need[0][0] + need[0][1] * level : 0;
         }
 
         // The job code of the skill table (CSkillUpLoader.GetAllSkillByJob).
