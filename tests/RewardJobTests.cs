@@ -77,7 +77,7 @@ public class RewardJobTests : IDisposable
             Role role = Enter(game);
             Assert.True(game.Driver.ClickWhen("(Button)qiandao", 10));
             Assert.True(game.Driver.ClickWhen("component_sevenday0/(Button)get", 10));
-            Assert.True(game.Driver.Shows("button (Button)get: yilingqu", 10), "day 1 isn't shown claimed");
+            Assert.True(game.Driver.Shows("button (Button)get: Claimed", 10), "day 1 isn't shown claimed");
             Assert.Equal(new[] { 1 }, role.SevenClaimed.ToArray());
             Assert.Equal(1500u, role.Gold);
         }

@@ -88,7 +88,7 @@ public class SocialJobTests : IDisposable
             Assert.True(Click(bob, "(Toggle)search", 10) && bob.Driver.Type("(Input)searchcontent", "ali"));
             Assert.True(Click(bob, "(Button)search", 5));
             Assert.True(Click(bob, "component_searchfrienditem/(Button)addfriend", 10));
-            Assert.True(bob.Driver.Shows("(Button)addfriend: shenqingzhong", 10), "the request was not sent");
+            Assert.True(bob.Driver.Shows("(Button)addfriend: Requested", 10), "the request was not sent");
 
             Assert.True(Click(alice, "(Toggle)yanzheng", 10));
             Assert.True(Click(alice, "(Button)agree", 10), "no request on Alice's side");
@@ -146,7 +146,7 @@ public class SocialJobTests : IDisposable
             Assert.True(Click(bob, "(Button)close", 5));
             BindPhone(bob, "13800000002");
             Assert.True(Click(bob, "component_tuijianfrienditem/(Button)addfriend", 10));
-            Assert.True(bob.Driver.Shows("(Button)addfriend: shenqingzhong", 10));
+            Assert.True(bob.Driver.Shows("(Button)addfriend: Requested", 10));
             Assert.True(Click(bob, "(Toggle)search", 5) && bob.Driver.Type("(Input)searchcontent", "Alice"));
             Assert.True(Click(bob, "(Button)search", 5));
             Assert.True(Click(bob, "component_searchfrienditem/(Button)addfriend", 10));

@@ -137,7 +137,7 @@ public class UnionJobTests : IDisposable
             Assert.True(alice.Driver.ClickWhen("(Button)back", 10) && alice.Driver.ClickWhen("(Toggle)ghhd", 20));
             Assert.True(alice.Driver.ClickWhen("(Button)event#3", 5) && alice.Driver.RunUntil(ScreenHas, "(Label)tzcs: 2/3", 10));
             Assert.True(alice.Driver.ClickWhen("(Button)baoxiang", 5) && alice.Driver.ClickWhen("(Button)onekeyget", 10));
-            Assert.True(alice.Driver.RunUntil(ScreenHas, "(Button)onekeyget: yilingqu", 10), "the reward isn't taken");
+            Assert.True(alice.Driver.RunUntil(ScreenHas, "(Button)onekeyget: Claimed", 10), "the reward isn't taken");
             Assert.Equal(750u, r.Gold);
         }
     }

@@ -395,12 +395,12 @@ public class UILocalize : MonoBehaviour
 
     void OnEnable() { Localize(); }
 
-    // Sets the label's text from the key. There is no translation table, so the text is the key.
+    // Sets the label's text to the key's words in the localization table.
     public void Localize()
     {
         if (string.IsNullOrEmpty(key)) return;
         UILabel lbl = GetComponent<UILabel>();
-        if (lbl != null) lbl.text = key;
+        if (lbl != null) lbl.text = Localization.Get(key);
     }
 }
 
