@@ -161,26 +161,57 @@ namespace UnityEngine
         public static void ExternalCall(string functionName, params object[] args) { }
     }
 
+    // Kept for the user in the data folder, as Unity keeps them: the file "prefs", a line a key
+    // ("i" or "s", the key, the value escaped), read at the first use and written at each set.
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
+        static Dictionary<string, object> s_Values;
+        static string s_Path;
 
-        public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
-        public static void SetInt(string key, int value) { s_Values[key] = value; }
-        public static void SetString(string key, string value) { s_Values[key] = value ?? ""; }
+        static Dictionary<string, object> Values
+        {
+            get
+            {
+                string path = System.IO.Path.Combine(EngineHost.PersistentDataPath, "prefs");
+                if (path == s_Path) return s_Values;
+                s_Path = path;
+                s_Values = new Dictionary<string, object>();
+                if (System.IO.File.Exists(path))
+                    foreach (string line in System.IO.File.ReadAllLines(path))
+                    {
+                        string[] f = line.Split('\t');
+                        string value = Uri.UnescapeDataString(f[2]);
+                        s_Values[Uri.UnescapeDataString(f[1])] = f[0] == "i" ? (object)int.Parse(value) : value;
+                    }
+                return s_Values;
+            }
+        }
+
+        static void Set(string key, object value)
+        {
+            Values[key] = value;
+            var lines = new List<string>();
+            foreach (KeyValuePair<string, object> kv in s_Values)
+                lines.Add((kv.Value is int ? "i" : "s") + "\t" + Uri.EscapeDataString(kv.Key) + "\t" + Uri.EscapeDataString(kv.Value.ToString()));
+            System.IO.File.WriteAllLines(s_Path, lines.ToArray());
+        }
+
+        public static bool HasKey(string key) { return Values.ContainsKey(key); }
+        public static void SetInt(string key, int value) { Set(key, value); }
+        public static void SetString(string key, string value) { Set(key, value ?? ""); }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue)
         {
             object v;
-            return s_Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
+            return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
         }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue)
         {
             object v;
-            return s_Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
+            return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
         }
-        internal static void ResetState() { s_Values.Clear(); }
+        internal static void ResetState() { s_Path = null; }
     }
 
     public struct LayerMask
