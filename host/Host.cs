@@ -199,6 +199,11 @@ public class Host
                     if (parts.Length < 3) Console.WriteLine("> touch X Y");
                     else EasyTouch.RaiseTouch(new Vector2(float.Parse(parts[1]), float.Parse(parts[2])));
                     break;
+                case "swipe":
+                    string[] w = command.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (w.Length < 5) Console.WriteLine("> swipe X1 Y1 X2 Y2");
+                    else EasyTouch.RaiseSwipe(new Vector2(float.Parse(w[1]), float.Parse(w[2])), new Vector2(float.Parse(w[3]), float.Parse(w[4])));
+                    break;
                 case "drag":
                     string[] d = command.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     if (d.Length < 5 || !host.Drag(d[1], float.Parse(d[2]), float.Parse(d[3]), float.Parse(d[4]))) Console.WriteLine("> drag NAME DX DY SECONDS");
@@ -218,7 +223,7 @@ public class Host
                     EngineHost.Quit();
                     break;
                 default:
-                    Console.WriteLine("> commands: click NAME | touch X Y | drag NAME DX DY SECONDS | type NAME TEXT | screen | wait SECONDS | quit");
+                    Console.WriteLine("> commands: click NAME | touch X Y | swipe X1 Y1 X2 Y2 | drag NAME DX DY SECONDS | type NAME TEXT | screen | wait SECONDS | quit");
                     break;
             }
         }

@@ -91,6 +91,14 @@ public class LoginJobTests : IDisposable
             Assert.True(game.Driver.ClickWhen("(Button)jinruyouxi", 30), "no role select");
             Assert.True(game.Driver.InHome(30));
             Assert.Equal(player, game.Driver.PlayerId());
+
+            // A swipe on the stage turns it to the next job: a Mage is made and entered.
+            Assert.True(game.Driver.ClickWhen("(Button)systemset", 10) && game.Driver.ClickWhen("(Button)changerole", 10));
+            Assert.True(game.Driver.WaitFor("(Button)jinruyouxi", 30));
+            game.Driver.Swipe(700, 300, 400, 300);
+            Assert.True(game.Driver.ClickWhen("(Button)jinruyouxi", 10) && game.Driver.WaitFor("(Input)shurukuang", 10) && game.Driver.Type("(Input)shurukuang", "Mage"));
+            Assert.True(game.Driver.ClickWhen("(Button)queding", 10) && game.Driver.InHome(30));
+            Assert.Equal(new uint[] { 11000002, 11000003 }, m_server.GetAccounts().Single().Roles.Select(r => r.Job));
         }
     }
 }
@@ -150,6 +158,7 @@ public class GameDriver : MarshalByRefObject
     public bool ClickWhen(string name, float seconds) { return WaitFor(name, seconds) && m_host.Click(name); }
     public bool Type(string name, string text) { return m_host.Type(name, text); }
     public void Touch(float x, float y) { EasyTouch.RaiseTouch(new Vector2(x, y)); }
+    public void Swipe(float x1, float y1, float x2, float y2) { EasyTouch.RaiseSwipe(new Vector2(x1, y1), new Vector2(x2, y2)); }
     public bool TouchObject(string name) { Vector3 p = SingletonObject<CCamera>.GetInst().GetCamera().WorldToScreenPoint(Host.Find(name).transform.position); Touch(p.x, p.y); return true; }
     public string Text(string name) { GameObject go = Host.Find(name); return go == null ? null : go.GetComponent<UILabel>().text; }
     public bool InHome(float seconds) { return m_host.RunUntil(() => m_host.Client.GetCurrentState() == eGameState.Home && Host.Find("(Button)systemset") != null, seconds); }

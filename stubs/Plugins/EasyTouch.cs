@@ -1,5 +1,5 @@
 // Stand-in for the EasyTouch plug-in: its settings and the touch events, which the host part raises
-// through RaiseTouch (there is no touch screen).
+// through RaiseTouch and RaiseSwipe (there is no touch screen).
 using UnityEngine;
 
 public static class EasyTouch
@@ -31,6 +31,18 @@ public static class EasyTouch
         if (On_TouchStart != null) On_TouchStart(g);
         if (On_TouchDown != null) On_TouchDown(g);
         if (On_TouchUp != null) On_TouchUp(g);
+    }
+
+    // A swipe: the thumb down at one screen position (On_TouchStart, On_TouchDown there) and up at
+    // another (On_TouchUp).
+    public static void RaiseSwipe(Vector2 from, Vector2 to)
+    {
+        Input.Tap(from);
+        if (!sEnabled) return;
+        Gesture g = new Gesture { position = from, pickObject = null };
+        if (On_TouchStart != null) On_TouchStart(g);
+        if (On_TouchDown != null) On_TouchDown(g);
+        if (On_TouchUp != null) On_TouchUp(new Gesture { position = to, pickObject = null });
     }
 }
 
