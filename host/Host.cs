@@ -57,8 +57,8 @@ public class Host
     public static GameObject Find(string name)
     {
         // "NAME#N": the N-th active object of that name, for list items whose paths repeat.
-        int at = name.LastIndexOf('#');
-        if (at > 0) return EngineHost.RootObjects().SelectMany(r => r.GetComponentsInChildren<Transform>()).Where(t => t.name == name.Substring(0, at) && t.gameObject.activeInHierarchy).Select(t => t.gameObject).ElementAtOrDefault(int.Parse(name.Substring(at + 1)) - 1);
+        int at = name.LastIndexOf('#'), n;
+        if (at > 0 && int.TryParse(name.Substring(at + 1), out n)) return EngineHost.RootObjects().SelectMany(r => r.GetComponentsInChildren<Transform>()).Where(t => t.name == name.Substring(0, at) && t.gameObject.activeInHierarchy).Select(t => t.gameObject).ElementAtOrDefault(n - 1);
         foreach (GameObject root in EngineHost.RootObjects())
         {
             GameObject found = Find(root.transform, name);
