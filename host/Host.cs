@@ -57,8 +57,8 @@ public class Host
     public static GameObject Find(string name)
     {
         // "NAME#N": the N-th active object of that name, for list items whose paths repeat.
-        int at = name.LastIndexOf('#');
-        if (at > 0) return EngineHost.RootObjects().SelectMany(r => r.GetComponentsInChildren<Transform>()).Where(t => t.name == name.Substring(0, at) && t.gameObject.activeInHierarchy).Select(t => t.gameObject).ElementAtOrDefault(int.Parse(name.Substring(at + 1)) - 1);
+        int at = name.LastIndexOf('#'), n;
+        if (at > 0 && int.TryParse(name.Substring(at + 1), out n)) return EngineHost.RootObjects().SelectMany(r => r.GetComponentsInChildren<Transform>()).Where(t => t.name == name.Substring(0, at) && t.gameObject.activeInHierarchy).Select(t => t.gameObject).ElementAtOrDefault(n - 1);
         foreach (GameObject root in EngineHost.RootObjects())
         {
             GameObject found = Find(root.transform, name);
@@ -199,6 +199,11 @@ public class Host
                     if (parts.Length < 3) Console.WriteLine("> touch X Y");
                     else EasyTouch.RaiseTouch(new Vector2(float.Parse(parts[1]), float.Parse(parts[2])));
                     break;
+                case "swipe":
+                    string[] w = command.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (w.Length < 5) Console.WriteLine("> swipe X1 Y1 X2 Y2");
+                    else EasyTouch.RaiseSwipe(new Vector2(float.Parse(w[1]), float.Parse(w[2])), new Vector2(float.Parse(w[3]), float.Parse(w[4])));
+                    break;
                 case "drag":
                     string[] d = command.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     if (d.Length < 5 || !host.Drag(d[1], float.Parse(d[2]), float.Parse(d[3]), float.Parse(d[4]))) Console.WriteLine("> drag NAME DX DY SECONDS");
@@ -218,7 +223,7 @@ public class Host
                     EngineHost.Quit();
                     break;
                 default:
-                    Console.WriteLine("> commands: click NAME | touch X Y | drag NAME DX DY SECONDS | type NAME TEXT | screen | wait SECONDS | quit");
+                    Console.WriteLine("> commands: click NAME | touch X Y | swipe X1 Y1 X2 Y2 | drag NAME DX DY SECONDS | type NAME TEXT | screen | wait SECONDS | quit");
                     break;
             }
         }
