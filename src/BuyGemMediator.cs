@@ -149,6 +149,9 @@ public class BuyGemMediator : BaseMediator
         foreach (BuyValue i in vs)
         {
             mBuyValueList.Add(i);
+            new BuygemComponent(mComponentBlue, (int)i);
+            new BuygemComponent(mComponentGreen, (int)i);
+            new BuygemComponent(mComponentRed, (int)i);
         }
         // Each wheel is set up only after its grid has laid out its rows. Centering and drag
         // forwarding need the final child positions.

@@ -175,6 +175,9 @@ public class ResourceManager : SingletonObject<ResourceManager>
         m_panelDownDict.Add("panel_ui_baseplayerinfo", SingletonObject<PlayerAttributeMediator>.GetInst());
         m_panelDownDict.Add("panel_ui_showpic", SingletonObject<ShowPicMediator>.GetInst());
         m_panelDownDict.Add("panel_ui_equipmain", SingletonObject<EquipMainMediator>.GetInst());
+        m_panelDownDict.Add("panel_ui_relics", SingletonObject<RelicsMediator>.GetInst());
+        m_panelDownDict.Add("panel_ui_relicsuplevel", SingletonObject<RelicsUpLevelMediator>.GetInst());
+        m_panelDownDict.Add("panel_ui_buygem", SingletonObject<BuyGemMediator>.GetInst());
         m_panelDownDict.Add("panel_ui_shopgold", SingletonObject<GoldShopMediator>.GetInst());
         m_panelDownDict.Add("panel_ui_teaminfo_common", SingletonObject<TeamInfoCommonMediator>.GetInst());
         m_panelDownDict.Add("panel_ui_chatting", SingletonObject<ChattingMediator>.GetInst());

@@ -137,21 +137,28 @@ public class BagJobTests : IDisposable
         }
     }
 
+    // The relics tab's centred card (the last of the ten relics) opens its level-up; a green gem
+    // bought on the gem wheel (20 diamonds) fed to its first hole raises it a level.
     [Fact]
     public void BoughtGemsLevelARelicsHole()
     {
         using (Game game = NewGame(out Role role))
         {
-            role.Diamond = 100;
-            game.Driver.Call(() => { SingletonObject<ShopManager>.GetInst().BuyItem(eBuyItemType.Gems, 84000004, 3); return null; });
+            m_server.MarkPaid(role.PlayerId, 1, 30);
+            Click(game, "playerinfo/(Button)playerinfo", "(Toggle)shengqi");
             game.Driver.Run(1);
-            game.Driver.Call(() => { SingletonObject<WELRETECItemManager>.GetInst().RequestUpRelice(7100001, 1,
-                new Protocol.stGemConsumeList { new Protocol.stGemConsumeInfo { uiGemId = 44000201, uiNum = 3 } }); return null; });
+            Assert.Equal("Shadow relic", game.Driver.Text("(Label)relicsname#7"));
+            Click(game, "(Button)relicsclick#7", "(Button)greenresouce");
             game.Driver.Run(1);
-            Assert.Equal(25u, role.Diamond);
-            Assert.Equal(0u, role.Count(44000201));
-            Assert.Equal("2/50", role.Relics[7100001][1].uiLevel + "/" + role.Relics[7100001][1].uiCurExp);
-            Assert.Equal(2, (int)(ushort)game.Driver.Call(() => SingletonObject<WELRETECItemManager>.GetInst().GetReliceInfo(7100001).holeList[1].uiLevel));
+            Assert.True(game.Driver.Drag("(Button)greendrag", 0, 45, 0.5f));
+            Click(game, "(Button)buy");
+            game.Driver.Run(1);
+            Click(game, "(Button)exit", "(Button)holeclick1");
+            game.Driver.Run(1);
+            Assert.Equal(10u, role.Diamond);
+            Assert.Equal(0u, role.Count(44000301));
+            Assert.Equal("2/0", role.Relics[7100010][0].uiLevel + "/" + role.Relics[7100010][0].uiCurExp);
+            Assert.Equal(2, (int)(ushort)game.Driver.Call(() => SingletonObject<WELRETECItemManager>.GetInst().GetReliceInfo(7100010).holeList[0].uiLevel));
         }
     }
 
