@@ -73,6 +73,8 @@ public class ComponentFactory
             idle.RemoveAt(idle.Count - 1);
             if (panel.ElementObj != null)
             {
+                // comes back as its view makes it: what its last list hid is shown again
+                foreach (Transform t in panel.ElementObj.GetComponentsInChildren<Transform>(true)) t.gameObject.SetActive(true);
                 return panel;
             }
         }

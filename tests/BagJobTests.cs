@@ -142,13 +142,13 @@ public class BagJobTests : IDisposable
     {
         using (Game game = NewGame(out Role role))
         {
-            role.Diamond = 100;
+            role.Diamond = 1000;
             game.Driver.Call(() => { SingletonObject<ShopManager>.GetInst().BuyItem(eBuyItemType.Gems, 84000004, 3); return null; });
             game.Driver.Run(1);
             game.Driver.Call(() => { SingletonObject<WELRETECItemManager>.GetInst().RequestUpRelice(7100001, 1,
                 new Protocol.stGemConsumeList { new Protocol.stGemConsumeInfo { uiGemId = 44000201, uiNum = 3 } }); return null; });
             game.Driver.Run(1);
-            Assert.Equal(25u, role.Diamond);
+            Assert.Equal(250u, role.Diamond);
             Assert.Equal(0u, role.Count(44000201));
             Assert.Equal("2/50", role.Relics[7100001][1].uiLevel + "/" + role.Relics[7100001][1].uiCurExp);
             Assert.Equal(2, (int)(ushort)game.Driver.Call(() => SingletonObject<WELRETECItemManager>.GetInst().GetReliceInfo(7100001).holeList[1].uiLevel));

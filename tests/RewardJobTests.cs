@@ -166,14 +166,15 @@ public class RewardJobTests : IDisposable
             Role role = Enter(game);
             foreach (string step in new[] { "(Button)vip", "(Toggle)chongzhi", "(Button)diamondgoods01", "box/msg/(Button)msg_ok" })
                 Assert.True(game.Driver.ClickWhen(step, 10), step);
-            game.Driver.Run(1);
+            Assert.True(game.Driver.Shows("HUDText: The purchase was not paid.", 10));
             Assert.Equal(0u, role.Diamond);
             m_server.MarkPaid(role.PlayerId, 86000002, 300);
-            foreach (string step in new[] { "panel_ui_vip/top/(Button)fanhui", "(Button)store", "(Button)buy03", "messagepanel/(Button)msg_ok", "box/msg/(Button)msg_ok" })
+            // the mall opened a second time, its rows taken again from the pool
+            foreach (string step in new[] { "panel_ui_vip/top/(Button)fanhui", "(Button)store", "panel_ui_shop/top/(Button)fanhui", "(Button)store", "(Button)buy03", "messagepanel/(Button)msg_ok", "box/msg/(Button)msg_ok" })
                 Assert.True(game.Driver.ClickWhen(step, 10), step);
             Assert.True(game.Until(() => role.Count(44000301) == 1), "no gem bought");
-            Assert.Equal(280u, role.Diamond);   // the row's 200 buys 10: one costs 20
-            Assert.True(game.Driver.Shows("(Label)zuanshi: 280", 10), "the mall doesn't show the diamonds left");
+            Assert.Equal(100u, role.Diamond);   // the 200 shown
+            Assert.True(game.Driver.Shows("(Label)zuanshi: 100", 10), "the mall doesn't show the diamonds left");
         }
     }
 }
