@@ -38,8 +38,9 @@ public class RewardJobTests : IDisposable
         {
             Role role = Enter(game);
             m_server.MarkPaid(role.PlayerId, 1, 100);   // 1000 VIP exp: VIP 3
-            Assert.True(game.Driver.ClickWhen("(Button)vip", 10));
+            Assert.True(game.Driver.Shows("(Label)diamondvalue: 100", 10) && game.Driver.ClickWhen("(Button)vip", 10));
             Assert.True(game.Driver.ClickWhen("(Toggle)libao", 10));
+            Assert.Equal("vip1", game.Driver.Call(() => Host.Find("(Sprite)baoxianglevelicon").GetComponent<UISprite>().spriteName));
             Assert.True(game.Driver.ClickWhen("(Button)baoxiang", 10));
             Assert.True(game.Until(() => role.VipReach == 1), "the VIP 1 gift was not given");
             Assert.True(game.Driver.ClickWhen("(Button)libaolingqu", 10));
