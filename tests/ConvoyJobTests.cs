@@ -60,8 +60,11 @@ public class ConvoyJobTests : IDisposable
             m_server.EndRunIn(aliceId, EnumConvoyType.EnumConvoyType_supplies, 0);
             Assert.True(alice.Driver.Shows("(Label)plundercount: 1", 10), "no payout showing the plunder");
             Assert.True(alice.Driver.Shows("(Label)awardnumber1: x270", 1), "not the gold left");
+            Assert.True(alice.Driver.Shows("(Label)plundernumber1: x30", 1), "not the gold lost");
             Assert.Equal(1170u, a.Gold);
             Assert.Equal(1u, a.ConvoyId);
+            Click(alice, "(Button)exit", "(Button)showconvoyinfo");
+            Assert.True(alice.Driver.Shows(" and took 30", 10), "the log tells of nothing taken");
         }
     }
 

@@ -198,9 +198,9 @@ namespace StandIn
             Write("player " + role.PlayerId + ": convoy type " + type + " ship " + run.uiConvoyId + " arrived, plundered " + run.uiplunderedCount + " time(s)");
             if (c == null) return;
             SendChanges(c, role, gold, diamond, exp, changed);
-            Update(c, reiki ? EnumUpdateAvatarType.UpdateAvatarType_ReikiId : EnumUpdateAvatarType.UpdateAvatarType_ConvoyId, reiki ? role.ReikiId : role.ConvoyId);
             c.Send((ushort)ProCG.GAME_ACK_CLIENT_SHOW_REWARD, paid);
             c.Send((ushort)ProCG.GAME_ACK_CLIENT_SHOW_REWARD, item);
+            Update(c, reiki ? EnumUpdateAvatarType.UpdateAvatarType_ReikiId : EnumUpdateAvatarType.UpdateAvatarType_ConvoyId, reiki ? role.ReikiId : role.ConvoyId);
         }
 
         private void AddConvoyLog(Role owner, ConvoyInfo run, Role attacker, EnumConvoyLogType type, ShowRewardVec rewards)
@@ -265,7 +265,7 @@ namespace StandIn
                     if (tc != null) tc.Send((ushort)ProCG.GAME_ACK_CONVOY_PLUNDERED, new C2GConvoyPlundered { uiType = req.uiType, uiPlayerId = role.PlayerId });
                 }
                 AddConvoyLog(role, run, role, EnumConvoyLogType.EnumConvoyLogType_Plunder, won);
-                if (target != null) AddConvoyLog(target, run, role, EnumConvoyLogType.EnumConvoyLogType_Plundered, new ShowRewardVec());
+                if (target != null) AddConvoyLog(target, run, role, EnumConvoyLogType.EnumConvoyLogType_Plundered, won);
             }
             c.Send((ushort)ProCG.GAME_ACK_CONVOY_PLUNDER, ack);
             Write("connection " + c.Id + ": plunder player " + req.uiPlayerId + " type " + req.uiType + " won " + req.challengeRst + " -> " + ack.uiResult);
