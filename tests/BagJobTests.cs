@@ -138,13 +138,13 @@ public class BagJobTests : IDisposable
     }
 
     // The relics tab's centred card (the last of the ten relics) opens its level-up; a green gem
-    // bought on the gem wheel (20 diamonds) fed to its first hole raises it a level.
+    // bought on the gem wheel (200 diamonds) fed to its first hole raises it a level.
     [Fact]
     public void BoughtGemsLevelARelicsHole()
     {
         using (Game game = NewGame(out Role role))
         {
-            m_server.MarkPaid(role.PlayerId, 1, 30);
+            m_server.MarkPaid(role.PlayerId, 1, 210);
             Click(game, "playerinfo/(Button)playerinfo", "(Toggle)shengqi");
             game.Driver.Run(1);
             Assert.Equal("Shadow relic", game.Driver.Text("(Label)relicsname#7"));
