@@ -62,6 +62,9 @@ public class CDropObjectManager : SingletonObject<CDropObjectManager>
             case eBattleType.ClimbTower:
                 oper = EnumBattleOper.EnumBattleOper_TowerReport;
                 break;
+            case eBattleType.Activity:
+                oper = EnumBattleOper.EnumBattleOper_Activity;
+                break;
             default:
                 oper = EnumBattleOper.EnumBattleOper_CompleteReport;
                 break;

@@ -9,10 +9,11 @@ using Xunit;
 // reward), played through the host's hand against the stand-in server of this domain.
 public class MoorJobTests : IDisposable
 {
-    readonly GameServer m_server = new GameServer("127.0.0.1", 0) { Log = null };
+    readonly GameServer m_server = new GameServer("127.0.0.1", 0);
+    readonly System.Collections.Generic.List<string> m_log = new System.Collections.Generic.List<string>();
     readonly string m_data = Path.Combine(Path.GetTempPath(), "moor-jobs-" + Guid.NewGuid().ToString("N"));
 
-    public MoorJobTests() { m_server.LoadPlayerConfig(EngineHost.AssetsPath); m_server.Start(); }
+    public MoorJobTests() { m_server.Log = line => { lock (m_log) m_log.Add(line); }; m_server.LoadPlayerConfig(EngineHost.AssetsPath); m_server.Start(); }
 
     public void Dispose() { m_server.Stop(); }
 
@@ -68,6 +69,7 @@ public class MoorJobTests : IDisposable
             Assert.True(game.Driver.ClickWhen("(Button)enter", 10));
             Fight(game, "(Button)getreward");
             Assert.True(game.Driver.Shows("(Label)huodongdone: Done: 1/1", 10));
+            lock (m_log) Assert.Contains(m_log, l => l.Contains("battle EnumBattleOper_Activity 15000001 stars 0 -> 1100"));
             Assert.True(game.Driver.ClickWhen("(Button)getreward", 1));
             Assert.True(game.Driver.Shows("(Label)goldvalue: 1380", 10), "the reward's gold isn't shown");   // 80 the battle, 300 the tier
             Assert.Equal(1u, role.HuodongClaims[1]);

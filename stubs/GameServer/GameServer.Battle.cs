@@ -108,7 +108,10 @@ namespace StandIn
                     ack.uiBattleInstanceID = role.BattleInstance;
                     break;
                 case EnumBattleOper.EnumBattleOper_CompleteReport:
-                    if (role.BattleInstance == 0 || req.uiBattleInstanceID != role.BattleInstance || req.uiBattleID != role.BattleId)
+                case EnumBattleOper.EnumBattleOper_Activity:
+                    // an activity's battle is reported with its own oper, any other with CompleteReport
+                    if (role.BattleInstance == 0 || req.uiBattleInstanceID != role.BattleInstance || req.uiBattleID != role.BattleId
+                        || (HuodongOfMap(req.uiBattleID) != null) != (req.uiOperType == (uint)EnumBattleOper.EnumBattleOper_Activity))
                         ack.uiResultCode = (uint)EnumBattleResult.EnumBattleResult_EXCEPTION;
                     else if (HuodongOfMap(req.uiBattleID) != null)
                         CompleteActivity(c, role, req.uiBattleID);
