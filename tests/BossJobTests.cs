@@ -55,6 +55,26 @@ public class BossJobTests : IDisposable
         }
     }
 
+    // A boss found before is told of at the next start of the program: the home's boss button lists it.
+    [Fact]
+    public void ABossFoundBeforeIsReachableAfterTheNextStart()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            game.MakeRole("Hero");
+            m_server.FindBoss(1, "Hero");
+            Assert.True(game.Driver.WaitFor("(Button)startchallenge", 10), "no boss details");
+        }
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            Assert.True(game.Driver.ClickWhen("(Button)start", 30) && game.Driver.ClickWhen("(Button)jinruyouxi", 30));
+            Assert.True(game.Driver.ClickWhen("(Button)return", 30), "the boss is not told");
+            Assert.True(game.Driver.ClickWhen("(Button)worldboss", 10), "no boss button at home");
+            Assert.True(game.Driver.Shows("[panel_ui_worldbosschoose]", 10), "no boss list");
+            Assert.True(game.Driver.Shows("(Label)bosslevelandname: s  Frost giant", 1));
+        }
+    }
+
     // The fight that kills the boss shows its damage rank, and the boss's death mails each role that
     // hurt it its rank's award (WorldBossCheckMediator's list): for rank 1 of an "s" boss of class
     // 2, 2 x 20 x 5 gold and the award row's S world boss item, given when the mail is opened.

@@ -1,7 +1,8 @@
 // Stand-in for the game's servers: the world bosses. A boss of the client's boss table (1 name, 2
 // health, 3 tier "s" or "ss", 4 class, 5 the energy a fight costs) is found by a role (FindBoss:
 // the server's input line "boss INDEX NAME"): the finder is told (3351) and has it, and so do the
-// roles it invites (3357 -> 3358); each role's list is 3359 -> 3360. A fight (3352 -> 3353) costs
+// roles it invites (3357 -> 3358); a role entering the game is told (3351) of each live boss it
+// has; each role's list is 3359 -> 3360. A fight (3352 -> 3353) costs
 // an "s" boss's energy or one challenge ticket of an "ss" boss; its finish (3354 -> 3355) takes the
 // damage the role reports from the boss's health, adds it to the role's damage, gives the class's
 // gold, and offers the role's friends who lack the boss as helpers (3356) first; the fight that
@@ -88,6 +89,12 @@ namespace StandIn
         {
             return new BossInfo { uiBossGuid = b.Guid, szFindPlayerName = b.Finder, uiBossIndex = b.Index, uiBossRemainTime = (uint)Left(b),
                 uiBossRemainHp = b.Hp, uiVigor = (ushort)Tables.U(m_tables.Row("boss", b.Index), 5) };
+        }
+
+        // 3351 for each live boss the role has, as when it was found.
+        private void SendBosses(Connection c, Role role)
+        {
+            foreach (WorldBoss b in GetBosses()) if (b.Holders.Contains(role.PlayerId)) c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_APPEAR_BOSS, new G2CNotifyFindBoss { sBossInfo = Info(b) });
         }
 
         // 3359 -> the energy, then 3360 the live bosses the role has.

@@ -532,6 +532,7 @@ namespace StandIn
             SendPveState(c, role);
             c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_SEND_OVER, null);
             EnterGameSocial(c, role);
+            SendBosses(c, role);
             Write("connection " + c.Id + ": player " + role.PlayerId + " \"" + role.Name + "\" entered the game (level " + role.Level + ", chapter " + role.Chapter + ")");
         }
 
