@@ -82,6 +82,25 @@ public class ArenaJobTests : IDisposable
         }
     }
 
+    // Yesterday's rank's award (rank 50: 100 arena points) claimed, shown in the arena's shop and
+    // spent there on its medal.
+    [Fact]
+    public void TheRankAwardsPointsAreShownAndSpentInTheArenaShop()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            EnterArena(game);
+            Assert.True(game.Driver.ClickWhen("(Button)getaward", 5));
+            Assert.True(game.Driver.ClickWhen("(Button)viewpveshop", 5));
+            Assert.True(game.Driver.Shows("(Label)mydimond: 100", 10), "no arena points shown");
+            Assert.True(game.Driver.ClickWhen("(Button)duihuan#5", 5));
+            Assert.True(game.Driver.ClickWhen("(Button)msg_ok", 5));
+            Assert.True(game.Driver.Shows("(Label)mydimond: 90", 10), "no exchange");
+            Assert.Equal(90u, Hero().Count(GameServer.PvpCurrency));
+            Assert.Equal(1u, Hero().Count(41000103));
+        }
+    }
+
     // The tower keeper's next layer fought on auto: the server clears it and gives its award, and
     // the climb goes on to the layer above.
     [Fact]
