@@ -52,7 +52,7 @@ public class ArenaJobTests : IDisposable
     static bool AskAttributes(ulong id) { SingletonObject<CPlayer>.GetInst().RequestPlayerAttribute(id); return true; }
     static bool Grown() { return SingletonObject<CPlayer>.GetInst().GetPlayerAttr().nMaxHp == 500; }
     static bool RankedAt49() { return Arena.playerRanking == 49 && Arena.remainingNumber == GameServer.ArenaTries - 1; }
-    static bool OnLayer2() { return SingletonObject<ClimbTowerMediator>.GetInst().TowerLayer == 2 && SingletonObject<BattleScene>.GetInst().GetSceneLoader().GetKey() == 11000002; }
+    static bool OnLayer4() { return SingletonObject<ClimbTowerMediator>.GetInst().TowerLayer == 4 && SingletonObject<BattleScene>.GetInst().GetSceneLoader().GetKey() == 11000004; }
     static bool Sweep() { Network.NetworkClient.GetNetworkClient().SendMessage(3325, 3326, new C2GRequestWideTower()); return true; }
     static bool Reset() { SingletonObject<ClimbTowerManager>.GetInst().onRestTower(); return true; }
     static bool Swept() { return SingletonObject<ClimbTowerManager>.GetInst().TowerWideTime == 0; }
@@ -102,7 +102,8 @@ public class ArenaJobTests : IDisposable
     }
 
     // The tower keeper's next layer fought on auto: the server clears it and gives its award, and
-    // the climb goes on to the layer above.
+    // the climb goes on up to the top layer, whose warden the role can't fell in its time: that
+    // layer lost ends the climb and leads back to the tower.
     [Fact]
     public void ATowerLayerWonIsClearedAndTheNextOneFought()
     {
@@ -115,9 +116,10 @@ public class ArenaJobTests : IDisposable
             Assert.True(game.Driver.ClickWhen("(Button)auto", 30), "no battle");
             Assert.True(game.Driver.Shows("to the next layer.", 60), "no layer won");
             Assert.True(Logged(game, "clears tower layer 1"));
-            Assert.Equal(1u, Hero().TowerTop);
             Assert.Equal(gold + 50, Hero().Gold);
-            Assert.True(game.Driver.Until(OnLayer2, 10), "the next layer is not fought");
+            Assert.True(game.Driver.Until(OnLayer4, 60), "the layers above are not fought");
+            Assert.True(game.Driver.Shows("[panel_ui_climbingtower]", 60), "the climb does not end");
+            Assert.Equal(3u, Hero().TowerTop);
         }
     }
 
