@@ -109,9 +109,7 @@ namespace StandIn
                     break;
                 case EnumBattleOper.EnumBattleOper_CompleteReport:
                 case EnumBattleOper.EnumBattleOper_Activity:
-                    // an activity's battle is reported with its own oper, any other with CompleteReport
-                    if (role.BattleInstance == 0 || req.uiBattleInstanceID != role.BattleInstance || req.uiBattleID != role.BattleId
-                        || (HuodongOfMap(req.uiBattleID) != null) != (req.uiOperType == (uint)EnumBattleOper.EnumBattleOper_Activity))
+                    if (role.BattleInstance == 0 || req.uiBattleInstanceID != role.BattleInstance || req.uiBattleID != role.BattleId)
                         ack.uiResultCode = (uint)EnumBattleResult.EnumBattleResult_EXCEPTION;
                     else if (HuodongOfMap(req.uiBattleID) != null)
                         CompleteActivity(c, role, req.uiBattleID);
