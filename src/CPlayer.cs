@@ -1487,6 +1487,8 @@ public class CPlayer : CBaseHomeAvatar
                     }
                     else if (m_uiBattleID >= 12011001 && m_uiBattleID <= 12011999)
                     {
+                        // The escort window of the home town enters these too.
+                        SingletonObject<HomeScene>.GetInst().Release();
                         SingletonObject<UnionScene>.GetInst().Release();
                         SingletonObject<UnionProtectMediator>.GetInst().ReleaseAvatar();
                         SingletonObject<CBattleSceneLoading>.GetInst().BattleType = eBattleType.Escort;
@@ -1712,7 +1714,11 @@ public class CPlayer : CBaseHomeAvatar
     public void ExitEscort()
     {
         SingletonObject<BattleScene>.GetInst().Release();
-        SingletonObject<HomeMainMediator>.GetInst().OnUnionClick(null);
+        // A role in no union went from the home town's escort window and goes back home.
+        if (m_playerInfo.uiUnionId == 0)
+            InitHome();
+        else
+            SingletonObject<HomeMainMediator>.GetInst().OnUnionClick(null);
     }
 
     public void ExitActivity()

@@ -142,6 +142,28 @@ public class UnionJobTests : IDisposable
         }
     }
 
+    // The union's escort window picks its first row (the escort window's mode 1): fought from
+    // there, it takes the union's try, no vigor, and leads back to the hall.
+    [Fact]
+    public void AnEscortFromTheUnionsWindowCountsForTheUnion()
+    {
+        using (Game alice = new Game(m_server.Port, m_data + "-a", null))
+        {
+            MakeUnion(alice, "Alice", "Lions");
+            Role r = m_server.GetAccounts().Single().Roles.Single();
+            Assert.True(alice.Driver.ClickWhen("(Toggle)ghhd", 5) && alice.Driver.ClickWhen("(Button)event#4", 5));
+            foreach (string b in new[] { "(Button)enter", "(Button)closexieli", "(Button)enterbattle" }) Assert.True(alice.Driver.ClickWhen(b, 10), b);
+            Assert.True(alice.Driver.WaitFor("(Button)auto", 30), "no battle");
+            alice.Driver.Run(3);
+            Assert.True(alice.Driver.ClickWhen("(Button)auto", 1) && alice.Driver.WaitFor("(Label)goldnumber", 90), "no result");
+            Assert.True(alice.Driver.RunUntil(ScreenHas, "(Label)goldnumber: 100", 20), "the award doesn't show");
+            Assert.Equal(1u, r.UnionEscortCount);
+            Assert.Equal(12011001u, r.EscortMax);
+            Assert.Equal(100, (int)r.Vigor);
+            Assert.True(alice.Driver.ClickWhen("(Button)back", 10) && alice.Driver.RunUntil(ScreenHas, "(Label)ghmc: Lions", 20), "not back in the hall");
+        }
+    }
+
     [Fact]
     public void TakenNamesEarlyWithdrawalsShortGoldAndLeavingWithinTheHourAreRefused()
     {

@@ -99,7 +99,7 @@ namespace StandIn
             ack.uiOperType = req.uiOperType;
             ack.uiBattleID = req.uiBattleID;
             ack.uiResultCode = (uint)EnumBattleResult.EnumBattleResult_SUCCESS;
-            if (IsUnionBattle(req.uiBattleID)) UnionBattle(c, role, req, ack);
+            if (IsUnionBattle(req.uiBattleID) && UnionOf(role) != null) UnionBattle(c, role, req, ack);
             else switch ((EnumBattleOper)req.uiOperType)
             {
                 case EnumBattleOper.EnumBattleOper_Enter:

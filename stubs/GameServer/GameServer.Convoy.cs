@@ -8,8 +8,8 @@
 // plundered (3497) up to three times, the plundered role told (3499), as may the computer ships
 // the client draws beside them (ids up to 2000, each the first ship of its type); each end and
 // plunder is a log line (3500). The escort runs left a day are sent with the role (3015); an
-// escort is an Escort battle (12011001-12011003) entered through 3016 for a run and the map row's
-// vigor, and reported won (EnumBattleOper_Escort) for the row's award.
+// escort of a role in no union is an Escort battle (12011001-12011003) entered through 3016 for a
+// run and the map row's vigor, and reported won (EnumBattleOper_Escort) for the row's award.
 using System.Collections.Generic;
 using System.IO;
 using Protocol;

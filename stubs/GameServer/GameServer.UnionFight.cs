@@ -1,7 +1,8 @@
 // Stand-in for the game's servers: the union's battles, the magic tower (map rows 16xxxxxx) and
-// the escort of the goddess (the union's own 12011xxx rows, after the escort window's three). A
-// member of a union enters a floor or escort (3016 Enter) when the role's level reaches its
-// (column 8), the one below it is cleared and a try of the day is left (the VIP row's column 11
+// the escort (rows 12xxxxxx, as the union's escort window lists them: the escort window's three and
+// the goddess's; a role in no union fights the escort window's three as escort runs). A member of
+// a union enters a floor or escort (3016 Enter) when the role's level reaches its (column 8), the
+// one below it is cleared and a try of the day is left (the VIP row's column 11
 // for the tower, 12 for the escort); the try is counted. The escort's blessing (the Enter's battle
 // type) costs 30000 gold for the second tier, 20 diamonds for the third; a member hired as helper
 // (the Enter's friend) costs gold the first time that day (10000, and 2000 for each level of his
@@ -25,8 +26,6 @@ namespace StandIn
 
     public partial class GameServer
     {
-        private const uint LastEscortMode = 12011003;   // EscortMediator's three modes come before the union's escorts
-
         private static bool IsUnionBattle(uint battleId)
         {
             return battleId / 1000000 == (uint)UNIONEVENT.UNIONEVENT_MAGICTOWER || IsUnionEscort(battleId);
@@ -34,7 +33,7 @@ namespace StandIn
 
         private static bool IsUnionEscort(uint battleId)
         {
-            return battleId / 1000 == LastEscortMode / 1000 && battleId > LastEscortMode;
+            return battleId / 1000000 == (uint)UNIONEVENT.UNIONEVENT_APERATE;
         }
 
         private static void UnionBattleDay(Role role)
