@@ -56,16 +56,12 @@ public class HomeTownTests : IDisposable
     }
 
     [Fact]
-    public void AStageQuestGoesToItsStageAndIsNotHandedInBeforeItIsCleared()
+    public void AStageQuestIsNotHandedInBeforeItsStageIsWonAndIsAfter()
     {
         m_server.NewRoleQuest = 3;
         using (Game game = new Game(m_server.Port, m_data, null))
         {
             EnterTown(game);
-            // The task line hands the player to the quest's stage on the chapter map.
-            Assert.True(game.Driver.ClickWhen("(Button)maintask", 5));
-            Assert.True(game.Driver.Until(SentToTheQuestStage, 2));
-
             // At its NPC the quest is told, and the tap closes the dialogue without handing it in.
             Assert.True(game.Driver.ClickWhen("(Button)jiuguan", 5));
             Assert.True(game.Driver.Until(DialogueOpen, 15), "no dialogue at the innkeeper");
@@ -78,6 +74,22 @@ public class HomeTownTests : IDisposable
             game.Driver.Until(Never, 2);
             lock (m_log) Assert.Contains(m_log, l => l.EndsWith("hands in quest 3 -> 902, quest now 3"));
             Assert.Equal(1000u, m_server.GetAccounts().Single().Roles.Single().Gold);
+
+            // The task line hands the player to the quest's stage on the chapter map; won, the
+            // quest is handed in at the innkeeper and the next is on the task line.
+            Assert.True(game.Driver.ClickWhen("(Button)maintask", 5));
+            Assert.True(game.Driver.Until(SentToTheQuestStage, 2));
+            Assert.True(game.Driver.ClickWhen("(Button)levelbutton", 10), "no level map");
+            Assert.True(game.Driver.ClickWhen("(Button)level", 10));
+            Assert.True(game.Driver.WaitFor("(Button)auto", 30), "no battle");
+            game.Driver.Run(3);
+            Assert.True(game.Driver.ClickWhen("(Button)auto", 1));
+            Assert.True(game.Driver.WaitFor("(Button)continue", 60), "no result");
+            game.Driver.Run(5);   // the result counts up
+            Assert.True(game.Driver.ClickWhen("(Button)continue", 1) && game.Driver.ClickWhen("(Button)zhucheng", 10));
+            Assert.True(game.Driver.ClickWhen("(Button)jiuguan", 30));
+            Assert.True(game.Driver.Until(DialogueOpen, 15) && game.Driver.Until(Tap, 0));
+            Assert.True(game.Driver.Shows("(Label)taskname: The cliffs", 10), "quest 3 not handed in");
         }
     }
 
@@ -92,7 +104,7 @@ public class HomeTownTests : IDisposable
     static bool DialogueOpen() { return Host.Find("panel_ui_task") != null; }
     static bool DialogueClosed() { return !DialogueOpen(); }
     static bool PlayerInTown() { return SingletonObject<CPlayer>.GetInst().gameObject != null; }
-    static bool SentToTheQuestStage() { return SingletonObject<NpcTaskManager>.GetInst().levelID == 21010101; }
+    static bool SentToTheQuestStage() { return SingletonObject<NpcTaskManager>.GetInst().levelID == 10020101; }
     static bool Tap() { EasyTouch.RaiseTouch(new Vector2(500, 300)); return true; }
     static bool Never() { return false; }
     static bool HandIn() { SingletonObject<NpcTaskManager>.GetInst().CheckForSubmit(); return true; }

@@ -191,6 +191,7 @@ namespace StandIn
                 if (dropList.Remove((uint)d.uiKey)) items.Add(new uint[] { (uint)d.uiKey, 1 });
             Award(c, role, Pairs(scene[13]), items);
             SendItems(c, req.uiBattleID, items);
+            FinishStageQuest(c, role, req.uiBattleID);
 
             // the chapter of the levels this one opens
             foreach (uint[] next in Pairs(Row("battlepve", pve)[4]))

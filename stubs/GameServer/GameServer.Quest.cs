@@ -1,7 +1,7 @@
 // Stand-in for the game's servers: the role's quest. The quests are the rows of the client's quest
 // table (CQuestLoader: 0 id, 3 type (1 a stage to clear, 2 a talk), 6 gold, 7 exp), taken in the
 // table's order: handing one in at its NPC gives its gold and exp and moves the role on to the next
-// row. A talk is handed in at once; a stage quest only once its stage is cleared (QuestState 1).
+// row. A talk is handed in at once; a stage quest only once its stage is won (QuestState 1, 3289).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -81,5 +81,15 @@ namespace StandIn
             Update(c, EnumUpdateAvatarType.UpdateAvatarType_QuestID, role.QuestId);
         }
 
+        // A won battle that is the role's stage quest's target (column 4) finishes the quest: 3289
+        // G2CNotifyFinishQuest, and it can be handed in.
+        private void FinishStageQuest(Connection c, Role role, uint battleId)
+        {
+            string[] row;
+            if (role.QuestState == 1 || !m_quests.TryGetValue(role.QuestId, out row) || QuestCol(row, 3) != QUEST_TYPE_STAGE || QuestCol(row, 4) != battleId) return;
+            role.QuestState = 1;
+            c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_FINISH_BATTLE_QUEST, new G2CNotifyFinishQuest { uiQuestID = role.QuestId });
+            Write("connection " + c.Id + ": player " + role.PlayerId + " finishes quest " + role.QuestId);
+        }
     }
 }
