@@ -529,6 +529,11 @@ public class FriendManager : SingletonObject<FriendManager>
             }
         }
         FriendCountChanged();
+        FriendWindowMediator window = SingletonObject<FriendWindowMediator>.GetInst();
+        if (window.IsOpen)
+        {
+            window.updataFriendInfo();
+        }
     }
 
     private void GiveVigorResult(BinaryReader br)

@@ -52,7 +52,7 @@ public class SocialJobTests : IDisposable
         Assert.True(Click(g, "(Button)change", 10), "the phone was not bound");
     }
 
-    // The new role's welcome mail carries two vigor potions: claimed, they are in the pack.
+    // The new role's welcome mail carries two gold pouches: claimed, they are in the pack.
     [Fact]
     public void TheWelcomeMailsGiftIsClaimedIntoThePack()
     {
@@ -67,9 +67,9 @@ public class SocialJobTests : IDisposable
             Assert.True(Click(game, "(Button)receive", 5));
             for (int i = 0; i < 50 && !Logged("opens mail 1 -> 2510"); i++) game.Driver.Run(0.1f);
             Assert.False(game.Driver.Shows("(Label)mailcount", 0.5f), "the mail is still unread");
-            PackItemInfo potion = RoleNamed("Hero").Items.Single(i => i.uiItemId == GameServer.WelcomeGiftItem);
-            Assert.Equal(2u, potion.uiItemNum);
-            Assert.InRange(potion.uiIndex, 2000, 2999);
+            PackItemInfo gift = RoleNamed("Hero").Items.Single(i => i.uiItemId == GameServer.WelcomeGiftItem);
+            Assert.Equal(3u + 2, gift.uiItemNum);   // the new role's three and the gift's two
+            Assert.InRange(gift.uiIndex, 2000, 2999);
         }
     }
 
@@ -106,9 +106,10 @@ public class SocialJobTests : IDisposable
         }
     }
 
-    // Two roles on the level board, Alice first (the earlier of equals); Bob worships her.
+    // Two roles on the level, power and pet boards, Alice first (the earlier of equals); Bob
+    // worships her.
     [Fact]
-    public void TheLevelBoardListsTheRolesAndARoleIsWorshipped()
+    public void TheBoardsListTheRolesAndARoleIsWorshipped()
     {
         using (Game alice = new Game(m_server.Port, m_data + "-a", null))
             alice.MakeRole("Alice");
@@ -119,11 +120,13 @@ public class SocialJobTests : IDisposable
             Assert.True(Click(bob, "(Toggle)lv", 10));
             Assert.True(bob.Driver.Shows("(Label)myname: Alice\n  (Label)mylv: Lv.1\n  (Label)mystuff: Level 1\n  button (Button)all\n  (Label)myname: Bob", 10));
             Assert.True(Logged("rank board 1 -> 2 role(s), own place 2"));
+            Assert.True(Click(bob, "(Toggle)gs", 5) && bob.Driver.Shows("(Label)myname: Alice\n  (Label)mylv: Lv.1\n  (Label)mystuff: Power 124", 10));
+            Assert.True(Click(bob, "(Toggle)pet", 5) && bob.Driver.Shows("(Label)myname: Alice\n  (Label)mylv: Lv.1\n  (Label)mystuff: Pet 1", 10));
             Assert.True(Click(bob, "(Button)all", 5));
             Assert.True(bob.Driver.Shows("(Label)namedesc: Alice", 10));
             Assert.True(Click(bob, "(Button)mobai", 5));
-            for (int i = 0; i < 50 && RoleNamed("Bob").WorshipDay == 0; i++) bob.Driver.Run(0.1f);
-            Assert.NotEqual(0u, RoleNamed("Bob").WorshipDay);
+            for (int i = 0; i < 50 && RoleNamed("Bob").UnionSign == 0; i++) bob.Driver.Run(0.1f);
+            Assert.Equal((uint)EnumIsDo.EnumIsDo_Worship, RoleNamed("Bob").UnionSign);
         }
     }
 
@@ -140,7 +143,7 @@ public class SocialJobTests : IDisposable
             Assert.True(Click(bob, "(Button)firend", 10));
             Assert.True(bob.Driver.WaitFor("(Input)phonenumber", 10) && bob.Driver.Type("(Input)phonenumber", "13800000002") && Click(bob, "(Button)sencod", 5));
             Assert.True(bob.Driver.WaitFor("(Input)code", 5) && bob.Driver.Type("(Input)code", "1") && Click(bob, "(Button)bingding", 5));
-            bob.Driver.Run(1);
+            Assert.True(bob.Driver.Shows("That code is wrong.", 5));
             Assert.True(Logged("confirms code 1 -> EnumConfirmAuthCode_Error"));
             Assert.Equal(0ul, RoleNamed("Bob").Phone);
             Assert.True(Click(bob, "(Button)close", 5));

@@ -58,7 +58,7 @@ namespace StandIn
                 double weight;
                 if (FightWeights.TryGetValue(v.Key, out weight)) fight += weight * v.Value;
             }
-            info.fight = (uint)fight;
+            info.fight = role.Fight = (uint)fight;
             return info;
         }
 

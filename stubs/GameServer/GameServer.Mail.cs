@@ -1,5 +1,5 @@
 // Stand-in for the game's servers: each role's mail box. Mail is made by the game's events: a
-// welcome mail with a gift (the vigor potion the shop sells, 82000001) when a new role first comes
+// welcome mail with a gift (gold pouches, 42000001) when a new role first comes
 // in, the binding reward once a phone is bound (GameServer.Friends.cs), a friend's vigor gift, a
 // letter sent through 3266. Opening a mail (3263) marks it read and gives what it carries, once:
 // a second claim is refused (2511 MailErr_ReqMailFail).
@@ -17,8 +17,8 @@ namespace StandIn
 
     public partial class GameServer
     {
-        // Vigor potion of the shop (ShopManager buys 82000001 for vigor): two come with the welcome mail.
-        public const uint WelcomeGiftItem = 82000001;
+        // Gold pouch, a bag item that gives gold when used: two come with the welcome mail.
+        public const uint WelcomeGiftItem = 42000001;
         public const uint MailKeepSeconds = 30 * 24 * 3600;
         private ulong m_nextMailId = 1;
 

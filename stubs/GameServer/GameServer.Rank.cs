@@ -11,9 +11,10 @@ namespace StandIn
 {
     public partial class Role
     {
-        public uint Fight;           // fight value (power), 0 until the role's attributes give one
-        public uint SoulId, PetId, PartnerId, PartnerFight;
-        public uint WorshipDay;      // the day the role last worshipped
+        public uint Fight;           // fight value (power), as the role's attributes (3018) last gave it
+        public uint SoulId { get { return Soul != null ? Soul.Id : 0; } }
+        public uint PetId { get { return Pet != null ? Pet.Id : 0; } }
+        public uint PartnerId { get { return ServedPartner; } }
     }
 
     public partial class GameServer
@@ -29,9 +30,26 @@ namespace StandIn
                 if (!string.IsNullOrEmpty(r.Name) && (type < 2 || (type == 2 ? r.SoulId : type == 3 ? r.PetId : r.PartnerId) != 0)) board.Add(r);
             Comparison<Role> byLevel = (a, b) => a.Level != b.Level ? b.Level.CompareTo(a.Level) : b.Exp != a.Exp ? b.Exp.CompareTo(a.Exp) : a.PlayerId.CompareTo(b.PlayerId);
             if (type == 0) board.Sort((a, b) => a.Fight != b.Fight ? b.Fight.CompareTo(a.Fight) : byLevel(a, b));
-            else if (type == 4) board.Sort((a, b) => a.PartnerFight != b.PartnerFight ? b.PartnerFight.CompareTo(a.PartnerFight) : byLevel(a, b));
+            else if (type == 4) board.Sort((a, b) => PartnerFight(a) != PartnerFight(b) ? PartnerFight(b).CompareTo(PartnerFight(a)) : byLevel(a, b));
             else board.Sort(byLevel);
             return board;
+        }
+
+        // The served partner's power as the client rates it (PartnerManager.GetPartnerGS): the nine
+        // "base~growth" attributes of its row (columns 11-19) at its level.
+        private uint PartnerFight(Role r)
+        {
+            PartnerMsgInfo p = r.FindPartner(r.ServedPartner);
+            string[] row = Row("partner", r.ServedPartner);
+            uint fight = 0;
+            for (int col = 11; p != null && row != null && col <= 19 && col < row.Length; col++)
+            {
+                string[] v = row[col].Split('~');
+                float value, growth;
+                if (v.Length > 1 && float.TryParse(v[0], out value) && float.TryParse(v[1], out growth))
+                    fight += (uint)(value * (float)Math.Pow(growth, p.uiPartnerLv - 1));
+            }
+            return fight;
         }
 
         // 3372 C2GReqAllRankList (uiStart: the board) -> 3373: the first RankListSize of the board
@@ -54,7 +72,7 @@ namespace StandIn
                 d.uiMountId = r.SoulId;
                 d.uiPetId = r.PetId;
                 d.uiPartnerId = r.PartnerId;
-                d.uiPartnerFight = r.PartnerFight;
+                d.uiPartnerFight = PartnerFight(r);
                 // The piece of the worn clothes and weapon (31xJ0P01 -> P), as RankManager builds the ids back.
                 d.uiClothesId = (byte)(r.Clothes / 100 % 100);
                 d.uiWeaponId = (byte)(r.Weapon / 100 % 100);
@@ -92,12 +110,13 @@ namespace StandIn
             Role me = c.Role;
             if (me == null) return;
             G2CErrorResult ack = new G2CErrorResult();
+            NewDay(me);
             if (FindRoleById(req.uiPid) == null) ack.uiResult = (ushort)EnumErrorType.EnumErrorType_NotExitPlayer;
-            else if (me.WorshipDay == DayNumber) ack.uiResult = (ushort)EnumErrorType.EnumErrorType_Worshiped;
+            else if ((me.UnionSign & (uint)EnumIsDo.EnumIsDo_Worship) != 0) ack.uiResult = (ushort)EnumErrorType.EnumErrorType_Worshiped;
             else
             {
-                me.WorshipDay = DayNumber;
-                SetAttr(c, me, EnumUpdateAvatarType.UpdateAvatarType_UnionSign, (uint)EnumIsDo.EnumIsDo_Worship);
+                me.UnionSign |= (uint)EnumIsDo.EnumIsDo_Worship;
+                SetAttr(c, me, EnumUpdateAvatarType.UpdateAvatarType_UnionSign, me.UnionSign);
             }
             c.Send((ushort)ProCG.GAME_ACK_WORSHIP_RESULT, ack);
             Write("connection " + c.Id + ": player " + me.PlayerId + " worships player " + req.uiPid + " -> " + ack.uiResult);

@@ -26,7 +26,7 @@ namespace StandIn
         public uint Contribution;        // contribution the role holds (earned by donations)
         public byte ContributionCount;   // donations today
         public uint TodayContribution;   // contribution earned today
-        public uint UnionSign;           // today's union deeds: EnumIsDo bits (sign, wages, tower, escort)
+        public uint UnionSign;           // today's union deeds: EnumIsDo bits (sign, wages, tower, escort, worship)
         public uint MagicTowerMax;       // the highest magic tower floor cleared, its scene id (set by the battle)
         public uint EscortMax;           // the highest escort cleared, its scene id (set by the battle)
         public uint UnionDay;            // the day the daily counts belong to
