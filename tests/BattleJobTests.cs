@@ -85,7 +85,8 @@ public class BattleJobTests : IDisposable
     }
 
     // A chapter's chest n opens with n thirds of its stars (18 in chapter 1), once; the level map
-    // asks for it (3546) whatever the stars, the server decides.
+    // asks for it (3546) whatever the stars, the server decides; a level's stars count for the
+    // difficulty it was won on.
     [Fact]
     public void AChapterChestOpensOnlyWithItsStars()
     {
@@ -113,6 +114,16 @@ public class BattleJobTests : IDisposable
             game.Driver.Run(2);
             Assert.Equal(gold + 100, role.Gold);
             Assert.Equal(1, role.ChapterChests[1]);
+
+            // 9 of 18; the Shore won on hard (chosen, being won on normal) makes the 12 of chest 2
+            role.Levels[100102] = 63;
+            Assert.True(game.Driver.ClickWhen("(Button)levelbutton", 10));
+            Assert.True(game.Driver.ClickWhen("(Button)level", 10));
+            Assert.True(game.Driver.ClickWhen("(Button)auto", 30), "no battle");
+            Assert.True(game.Driver.ClickWhen("(Button)continue", 60), "no result");
+            Assert.True(game.Driver.ClickWhen("(Button)box2", 10));
+            Assert.True(game.Driver.ClickWhen("(Button)signrewards_ok", 10));
+            Assert.True(Within(game, () => role.ChapterChests[1] == 3), "the second chest stays shut");
         }
     }
 

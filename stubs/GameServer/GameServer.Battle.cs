@@ -57,13 +57,13 @@ namespace StandIn
             return list;
         }
 
-        // The pve level of a battle (scene) id and its difficulty (0 normal, 1 hard, 2 hell).
-        private string[] PveOf(uint battleId, out int difficulty)
+        // The pve level of a battle (scene) id entered with a battle type (1 normal, 2 hard, 3 hell)
+        // and its difficulty (0 normal, 1 hard, 2 hell).
+        private string[] PveOf(uint battleId, uint battleType, out int difficulty)
         {
-            difficulty = 0;
+            difficulty = (int)battleType - 1;
             foreach (string[] row in m_tables.Rows("battlepve").Values)
-                for (int d = 0; d < 3; d++)
-                    if (Num(row, 1 + d) == battleId) { difficulty = d; return row; }
+                if (Num(row, (int)battleType) == battleId) return row;
             return null;
         }
 
@@ -104,7 +104,7 @@ namespace StandIn
             {
                 case EnumBattleOper.EnumBattleOper_Enter:
                 case EnumBattleOper.EnumBattleOper_Restart:
-                    ack.uiResultCode = (uint)(req.uiBattleID > TowerBattleBase && req.uiBattleID < 12011001 ? EnterTower(role, req.uiBattleID) : EnterBattle(c, role, req.uiBattleID, req.uiFriendID));
+                    ack.uiResultCode = (uint)(req.uiBattleID > TowerBattleBase && req.uiBattleID < 12011001 ? EnterTower(role, req.uiBattleID) : EnterBattle(c, role, req.uiBattleID, req.uiBattleType, req.uiFriendID));
                     ack.uiBattleInstanceID = role.BattleInstance;
                     break;
                 case EnumBattleOper.EnumBattleOper_CompleteReport:
@@ -138,14 +138,14 @@ namespace StandIn
 
         // A friend chosen as helper must be the role's friend; the friend's fighter (3545) goes
         // with the level.
-        private EnumBattleResult EnterBattle(Connection c, Role role, uint battleId, ulong friendId)
+        private EnumBattleResult EnterBattle(Connection c, Role role, uint battleId, uint battleType, ulong friendId)
         {
             string[] tier = HuodongOfMap(battleId);
             if (tier != null) return EnterActivity(c, role, tier, battleId);
             if (battleId / 1000 == 12011) return EnterEscort(c, role, battleId);
             string[] scene = Row("map", battleId);
             int difficulty;
-            string[] pve = PveOf(battleId, out difficulty);
+            string[] pve = PveOf(battleId, battleType, out difficulty);
             if (scene == null || pve == null) return EnumBattleResult.EnumBattleResult_NOBATTLE;
             if (!IsOpen(role, Num(pve, 0))) return EnumBattleResult.EnumBattleResult_NotOpen;
             if (friendId != 0 && !role.Friends.Contains(friendId)) return EnumBattleResult.EnumBattleResult_NotFriend;
@@ -177,7 +177,7 @@ namespace StandIn
             role.BattleInstance = 0;
             string[] scene = Row("map", req.uiBattleID);
             int difficulty;
-            uint pve = Num(PveOf(req.uiBattleID, out difficulty), 0);
+            uint pve = Num(PveOf(req.uiBattleID, req.uiBattleType, out difficulty), 0);
             int stars = Math.Min(req.uiStart, Pairs(scene[28]).Count);
             uint value;
             role.Levels.TryGetValue(pve, out value);
@@ -330,7 +330,7 @@ namespace StandIn
             ack.uiBattleType = req.uiBattleType;
             ack.uiWideType = req.uiWideType;
             int difficulty;
-            string[] pve = PveOf(req.uiBattleID, out difficulty);
+            string[] pve = PveOf(req.uiBattleID, req.uiBattleType, out difficulty);
             string[] scene = Row("map", req.uiBattleID);
             uint value = 0, times = Math.Max(1u, req.uiWideType);
             uint tickets = Num(Row("vip", VipLevel(role)), 7) == 0 ? times : 0;
