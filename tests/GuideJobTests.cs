@@ -6,7 +6,8 @@ using UnityEngine;
 using Xunit;
 
 // The new player's way in, played through the host's hand against the stand-in server of this
-// domain: a role made at chapter 0 fights the teaching battle, then enters the home town.
+// domain: a role made at chapter 0 fights the teaching battle, then enters the home town and
+// wins the Shore.
 public class GuideJobTests : IDisposable
 {
     readonly GameServer m_server = new GameServer("127.0.0.1", 0) { Log = null, NewRoleChapter = 0 };
@@ -26,6 +27,7 @@ public class GuideJobTests : IDisposable
     [Fact]
     public void ANewRoleFightsTheTeachingBattleThenEntersTheHomeTown()
     {
+        m_server.NewRoleQuest = 3;   // on the stage quest, free to fight the levels
         using (Game game = new Game(m_server.Port, m_data, null))
         {
             Assert.True(game.Driver.ClickWhen("(Button)start", 30));
@@ -56,6 +58,24 @@ public class GuideJobTests : IDisposable
             // the server moved the role on to chapter 1 and told the client so
             Assert.Equal(1, role.Chapter);
             Assert.Equal(1u, (uint)game.Driver.Call(() => SingletonObject<CPlayer>.GetInst().GetCurChapter()));
+
+            // a friend's help opens once the Shore is won (the open table): until then its button
+            // tells so; the home screen after the win shows the feature's banner, a tap puts it away
+            Assert.True(game.Driver.ClickWhen("(Button)battlepve", 10));
+            Assert.True(game.Driver.WaitFor("(Button)fanhui", 10), "no world map");
+            game.Driver.Touch(200, 300);
+            Assert.True(game.Driver.ClickWhen("(Button)levelbutton", 20), "no level map");
+            Assert.True(game.Driver.ClickWhen("(Button)friend", 10));
+            Assert.True(game.Driver.Shows("Clear the Shore to call a friend's help.", 5));
+            Assert.True(game.Driver.ClickWhen("(Button)level", 10));
+            Assert.True(game.Driver.ClickWhen("(Button)auto", 30), "no battle");
+            Assert.True(game.Driver.ClickWhen("(Button)continue", 60), "no result");
+            Assert.True(game.Driver.ClickWhen("(Button)zhucheng", 10));
+            Assert.True(game.Driver.WaitFor("(Label)opened", 10), "no banner");
+            Assert.Equal("Friend help", game.Driver.Text("(Label)opened"));
+            game.Driver.Run(1.5f);
+            Assert.True(game.Driver.ClickWhen("battleguide/mask", 1));
+            Assert.True(game.Driver.Until(() => Host.Find("(Label)opened") == null, 5), "the banner stays");
         }
     }
 
@@ -87,38 +107,4 @@ public class GuideJobTests : IDisposable
             Assert.Equal((uint)eGuideType.FirstHomeMain, role.GuideStep);
         }
     }
-
-    // A friend's help before a level opens once the Shore is cleared (the open table): until then
-    // its button tells so; the first home screen after the clear shows the feature's banner.
-    [Fact]
-    public void AClearedLevelOpensAFeatureWithItsBanner()
-    {
-        m_server.NewRoleChapter = 1;
-        m_server.NewRoleQuest = 3;
-        using (Game first = new Game(m_server.Port, m_data, null))
-        {
-            first.MakeRole("Hero");
-            Assert.True(first.Driver.ClickWhen("(Button)battlepve", 10));
-            Assert.True(first.Driver.WaitFor("(Button)fanhui", 10), "no world map");
-            first.Driver.Touch(200, 300);
-            Assert.True(first.Driver.ClickWhen("(Button)levelbutton", 20), "no level map");
-            Assert.True(first.Driver.ClickWhen("(Button)friend", 10));
-            Assert.True(first.Driver.Shows("Clear the Shore to call a friend's help.", 5));
-        }
-        Role role = m_server.GetAccounts().Single().Roles.Single();
-        role.GuideStep = 0;
-        role.Levels[100101] = 7;
-        using (Game second = new Game(m_server.Port, m_data, null))
-        {
-            Assert.True(second.Driver.ClickWhen("(Button)start", 30));
-            Assert.True(second.Driver.ClickWhen("(Button)jinruyouxi", 30));
-            Assert.True(second.Driver.InHome(30));
-            Assert.True(second.Driver.WaitFor("(Label)opened", 10), "no banner");
-            Assert.Equal("Friend help", second.Driver.Text("(Label)opened"));
-            second.Driver.Run(1.5f);   // the banner pops in, then a tap puts it away
-            Assert.True(second.Driver.ClickWhen("battleguide/mask", 1));
-            Assert.True(second.Driver.Until(() => Host.Find("(Label)opened") == null, 5), "the banner stays");
-        }
-    }
 }
-
