@@ -57,6 +57,8 @@ public class OpenBoxManager : SingletonObject<OpenBoxManager>
         CardAnimationMediator cards = SingletonObject<CardAnimationMediator>.GetInst();
         cards.CardOpenType = eCardOpenType.DrawCard;
         cards.boxItemsList = new List<ShowReward>(rewards);
+        cards.tempItemID = rewards[0].id;   // a single draw's card
+        cards.tempItemCount = rewards[0].count;
         cards.Open();
         ChoukaMediator chouka = SingletonObject<ChoukaMediator>.GetInst();
         if (chouka.IsOpen)

@@ -57,6 +57,7 @@ public class PartnerJobTests : IDisposable
             int stacks = TheRole().Items.Count;
             Assert.True(game.Driver.Until(NormalDraw, 0));
             Assert.True(game.Driver.Until(() => RevealedCards() == 1, 5), "the free draw is not revealed");
+            Assert.True(game.Driver.Until(DrawnItemNamed, 3), "the drawn item's name is not on its card");
             Assert.Equal(1u, TheRole().RaffleNormalUsed);
             Assert.Equal(1000u, TheRole().Gold);
             Assert.Equal(stacks + 1, TheRole().Items.Count);
@@ -171,6 +172,12 @@ public class PartnerJobTests : IDisposable
     static bool AdvancedDraw() { SingletonObject<OpenBoxManager>.GetInst().OpenOneBoxReq((ushort)EnumBoxType.BoxType_GreatBox); return true; }
     static bool NormalTenDraw() { SingletonObject<OpenBoxManager>.GetInst().OpenTenBoxReq((ushort)EnumBoxType.BoxType_NormalTenBox); return true; }
     static int RevealedCards() { List<ShowReward> cards = SingletonObject<CardAnimationMediator>.GetInst().boxItemsList; return cards == null ? 0 : cards.Count; }
+    // The single draw's card bears the drawn item's name (a partner drawn has no item row).
+    static bool DrawnItemNamed()
+    {
+        CItemLoader item = SingletonObject<CStaticDownload<CItemLoader>>.GetInst().GetStaticInfo(SingletonObject<CardAnimationMediator>.GetInst().boxItemsList[0].id);
+        return item == null || Host.Screen().Contains("itemname: " + item.GetItemColorName());
+    }
     static uint ClientGold() { return SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiGoldCoin; }
     static bool ActivateSwordmaiden() { SingletonObject<PartnerManager>.GetInst().OnC2GActivePartner(SWORDMAIDEN); return true; }
     static bool ActivateArcher() { SingletonObject<PartnerManager>.GetInst().OnC2GActivePartner(ARCHER); return true; }
