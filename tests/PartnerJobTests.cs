@@ -120,9 +120,14 @@ public class PartnerJobTests : IDisposable
         using (Game game = new Game(m_server.Port, m_data, null))
         {
             game.MakeRole("Hero");
-            Give(PET_FOOD, 3000, 6);
+            Give(PET_FOOD, 3000, 4);
+            TheRole().Diamond = 40;
             Assert.True(game.Driver.Until(PetUp, 0) && game.Driver.Until(() => PetExp() == 20, 5));
             Assert.True(game.Driver.Until(PetUp, 0) && game.Driver.Until(() => PetId() == 10100002 && PetExp() == 0, 5), "the pet did not move on");
+            // the food short, the pet screen's level-up offers it for diamonds
+            Click(game, "(Button)team", "(Toggle)pet", "(Button)SJ", "(Button)shop_ok");
+            Assert.True(game.Driver.Until(() => ClientCount(PET_FOOD) == 2, 5), "no food bought");
+            Assert.Equal(0u, TheRole().Diamond);
             Assert.True(game.Driver.Until(PetUp, 0));
             Assert.True(game.Driver.Until(() => PetExp() == 20, 5));
             Assert.Equal(0u, Count(PET_FOOD));
