@@ -57,6 +57,7 @@ public class PartnerJobTests : IDisposable
             int stacks = TheRole().Items.Count;
             Assert.True(game.Driver.Until(NormalDraw, 0));
             Assert.True(game.Driver.Until(() => RevealedCards() == 1, 5), "the free draw is not revealed");
+            Assert.True(game.Driver.Until(DrawnItemNamed, 3), "the drawn item's name is not on its card");
             Assert.Equal(1u, TheRole().RaffleNormalUsed);
             Assert.Equal(1000u, TheRole().Gold);
             Assert.Equal(stacks + 1, TheRole().Items.Count);
@@ -119,9 +120,14 @@ public class PartnerJobTests : IDisposable
         using (Game game = new Game(m_server.Port, m_data, null))
         {
             game.MakeRole("Hero");
-            Give(PET_FOOD, 3000, 6);
+            Give(PET_FOOD, 3000, 4);
+            TheRole().Diamond = 40;
             Assert.True(game.Driver.Until(PetUp, 0) && game.Driver.Until(() => PetExp() == 20, 5));
             Assert.True(game.Driver.Until(PetUp, 0) && game.Driver.Until(() => PetId() == 10100002 && PetExp() == 0, 5), "the pet did not move on");
+            // the food short, the pet screen's level-up offers it for diamonds
+            Click(game, "(Button)team", "(Toggle)pet", "(Button)SJ", "(Button)shop_ok");
+            Assert.True(game.Driver.Until(() => ClientCount(PET_FOOD) == 2, 5), "no food bought");
+            Assert.Equal(0u, TheRole().Diamond);
             Assert.True(game.Driver.Until(PetUp, 0));
             Assert.True(game.Driver.Until(() => PetExp() == 20, 5));
             Assert.Equal(0u, Count(PET_FOOD));
@@ -171,6 +177,12 @@ public class PartnerJobTests : IDisposable
     static bool AdvancedDraw() { SingletonObject<OpenBoxManager>.GetInst().OpenOneBoxReq((ushort)EnumBoxType.BoxType_GreatBox); return true; }
     static bool NormalTenDraw() { SingletonObject<OpenBoxManager>.GetInst().OpenTenBoxReq((ushort)EnumBoxType.BoxType_NormalTenBox); return true; }
     static int RevealedCards() { List<ShowReward> cards = SingletonObject<CardAnimationMediator>.GetInst().boxItemsList; return cards == null ? 0 : cards.Count; }
+    // The single draw's card bears the drawn item's name (a partner drawn has no item row).
+    static bool DrawnItemNamed()
+    {
+        CItemLoader item = SingletonObject<CStaticDownload<CItemLoader>>.GetInst().GetStaticInfo(SingletonObject<CardAnimationMediator>.GetInst().boxItemsList[0].id);
+        return item == null || Host.Screen().Contains("itemname: " + item.GetItemColorName());
+    }
     static uint ClientGold() { return SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiGoldCoin; }
     static bool ActivateSwordmaiden() { SingletonObject<PartnerManager>.GetInst().OnC2GActivePartner(SWORDMAIDEN); return true; }
     static bool ActivateArcher() { SingletonObject<PartnerManager>.GetInst().OnC2GActivePartner(ARCHER); return true; }
