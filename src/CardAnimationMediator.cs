@@ -352,8 +352,11 @@ public class CardAnimationMediator : BaseMediator
         for (int i = 0; i < count; i++)
         {
             cardItems[i] = new ScrollCardItem(this, count);
-            // Every entry gets the same tempItemCount.
-            cardItems[i].SetItemInfo(tempidlist[i], tempItemCount);
+            // A partner's card as the ten draw builds it; otherwise every entry gets the same tempItemCount.
+            if (Common.GetRewardTypeFromID(tempidlist[i]) == 2)
+                cardItems[i].InitDataByID(tempidlist[i]);
+            else
+                cardItems[i].SetItemInfo(tempidlist[i], tempItemCount);
             cardItems[i].panel.ElementObj.transform.localPosition = Vector3.zero;
         }
 

@@ -69,6 +69,11 @@ public class PartnerJobTests : IDisposable
             Assert.True(game.Driver.Until(() => ClientGold() == 10000, 2));
             Assert.True(Logged("draws ten from box 2 -> 0, 10 cards"));
             Assert.True(TheRole().Items.Where(i => i.uiIndex >= 2000).Sum(i => i.uiItemNum) >= 11);
+
+            // Advanced draws (a partner 3 times in 10) until a partner is drawn: its card bears its name.
+            TheRole().Diamond = 2000;
+            for (int i = 0; i < 30 && (i == 0 || !game.Driver.Until(PartnerDrawn, 0)); i++) { game.Driver.Until(AdvancedDraw, 0); game.Driver.Run(1.5f); }
+            Assert.True(game.Driver.Until(DrawnItemNamed, 3), "the drawn partner's name is not on its card");
         }
     }
 
@@ -177,12 +182,16 @@ public class PartnerJobTests : IDisposable
     static bool AdvancedDraw() { SingletonObject<OpenBoxManager>.GetInst().OpenOneBoxReq((ushort)EnumBoxType.BoxType_GreatBox); return true; }
     static bool NormalTenDraw() { SingletonObject<OpenBoxManager>.GetInst().OpenTenBoxReq((ushort)EnumBoxType.BoxType_NormalTenBox); return true; }
     static int RevealedCards() { List<ShowReward> cards = SingletonObject<CardAnimationMediator>.GetInst().boxItemsList; return cards == null ? 0 : cards.Count; }
-    // The single draw's card bears the drawn item's name (a partner drawn has no item row).
+    // The single draw's card bears the drawn item's or partner's name.
     static bool DrawnItemNamed()
     {
-        CItemLoader item = SingletonObject<CStaticDownload<CItemLoader>>.GetInst().GetStaticInfo(SingletonObject<CardAnimationMediator>.GetInst().boxItemsList[0].id);
+        uint id = SingletonObject<CardAnimationMediator>.GetInst().boxItemsList[0].id;
+        CPartnerLoader partner = SingletonObject<CStaticDownload<CPartnerLoader>>.GetInst().GetStaticInfo(id);
+        if (partner != null) return Host.Screen().Contains("partnername: " + partner.ColorName());
+        CItemLoader item = SingletonObject<CStaticDownload<CItemLoader>>.GetInst().GetStaticInfo(id);
         return item == null || Host.Screen().Contains("itemname: " + item.GetItemColorName());
     }
+    static bool PartnerDrawn() { return Common.GetRewardTypeFromID(SingletonObject<CardAnimationMediator>.GetInst().boxItemsList[0].id) == 2; }
     static uint ClientGold() { return SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiGoldCoin; }
     static bool ActivateSwordmaiden() { SingletonObject<PartnerManager>.GetInst().OnC2GActivePartner(SWORDMAIDEN); return true; }
     static bool ActivateArcher() { SingletonObject<PartnerManager>.GetInst().OnC2GActivePartner(ARCHER); return true; }
