@@ -56,7 +56,7 @@ class ConvoySuccessMediator : BaseMediator
     public void SetAwardInfo(ShowRewardVec rewardVec, string strParam, bool isItem, bool bConvoy)
     {
         Debug.Log("strParam :" + strParam);
-        CConvoyLoader convoyStatic = SingletonObject<CStaticDownload<CConvoyLoader>>.GetInst().GetStaticInfo(SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiConvoyId);
+        CConvoyLoader convoyStatic = SingletonObject<CStaticDownload<CConvoyLoader>>.GetInst().GetStaticInfo(bConvoy ? SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiConvoyId : SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiReikiId);
 
         if (bConvoy)
         {

@@ -143,6 +143,9 @@ public class ConvoyJobTests : IDisposable
             Assert.Equal(1u, b.ReikiPlunderCount);
             Click(alice, "(Button)showconvoyinfo");
             Assert.True(alice.Driver.Shows("Bob[FFFFFF]", 10), "Alice not told");
+            // Paid, the window tells the tenth of the pebble isle's 100 experience lost.
+            m_server.EndRunIn(a.PlayerId, EnumConvoyType.EnumConvoyType_reiki, 0);
+            Assert.True(alice.Driver.Shows("(Label)plundernumber1: x10", 10), "not the experience lost");
         }
     }
 
