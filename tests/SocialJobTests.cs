@@ -74,7 +74,7 @@ public class SocialJobTests : IDisposable
     }
 
     // Bob finds Alice by name and asks her; Alice agrees, then gives Bob vigor, which reaches him
-    // as a mail: opened, it raises his vigor.
+    // as a mail: opened, it raises his vigor. Bob then deletes Alice, which her open list shows.
     [Fact]
     public void TwoRolesBecomeFriendsAndAVigorGiftArrives()
     {
@@ -103,6 +103,11 @@ public class SocialJobTests : IDisposable
             Assert.True(bob.Driver.Shows("(Label)friendname: Alice", 10));
             Assert.True(Click(bob, "(Button)friendmail", 5));
             Assert.True(bob.Driver.Shows("(Label)pwoervalue: 102/100", 10), "the gift did not raise Bob's vigor");
+            Assert.True(Click(bob, "(Button)close", 5) && Click(bob, "(Button)firend", 10) && Click(bob, "(Button)change", 10));
+            Assert.True(Click(bob, "(Toggle)guanli", 10) && Click(bob, "(Button)deleteall", 5) && Click(bob, "(Button)msg_ok", 5));
+            for (int i = 0; i < 50 && !Logged("deletes 1 friend(s) -> 0"); i++) bob.Driver.Run(0.1f);
+            Assert.True(alice.Driver.Shows("(Label)friendnum: 0/100", 10));
+            Assert.False(alice.Driver.Shows("(Label)name: Bob", 0.5f), "the deleted friend is still listed");
         }
     }
 
