@@ -30,7 +30,7 @@ namespace StandIn
                 if (!string.IsNullOrEmpty(r.Name) && (type < 2 || (type == 2 ? r.SoulId : type == 3 ? r.PetId : r.PartnerId) != 0)) board.Add(r);
             Comparison<Role> byLevel = (a, b) => a.Level != b.Level ? b.Level.CompareTo(a.Level) : b.Exp != a.Exp ? b.Exp.CompareTo(a.Exp) : a.PlayerId.CompareTo(b.PlayerId);
             if (type == 0) board.Sort((a, b) => a.Fight != b.Fight ? b.Fight.CompareTo(a.Fight) : byLevel(a, b));
-            else if (type == 4) board.Sort((a, b) => PartnerFight(a) != PartnerFight(b) ? PartnerFight(b).CompareTo(PartnerFight(a)) : byLevel(a, b));
+            else if (type == 4) board.Sort((a, b) => { int d = PartnerFight(b).CompareTo(PartnerFight(a)); return d != 0 ? d : byLevel(a, b); });
             else board.Sort(byLevel);
             return board;
         }
