@@ -165,6 +165,7 @@ public class ConvoyJobTests : IDisposable
             Assert.Equal(1100u, r.Gold);
             Assert.Equal(80u, (uint)r.Vigor);
             Assert.Equal(GameServer.EscortLimit - 1, r.EscortTimes);
+            Assert.Equal(1u, r.TodayCounts[GameServer.AchieveEscortWon]);   // the daily target's count
             // A role in no union goes back home.
             Assert.True(game.Driver.ClickWhen("(Button)back", 10) && game.Driver.InHome(30), "not back home");
         }

@@ -80,18 +80,46 @@ public class HomeTownTests : IDisposable
             // quest is handed in at the innkeeper and the next is on the task line.
             Assert.True(game.Driver.ClickWhen("(Button)maintask", 5));
             Assert.True(game.Driver.Until(SentToTheQuestStage, 2));
-            Assert.True(game.Driver.ClickWhen("(Button)levelbutton", 10), "no level map");
-            Assert.True(game.Driver.ClickWhen("(Button)level", 10));
-            Assert.True(game.Driver.WaitFor("(Button)auto", 30), "no battle");
-            game.Driver.Run(3);
-            Assert.True(game.Driver.ClickWhen("(Button)auto", 1));
-            Assert.True(game.Driver.WaitFor("(Button)continue", 60), "no result");
-            game.Driver.Run(5);   // the result counts up
-            Assert.True(game.Driver.ClickWhen("(Button)continue", 1) && game.Driver.ClickWhen("(Button)zhucheng", 10));
+            WinTheQuestStage(game, "(Button)levelbutton");
             Assert.True(game.Driver.ClickWhen("(Button)jiuguan", 30));
             Assert.True(game.Driver.Until(DialogueOpen, 15) && game.Driver.Until(Tap, 0));
             Assert.True(game.Driver.Shows("(Label)taskname: The cliffs", 10), "quest 3 not handed in");
+
+            // The table's last quest, won and handed in at the elder, stays the role's quest and
+            // is paid once.
+            Assert.True(game.Driver.ClickWhen("(Button)maintask", 5));
+            WinTheQuestStage(game, "(Button)levelbutton#2");
+            Assert.True(game.Driver.ClickWhen("(Button)maintask", 30));
+            Assert.True(game.Driver.Until(DialogueOpen, 15) && game.Driver.Until(Tap, 0));
+            game.Driver.Until(Never, 2);
+            Role role = m_server.GetAccounts().Single().Roles.Single();
+            uint gold = role.Gold;
+            Assert.True(game.Driver.Until(HandIn, 0));
+            game.Driver.Until(Never, 2);
+            lock (m_log) Assert.Contains(m_log, l => l.EndsWith("hands in quest 4 -> 900, quest now 4"));
+            lock (m_log) Assert.Contains(m_log, l => l.EndsWith("hands in quest 4 -> 903, quest now 4"));
+            Assert.Equal(gold, role.Gold);
         }
+        // The next start's home screen still shows it on the task line.
+        using (Game again = new Game(m_server.Port, m_data, null))
+        {
+            Assert.True(again.Driver.ClickWhen("(Button)start", 30) && again.Driver.ClickWhen("(Button)jinruyouxi", 30));
+            Assert.True(again.Driver.InHome(30));
+            Assert.True(again.Driver.Shows("(Label)taskname: The cliffs", 10), "no task line");
+        }
+    }
+
+    // From the level map the task opened, the quest's level won on auto and back to the town.
+    static void WinTheQuestStage(Game game, string level)
+    {
+        Assert.True(game.Driver.ClickWhen(level, 10), "no level map");
+        Assert.True(game.Driver.ClickWhen("(Button)level", 10));
+        Assert.True(game.Driver.WaitFor("(Button)auto", 30), "no battle");
+        game.Driver.Run(3);
+        Assert.True(game.Driver.ClickWhen("(Button)auto", 1));
+        Assert.True(game.Driver.WaitFor("(Button)continue", 60), "no result");
+        game.Driver.Run(5);   // the result counts up
+        Assert.True(game.Driver.ClickWhen("(Button)continue", 1) && game.Driver.ClickWhen("(Button)zhucheng", 10));
     }
 
     static void EnterTown(Game game)

@@ -31,6 +31,8 @@ namespace StandIn
     {
         private const uint ConvoyLimit = 10, PlunderedLimit = 3, ComputerShipMax = 2000;
         public const ushort EscortLimit = 3;
+        // The kind of daily target (goal column 1) counted by escorts won.
+        public const int AchieveEscortWon = 13;
         private System.Threading.Timer m_convoyTimer;
         private uint m_nextConvoyLog = 1;
 
@@ -305,7 +307,7 @@ namespace StandIn
         }
 
         // 3016 EnumBattleOper_Escort, the escort won: the map row's award (column 13); the highest
-        // escort cleared is kept for the union's daily reward.
+        // escort cleared is kept for the union's daily reward; the escort counts for the daily target.
         private EnumBattleResult CompleteEscort(Connection c, Role role, C2GRequestOperBattle req)
         {
             if (role.BattleInstance == 0 || req.uiBattleInstanceID != role.BattleInstance || req.uiBattleID != role.BattleId)
@@ -315,6 +317,7 @@ namespace StandIn
             Award(c, role, Pairs(Row("map", req.uiBattleID)[13]), items);
             SendItems(c, req.uiBattleID, items);
             role.EscortMax = System.Math.Max(role.EscortMax, req.uiBattleID);
+            Count(c, role, AchieveEscortWon, 1);
             return EnumBattleResult.EnumBattleResult_SUCCESS;
         }
     }

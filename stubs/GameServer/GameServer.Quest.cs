@@ -2,6 +2,7 @@
 // table (CQuestLoader: 0 id, 3 type (1 a stage to clear, 2 a talk), 6 gold, 7 exp), taken in the
 // table's order: handing one in at its NPC gives its gold and exp and moves the role on to the next
 // row. A talk is handed in at once; a stage quest only once its stage is won (QuestState 1, 3289).
+// The table's last quest, handed in, stays the role's quest with nothing more to hand in (state 2).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,12 +12,13 @@ namespace StandIn
 {
     public partial class Role
     {
-        public byte QuestState;      // 1 once the quest can be handed in, sent as IsFinishQuest
+        public byte QuestState;      // 1 once the quest can be handed in, 2 handed in; sent as IsFinishQuest
     }
 
     public partial class GameServer
     {
         private const int QUEST_TYPE_STAGE = 1;
+        private const byte QUEST_HANDED_IN = 2;
 
         private readonly List<uint> m_questOrder = new List<uint>();
         private readonly Dictionary<uint, string[]> m_quests = new Dictionary<uint, string[]>();
@@ -47,7 +49,7 @@ namespace StandIn
         }
 
         // 3287 (UInt32Type: the quest handed in) -> 3288 G2CAckDeliveryQuestResult: 903 for a quest
-        // the role doesn't have, 902 for a stage not yet cleared; else 900, the quest's gold and exp,
+        // the role doesn't have (or has handed in), 902 for a stage not yet cleared; else 900, the quest's gold and exp,
         // and the next quest with its state (3091 updates).
         private void OnDeliveryQuest(Connection c, BinaryReader br)
         {
@@ -58,7 +60,7 @@ namespace StandIn
             G2CAckDeliveryQuestResult ack = new G2CAckDeliveryQuestResult();
             ack.uiQuestID = req.uiInt32Value;
             string[] row;
-            if (req.uiInt32Value != role.QuestId || !m_quests.TryGetValue(role.QuestId, out row))
+            if (req.uiInt32Value != role.QuestId || role.QuestState == QUEST_HANDED_IN || !m_quests.TryGetValue(role.QuestId, out row))
                 ack.uiResult = (ushort)EnumDeliveryQuest.EnumDeliveryQuest_NoQuest;
             else if (QuestCol(row, 3) == QUEST_TYPE_STAGE && role.QuestState != 1)
                 ack.uiResult = (ushort)EnumDeliveryQuest.EnumDeliveryQuest_NoFinish;
@@ -68,9 +70,9 @@ namespace StandIn
                 role.Gold += QuestCol(row, 6);
                 role.Exp += QuestCol(row, 7);
                 int next = m_questOrder.IndexOf(role.QuestId) + 1;
-                role.QuestId = next < m_questOrder.Count ? m_questOrder[next] : 0;
+                if (next < m_questOrder.Count) role.QuestId = m_questOrder[next];
                 // A talk is done once it is given (as the client counts it); a stage when cleared.
-                role.QuestState = (byte)(m_quests.TryGetValue(role.QuestId, out row) && QuestCol(row, 3) != QUEST_TYPE_STAGE ? 1 : 0);
+                role.QuestState = next == m_questOrder.Count ? QUEST_HANDED_IN : (byte)(QuestCol(m_quests[role.QuestId], 3) != QUEST_TYPE_STAGE ? 1 : 0);
             }
             c.Send((ushort)ProCG.GAME_ACK_CLIENT_DELIVERY_QUEST_RESULT, ack);
             Write("connection " + c.Id + ": player " + role.PlayerId + " hands in quest " + req.uiInt32Value + " -> " + ack.uiResult + ", quest now " + role.QuestId);
@@ -86,7 +88,7 @@ namespace StandIn
         private void FinishStageQuest(Connection c, Role role, uint battleId)
         {
             string[] row;
-            if (role.QuestState == 1 || !m_quests.TryGetValue(role.QuestId, out row) || QuestCol(row, 3) != QUEST_TYPE_STAGE || QuestCol(row, 4) != battleId) return;
+            if (role.QuestState != 0 || !m_quests.TryGetValue(role.QuestId, out row) || QuestCol(row, 3) != QUEST_TYPE_STAGE || QuestCol(row, 4) != battleId) return;
             role.QuestState = 1;
             c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_FINISH_BATTLE_QUEST, new G2CNotifyFinishQuest { uiQuestID = role.QuestId });
             Write("connection " + c.Id + ": player " + role.PlayerId + " finishes quest " + role.QuestId);

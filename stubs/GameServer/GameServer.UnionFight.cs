@@ -137,6 +137,7 @@ namespace StandIn
             var items = new List<uint[]>();
             Award(c, role, Pairs(Row("map", battleId)[13]), items);
             SendItems(c, battleId, items);
+            if (escort) Count(c, role, AchieveEscortWon, 1);
         }
     }
 }
