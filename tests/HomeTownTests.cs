@@ -110,7 +110,7 @@ public class HomeTownTests : IDisposable
     }
 
     // From the level map the task opened, the quest's level won on auto and back to the town.
-    static void WinTheQuestStage(Game game, string level)
+    internal static void WinTheQuestStage(Game game, string level)
     {
         Assert.True(game.Driver.ClickWhen(level, 10), "no level map");
         Assert.True(game.Driver.ClickWhen("(Button)level", 10));

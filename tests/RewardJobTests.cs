@@ -104,13 +104,7 @@ public class RewardJobTests : IDisposable
             Assert.True(game.Driver.ClickWhen("(Button)fullscreen", 10) && game.Driver.ClickWhen("(Button)battlepve", 10));
             Assert.True(game.Driver.WaitFor("(Button)fanhui", 10), "no world map");
             game.Driver.Touch(200, 300);
-            Assert.True(game.Driver.ClickWhen("(Button)levelbutton", 20) && game.Driver.ClickWhen("(Button)level", 10), "no level");
-            Assert.True(game.Driver.WaitFor("(Button)auto", 30), "no battle");
-            game.Driver.Run(3);
-            Assert.True(game.Driver.ClickWhen("(Button)auto", 1));
-            Assert.True(game.Driver.WaitFor("(Button)continue", 60), "no result");
-            game.Driver.Run(5);
-            Assert.True(game.Driver.ClickWhen("(Button)continue", 1) && game.Driver.ClickWhen("(Button)zhucheng", 10));
+            HomeTownTests.WinTheQuestStage(game, "(Button)levelbutton");
             Assert.True(game.Driver.ClickWhen("(Button)activity", 30) && game.Driver.ClickWhen("(Toggle)everyday", 10));
             Assert.True(game.Driver.Shows("(Label)achievementplanstate: 1/3", 10), "the won level is not counted");
         }

@@ -68,10 +68,10 @@ namespace StandIn
                 if (!before["goal"].Contains(id)) c.Send((ushort)ProCG.GAME_NOTIFY_CLIENT_REACH_GOAL, new G2CNotifyReachGoal { uiGoalID = id });
         }
 
-        // A battle won by the role (for the battle's handler).
-        public void CountBattleWon(Role role)
+        // A battle won by the role, counted by the battle's handler on its connection.
+        private void CountBattleWon(Connection c, Role role)
         {
-            lock (m_lock) Count(ConnectionOf(role), role, AchieveBattleWon, 1);
+            Count(c, role, AchieveBattleWon, 1);
         }
 
         private Dictionary<string, List<uint>> Reached(Role role)

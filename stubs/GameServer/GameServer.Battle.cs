@@ -193,7 +193,7 @@ namespace StandIn
             Award(c, role, Pairs(scene[13]), items);
             SendItems(c, req.uiBattleID, items);
             FinishStageQuest(c, role, req.uiBattleID);
-            CountBattleWon(role);
+            CountBattleWon(c, role);
 
             // the chapter of the levels this one opens
             foreach (uint[] next in Pairs(Row("battlepve", pve)[4]))

@@ -49,8 +49,8 @@ namespace StandIn
         }
 
         // 3287 (UInt32Type: the quest handed in) -> 3288 G2CAckDeliveryQuestResult: 903 for a quest
-        // the role doesn't have (or has handed in), 902 for a stage not yet cleared; else 900, the quest's gold and exp,
-        // and the next quest with its state (3091 updates).
+        // the role doesn't have (or has handed in), 902 for a stage not yet cleared; else 900, the
+        // quest's gold and exp, and the next quest with its state (3091 updates).
         private void OnDeliveryQuest(Connection c, BinaryReader br)
         {
             UInt32Type req = new UInt32Type();
@@ -70,9 +70,13 @@ namespace StandIn
                 role.Gold += QuestCol(row, 6);
                 role.Exp += QuestCol(row, 7);
                 int next = m_questOrder.IndexOf(role.QuestId) + 1;
-                if (next < m_questOrder.Count) role.QuestId = m_questOrder[next];
-                // A talk is done once it is given (as the client counts it); a stage when cleared.
-                role.QuestState = next == m_questOrder.Count ? QUEST_HANDED_IN : (byte)(QuestCol(m_quests[role.QuestId], 3) != QUEST_TYPE_STAGE ? 1 : 0);
+                if (next < m_questOrder.Count)
+                {
+                    role.QuestId = m_questOrder[next];
+                    // A talk is done once it is given (as the client counts it); a stage when cleared.
+                    role.QuestState = (byte)(QuestCol(m_quests[role.QuestId], 3) != QUEST_TYPE_STAGE ? 1 : 0);
+                }
+                else role.QuestState = QUEST_HANDED_IN;
             }
             c.Send((ushort)ProCG.GAME_ACK_CLIENT_DELIVERY_QUEST_RESULT, ack);
             Write("connection " + c.Id + ": player " + role.PlayerId + " hands in quest " + req.uiInt32Value + " -> " + ack.uiResult + ", quest now " + role.QuestId);
