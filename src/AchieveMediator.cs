@@ -246,6 +246,11 @@ public class AchieveMediator : BaseMediator
         // Old cards are removed before the tab's state is reset, so the new cards are not added to
         // the old list.
         achieveComponents.Clear();
+        for (int i = 0, count = tagetComponents.Count; i < count; i++)
+        {
+            tagetComponents[i].ReSet();
+        }
+        tagetComponents.Clear();
         achieveDynamic.ClearItem();
         if (achieveTabButton.IsChecked)
         {
@@ -386,9 +391,9 @@ public class AchieveMediator : BaseMediator
             }
         }
         currentIndex = m_iMinIndex;
-        // The last index used for creation is window start + 7; this can be higher than
+        // The last index used for creation is window start + 7, capped at
         // achieveList.Count.
-        m_maxAchieveCount = maxNum;
+        m_maxAchieveCount = Math.Min(maxNum, count);
         m_bCreatCard = true;
 
     }
@@ -544,7 +549,7 @@ public class AchieveMediator : BaseMediator
             case AchieveScorllView.AchieveTabType.Target:
                 // Creation ends when the last index is reached; then dragging and claiming are
                 // enabled and the scroll view gets the cards that were built.
-                if (currentIndex == m_maxTargetCount - 1)
+                if (currentIndex >= m_maxTargetCount - 1)
                 {
                     if (m_targetCreatIndex != 0)
                     {
@@ -559,7 +564,7 @@ public class AchieveMediator : BaseMediator
                 {
                     // The frame that built the main quest leaves currentIndex alone, so target
                     // index 0 is still built next.
-                    if (!m_bHasCreateMainTask)
+                    if (!m_bHasCreateMainTask || players.CurQuestID == 0)
                     {
                         currentIndex++;
                     }
@@ -569,7 +574,7 @@ public class AchieveMediator : BaseMediator
                 scrollView.ResetPosition();
                 break;
             case AchieveScorllView.AchieveTabType.Achieve:
-                if (currentIndex == m_maxAchieveCount - 1)
+                if (currentIndex >= m_maxAchieveCount - 1)
                 {
                     if (m_targetCreatIndex != 0)
                     {
