@@ -110,7 +110,7 @@ public class AchieveScorllView : UIScrollView
 		if (!m_bNeedScroll) {
 			tabType = AchieveTabType.Target;
 		} else {
-			tabType = AchieveTabType.Achieve;
+			tabType = AchieveTabType.Target;
 		}
 
 		itemCount = 6;
