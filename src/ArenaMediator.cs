@@ -428,6 +428,8 @@ public class ArenaMediator : CommonAssetsMediator
         enemyInfoDatas.Clear();
 
         m_enemyObj.Clear();
+        m_enemyLeftObj.Clear();
+        m_enemyRightObj.Clear();
         m_enemyNameComponent.Clear();
         int maxNum = m_cuEnemyAvatars.Length;
         // A copy is sorted so the cards appear in ascending uiNum order without reordering the
@@ -740,8 +742,8 @@ public class ArenaMediator : CommonAssetsMediator
 
     private void ReleaseEnemyComponent()
     {
-        // Only the model objects and the name panels are released here. The lists themselves are
-        // cleared by InitAvatar, and the weapon objects by ReleaseModel.
+        // The model objects, their weapon objects and the name panels are released here. The lists
+        // themselves are cleared by InitAvatar.
         if (  m_enemyObj != null  )
         {
             int len = m_enemyObj.Count;
@@ -751,6 +753,16 @@ public class ArenaMediator : CommonAssetsMediator
                 {
                     m_enemyObj[i].DestroyGameObject( eObjectDestroyType.Memory );
                     m_enemyObj[i] = null;
+                }
+                if ( i < m_enemyLeftObj.Count && m_enemyLeftObj[i] != null )
+                {
+                    m_enemyLeftObj[i].DestroyGameObject( eObjectDestroyType.Memory );
+                    m_enemyLeftObj[i] = null;
+                }
+                if ( i < m_enemyRightObj.Count && m_enemyRightObj[i] != null )
+                {
+                    m_enemyRightObj[i].DestroyGameObject( eObjectDestroyType.Memory );
+                    m_enemyRightObj[i] = null;
                 }
             }
 
