@@ -967,7 +967,7 @@ public class ArenaResultMediator : BaseMediator
     /// </summary>
     private void SetRankPosition(int lenght,GameObject obj, Vector3[] vecs)
     {
-        obj.transform.localPosition = vecs[lenght - 1];
+        obj.transform.localPosition = vecs[Mathf.Min(lenght, vecs.Length) - 1];
     }
 
     /// <summary>
