@@ -70,7 +70,7 @@ public class BTNode
 
         // Success ends a selector at once; a sequence moves to the next sibling or, after the last
         // one, succeeds.
-        if (state == BTExcutionState.DONE)
+        if (state == BTExcutionState.DONE && pParent != null)
         {
             if (pParent.nodeType == BTNodeType.SELECTOR)
             {
