@@ -67,7 +67,7 @@ public class BackgroundAnchor : MonoBehaviour {
 			break;
 		case BKAnchor.BasedOnY:
             // Both axes follow the screen height, so the width ignores the screen's aspect ratio.
-            transform.localScale = new Vector3(BeforeScale.x / relativeSize.x * _screenHeight / scale,
+            transform.localScale = new Vector3(BeforeScale.x / relativeSize.y * _screenHeight / scale,
                                                 BeforeScale.y / relativeSize.y * _screenHeight / scale,
                                                 BeforeScale.z);
 			break;
