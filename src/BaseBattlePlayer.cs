@@ -1244,7 +1244,7 @@ public class BaseBattlePlayer : CBaseNpc
             }
         }
 
-        base.PlayAction(actionName, fSpeed, bRepeat, null, null);
+        base.PlayAction(actionName, fSpeed, bRepeat, playCallBack, parms);
     }
 
     protected override GameObject GetEffectBindObject()
