@@ -155,7 +155,7 @@ public class CSimpleFSM
     {
         if (m_paramTableSnapshots.Contains(name))
         {
-            m_paramTable = (Hashtable)m_paramTableSnapshots[name];
+            m_paramTable = (Hashtable)((Hashtable)m_paramTableSnapshots[name]).Clone();
             return true;
         }
         return false;
