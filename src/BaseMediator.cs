@@ -70,7 +70,7 @@ public class BaseMediator
         {
             LoadPanel();
         }
-        else
+        else if (state != eBaseMediatorState.Loading)
         {
             DirectOpen();
         }
@@ -95,6 +95,10 @@ public class BaseMediator
             CloseCallback();
         }
         isOpen = false;
+        if (state == eBaseMediatorState.Loading)
+        {
+            return;
+        }
         // CloseWnd runs while state still reads Open.
         SingletonObject<UIManager>.GetInst().CloseWnd(this);
         state = eBaseMediatorState.Close;
@@ -152,6 +156,10 @@ public class BaseMediator
         if (state == eBaseMediatorState.NotLoad)
         {
             LoadPanel();
+        }
+        if (state == eBaseMediatorState.Loading)
+        {
+            return;
         }
 
         if (m_panel != null)
