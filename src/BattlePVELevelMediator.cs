@@ -609,7 +609,7 @@ public class BattlePVELevelMediator : BaseMediator
                 "time", 1.2f, 
                 "delay", 0f,
                 "easetype", iTween.EaseType.easeOutQuad,
-                "oncomplete", new OnCallBack(this.OnMoveComplete)
+                "oncomplete", new OnCallBack(this.OnFormTaskMoveComplete)
             ));
 
             iTween.RotateTo(cameraObj, iTween.Hash(
