@@ -50,6 +50,8 @@ public class BattleResultComponent
         {
             case '3':
                  mItemInfo = CStaticDownload<CPartsLoader>.GetInst().GetStaticInfo(mItem.id);
+                if (mItemInfo == null)
+                    break;
                 itemQuality.SetSprite(Common.GetQualityBaoShi((mItemInfo as CPartsLoader).GetQuality()));
                 itemQuality.SetActive(true);
                 itemLevel.Text = (mItemInfo as CPartsLoader).GetUseLevel().ToString();
