@@ -103,8 +103,8 @@ public class BattleResultMediator : BaseMediator
     
     public override void Close(CButton source = null)
     {
-        // Release runs before base.Close and dereferences m_currState, so Close assumes some state
-        // has already been entered.
+        // Release runs before base.Close and releases m_currState only when some state has been
+        // entered.
         Release();
         EasyTouch.SetEnabled(false);
         base.Close();
@@ -113,7 +113,10 @@ public class BattleResultMediator : BaseMediator
     //释放UI
     private void Release()
     {
-        m_currState.Release();
+        if (m_currState != null)
+        {
+            m_currState.Release();
+        }
         awardItem.Clear();
     }
     //钻石不足
