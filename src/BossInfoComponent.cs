@@ -110,7 +110,7 @@ public class BossInfoComponent
         m_clBossLevelAndName.Text = bossinfo.stLevel + "  " + bossInfoLoader.GetBossName();
         m_clBossLevel.Text = "Lv:" + bossInfoLoader.GetBossClass();
         m_clFinderName.Text =Common.SetPlayerName(bossinfo.szFindPlayerName) ;
-        m_clRemindTime.Text = StrHelper.SecondTohms(m_NormalRemainTime - 1800);
+        m_clRemindTime.Text = StrHelper.SecondTohms(m_NormalRemainTime);
         // The bar shows remaining over maximum from the boss table; 2500 of 10000 gives 0.25.
         float uiBossRemainhp = bossinfo.uiBossRemainHp;
         if (uiBossRemainhp < 0)
