@@ -601,15 +601,15 @@ class BuddiesLevelUpMediator : BaseMediator
                 totalExp = baseExp * curLevel;
 
 
-                // Snaps the bar to the next whole level before adding the leftover fraction, so
-                // the integer part counts levels crossed.
-                nextExpAmount = Mathf.Ceil(nextExpAmount);
+                // Moves the bar to the start of the next level; the leftover fraction is added
+                // only after the last level crossed, so the integer part counts levels crossed.
+                nextExpAmount = Mathf.Floor(nextExpAmount) + 1;
                 levelcount++;
                 m_lbExp.Text = curExp.ToString() + "/" + totalExp.ToString();
                 m_lbLevel.Text = "Lv." + curLevel.ToString();
                 m_lbNextLevel.Text = "Lv." + (curLevel + 1).ToString();
 
-                float temp = exp * 1.0f / this.totalExp;
+                float temp = curExp >= totalExp ? 0f : exp * 1.0f / this.totalExp;
                 nextExpAmount += temp;
             }
         }
@@ -675,7 +675,7 @@ class BuddiesLevelUpMediator : BaseMediator
                 m_lbLevel.Text = "Lv." + curLevel.ToString();
                 m_lbNextLevel.Text = "Lv." + (curLevel + 1).ToString();
 
-                float temp = exp * 1.0f / this.totalExp;
+                float temp = curExp < 0 ? 1f : exp * 1.0f / this.totalExp;
                 nextExpAmount -= temp;
             }
         }
