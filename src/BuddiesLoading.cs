@@ -75,7 +75,7 @@ class BuddiesLoading : StageLoading
         // needs avatarObj, so call it only after the model has loaded.
         CParticleLoader pLoader = CClientSystem<CStaticDownload<CParticleLoader>>.GetInst().GetStaticInfo(id);
         string bindheight = pLoader.GetBindPoint();
-        CParticleManager.GetInst().CreateBindEffect(id, Common.GetBone(avatarObj.transform, bindheight).gameObject);
+        m_effectIndex = CParticleManager.GetInst().CreateBindEffect(id, Common.GetBone(avatarObj.transform, bindheight).gameObject);
 
     }
     #region 战魂
@@ -240,6 +240,27 @@ class BuddiesLoading : StageLoading
         if (m_effectIndex != 0)
         {
             CParticleManager.GetInst().AddDestroyParticle(m_effectIndex);
+            m_effectIndex = 0;
+        }
+        if (weaponLeft != null)
+        {
+            weaponLeft.DestroyGameObject(eObjectDestroyType.Memory);
+            weaponLeft = null;
+        }
+        if (weaponRight != null)
+        {
+            weaponRight.DestroyGameObject(eObjectDestroyType.Memory);
+            weaponRight = null;
+        }
+        if (m_leftWeaponTexture != null)
+        {
+            m_leftWeaponTexture.DestroyGameObject(eObjectDestroyType.Memory);
+            m_leftWeaponTexture = null;
+        }
+        if (m_rigthWeaponTexture != null)
+        {
+            m_rigthWeaponTexture.DestroyGameObject(eObjectDestroyType.Memory);
+            m_rigthWeaponTexture = null;
         }
         if (avatarLoadObj != null)
         {
