@@ -643,7 +643,7 @@ public class BuddiesTeamMediator : CommonAssetsMediator
         PetPassiveSkillList petPassSkillList = m_CurBuddy.info.passiveSkillList;
         for (int i = 0; i < petPassSkillList.Count; i++)
         {
-            for (int j = 0; j < BeiDongSkillCount; j++)
+            for (int j = 0; j < pertPassSkillList.Count; j++)
             {
                 //判断被动技能KEY主KEY是否相同，相同的话将服从器中得到的信息替换临时链
                 if ((pertPassSkillList[j].uiSkillId / 100) == (petPassSkillList[i].uiSkillId / 100))
