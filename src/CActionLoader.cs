@@ -136,14 +136,17 @@ public class CActionLoader : CBaseLoader
 
 	/// <summary>
 	/// Picks one entry of the random-effect column uniformly; Random.Range with int bounds excludes
-	/// the upper bound. An empty column leaves no valid index, so the indexer throws.
+	/// the upper bound. An empty column returns 0.
 	/// </summary>
 	public uint GetRandomEffect()
 	{
 		uint result = 0u;
 		List<uint> randomEffects = GetRandomEffects();
-		int index = Random.Range(0, randomEffects.Count);
-		result = randomEffects[index];
+		if (randomEffects.Count > 0)
+		{
+			int index = Random.Range(0, randomEffects.Count);
+			result = randomEffects[index];
+		}
 		return result;
 	}
 
