@@ -21,7 +21,7 @@ public class CAnimation
     /// </summary>
     public float GetLastTime(string aniName)
     {
-        if (this.m_animation.GetClip(aniName) == null)
+        if ((null == this.m_animation) || (this.m_animation.GetClip(aniName) == null))
         {
             return 0f;
         }
@@ -36,7 +36,7 @@ public class CAnimation
     public float GetLastTime(eActionState state)
     {
         string actionName = stStateData.GetActionName(state);
-        if (!string.IsNullOrEmpty(actionName) && (this.m_animation.GetClip(actionName) != null))
+        if (!string.IsNullOrEmpty(actionName) && (null != this.m_animation) && (this.m_animation.GetClip(actionName) != null))
         {
             AnimationState state2 = this.m_animation[actionName];
             return state2.length;
