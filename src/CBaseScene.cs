@@ -370,6 +370,10 @@ public class CBaseScene
 	
 	private void LoadLightmapCompleted(string interim, Object asset)
 	{
+		if(m_pUIScene.pScene == null)
+		{
+			return;
+		}
 		LightMapAsset lightMapAsset = asset as LightMapAsset;
 		// The near array is indexed by the far array's length, so both must have the same number
 		// of entries.
