@@ -345,8 +345,9 @@ public class CBattlePVELoader : CBaseLoader
     {
         CBattlePVELoader loader = GetPveLoader(mapID);
         uint nextMapID = 0;
-        // GetUnlockList()[0] throws if the unlock cell parses to an empty list.
-        if (loader != null && loader.GetUnlockList()[0] != 1 && loader.GetUnlockList()[0] != 0)
+        // An unmatched ID yields a blank loader that is not in the table; it and an empty unlock list give 0.
+        if (loader != null && SingletonObject<CStaticDownload<CBattlePVELoader>>.GetInst().GetDict().ContainsValue(loader)
+            && loader.GetUnlockList().Count > 0 && loader.GetUnlockList()[0] != 1 && loader.GetUnlockList()[0] != 0)
         {
             CBattlePVELoader nextLoader = SingletonObject<CStaticDownload<CBattlePVELoader>>.GetInst().GetStaticInfo(loader.GetUnlockList()[0]);
             if (nextLoader != null)
