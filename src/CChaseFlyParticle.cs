@@ -139,7 +139,7 @@ public class CChaseFlyParticle : CFlyParticle
                 //随机飞
                 MyTrans.position += MyTrans.forward * TrueSpeed * TimerEx.DeltaTime;
                 //一旦参数配置与实际场上怪物不符，有可能报错，故这里拆开写。
-                if (null != m_hitResultInfo)
+                if (null != m_hitResultInfo && null != m_hitResultInfo.hitCallback)
                 {
                     m_hitResultInfo.hitCallback(this.m_uiParticleIndex, 0, m_hitResultInfo.skillLoaderKey, eChaseState.CheckState);
                 }
