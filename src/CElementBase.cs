@@ -330,6 +330,7 @@ public abstract class CElementBase
 	public void CreateParticle(uint id, CUIEffectLoading.EffectLoadCompleteDelegate loadComplete = null, params System.Object[] args)
     {
         // The id is stored even when it is zero. An id of 0 loads nothing.
+        uint prevID = particleID;
         ParticleID = id;
         if (ParticleID == 0)
         {
@@ -350,6 +351,11 @@ public abstract class CElementBase
             {
                 return;
             }
+            if (prevID != ParticleID)
+            {
+                ReleaceParticle();
+                effectLoad = new CUIEffectLoading(ParticleID, m_Obj, loadComplete, args);
+            }
             effectLoad.LoadUIEffect(args);
         }
 
@@ -365,8 +371,8 @@ public abstract class CElementBase
     {
         if (effectLoad != null)
         {
-            // An unloaded loader is kept, not nulled, so a later CreateParticle reloads that same
-            // loader.
+            // An unloaded loader is kept, not nulled, so a later CreateParticle with the same id
+            // reloads that same loader.
             if (effectLoad.EffectStage == CUIEffectLoading.EffectType.UnLoad)
             {
                 return;
