@@ -100,9 +100,9 @@ public class CMusicManager : SingletonObject<CMusicManager>
         //获取要插入的下一个序列号
         uint nKey = GetEmptyIndex();
 
-        // Audio id 1001 is stored under its own id instead of a fresh key. That key must not
-        // already be present, since Dictionary.Add throws on a duplicate key.
-        if (dwAudioID == 1001u)
+        // Audio id 1001 is stored under its own id instead of a fresh key, unless that key is
+        // already present, since Dictionary.Add throws on a duplicate key.
+        if (dwAudioID == 1001u && !m_AudioDict.ContainsKey(dwAudioID))
         {
             nKey = dwAudioID;
         }
