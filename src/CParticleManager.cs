@@ -101,9 +101,9 @@ public class CParticleManager : SingletonObject<CParticleManager> {
             if ((int)item.Value.State < 2)
                 continue;
 
-            CBindParticle bindParticle = (CBindParticle)item.Value;
+            CBindParticle bindParticle = item.Value as CBindParticle;
 
-            if (bindParticle.Parent != parent)
+            if (bindParticle == null || bindParticle.Parent != parent)
                 continue;
 
             AddDestroyParticle(item.Key);
