@@ -296,7 +296,7 @@ public class CTechLoader : CBaseLoader
         if (loader != null)
         {
             var attributeIdAndValueDic = new Dictionary<int, List<int>>();
-            for (int i = 1, max = loader.list.Count(); i < max; i++)
+            for (int i = 1, max = Math.Min(loader.list.Count(), guiTextIdList.Count + 1); i < max; i++)
             {
                 List<int> ids = new List<int>();
                 loader.TransStrToIntList(ids, loader.list[i], '~');
