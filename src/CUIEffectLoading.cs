@@ -53,7 +53,10 @@ public class CUIEffectLoading
         effectState = EffectType.Loading;
         m_ParticleObj = new CObject(effectInfo.EffectPath);
         // The effect takes the parent's layer so it renders with the same UI camera.
-        m_ParticleObj.Layer = parentObj.layer;
+        if (parentObj != null)
+        {
+            m_ParticleObj.Layer = parentObj.layer;
+        }
         m_ParticleObj.CallBack = LoadUIEffectCompleted;
         m_ParticleObj.ObjectType = eObjectType.Particle;
         m_ParticleObj.Args = args;
