@@ -30,6 +30,7 @@ public class CUITexture : CElementBase
             {
                 collider = m_Obj.AddComponent<BoxCollider>();
             }
+            collider.enabled = true;
             Bounds currBounds = collider.bounds;
             currBounds.size = new Vector3(Size.x, Size.y, 1);
             spin = m_Obj.GetComponent<SpinWithMouse>();
@@ -42,6 +43,10 @@ public class CUITexture : CElementBase
             {
                 Debug.LogWarning("the spin target is null  ,can't drag");
                 spin.enabled = false;
+            }
+            else
+            {
+                spin.enabled = true;
             }
         }
         else
@@ -75,6 +80,7 @@ public class CUITexture : CElementBase
         else
         {
             collider.enabled = true;
+            spin.enabled = true;
         }
     }
 
@@ -108,7 +114,7 @@ public class CUITexture : CElementBase
     {
         set
         {
-            MyTexture.uvRect = new Rect(0.1f, 0.1f, 0.8f, 0.8f);
+            MyTexture.uvRect = value;
         }
     }
 
@@ -173,11 +179,12 @@ public class CUITexture : CElementBase
         set
         {
             // Refreshes the cached spinner from the object before it is read below.
-            CheckDrag();
+            spin = m_Obj.GetComponent<SpinWithMouse>();
             if (spin.target != value)
             {
                 spin.target = value;
             }
+            CheckDrag();
         }
     }
 
