@@ -251,6 +251,7 @@ public class ChattingMediator : BaseMediator
 
         m_lcdChatInfo = SingletonObject<ChatRoomManager>.GetInst().GetChatData(m_ChatType); //获得存储的数据
         m_idistance = 0;
+        m_iDelete_Num = 0;
         m_chattingComponent.ClearItem();                    //移除这个item版面上的所有component
         m_chatComponentList.Clear();
 
