@@ -172,7 +172,7 @@ class ChooseBuddiesMediator : BaseMediator
 
     /// <summary>
     /// The order matters. The lists are built, then refreshed, then the first entry is shown. The
-    /// first entry is taken from group 0, so at least one group must exist when the window opens.
+    /// first entry is taken from group 0, or the empty state is shown when no group exists.
     /// </summary>
     public override void Open()
     {
@@ -203,7 +203,7 @@ class ChooseBuddiesMediator : BaseMediator
         // The lists are rebuilt on every open because Close empties them.
         CreateTuJian();
         RefreshTuJian();
-        ShowCurBuddyInfo(m_buddiesGrounpList[0].itemList[0]);
+        ShowCurBuddyInfo(m_buddiesGrounpList.Count > 0 ? m_buddiesGrounpList[0].itemList[0] : null);
         SetChuzhanIcon();
         m_cbxN.IsChecked = true;
         if (SingletonObject<BattleGuideManager>.GetInst().CurrentGuideType == eGuideType.JiuGuan)
