@@ -194,13 +194,13 @@ public class ConvoyManager : SingletonObject<ConvoyManager>
         StringBuilder sbInfo = new StringBuilder();
         
         //颜色
-        if(CurrentType == EnumConvoyType.EnumConvoyType_reiki)
+        if(log.uiConvoyId > 5)
         {
             // Reiki convoy ids 6–10 map to QualityColor indices 0–4. Supplies ids 1–5 use id minus
             // 1. An id outside its range goes past the end of the color array.
             convoyName = QualityColor[log.uiConvoyId - 6] + convoyName + "[FFFFFF]";
         }
-        if (CurrentType == EnumConvoyType.EnumConvoyType_supplies)
+        else
         {
             convoyName = QualityColor[log.uiConvoyId - 1] + convoyName + "[FFFFFF]";
         }
