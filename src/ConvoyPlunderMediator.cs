@@ -68,6 +68,7 @@ class ConvoyPlunderMediator : BaseMediator
             m_curState.SetColor(Color.red);
             m_curState.Text = CGUITextLoader.GetText(9999137u);
             m_btnPlunder.SetActive(false);
+            m_reaminTime = -1;
         }
         else
         {
