@@ -66,6 +66,15 @@ public class CountdownManager : MonoBehaviour
 
     }
 
+    private void OnDestroy()
+    {
+        if (isruning)
+        {
+            isruning = false;
+            SingletonObject<CountdownTimeManager>.GetInst().RemoveCountdown(this);
+        }
+    }
+
     /// <summary>
     /// 刷新剩余时间
     /// </summary>
