@@ -180,6 +180,8 @@ public class EquipCardComponent
             m_sprEquipIcon.SetActive(false);
             m_qualityBg.SetActive(false);
             m_level.SetActive(false);
+            this.pBaseLoader = null;
+            return;
         }
 
         // Types below ITEM_JIALI are read from the equipment table, the rest from the parts table;
