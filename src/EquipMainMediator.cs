@@ -362,6 +362,7 @@ public class EquipMainMediator : CommonAssetsMediator
                     }
                     else
                     {
+                        Newatt2.Text = "0";
                         Newattname2.SetActive(false);
                     }
                     // The loop stops at the first bag entry with a matching index, since that
@@ -404,8 +405,7 @@ public class EquipMainMediator : CommonAssetsMediator
             if ((pivalue.uiRandAtt.Count > 0) && (pivalue.uiRandAtt[0].v3 != 0))
             {
                 Equippedatt2.Text = pivalue.uiRandAtt[0].v3.ToString();
-                // Newatt2 may still hold text from an earlier item when the new piece has no
-                // second attribute, because it is only written when one exists.
+                // Newatt2 holds 0 when the new piece has no second attribute.
                 if (int.Parse(Newatt2.Text) > pivalue.uiRandAtt[0].v3)
                 {
                     Newatt2.SetColor(Color.green);
@@ -944,10 +944,10 @@ public class EquipMainMediator : CommonAssetsMediator
         RefreshUI();
 
 
-        // The coin check uses GetPrice, and the button is disabled until the server answers, which
+        // The coin check uses the coin row cost, and the button is disabled until the server answers, which
         // stops a second request from being sent while one is waiting. SetQHBtnEnable(true) must
         // be called again from outside this class.
-        if (CheckGoldCoin(GetPrice(m_curPanel.GetEquipID())))
+        if (CheckGoldCoin(cost))
         {
             SetQHBtnEnable(false);
             SingletonObject<EquipItemManager>.GetInst().StrengthenEquipRequese(m_curPanel.GetEquipType());
