@@ -88,7 +88,7 @@ public class EquipScrollView : UIScrollView
                 index++;
 				// Each moved card is placed one item width further right, with the same y and z
 				// fall-off per step as the depth pass below.
-				moveList[i].GetTransform().localPosition = new Vector3(mItemWidth * (i + 1), i * 85f, i * 800);
+				moveList[i].GetTransform().localPosition = new Vector3(mItemWidth * (i + 1) + positionX, i * 85f, i * 800);
             }
         }
         else if (relative.x > 0f)
@@ -118,7 +118,7 @@ public class EquipScrollView : UIScrollView
                     break;
                 }
                 index--;
-				moveList[i].GetTransform().localPosition = new Vector3(-mItemWidth * (i + 1), i * 85f, i * 800);
+				moveList[i].GetTransform().localPosition = new Vector3(positionX - mItemWidth * (i + 1), i * 85f, i * 800);
             }
         }
         // The child list is built only once and then reused; CenterOnFirst clears it so the next
@@ -140,6 +140,7 @@ public class EquipScrollView : UIScrollView
 
         // This assumes at least dataCount (6) children under DynamicComponent, otherwise the index
         // goes out of range.
+        tfPosList.Clear();
         for (int i = 0; i < dataCount; i++)
         {
             tfPosList.Add(tfList[i].localPosition);
