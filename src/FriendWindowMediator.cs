@@ -48,7 +48,7 @@ public class FriendWindowMediator : BaseMediator {
         mBackframe1         = panel.GetElementBase("(Sprite)backframe1") as CSprite;
         mBackframe2         = panel.GetElementBase("(Sprite)backframe2") as CSprite;
         bindingtitle1       = panel.GetElementBase("(Label)bindingtitle1") as CLabel;
-        bindingtitle2       = panel.GetElementBase("(Label)bindingtitle1") as CLabel;
+        bindingtitle2       = panel.GetElementBase("(Label)bindingtitle2") as CLabel;
         binding1            = panel.GetElementBase("(Label)binding1") as CLabel;
         binding2            = panel.GetElementBase("(Label)binding2") as CLabel;
         binding3            = panel.GetElementBase("(Label)binding3") as CLabel;
