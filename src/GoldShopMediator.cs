@@ -177,9 +177,9 @@ public class GoldShopMediator : CommonAssetsMediator
                 }
             }
         }
-        if (m_mutliTimes==0)
+        if (mutliTimes==0)
         {
-            m_mutliTimes = 1;
+            mutliTimes = 1;
         }
         return mutliTimes;
     }
