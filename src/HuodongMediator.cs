@@ -174,6 +174,10 @@ public class HuodongMediator : BaseMediator
         // (1410 + 20) / 714 = 2.
         int index = (int)((Mathf.Abs(m_ScrollViewTrans.localPosition.x) + 20) / 714);
         Debug.Log(index);
+        if (huodongList.Count == 0)
+        {
+            return;
+        }
         m_CurrnetHuodong = huodongList[index];
 
         if (m_CurrnetHuodong.EasyData != null)
