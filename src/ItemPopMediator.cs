@@ -154,6 +154,8 @@ public class ItemPopMediator : BaseMediator
                 sellPrice = itemBaseLoader.GetSellPrice();
             }
         }
+        if (itemBaseLoader == null)
+            return;
         itemName.Text = itemBaseLoader.GetItemColorName();
         string iconName = "equip_necklace_0";
         iconName = (itemBaseLoader.GetIcon() == "0" || itemBaseLoader.GetIcon() == string.Empty) ? "equip_necklace_0" : itemBaseLoader.GetIcon();
