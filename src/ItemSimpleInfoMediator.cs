@@ -115,8 +115,7 @@ public class ItemSimpleInfoMediator : BaseMediator
     }
 
     /// <summary>
-    /// Opens the panel only when static data is found. The code below uses itemBaseLoader without a
-    /// null check.
+    /// Opens the panel only when static data is found; without it, nothing is shown.
     /// </summary>
     public void SetItemInfo(uint itemID,PackItemInfo info=null,bool openClose=false)
     {
@@ -153,7 +152,9 @@ public class ItemSimpleInfoMediator : BaseMediator
                 sellPrice = itemBaseLoader.GetSellPrice();
             }
         }
-        if (itemBaseLoader != null && !IsOpen)
+        if (itemBaseLoader == null)
+            return;
+        if (!IsOpen)
             Open();
 
         // Hides both attribute blocks first; only the type handler below shows the one that
