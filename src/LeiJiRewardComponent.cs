@@ -69,7 +69,7 @@ public class LeiJiRewardComponent
         // so frame names must end in a single digit from 1 to 3.
         var num = int.Parse(o.name.Substring(o.name.Length - 1, 1));
         var loader = CStaticDownload<CSevenLoader>.GetInst().GetStaticInfo(m_leijiId);
-        if (loader == null)
+        if (loader == null || num > loader.GerewardID().Count)
         {
             return;
         }
