@@ -89,6 +89,7 @@ public class LoadingMediator : BaseMediator
             if (null != processBar && SingletonObject<CLoadingManager>.GetInst().GetProgress()>processBar.GetValuePercent())
             {
                 processBar.SetValue(SingletonObject<CLoadingManager>.GetInst().GetProgress());
+                progress.Text = Mathf.RoundToInt(SingletonObject<CLoadingManager>.GetInst().GetProgress() * 100) + "%";
             }
         }     
     }
