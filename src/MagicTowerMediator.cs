@@ -213,8 +213,8 @@ internal class MagicTowerMediator : BaseMediator
     #endregion
     /// <summary>
     /// Writes combat power right-aligned into the six digit sprites; leading slots are hidden. E.g.
-    /// 1234 gives "1234", slots 0-1 hidden, 2-5 show the digits. Past six digits, indexing runs
-    /// beyond the array.
+    /// 1234 gives "1234", slots 0-1 hidden, 2-5 show the digits. Past six digits, only the first
+    /// six are shown.
     /// </summary>
     public void SetFightValue(float fGS)
     {
@@ -229,7 +229,7 @@ internal class MagicTowerMediator : BaseMediator
         {
             fightingIcon[i].SetActive(false);
         }
-        for (int j = 0, length = fightingValue.Length; j < length; j++)
+        for (int j = 0, length = fightingValue.Length; j < length && starIndex < fightingIcon.Length; j++)
         {
             fightingIcon[starIndex].SetSprite("number_power_" + fightingValue[j], false);
             if (!fightingIcon[starIndex].IsActive())
