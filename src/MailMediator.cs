@@ -168,8 +168,7 @@ public class FriendMailComponent
         StrHelper.SecondToDHMS(showTime, ref iday, ref hour, ref minute, ref second);
 
         // Picks the largest nonzero unit: days, else hours capped at 24, else minutes capped at
-        // 59. A minute value keeps the previous text id; under a minute the previous value and id
-        // stay.
+        // 59. Under a minute the initial value and id are shown.
         if (iday > 0)
         {
             timeText = iday;
@@ -191,6 +190,12 @@ public class FriendMailComponent
             {
                 timeText = 59;
             }
+            utextTime = 9944001;
+        }
+        else
+        {
+            timeText = 1;
+            utextTime = 9944001;
         }
         this.mailTime.Text = timeText + CGUITextLoader.GetText(utextTime);
     }
