@@ -136,15 +136,15 @@ public class MailScrollView : UIScrollView
             {
                 if (m_tTransList[i].localPosition.y + base.transform.localPosition.y + DynamicComponent.localPosition.y > offsetX)
                 {
-                    // Stops at the first record; mItemNum is not lowered below 1.
-                    if (mItemNum <=1)
+                    // The bottom row shows mItemNum + 6. Recycling stops so that index never
+                    // passes the last mail.
+                    if (mItemNum + 6 >= mMaxNum - 1)
                     {
                         return;
                     }
-                    MyLog.LogError(mItemNum);
-                    mItemNum -= 1;
+                    mItemNum += 1;
                     //更改显示内容
-                    mPanelLists[i].SetMailBaseInfo(mItemNum);
+                    mPanelLists[i].SetMailBaseInfo(mItemNum + 6);
                     //添加到数组
                     mList.Add(m_tTransList[i]);
                 }
@@ -167,14 +167,15 @@ public class MailScrollView : UIScrollView
             {
                 if (m_tTransList[i].localPosition.y + base.transform.localPosition.y + DynamicComponent.localPosition.y < -offsetX + 155)
                 {
-                    // The bottom row shows mItemNum + 6. Recycling stops so that index never
-                    // passes the last mail.
-                    if (mItemNum + 6 >= mMaxNum - 1)
+                    // Stops at the first record; the row moved above the list shows the record
+                    // before the top one.
+                    if (mItemNum <= 0)
                     {
                         return;
                     }
-                    mItemNum += 1;
-                    mPanelLists[i].SetMailBaseInfo(mItemNum + 6);
+                    MyLog.LogError(mItemNum);
+                    mItemNum -= 1;
+                    mPanelLists[i].SetMailBaseInfo(mItemNum);
                     mList.Add(m_tTransList[i]);
                 }
                 if (m_tTransList[i].localPosition.y > positionX)
@@ -198,7 +199,7 @@ public class MailScrollView : UIScrollView
         // usual two-sided constraint.
         if (range.w > b.size.y)
         {
-            constraint = new Vector3(range.y + panelHeight - b.max.y, 0, 0);
+            constraint = new Vector3(0, range.y + panelHeight - b.max.y, 0);
             if (constraint.magnitude > 1f)
             {
                 if (!instant && dragEffect == DragEffect.MomentumAndSpring)
