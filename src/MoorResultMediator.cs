@@ -24,6 +24,7 @@ public class MoorResultMediator : BaseMediator
         m_sucObj = m_resultObj.transform.FindChild("suc").gameObject;
         m_faildObj = m_resultObj.transform.FindChild("filed").gameObject;
         m_sprTime = panel.GetElementBase("(Sprite)time") as CSprite;
+        tweenScaleControl = new UITweenControl<TweenScale>();
         m_btnQuit.SetClickDelegate(onQuitMoorBattle);
         m_sucObj.SetActive(false);
         m_faildObj.SetActive(false);
