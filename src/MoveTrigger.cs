@@ -17,6 +17,7 @@ public class MoveTrigger : MonoBehaviour {
     Transform _trans;
     Vector3 _vec3MouseScreenSpace;//鼠标屏幕坐标
     Vector3 _vec3Offset;//偏移值
+    bool _dragging;
     void Awake()
     {
         // Needs a camera three levels up the hierarchy.
@@ -37,6 +38,7 @@ public class MoveTrigger : MonoBehaviour {
             // Moves once per physics step while the left button is held.
             yield return new WaitForFixedUpdate();
         }
+        _dragging = false;
         if(Input.GetMouseButtonUp(0))
         {
             gameObject.SetActive(false);
@@ -45,9 +47,19 @@ public class MoveTrigger : MonoBehaviour {
     }
     void Update()
     {
-        // Starts a new coroutine every frame while the object is active, so several drag loops can
-        // run at once.
-        if(gameObject.activeSelf)
-            StartCoroutine(OnMouseDrag());
+        // Starts one drag loop when the left button is pressed over this object while it is active.
+        if(gameObject.activeSelf && !_dragging && Input.GetMouseButtonDown(0))
+        {
+            RaycastHit hit;
+            if(Physics.Raycast(ThisCamera.ScreenPointToRay(Input.mousePosition), out hit) && hit.transform == _trans)
+            {
+                _dragging = true;
+                StartCoroutine(OnMouseDrag());
+            }
+        }
+    }
+    void OnDisable()
+    {
+        _dragging = false;
     }
 }
