@@ -67,7 +67,7 @@ public class MyDateTime
 		this.iHour = hour;
 		this.iMinute = minute;
 		this.iSecond = second;
-		this.szTime = string.Empty + year + ":" + month + ":" + day + ":" + hour + ":" + second;
+		this.szTime = string.Empty + year + ":" + month + ":" + day + ":" + hour + ":" + minute + ":" + second;
 	}
 
 	public void SetTime(byte[] t)
