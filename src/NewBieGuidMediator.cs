@@ -105,8 +105,13 @@ public class NewBieGuidMediator : BaseMediator
 		chargeType = eChargeType.None;
 		if(m_NewBieCameraEffect != null)
 			m_NewBieCameraEffect.Release();
+		if(m_fristCallBackIndex != 0)
+			SingletonObject<UnityCallBackManager>.GetInst().RemoveCallBack(m_fristCallBackIndex);
+		if(m_sceondCallBackIndex != 0)
+			SingletonObject<UnityCallBackManager>.GetInst().RemoveCallBack(m_sceondCallBackIndex);
 		m_fristCallBackIndex = 0;
 		m_sceondCallBackIndex = 0;
+		ReleaseParticle();
 	}
 
 	public void ShowGuid(CGuidLoader loader)
@@ -233,6 +238,7 @@ public class NewBieGuidMediator : BaseMediator
         {
             // tempPos stays zero for the OpenUI and Tutorials targets, so the ground effect then
             // spawns at the origin.
+            ReleaseParticle();
             groudEffect = SingletonObject<CParticleManager>.GetInst().CreateGroundEffect(m_guidLoader.guidePixiemodelres, tempPos, Vector3.zero, true);
         }
 
