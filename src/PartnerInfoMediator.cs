@@ -48,6 +48,9 @@ public class PartnerInfoMediator : BaseMediator
     private Color m_startColor;
     private CLabel m_labPartnerDesc;
     private ViewType m_viewType;
+    private int m_descDepth;
+    private int m_skillDepth;
+    private bool m_depthSaved;
     private UITweenControl<TweenPosition> m_positonContorl;
     private UITweenControl<TweenRotation> m_rotaionContorl;
 
@@ -217,8 +220,15 @@ public class PartnerInfoMediator : BaseMediator
         InitPanel();
         // Set before any click can start a flip; nothing else enables the cards the first time.
         m_bAnimationFinish = true;
-        // Depths change on every open, and Close does not undo them, so repeat opens keep adding 3
-        // to one panel and taking it from the other.
+        // Depths change on every open; Close puts back the values recorded here.
+        if (!m_depthSaved)
+        {
+            m_descDepth = m_partnerDesc.depth;
+            m_skillDepth = m_partnerSkill.depth;
+            m_depthSaved = true;
+        }
+        m_partnerDesc.depth = m_descDepth;
+        m_partnerSkill.depth = m_skillDepth;
         m_partnerDesc.depth += 3;
         m_partnerSkill.depth -= 3;
     }
@@ -381,6 +391,12 @@ public class PartnerInfoMediator : BaseMediator
         m_cdynamicSkill.ClearItem();
         // Reset so the next open begins from the description side.
         m_viewType = ViewType.PartnerDesc;
+        if (m_depthSaved)
+        {
+            m_partnerDesc.depth = m_descDepth;
+            m_partnerSkill.depth = m_skillDepth;
+            m_depthSaved = false;
+        }
         base.Close(source);
     }
 }
