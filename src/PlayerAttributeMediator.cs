@@ -180,8 +180,8 @@ public class PlayerAttributeMediator : BaseMediator
         int num;
         int NULLNum = 6 - gs.Length;
 
-        // With more than six digits, NULLNum starts at zero but keeps rising past slot 5, which
-        // runs off the end of the six-slot array.
+        // With more than six digits, NULLNum starts at zero and filling stops at the last slot
+        // of the six-slot array.
         if (NULLNum < 0)
         {
             NULLNum = 0;
@@ -192,7 +192,7 @@ public class PlayerAttributeMediator : BaseMediator
             fightingIcon[num].SetActive(false);
         }
 
-        for (int i = 0, length = gs.Length; i < length; i++)
+        for (int i = 0, length = gs.Length; i < length && NULLNum < fightingIcon.Length; i++)
         {
 
             fightingIcon[NULLNum].SetSprite("number_power_" + gs[i]);
