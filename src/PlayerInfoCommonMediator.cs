@@ -268,6 +268,7 @@ public class PlayerInfoCommonMediator : BaseMediator
         }
         else
         {
+            this.type = type;
             OpenWindow();
         }
         this.type = type;
