@@ -89,7 +89,7 @@ public class ProcessAnchor : MonoBehaviour {
                                                             BeforeScale.z);
 			break;
 		case BKAnchor.BasedOnY:
-            transform.localScale = new Vector3(BeforeScale.x / relativeSize.x * _screenHeight / scale,
+            transform.localScale = new Vector3(BeforeScale.x / relativeSize.y * _screenHeight / scale,
                                                             BeforeScale.y / relativeSize.y * _screenHeight / scale,
                                                             BeforeScale.z);
 			break;
