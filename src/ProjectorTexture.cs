@@ -54,8 +54,14 @@ public class ProjectorTexture
     /// </summary>
     public void Release()
     {
-        // Only drops the references: the texture is not freed and the camera's targetTexture still
-        // points to it.
+        // Detaches the texture from the camera and frees it before dropping the references.
+        if (_Camera != null && _Camera.targetTexture == _RenderTexture)
+            _Camera.targetTexture = null;
+        if (_RenderTexture != null)
+        {
+            _RenderTexture.Release();
+            Object.Destroy(_RenderTexture);
+        }
         _RenderTexture = null;
         _Camera = null;
     }

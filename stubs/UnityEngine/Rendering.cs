@@ -289,6 +289,7 @@ namespace UnityEngine
         public static RenderTexture active { get; set; }
         public bool useMipMap { get; set; }
         public bool Create() { return true; }
+        public void Release() { }
     }
 
     public sealed class Font : Object { }
