@@ -190,6 +190,8 @@ public class RainOrSnow : SingletonObject<RainOrSnow>
             m_maxRandom = randoms[1];
         }
 
+        OpenOrCloseWeatherType(m_werthers, true);
+
         //初始化天气音效
         GetWeatherSound();
 
@@ -625,18 +627,18 @@ public class RainOrSnow : SingletonObject<RainOrSnow>
                 }
                 break;
             case eWeatherType.SNOW:
-                if (!m_rain)
+                if (!m_snow)
                 {
                     return;
                 }
-                RainManage rainsnow = m_rain.GetComponent<RainManage>();
+                RainManage rainsnow = m_snow.GetComponent<RainManage>();
                 if (rainsnow == null || !rainsnow.Open)
                 {
                     return;
                 }
 
                 m_audioClipRain = clip;
-                if ((m_werthers & (int)eWeatherType.RAIN) > 0)
+                if ((m_werthers & (int)eWeatherType.SNOW) > 0)
                 {
                     m_audioSourceRain = SingletonBehaviour<ClientMain>.GetInst().GetComponent<AudioSource>();
                     if (m_audioSourceRain == null || m_audioSourceRain.clip != null)
