@@ -123,8 +123,10 @@ public class RankInfoMediator : BaseMediator
     private void SetFightValue(float fGS)
     {
         // Digits are right-aligned into the six sprites; e.g. 1234 hides slots 0 and 1 and fills 2
-        // to 5. More than six digits would index past the array.
+        // to 5. More than six digits are shown as all nines.
         string str = fGS.ToString("f0");
+        if (str.Length > fightingIcon.Length)
+            str = new string('9', fightingIcon.Length);
         int k = 0;
 
         int iStartPos = 6 - str.Length;
