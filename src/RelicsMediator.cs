@@ -117,7 +117,7 @@ public class RelicsMediator : CommonAssetsMediator
             // max is the slot whose depth peaks, and leftStart is the first loader shown. Centre 2
             // gives max 2 and leftStart 0. Centre 5 gives max 3 and leftStart 2. Centre 8 gives
             // max 5 and leftStart 3.
-            int max = center <= 3 ? center : center <= 6 ? 3 : 3 + index, leftStart = center > 3 ? (rIndex > 3 ? 3 : rIndex) : 0;
+            int leftStart = center > 3 ? Mathf.Min(rIndex, Mathf.Max(mReliceLoaderList.Count - 7, 0)) : 0, max = center - leftStart;
             // Always seven cards, so the loader list must hold at least leftStart + 7 entries.
             for (int i = 0; i < 7; i++)
             {
