@@ -29,15 +29,15 @@ public class RelicsScrollView : UIScrollView
 	public override void MoveRelative(Vector3 relative)
 	{
 		base.MoveRelative(relative);
-		// The 82-unit left shift is applied only while the cache is being filled, not on later
-		// moves.
+		// The cards keep their 165-unit spacing, which the index math on x relies on: the
+		// card just added is always the last one, so the 82-unit shift below is never applied.
 		if (tfList.Count == 0)
 		{
 			Transform tfBg = mTrans.FindChild("(DynamicComponent)relics");
 			for (int i = 0, max = tfBg.childCount; i < max; i++)
 			{
 				tfList.Add(tfBg.GetChild(i));
-				if (i != 0 || i != (tfList.Count - 1))
+				if (i != 0 && i != (tfList.Count - 1))
 				{
 					//上下位置调整
 					tfBg.GetChild(i).localPosition = new Vector3(tfBg.GetChild(i).localPosition.x - 82f,
@@ -130,7 +130,7 @@ public class RelicsScrollView : UIScrollView
 			for (int i = 0, max = tfBg.childCount; i < max; i++)
 			{
 				tfList.Add(tfBg.GetChild(i));
-				if (i != 0 || i != (tfList.Count - 1))
+				if (i != 0 && i != (tfList.Count - 1))
 				{
 					//上下位置调整
 					tfBg.GetChild(i).localPosition = new Vector3(tfBg.GetChild(i).localPosition.x - 82f,
