@@ -83,8 +83,8 @@ public class ScriptManager
 			}
 
 			// Condition 2 tests the angle from selfNpc's facing, between 0 and 180 degrees, and
-			// counts only dead enemies.
-			if (!bFlag2 && tempNpc.NpcGroup != selfNpc.NpcGroup && tempNpc.IsDead())
+			// counts only living enemies.
+			if (!bFlag2 && tempNpc.NpcGroup != selfNpc.NpcGroup && !tempNpc.IsDead())
 			{
 				float fAngle = UnityEngine.Vector3.Angle(tempNpc.GetPosition() - selfNpc.GetPosition(),selfNpc.GetTransform().forward);
 				bFlag2 = bCheckSign<float>(fAngle, pScriptInfo.GetSign2(), pScriptInfo.GetValue2());
