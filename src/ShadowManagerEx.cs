@@ -360,6 +360,10 @@ public class ShadowManagerEx : SingletonBehaviour<ShadowManagerEx>
 
     private void CreateProjectorEyeTexture()
     {
+        if(m_projectorTexture != null)
+        {
+            m_projectorTexture.Release();
+        }
         m_projectorTexture = new ProjectorTexture(m_projectorCamera, m_shadowResolutions[m_globalShadowResolution]);
     }
     #endregion
