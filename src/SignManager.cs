@@ -143,12 +143,16 @@ public class SignManager : SingletonObject<SignManager>
         }
 
 
-        // signNum grows only when a day is added for the first time with state 1. An update on a
-        // day already cached never changes the count, even if it turns to 1.
+        // signNum grows when a day is added for the first time with state 1, or when a day
+        // already cached turns to 1.
         for (int i = 0; i < outMsg.vecSignData.Count; i++)
         {
             if (mySignData.ContainsKey((uint)outMsg.vecSignData[i].uiDay))
             {
+                if (mySignData[(uint)outMsg.vecSignData[i].uiDay] != 1 && outMsg.vecSignData[i].uiSign == 1)
+                {
+                    this.signNum++;
+                }
                 mySignData[(uint)outMsg.vecSignData[i].uiDay] = (uint)outMsg.vecSignData[i].uiSign;
             }
             else
