@@ -210,6 +210,10 @@ public class SkillLearnMediator : CommonAssetsMediator
     private void OnClickRight(CButton Source)
     {
         int index = mPanelList.IndexOf(CurrentSkillComponent);
+        if (index + 1 >= mPanelList.Count)
+        {
+            return;
+        }
 
         CenterOn(mPanelList[index + 1].GetTransform());
     }
@@ -276,6 +280,7 @@ public class SkillLearnMediator : CommonAssetsMediator
         base.Update();
         if (m_pIntervalTimer != null && m_pIntervalTimer.IsExpired(false) && isAuto)
         {
+            m_pIntervalTimer = null;
             AutoLearnSkill();
         }
         switch (m_CurrentOneKeyLearnState)
@@ -332,12 +337,12 @@ public class SkillLearnMediator : CommonAssetsMediator
                         break;
                     case eSkillLearnType.Learn:
                         {
-                            SkillManager.GetInst().RequestLearnSkill(skillid, 0);
+                            // The learn request was already sent by CheckSkillCanLearn.
                         }
                         break;
                     case eSkillLearnType.LevelUp:
                         {
-                            SkillManager.GetInst().RequestUpSkill(skillid, 0);
+                            // The upgrade request was already sent by CheckSkillCanLearn.
                         }
                         break;
                 }
@@ -442,7 +447,10 @@ public class SkillLearnMediator : CommonAssetsMediator
         if (cp > mStaticInfo.GetCurrentLv(skilllevel) && cp >= mStaticInfo.GetNeedLevel(skilllevel))
         {     
             stSkillInfo skilllv = SkillManager.GetInst().GetstSkillInfo(skillId);
-            skilllevel = skilllv.uiLvl;
+            if (skilllv != null)
+            {
+                skilllevel = skilllv.uiLvl;
+            }
             byte level = mStaticInfo.GetCurrentLv(skilllevel);
             uint maxlevel = mStaticInfo.GetSkillMostLevel();
             uint nextlevel = mStaticInfo.GetNextLevel();
