@@ -154,6 +154,7 @@ public class SkillManager : SingletonObject<SkillManager>
         if (result == EnumSkillResult.EnumSkillResult_SUCCESS)
         {
             //先删除旧skill信息
+            stSkillInfo oldSkillData = null;
             for (int i = 0; i < m_skillinfo.Count;i++ )
             {
                 // A level-up reply carries the next ID, so the entry stored under the previous ID
@@ -162,15 +163,20 @@ public class SkillManager : SingletonObject<SkillManager>
                 {
                     // Stops at the first match, so only one old entry is removed even if
                     // duplicates exist.
+                    oldSkillData = m_skillinfo[i];
                     m_skillinfo.Remove(m_skillinfo[i]);
                     break;
                 }
             }
             //再更新
             stSkillInfo learnSkillData = new stSkillInfo();
-            // Position and carry state are not copied over, so the new entry is always stored as
-            // unequipped.
+            // Position and carry state are copied from the replaced entry when one was found.
             learnSkillData.uiSkillID = msg.uiSkillID;
+            if (oldSkillData != null)
+            {
+                learnSkillData.uiPos = oldSkillData.uiPos;
+                learnSkillData.isCarry = oldSkillData.isCarry;
+            }
 
             learnSkillData.uiLvl = (ushort)msg.uiSkillLVL;
             m_skillinfo.Add(learnSkillData);
