@@ -1102,7 +1102,7 @@ public override void Open()
 
         // Missing materials open the purchase prompt, or buy directly with auto-buy checked,
         // instead of sending the upgrade.
-        if (ShowBuyWindow()) {
+        if (m_soulLoader != null && ShowBuyWindow()) {
             return;
         }
         if (m_soulLoader != null) {
@@ -1174,7 +1174,7 @@ public override void Open()
         AutoLevelUp = true;
         m_labAutoSJ.ElementObj.GetComponent<UILocalize>().key = "quxiaozidong";
         m_labAutoSJ.ElementObj.GetComponent<UILocalize>().Localize();
-        if (ShowBuyWindow())
+        if (m_soulLoader != null && ShowBuyWindow())
         {
             return;
         }
