@@ -132,8 +132,8 @@ public class SystemAwardMediator : BillboardMediator
         }
     }
     /// <summary>
-    /// Holds only the most recently added callback id, so each callback removes that last id rather
-    /// than its own.
+    /// Holds only the most recently added callback id. Each callback is one-shot:
+    /// UnityCallBackManager drops it after it fires.
     /// </summary>
     uint m_callbackindex;
     private void onCreatCallBack(params object[] args)
@@ -148,7 +148,6 @@ public class SystemAwardMediator : BillboardMediator
         {
             awardIndex = 0;
         }
-        SingletonObject<UnityCallBackManager>.GetInst().RemoveCallBack(m_callbackindex);
     }
 
     public override void Update()
