@@ -147,13 +147,13 @@ public class SystemScrollView : UIScrollView
                 //滑动最大的-禁止区域半径
                 if (m_tTransList[i].localPosition.y + transform.localPosition.y + DynamicComponent.localPosition.y > offsetX)
                 { 				
-                    // Stops at the first mail; the rows left in the loop are not rebound this
-                    // frame.
-                    if (mItemNum <= 0)
+                    // Stops once the bottom row (mItemNum + 6) would reach the last mail; the rows
+                    // left in the loop are not rebound this frame.
+                    if (mItemNum + 6 >= mMaxNum - 1)
                         return;
-                    --mItemNum;
+                    ++mItemNum;
                     //更新数据
-                    mPanelLists[i].SetMailBaseInfo(mItemNum);
+                    mPanelLists[i].SetMailBaseInfo(mItemNum + 6);
                     mList.Add(m_tTransList[i]);
                 }
                 if (m_tTransList[i].localPosition.y < positionX)
@@ -178,12 +178,12 @@ public class SystemScrollView : UIScrollView
                 //滑动最小的+禁止区域半径
                 if (m_tTransList[i].localPosition.y + transform.localPosition.y + DynamicComponent.localPosition.y < -offsetX + 155)
                 {
-                    // Stops once the bottom row (mItemNum + 6) would reach the last mail; the 6
-                    // assumes seven reused rows.
-                    if (mItemNum + 6 >= mMaxNum - 1)
+                    // Stops at the first mail; the row moved above the list shows the mail
+                    // before the top one.
+                    if (mItemNum <= 0)
                     { return; }
-                    ++mItemNum;
-                    mPanelLists[i].SetMailBaseInfo(mItemNum + 6);
+                    --mItemNum;
+                    mPanelLists[i].SetMailBaseInfo(mItemNum);
                     mList.Add(m_tTransList[i]);
                 }
                 if (m_tTransList[i].localPosition.y > positionX)
@@ -207,11 +207,11 @@ public class SystemScrollView : UIScrollView
         Vector3 constraint;
         Vector4 baseInfo = mPanel.finalClipRegion;
         float halfX = baseInfo.w * 0.5f;
-        // Content shorter than the clip gets a custom constraint that is placed in x, not y, and
-        // the spring always returns to the origin; pos here is computed but not used.
+        // Content shorter than the clip gets a custom constraint in y, and the spring always
+        // returns to the origin; pos here is computed but not used.
         if (baseInfo.w > b.size.y)
         {
-            constraint = new Vector3(baseInfo.y + halfX - b.max.y, 0f, 0f);
+            constraint = new Vector3(0f, baseInfo.y + halfX - b.max.y, 0f);
 
             if (constraint.magnitude > 1f)
             {
