@@ -448,7 +448,10 @@ public class TeamInfoCommonMediator : BaseMediator
         {
             if (!SingletonObject<OpenManager>.GetInst().CheckOpen(20230u, checkBox, false))
             {
-                this.m_LastcheckBox.IsChecked = true;
+                if (this.m_LastcheckBox != null)
+                {
+                    this.m_LastcheckBox.IsChecked = true;
+                }
             }
             else
             {
@@ -493,7 +496,10 @@ public class TeamInfoCommonMediator : BaseMediator
         {
             if (!SingletonObject<OpenManager>.GetInst().CheckOpen(20210u, checkBox, false))
             {
-                this.m_LastcheckBox.IsChecked = true;
+                if (this.m_LastcheckBox != null)
+                {
+                    this.m_LastcheckBox.IsChecked = true;
+                }
             }
             else
             {
@@ -547,7 +553,10 @@ public class TeamInfoCommonMediator : BaseMediator
         {
             if (!SingletonObject<OpenManager>.GetInst().CheckOpen(20220u, checkBox, false))
             {
-                this.m_LastcheckBox.IsChecked = true;
+                if (this.m_LastcheckBox != null)
+                {
+                    this.m_LastcheckBox.IsChecked = true;
+                }
             }
             else
             {
