@@ -110,7 +110,9 @@ public class Timer
 	public void SetTimer(uint uiSeconds, TimerCallBack timerCallBack, params System.Object[] args)
 	{
 
+		m_fIntervalTime = uiSeconds;
 		m_bStart = true;
+		m_fExpireTime = TimerEx.CurTime + m_fIntervalTime;
 		m_timerCallBack = timerCallBack;
 		m_args = args;
 	}
