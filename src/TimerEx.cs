@@ -43,7 +43,7 @@ public class TimerEx
 
 	public void ExpireNow()
 	{
-        m_fExpireTime += DeltaTime;
+        m_currentTimeSum = m_fExpireTime;
     }
 
 	// 判断是否超时
