@@ -37,14 +37,16 @@ public class TriggerManager : SingletonObject<TriggerManager>
     public void EnterWorld(string configName)
     {
         // Reset per stage so state from a previous battle never carries over; triggers loaded
-        // earlier are dropped here, but m_timetriggerList is not cleared.
+        // earlier are dropped here, along with their countdown conditions.
         m_triggerList.Clear();
+        m_timetriggerList.Clear();
         m_AliveMonsterNum = 0;
         m_byCurrWave = 0;
         m_behitNum = 0;
 
         m_bPause = false;
         m_pauseTime = 0;
+        m_totalPauseTime = 0;
 
         // Arms the one-second tick that Update uses to push battle time to triggers and the
         // win/lose checks.
@@ -363,9 +365,10 @@ public class TriggerManager : SingletonObject<TriggerManager>
         }
         else
         {
-            // Only the length of the latest pause is kept, so an earlier pause is not added in,
-            // and Update subtracts just this value.
+            // The length of the latest pause is passed to triggers and added to the running total
+            // that Update subtracts.
             m_pauseTime = TimerEx.CurTime - m_pauseTime;
+            m_totalPauseTime += m_pauseTime;
         }
         int Len = m_triggerList.Count;
         for (int i = 0; i < Len; i++)
@@ -376,6 +379,7 @@ public class TriggerManager : SingletonObject<TriggerManager>
     }
 
     float m_pauseTime;
+    float m_totalPauseTime;
     public void Update()
     {
         // Nothing advances while paused, including trigger updates and the one-second reports.
@@ -383,7 +387,7 @@ public class TriggerManager : SingletonObject<TriggerManager>
         {
             return;
         }
-        float fBattleTime = TimerEx.CurTime - m_fStartBattleTime - m_pauseTime;
+        float fBattleTime = TimerEx.CurTime - m_fStartBattleTime - m_totalPauseTime;
 
         // Passing true is assumed to rearm the timer, so the block below runs about once per
         // second while every trigger still updates each frame.
