@@ -33,6 +33,12 @@ public class TypeWriteEffectExtend : MonoBehaviour
 
     float mNextChar = 0f;
 
+    /// <summary>
+    /// Text that the current offset belongs to.
+    /// </summary>
+
+    string mTypingText;
+
     void Start()
     {
         GetLabelComponent();
@@ -43,6 +49,11 @@ public class TypeWriteEffectExtend : MonoBehaviour
         // Assigning mText starts typing it out from the first character.
         if (!string.IsNullOrEmpty(mText))
         {
+            if (mText != mTypingText)
+            {
+                mTypingText = mText;
+                mOffset = 0;
+            }
             if (mOffset < mText.Length && base.enabled)
             {
                 if (mNextChar <= RealTime.time)
