@@ -304,6 +304,9 @@ public class UIDragDropItemExtend : MonoBehaviour
     {
         if (notUseNGUIReleace)
         {
+            mTouchID = int.MinValue;
+            if (mCollider != null) mCollider.enabled = true;
+            if (mDragScrollView != null) mDragScrollView.enabled = true;
         }
         else if (cloneOnDrag == false)
         {
