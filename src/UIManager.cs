@@ -428,11 +428,11 @@ public class UIManager : SingletonObject<UIManager>
             {
                 continue;
             }
-            if (mediator.Value.Depth > depth)
+            if (mediator.Value.Depth > bm.Depth)
             {
                 rst = mediator.Value.Depth;
-                mediator.Value.Depth = mediator.Value.Depth;
-                mediator.Value.Depth = rst;
+                mediator.Value.Depth = bm.Depth;
+                bm.Depth = rst;
             }
         }
     }
