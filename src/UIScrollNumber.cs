@@ -198,9 +198,9 @@ public class UIScrollNumber : MonoBehaviour
                     if (!fristNumOnOff && !secondNumOnOff)
                     {
                         startScroll = false;
-                        // The final text uses float.ToString, not rounding, so fractional targets
-                        // appear with their decimals.
-                        m_uiLabel.text = targetValues[0].ToString() + "/" + targetValues[1].ToString();
+                        // The final text is rounded to whole numbers, so it can be read back as the
+                        // start of the next scroll.
+                        m_uiLabel.text = Mathf.RoundToInt(targetValues[0]).ToString() + "/" + Mathf.RoundToInt(targetValues[1]).ToString();
                         // Both flags are set back to true, ready for the next StartScroll.
                         secondNumOnOff = true;
                         fristNumOnOff = true;
