@@ -175,7 +175,10 @@ class UnionDaTingMediator
         m_labDevoteTimes.Text = (10 - SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiContributionCount).ToString();
         m_labTodayDevote.Text = SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiTodayContribution.ToString();
         m_labCanDevote.Text = SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiContribution.ToString();
-        m_labMyDevote.Text = SingletonObject<UnionManager>.GetInst().MyUnionData.uiContribution.ToString();
+        if (SingletonObject<UnionManager>.GetInst().MyUnionData != null)
+        {
+            m_labMyDevote.Text = SingletonObject<UnionManager>.GetInst().MyUnionData.uiContribution.ToString();
+        }
         m_labCoin.Text = SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiGoldCoin.ToString();
         m_labDiamond.Text = SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiDiamond.ToString();
 
