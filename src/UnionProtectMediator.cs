@@ -229,7 +229,7 @@ internal class UnionProtectMediator : BaseMediator
         {
             fightingIcon[i].SetActive(false);
         }
-        for (int j = 0, length = fightingValue.Length; j < length; j++)
+        for (int j = 0, length = fightingValue.Length; j < length && starIndex < fightingIcon.Length; j++)
         {
             fightingIcon[starIndex].SetSprite("number_power_" + fightingValue[j], false);
             if (!fightingIcon[starIndex].IsActive())
