@@ -46,8 +46,8 @@ public class UpdateNumberManager : MonoBehaviour
         }
 
         m_label = label;
-        // float.Parse of a "a/b" target throws, so the speeds need a single-number target.
-        mSpeed2 = (float.Parse(targetValue) / step);
+        // The speeds come from the target's first number, so an "a/b" target uses a.
+        mSpeed2 = (float.Parse(targetValue.Split(new char[] { '/' })[0]) / step);
         // Starting speed is the average rate scaled by time+0.5: target 100, time 4 gives mSpeed2
         // 10 and mSpeed1 45.
         mSpeed1 = (mSpeed2 * (time + 0.5f));
@@ -73,9 +73,8 @@ public class UpdateNumberManager : MonoBehaviour
 
         if (targetValue.Contains("/"))
         {
-            // The end values are parsed from curValue, not targetValue, so a pair target ends at
-            // the current values.
-            string[] temp = curValue.Split(new char[] { '/' });
+            // The end values are parsed from the pair target.
+            string[] temp = targetValue.Split(new char[] { '/' });
             endValue1 = uint.Parse(temp[0]);
             endValue2 = uint.Parse(temp[1]);
         }
