@@ -76,7 +76,7 @@ public class WeatherCommon : SingletonObject<WeatherCommon>
         obj.SetActive(true);
         if (time == 0)
         {
-            obj.renderer.material.color = Color.black;
+            obj.renderer.material.color = new Color(0, 0, 0, fadeTo);
             if (callback != null)
             {
                 callback(args);
