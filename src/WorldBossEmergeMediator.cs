@@ -205,9 +205,16 @@ public class WorldBossEmergeMediator : BaseMediator
             {
                 SingletonObject<WorldBossManager>.GetInst().CalculateRemoveItem();
                 SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999220),Color.red);
-                // Init(true) also switches the screen to S mode, even if SS is the mode on
-                // display.
-                Init(true);
+                // The S carousel is only rebuilt while S is the mode on display; otherwise only its
+                // countdown is set again.
+                if (m_bIsS)
+                {
+                    Init(true);
+                }
+                else
+                {
+                    SingletonObject<WorldBossManager>.GetInst().Calculatebosstime(true);
+                }
             }
         }
         else
@@ -229,8 +236,16 @@ public class WorldBossEmergeMediator : BaseMediator
             {
                 SingletonObject<WorldBossManager>.GetInst().CalculateRemoveSSItem();
                 SingletonObject<HUDTextMediator>.GetInst().ShowTextTip(CGUITextLoader.GetText(9999220), Color.red);
-                // Init(false) switches the screen to SS mode, whichever mode was being shown.
-                Init(false);
+                // The SS carousel is only rebuilt while SS is the mode on display; otherwise only its
+                // countdown is set again.
+                if (!m_bIsS)
+                {
+                    Init(false);
+                }
+                else
+                {
+                    SingletonObject<WorldBossManager>.GetInst().Calculatebosstime(false);
+                }
             }
         }
         else
