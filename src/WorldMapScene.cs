@@ -180,14 +180,16 @@ public class WorldMapScene : CBaseScene
     // 只设置虚线可见性
     public void SetDashedVisible(bool bVisible)
     {
-        // Assumes SetCurrLine already found the way point.
-        m_wayPoint.SendMessage("SetDashedVisible", bVisible.ToString(), SendMessageOptions.DontRequireReceiver);
+        // 对象不存在则不处理
+        if (m_wayPoint != null)
+            m_wayPoint.SendMessage("SetDashedVisible", bVisible.ToString(), SendMessageOptions.DontRequireReceiver);
     }
 
     public void PlayDashedAnimation(PlayDashedAnimationCompleted callback)
     {
         // 播放虚线动画
-        m_wayPoint.SendMessage("PlayDashedAnimation", m_wayPointReceiver, SendMessageOptions.DontRequireReceiver);
+        if (m_wayPoint != null)
+            m_wayPoint.SendMessage("PlayDashedAnimation", m_wayPointReceiver, SendMessageOptions.DontRequireReceiver);
 
         // 添加观察者
         if (m_wayPointReceiver != null)
