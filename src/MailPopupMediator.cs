@@ -162,8 +162,8 @@ public class MailPopupMediator : BaseMediator
         StrHelper.SecondToDHMS(sTime, ref iday, ref hour, ref minute, ref second);
 
 
-        // Only the largest nonzero unit is shown. If the day, hour and minute are all zero,
-        // timeText and utextTime keep their values from the previous call.
+        // Only the largest nonzero unit is shown. If the day, hour and minute are all zero, the
+        // initial value and id are shown.
         if (iday > 0)
         {
             timeText = iday;
@@ -191,6 +191,11 @@ public class MailPopupMediator : BaseMediator
             }
             utextTime = 9944001;
      
+        }
+        else
+        {
+            timeText = 1;
+            utextTime = 9944001;
         }
 
         awardTime.Text = string.Concat(timeText, CGUITextLoader.GetText(utextTime));
