@@ -607,7 +607,7 @@ public class PetNewMediator : CommonAssetsMediator
         AutoLevelUp = true;
         m_labAutoSJ.ElementObj.GetComponent<UILocalize>().key = "quxiaozidong";
         m_labAutoSJ.ElementObj.GetComponent<UILocalize>().Localize();
-        if (ShowBuyWindow())
+        if (m_petLoader != null && ShowBuyWindow())
         {
             return;
         }
