@@ -169,7 +169,13 @@ public class BagJobTests : IDisposable
         using (Game game = NewGame(out Role role))
         {
             role.Gold = 50;
-            Click(game, "playerinfo/(Button)playerinfo", "(Toggle)skill");
+            Click(game, "(Button)systemset", "(Button)changerole", "(Button)jinruyouxi");   // in again: the game knows the 50 gold
+            Assert.True(game.Driver.InHome(30));
+            // the smithy's own check: short of the strengthening's 300 gold, nothing is sent
+            Click(game, "playerinfo/(Button)playerinfo", "(Toggle)equip", "(Button)QH");
+            game.Driver.Run(1);
+            lock (m_log) Assert.DoesNotContain(m_log, l => l.Contains(": strengthen "));
+            Click(game, "(Toggle)skill");
             Func<object>[] steps =
             {
                 () => { SingletonObject<ItemManager>.GetInst().UseItem(42000002, 2001, 1); return null; },

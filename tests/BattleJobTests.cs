@@ -162,10 +162,14 @@ public class BattleJobTests : IDisposable
         {
             game.MakeRole("Hero");
             Role role = m_server.GetAccounts().Single().Roles.Single();
+            OpenFirstLevel(game);
+            // with no partner yet, the list opens empty: none to activate or deploy
+            Assert.True(game.Driver.ClickWhen("(Button)partner", 5));
+            Assert.True(game.Driver.Until(EmptyPartnerList, 5), "the empty list does not open");
+            Assert.True(game.Driver.ClickWhen("panel_ui_choosebuddies/(Button)close", 5));
             role.Items.Add(new PackItemInfo { uiIndex = 5000, uiItemId = 61100001, uiItemNum = 12 });   // the swordmaiden's shards
             Assert.True(game.Driver.Until(ActivateSwordmaiden, 0));
             Assert.True(Within(game, () => role.Partners.Count == 1), "not activated");
-            OpenFirstLevel(game);
             Assert.True(game.Driver.ClickWhen("(Button)partner", 5));
             Assert.True(game.Driver.ClickWhen("(Button)chuzhan", 5));
             Assert.True(Within(game, () => role.ServedPartner == 12000001), "not deployed");
@@ -184,5 +188,7 @@ public class BattleJobTests : IDisposable
     }
 
     static bool ActivateSwordmaiden() { SingletonObject<PartnerManager>.GetInst().OnC2GActivePartner(12000001); return true; }
+    // The list's first tab chosen, and no partner to activate or deploy.
+    static bool EmptyPartnerList() { GameObject tab = Host.Find("(Toggle)n"); return tab != null && tab.GetComponent<UIToggle>().value && Host.Find("(Button)chuzhan") == null && Host.Find("(Button)active") == null; }
     static bool PartnerFights() { return SingletonObject<AIPartner>.GetInst().GetTransform() != null; }
 }

@@ -114,6 +114,10 @@ public class PartnerJobTests : IDisposable
             Click(game, "panel_ui_choosebuddies/(Button)close", "(Button)SJ", "(Button)qiyue1", "(Button)addnumber", "(Button)addnumber", "(Button)addnumber", "(Button)shengji");
             // 150 exp: level 1 (100) to 2, 50 of the next 200.
             Assert.True(game.Driver.Until(() => SwordmaidenLevel() == 2, 5), "the partner did not level");
+            // the team screen redrawn with the partner's passive skill, the spent contracts are no more chosen
+            Click(game, "(Button)shengji");
+            game.Driver.Run(1);
+            lock (m_log) Assert.Single(m_log.Where(l => l.Contains("levels partner")));
             Assert.Equal(0u, Count(IRON_CONTRACT) + Count(GameServer.TowerCoin));
             Assert.Equal(50u, TheRole().FindPartner(SWORDMAIDEN).uiPartnerExp);
         }
