@@ -147,8 +147,8 @@ public class ArenaBattleFieldComponent
 
 		// uiTime is in Unix seconds. The time is shown in local time as [yyyy/MM/dd/HH:mm], with
 		// two-digit fields padded by AddZero.
-		System.DateTime rawdule = new System.DateTime(1970,1,1,0,0,0);
-		System.DateTime dt = rawdule.AddSeconds(unixtime);
+		System.DateTime epoch = new System.DateTime(1970,1,1,0,0,0);
+		System.DateTime dt = epoch.AddSeconds(unixtime);
 		dt = dt.ToLocalTime();
 		string m_strTime = "" ;
 		m_strTime = "[" + dt.Year.ToString() + "/" + AddZero(dt.Month)  +"/"  + AddZero(dt.Day) +"/" + AddZero(dt.Hour) +":" + AddZero(dt.Minute)+"]";

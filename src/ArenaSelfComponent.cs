@@ -319,13 +319,13 @@ using XLua;
             Vector3 target = worldCamera.WorldToScreenPoint(pos);
             // The y is flipped because screen coordinates grow upward while the panel position
             // grows downward.
-            Vector3 serhin = new Vector3(target.x, Screen.height - target.y, target.z);
-            float fxx = serhin.x / Screen.width;
-            float fyy = serhin.y / Screen.height;
+            Vector3 screenPos = new Vector3(target.x, Screen.height - target.y, target.z);
+            float fractionX = screenPos.x / Screen.width;
+            float fractionY = screenPos.y / Screen.height;
 
             // Normalised screen position scaled to a fixed 1136x640 UI space; e.g. the screen
             // centre maps to (568, 320).
-            Vector2 vec = new Vector2(fxx * 1136, fyy * 640);
+            Vector2 vec = new Vector2(fractionX * 1136, fractionY * 640);
 
             panel.Position = vec;
         }

@@ -533,7 +533,7 @@ public class BattleScene : CBaseScene
             return;
         }
         stPartnerinfo info = SingletonObject<PartnerManager>.GetInst().GetPartnerInfoma(SingletonObject<PartnerManager>.GetInst().fightId);
-        PartnerSortItem infossss = SingletonObject<PartnerManager>.GetInst().GetPartnerInfo(SingletonObject<PartnerManager>.GetInst().fightId);
+        PartnerSortItem partnerItem = SingletonObject<PartnerManager>.GetInst().GetPartnerInfo(SingletonObject<PartnerManager>.GetInst().fightId);
         if (info.yb_ID == 0)
         {
             return;
@@ -542,22 +542,22 @@ public class BattleScene : CBaseScene
         uint occup = 11000000 + info.yb_ID % 10;
 
         stCharacterCard card = new stCharacterCard();
-        card.nMaxHp = (int)SingletonObject<PartnerManager>.GetInst().ShuxingCal(info.yb_life[0], info.yb_life[1], infossss.info.uiPartnerLv);
-        card.nAttack = (int)SingletonObject<PartnerManager>.GetInst().ShuxingCal(info.yb_Pattack[0], info.yb_Pattack[1], infossss.info.uiPartnerLv);
-        card.fMagicAttack = (int)SingletonObject<PartnerManager>.GetInst().ShuxingCal(info.yb_Mattack[0], info.yb_Mattack[1], infossss.info.uiPartnerLv);
-        card.nDefence = (int)SingletonObject<PartnerManager>.GetInst().ShuxingCal(info.yb_Pdefence[0], info.yb_Pdefence[1], infossss.info.uiPartnerLv);
-        card.fMagicDefence = (int)SingletonObject<PartnerManager>.GetInst().ShuxingCal(info.yb_Mdefence[0], info.yb_Mdefence[1], infossss.info.uiPartnerLv);
-        card.nHitRate = (int)SingletonObject<PartnerManager>.GetInst().ShuxingCal(info.yb_hitValue[0], info.yb_hitValue[1], infossss.info.uiPartnerLv);
-        card.nDodge = (int)SingletonObject<PartnerManager>.GetInst().ShuxingCal(info.yb_dodgeValue[0], info.yb_dodgeValue[1], infossss.info.uiPartnerLv);
-        card.nBingo = (int)SingletonObject<PartnerManager>.GetInst().ShuxingCal(info.yb_critValue[0], info.yb_critValue[1], infossss.info.uiPartnerLv);
+        card.nMaxHp = (int)SingletonObject<PartnerManager>.GetInst().ShuxingCal(info.yb_life[0], info.yb_life[1], partnerItem.info.uiPartnerLv);
+        card.nAttack = (int)SingletonObject<PartnerManager>.GetInst().ShuxingCal(info.yb_Pattack[0], info.yb_Pattack[1], partnerItem.info.uiPartnerLv);
+        card.fMagicAttack = (int)SingletonObject<PartnerManager>.GetInst().ShuxingCal(info.yb_Mattack[0], info.yb_Mattack[1], partnerItem.info.uiPartnerLv);
+        card.nDefence = (int)SingletonObject<PartnerManager>.GetInst().ShuxingCal(info.yb_Pdefence[0], info.yb_Pdefence[1], partnerItem.info.uiPartnerLv);
+        card.fMagicDefence = (int)SingletonObject<PartnerManager>.GetInst().ShuxingCal(info.yb_Mdefence[0], info.yb_Mdefence[1], partnerItem.info.uiPartnerLv);
+        card.nHitRate = (int)SingletonObject<PartnerManager>.GetInst().ShuxingCal(info.yb_hitValue[0], info.yb_hitValue[1], partnerItem.info.uiPartnerLv);
+        card.nDodge = (int)SingletonObject<PartnerManager>.GetInst().ShuxingCal(info.yb_dodgeValue[0], info.yb_dodgeValue[1], partnerItem.info.uiPartnerLv);
+        card.nBingo = (int)SingletonObject<PartnerManager>.GetInst().ShuxingCal(info.yb_critValue[0], info.yb_critValue[1], partnerItem.info.uiPartnerLv);
         card.fTenaticy = (int)SingletonObject<PartnerManager>.GetInst().ShuxingCal(info.yb_toughnessValue[0],
-            info.yb_toughnessValue[1], infossss.info.uiPartnerLv);
+            info.yb_toughnessValue[1], partnerItem.info.uiPartnerLv);
         // The crit damage value is stored in ten-thousandths, e.g. 15000 becomes 1.5.
         card.fBingoDamage = info.yb_critDamegaper / 10000f;
         card.fMoveSpeed = 5.5f;
         AIPartner avatar = SingletonObject<AIPartner>.GetInst();
         avatar.m_pPartnerLoader = SingletonObject<CStaticDownload<CPartnerLoader>>.GetInst().GetStaticInfo(info.yb_ID);
-        avatar.NpcLevel = infossss.info.uiPartnerLv;
+        avatar.NpcLevel = partnerItem.info.uiPartnerLv;
         avatar.WeaponID = info.yb_weaponID;
         avatar.ClothesID = 1;
         avatar.Trusteeship = true;
@@ -969,11 +969,11 @@ public class BattleScene : CBaseScene
         }
     }
 
-    public void ReplaceTarget(CBaseNpc pOriginoNne, CBaseNpc pNewBie)
+    public void ReplaceTarget(CBaseNpc pOldTarget, CBaseNpc pNewBie)
     {
         foreach (KeyValuePair<uint, CBaseNpc> kvp in m_npcDict)
         {
-            if( kvp.Value.CurrTarget == pOriginoNne)
+            if( kvp.Value.CurrTarget == pOldTarget)
             {
                 kvp.Value.CurrTarget = pNewBie;
                 kvp.Value.SetFollowTransform(pNewBie.GetTransform());
@@ -981,13 +981,13 @@ public class BattleScene : CBaseScene
         }
     }
 
-    public void ReplaceTargetTrans(CBaseNpc pOriginoNne, Transform trans)
+    public void ReplaceTargetTrans(CBaseNpc pOldTarget, Transform trans)
     {
         foreach (KeyValuePair<uint, CBaseNpc> kvp in m_npcDict)
         {
-            if (kvp.Value.CurrTarget == pOriginoNne)
+            if (kvp.Value.CurrTarget == pOldTarget)
             {
-                kvp.Value.CurrTarget = pOriginoNne;
+                kvp.Value.CurrTarget = pOldTarget;
                 kvp.Value.SetFollowTransform(trans);
             }
         }
@@ -1091,7 +1091,7 @@ public class BattleScene : CBaseScene
             bool bSkillCheck = false;
             float checkAngle = 30f;  //检测的角度，30度检测一个点
             // 360 / 30 = 12 rays, one every 30 degrees.
-            float size180 = 360 / checkAngle;
+            float rayCount = 360 / checkAngle;
 
             // The radius is scaled by 1 / cos(30°) so the 12 ray tips sit outside the circle, e.g.
             // radius 1 gives about 1.155.
@@ -1100,7 +1100,7 @@ public class BattleScene : CBaseScene
             Vector3 center = position + srcCorrectionOffset + Vector3.up * 5;
             Vector3 startPoint = center + Vector3.forward * offsetRadius;
 
-            for (int i = 0; i < size180; i++)
+            for (int i = 0; i < rayCount; i++)
             {
                 double angle = (i + 1) * checkAngle * Mathf.Deg2Rad;
                 Vector3 point = Common.PointRotate(center, startPoint, angle);

@@ -117,8 +117,8 @@ public class BossInfoComponent
         {
             uiBossRemainhp = 0;
         }
-        float uibosshphuiX = (float)bossInfoLoader.GetBossHp();
-        m_cpbBossHp.SetValue(uiBossRemainhp / uibosshphuiX);
+        float bossMaxHp = (float)bossInfoLoader.GetBossHp();
+        m_cpbBossHp.SetValue(uiBossRemainhp / bossMaxHp);
         m_clBossHp.Text = uiBossRemainhp + " /" + bossInfoLoader.GetBossHp();
         m_tPreTimer = bossinfo.time;
     }

@@ -19,9 +19,9 @@ class CChapterRewardLoader : CBaseLoader
             TransStrToStringList(tmpList, list[1], '$');
             foreach (string behavior in tmpList)
             {
-                List<uint> aaa = new List<uint>();
-                TransStrToUintList(aaa, behavior, '~');
-                m_box1List.Add(aaa);
+                List<uint> values = new List<uint>();
+                TransStrToUintList(values, behavior, '~');
+                m_box1List.Add(values);
             }
         }
         return m_box1List;
@@ -37,9 +37,9 @@ class CChapterRewardLoader : CBaseLoader
 
             foreach (string behavior in tmpList)
             {
-                List<uint> aaa = new List<uint>();
-                TransStrToUintList(aaa, behavior, '~');
-                m_box2List.Add(aaa);
+                List<uint> values = new List<uint>();
+                TransStrToUintList(values, behavior, '~');
+                m_box2List.Add(values);
             }
         }
         return m_box2List;
@@ -55,9 +55,9 @@ class CChapterRewardLoader : CBaseLoader
 
             foreach (string behavior in tmpList)
             {
-                List<uint> aaa = new List<uint>();
-                TransStrToUintList(aaa, behavior, '~');
-                m_box3List.Add(aaa);
+                List<uint> values = new List<uint>();
+                TransStrToUintList(values, behavior, '~');
+                m_box3List.Add(values);
             }
         }
         return m_box3List;

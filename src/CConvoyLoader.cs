@@ -43,9 +43,9 @@ class CConvoyLoader : CBaseLoader
 
             foreach (string behavior in tmpList)
             {
-                List<uint> aaa = new List<uint>();
-                TransStrToUintList(aaa, behavior, '~');
-                m_processList.Add(aaa);
+                List<uint> values = new List<uint>();
+                TransStrToUintList(values, behavior, '~');
+                m_processList.Add(values);
             }
         }
         return m_processList;

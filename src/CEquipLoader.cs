@@ -77,9 +77,9 @@ public class CEquipLoader : CItemBaseLoader
             TransStrToStringList(tmpList, list[9], '$');
             foreach (string behavior in tmpList)
             {
-                List<uint> aaa = new List<uint>();
-                TransStrToUintList(aaa, behavior, '~');
-                textID1.Add(aaa);
+                List<uint> values = new List<uint>();
+                TransStrToUintList(values, behavior, '~');
+                textID1.Add(values);
             }
         }
         return textID1;
@@ -99,9 +99,9 @@ public class CEquipLoader : CItemBaseLoader
             TransStrToStringList(tmpList, list[11], '$');
             foreach (string behavior in tmpList)
             {
-                List<uint> aaa = new List<uint>();
-                TransStrToUintList(aaa, behavior, '~');
-                intensifyUse.Add(aaa);
+                List<uint> values = new List<uint>();
+                TransStrToUintList(values, behavior, '~');
+                intensifyUse.Add(values);
             }
         }
         return intensifyUse;

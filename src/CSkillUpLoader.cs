@@ -198,23 +198,23 @@ public class CSkillUpLoader : CBaseLoader
         List<stSkillInfo> pas = new List<stSkillInfo>();
         List<stSkillInfo> active = new List<stSkillInfo>();
 
-        var hinst = SingletonObject<SkillManager>.GetInst().GetAllSkill();
-        byte albit = 0;
+        var learnedSkills = SingletonObject<SkillManager>.GetInst().GetAllSkill();
+        byte jobCode = 0;
         // Maps the job id to the job code stored in the table; an unlisted job leaves 0 and then
         // only code 9 rows match.
         switch (job)
         {
             case 11000001:
-                albit = 1;
+                jobCode = 1;
                 break;
             case 11000004:
-                albit = 2;
+                jobCode = 2;
                 break;
             case 11000003:
-                albit = 3;
+                jobCode = 3;
                 break;
             case 11000002:
-                albit = 4;
+                jobCode = 4;
                 break;
         }
         // 学习的技能里面找  GetAllSkill();
@@ -223,7 +223,7 @@ public class CSkillUpLoader : CBaseLoader
         {
             byte job_ = it.Value.GetJob();
             // Rows with job code 9 are included for every job.
-            if (job_ != albit && job_ != 9)
+            if (job_ != jobCode && job_ != 9)
                 continue;
             uint id = it.Value.GetKey();
             inst = null;
@@ -234,13 +234,13 @@ public class CSkillUpLoader : CBaseLoader
             if (id % 100 == 0 && m != 9+string.Empty)
             {
 
-                for (int i = 0; i < hinst.Count; i++)
+                for (int i = 0; i < learnedSkills.Count; i++)
                 {
                     // A learned skill counts as a match when its id lies within 40 of this row's
                     // id; the first match in list order wins.
-                    if (Mathf.Abs(hinst[i].uiSkillID - id) < 40)
+                    if (Mathf.Abs(learnedSkills[i].uiSkillID - id) < 40)
                     {
-                        inst = hinst[i];
+                        inst = learnedSkills[i];
                         break;
                     }
                 }

@@ -153,9 +153,9 @@ class CaijiRefreshMediator : BaseMediator
     public void SetCaijiState()
     {
         uint convoyId = SingletonObject<ConvoyManager>.GetInst().ReikiId;
-        CConvoyLoader machine = SingletonObject<CStaticDownload<CConvoyLoader>>.GetInst().GetStaticInfo(convoyId);
+        CConvoyLoader convoyLoader = SingletonObject<CStaticDownload<CConvoyLoader>>.GetInst().GetStaticInfo(convoyId);
         
-        if(machine == null)
+        if(convoyLoader == null)
         {
             Debug.Log("manji");
             return;
@@ -170,21 +170,21 @@ class CaijiRefreshMediator : BaseMediator
         // 10 lights slot 4.
         SetSDEnable((int)convoyId-6);
 
-        List<List<uint>> vec = machine.GetProcessList();
+        List<List<uint>> vec = convoyLoader.GetProcessList();
         // The first two process entries give the experience and lingqi amounts, each taken from
         // element [1].
         m_exp.Text = "x" + vec[0][1].ToString();
         m_lingqi.Text = "x" + vec[1][1].ToString();
 
         // ToolAwards holds the item id at [0] and the count at [1].
-        m_tool.Text = "x" + machine.ToolAwards[1];
+        m_tool.Text = "x" + convoyLoader.ToolAwards[1];
 
-        CItemLoader toolInfo = SingletonObject<CStaticDownload<CItemLoader>>.GetInst().GetStaticInfo(machine.ToolAwards[0]);
+        CItemLoader toolInfo = SingletonObject<CStaticDownload<CItemLoader>>.GetInst().GetStaticInfo(convoyLoader.ToolAwards[0]);
         m_spToolIcon.spriteName = toolInfo.GetIcon();
 
-        m_convoyTime.Text = machine.MaCheConvoyTime.ToString();
+        m_convoyTime.Text = convoyLoader.MaCheConvoyTime.ToString();
 
-        m_refreshCost.Text = "x" + machine.RefreshCost[1].ToString();
+        m_refreshCost.Text = "x" + convoyLoader.RefreshCost[1].ToString();
         // Id 10 is the top tier. A guided run moves on to the start button, and the cost label is
         // replaced with text.
         if (convoyId == 10)

@@ -114,8 +114,8 @@ public class ClientMain : SingletonBehaviour<ClientMain> {
 
     // Use this for initialization
     void Start() {
-        ExternalInterface extremal = gameObject.AddComponent<ExternalInterface>();
-        extremal.GetVersionName(); //获取游戏版本号
+        ExternalInterface externalInterface = gameObject.AddComponent<ExternalInterface>();
+        externalInterface.GetVersionName(); //获取游戏版本号
 
         switch (Application.platform) {
             // 独立平台

@@ -147,7 +147,7 @@ public class EquipScrollView : UIScrollView
         }
         float abs = float.MaxValue;
         float temAbs = 0;
-        Transform tsc = null;
+        Transform centerCard = null;
         int depth = mDepth;
         for (int i = 0, count = tfList.Count; i < count; i++)
         {
@@ -163,12 +163,12 @@ public class EquipScrollView : UIScrollView
             tfList[i].localPosition = new Vector3(tfPosList[i].x, (temAbs / 150f) * 85, (temAbs / 150f) *800);
             
             // Walking left to right, depth rises while cards get nearer the centre and falls after
-            // it, so the centre card is drawn on top and kept as tsc.
+            // it, so the centre card is drawn on top and kept as centerCard.
             if (temAbs < abs)
             {
                 mUiPanel.depth = ++depth;
                 abs = temAbs;
-                tsc = tfList[i];
+                centerCard = tfList[i];
             }
             else
             {
@@ -179,11 +179,11 @@ public class EquipScrollView : UIScrollView
 
         if (tfCenter == null)
         {
-            tfCenter = tsc;
+            tfCenter = centerCard;
         }
-        else  if(tfCenter != tsc)
+        else  if(tfCenter != centerCard)
         {
-            tfCenter = tsc;
+            tfCenter = centerCard;
         }
 
        // Listeners run after every move so they can react to a change of the centre card.
@@ -290,7 +290,7 @@ public class EquipScrollView : UIScrollView
 
         float abs = float.MaxValue;
         float temAbs = 0;
-        Transform tsc = null;
+        Transform centerCard = null;
         int depth = mDepth;
         for (int i = 0, count = tfList.Count; i < count; i++)
         {
@@ -305,7 +305,7 @@ public class EquipScrollView : UIScrollView
             {
                 mUiPanel.depth = ++depth;
                 abs = temAbs;
-                tsc = tfList[i];
+                centerCard = tfList[i];
             }
             else
             {
@@ -316,11 +316,11 @@ public class EquipScrollView : UIScrollView
 
         if (tfCenter == null)
         {
-            tfCenter = tsc;
+            tfCenter = centerCard;
         }
-        else if (tfCenter != tsc)
+        else if (tfCenter != centerCard)
         {
-            tfCenter = tsc;
+            tfCenter = centerCard;
         }
 
         if (mMovePanelCallBack != null)

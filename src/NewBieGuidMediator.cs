@@ -282,10 +282,10 @@ public class NewBieGuidMediator : BaseMediator
 	private void onEffectLoadComplete(params object[] args)
 	{
 		// Grab guides tilt the effect by -20 degrees to suggest a swipe; other targets stay level.
-		bool btest = m_NewBieGuidManager.guidTarget == eGuidTarget.Crawl ? true : false;
+		bool isCrawl = m_NewBieGuidManager.guidTarget == eGuidTarget.Crawl ? true : false;
 		if(m_btnEffect.EffectObj != null && m_btnEffect.EffectObj.EffectObj != null)
         {
-			if(btest)
+			if(isCrawl)
 				m_btnEffect.EffectObj.EffectObj.transform.eulerAngles = new Vector3(0 ,0 , -20);
 			else
 				m_btnEffect.EffectObj.EffectObj.transform.eulerAngles = Vector3.zero;

@@ -86,13 +86,13 @@ namespace Network
         /// <param name="errorCode"></param>
         public void MakeNetworkMessage(TcpClient client, ushort messageID, int errorCode)
         {
-            MemoryStream riffStream = new MemoryStream();
-            BinaryWriter writer = new BinaryWriter(riffStream, Encoding.UTF8);
+            MemoryStream messageStream = new MemoryStream();
+            BinaryWriter writer = new BinaryWriter(messageStream, Encoding.UTF8);
             
             writer.Write((int)errorCode);
 
-            riffStream.Position = 0;
-            AddReadMessage(new ReadMessage(client, new BinaryReader(riffStream), messageID));
+            messageStream.Position = 0;
+            AddReadMessage(new ReadMessage(client, new BinaryReader(messageStream), messageID));
         }
 
         public static NetworkClient GetNetworkClient()
