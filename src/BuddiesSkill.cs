@@ -19,7 +19,7 @@ public class BuddiesSkill
 
     public BuddiesSkill(PartnerInfoMediator mediator, CSkillLoader loader)
     {
-        CPanel panel = mediator.cdynamicSkill.AddItem("component_huobanshowskill", true) as CPanel;
+        CPanel panel = mediator.cdynamicSkill.AddItem("component_huobanshowskill", true);
         m_labSkillDesc = panel.GetElementBase("(Label)skilldesc") as CLabel;
         m_sprSkillIcon = panel.GetElementBase("(Sprite)skillicon") as CSprite;
 

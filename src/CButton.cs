@@ -243,8 +243,8 @@ public class CButton : CElementBase
             // The size is rounded up so the sprite never falls short, e.g. 1135.2 becomes 1136.
             fullScreenScale = uiCamera.WorldScaleToLoaclScale(MySprite.transform.parent, fullScreenScale);
             boxCollider.size = fullScreenScale;
-            MySprite.width = (int)(Mathf.CeilToInt(fullScreenScale.x));
-            MySprite.height = (int)(Mathf.CeilToInt(fullScreenScale.y));
+            MySprite.width = Mathf.CeilToInt(fullScreenScale.x);
+            MySprite.height = Mathf.CeilToInt(fullScreenScale.y);
         }
         else
         {
@@ -282,8 +282,8 @@ public class CButton : CElementBase
             Vector3 fullScreenScale = uiCamera.GetFullScreenScale();
             fullScreenScale =uiCamera.WorldScaleToLoaclScale(MySprite.transform.parent, fullScreenScale);
             boxCollider.size = fullScreenScale;
-            MySprite.width = (int)(Mathf.CeilToInt(fullScreenScale.x));
-            MySprite.height = (int)(Mathf.CeilToInt(fullScreenScale.y));
+            MySprite.width = Mathf.CeilToInt(fullScreenScale.x);
+            MySprite.height = Mathf.CeilToInt(fullScreenScale.y);
         }
         else
         {

@@ -787,8 +787,8 @@ public class CPlayer : CBaseHomeAvatar
         m_playerInfo.bIsFinishBattle = msg.bIsFinishBattle;
         m_playerInfo.uiRestartBattleTimes = msg.uiRestartBattleTimes;
         m_playerInfo.uiSBossVigor = msg.uiSBossVigor;
-        m_playerInfo.uiSBossVigorCount = (ushort)msg.uiSBossVigorCount;
-        m_playerInfo.uiGoldBuyCount = (ushort)msg.uiGoldBuyCount;
+        m_playerInfo.uiSBossVigorCount = msg.uiSBossVigorCount;
+        m_playerInfo.uiGoldBuyCount = msg.uiGoldBuyCount;
         m_playerInfo.uiTowerResetCount = msg.uiTowerResetCount;
         m_playerInfo.uiTowerWideTimes = msg.uiTowerWideTimes;
         m_playerInfo.uiTowerAyerNum = msg.uiTowerAyerNum;

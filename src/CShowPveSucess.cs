@@ -106,7 +106,7 @@ public class CShowPveSucess:CBattleResultState
                     mSpeed1 = mSpeed2 * mTime;
                 }
 
-                float addFactor = (float)TimerEx.DeltaTime * mSpeed1;
+                float addFactor = TimerEx.DeltaTime * mSpeed1;
                 // Once the rate reaches zero or below, each frame still adds at least 1, so the
                 // count always finishes.
                 mFactor = mFactor + (addFactor <= 0 ? 1 : addFactor);
@@ -166,7 +166,7 @@ public class CShowPveSucess:CBattleResultState
         mCenterScrollView = victoryitemgrid.ElementObj.GetComponent<UICenterOnChild>();
         if((UnityEngine.Object)mCenterScrollView == (UnityEngine.Object)null)
         {
-            mCenterScrollView = victoryitemgrid.ElementObj.AddComponent<UICenterOnChild>() as UICenterOnChild;
+            mCenterScrollView = victoryitemgrid.ElementObj.AddComponent<UICenterOnChild>();
         }
         mCenterScrollView.enabled = true;
         mVictoryUiPanel = gridSc.GetComponent<UIPanel>();

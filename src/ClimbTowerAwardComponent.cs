@@ -22,7 +22,7 @@ public class ClimbTowerAwardComponent
 		this.m_labNum = (this.panel.GetElementBase("(Label)awardnum") as CLabel);
 		// p1 is used as an item id and p2 as the count; if the id is unknown, the icon and count
 		// stay unset.
-		CItemLoader staticInfo = SingletonObject<CStaticDownload<CItemLoader>>.GetInst().GetStaticInfo((uint)p1);
+		CItemLoader staticInfo = SingletonObject<CStaticDownload<CItemLoader>>.GetInst().GetStaticInfo(p1);
 		if (staticInfo != null)
 		{
 			this.m_sprIcon.SetSprite(staticInfo.GetIcon(), false);

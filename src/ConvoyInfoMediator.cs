@@ -194,7 +194,7 @@ internal class ConvoyInfoMediator : BaseMediator
         {
             if (i % 2 != 0)
             {
-                infoList.Add(strList[i] as string);
+                infoList.Add(strList[i]);
             }
         }
         return infoList;

@@ -54,7 +54,7 @@ public class ConvoyScene : CBaseScene
         if (SingletonObject<ConvoyManager>.GetInst().CuurentMyShip != null)
         {
             CreatShip(0, SingletonObject<ConvoyManager>.GetInst().CuurentMyShip.uiConvoyId, true);
-            CConvoyLoader loder = (CConvoyLoader)SingletonObject<CStaticDownload<CConvoyLoader>>.GetInst().GetStaticInfo(SingletonObject<ConvoyManager>.GetInst().CuurentMyShip.uiConvoyId);
+            CConvoyLoader loder = SingletonObject<CStaticDownload<CConvoyLoader>>.GetInst().GetStaticInfo(SingletonObject<ConvoyManager>.GetInst().CuurentMyShip.uiConvoyId);
             SingletonObject<ConvoyMediator>.GetInst().SetMyRemainTime(SingletonObject<ConvoyManager>.GetInst().CuurentMyShip.uiEndTime, loder.MaCheConvoyTime);
         }
         else
@@ -82,7 +82,7 @@ public class ConvoyScene : CBaseScene
             CreatShip(0, convoyInfo.uiConvoyId, true);
             // The loader is looked up by CuurentMyShip's id rather than convoyInfo's, so
             // CuurentMyShip must already be set.
-            CConvoyLoader loder = (CConvoyLoader)SingletonObject<CStaticDownload<CConvoyLoader>>.GetInst().GetStaticInfo(SingletonObject<ConvoyManager>.GetInst().CuurentMyShip.uiConvoyId);
+            CConvoyLoader loder = SingletonObject<CStaticDownload<CConvoyLoader>>.GetInst().GetStaticInfo(SingletonObject<ConvoyManager>.GetInst().CuurentMyShip.uiConvoyId);
             SingletonObject<ConvoyMediator>.GetInst().SetMyRemainTime(convoyInfo.uiEndTime, loder.MaCheConvoyTime);
         }
     }
@@ -181,7 +181,7 @@ public class ConvoyScene : CBaseScene
             // negative lane length. For example, 30 s left of 120 s on a lane of length 10 gives z
             // = (1 - 0.25) * -10 = -7.5.
             m_time = SingletonObject<ConvoyManager>.GetInst().CuurentMyShip.uiEndTime - SingletonBehaviour<ClientMain>.GetInst().GetLongTime();
-            CConvoyLoader loder = (CConvoyLoader)SingletonObject<CStaticDownload<CConvoyLoader>>.GetInst().GetStaticInfo(SingletonObject<ConvoyManager>.GetInst().CuurentMyShip.uiConvoyId);
+            CConvoyLoader loder = SingletonObject<CStaticDownload<CConvoyLoader>>.GetInst().GetStaticInfo(SingletonObject<ConvoyManager>.GetInst().CuurentMyShip.uiConvoyId);
             m_myObj.transform.localPosition = new Vector3(0, 0, (1-m_time / loder.MaCheConvoyTime) * -m_playerLength);
 
             // Moves in local space to the lane end z over the remaining time, so every ship
@@ -254,7 +254,7 @@ public class ConvoyScene : CBaseScene
     private void GetRandomWay(GameObject go,uint id)
     {
         Protocol.ConvoyInfo convoy = SingletonObject<ConvoyManager>.GetInst().CuurentOtherShips[(int)id];
-        CConvoyLoader loder = (CConvoyLoader)SingletonObject<CStaticDownload<CConvoyLoader>>.GetInst().GetStaticInfo(convoy.uiConvoyId);        
+        CConvoyLoader loder = SingletonObject<CStaticDownload<CConvoyLoader>>.GetInst().GetStaticInfo(convoy.uiConvoyId);        
         // m_time is shared with the local ship and is overwritten here for each ship.
         m_time = convoy.uiEndTime - SingletonBehaviour<ClientMain>.GetInst().GetLongTime();
         if (go_diyilie.transform.childCount < 3)

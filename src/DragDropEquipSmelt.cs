@@ -182,7 +182,7 @@ public class DragDropEquipSmelt : MonoBehaviour
 
     protected virtual void OnDragDropMove(Vector3 delta)
     {
-        mTrans.localPosition += (Vector3)delta;
+        mTrans.localPosition += delta;
     }
 
     /// <summary>

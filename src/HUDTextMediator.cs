@@ -24,7 +24,7 @@ public class HUDTextMediator : BaseMediator
         if (null != go)
         {
             m_hudText = go.GetComponent<HUDText>();
-            m_hudText.trueTypeFont = (Font)UIManager.GetInst().GetFont();
+            m_hudText.trueTypeFont = UIManager.GetInst().GetFont();
         }
         else
         {

@@ -72,7 +72,7 @@ class HelpPartnerComponent
             {
                 // Gold price is 10000 plus 2000 per level of (their level - mine + 5), never below
                 // 10000; a helper 2 levels above me costs 7 * 2000 + 10000 = 24000.
-                int cost = Mathf.Max(0, memberData.uiLv - mylevel + (int)5) * 2000 + 10000;
+                int cost = Mathf.Max(0, memberData.uiLv - mylevel + 5) * 2000 + 10000;
                 m_spPriceIcon.spriteName = "41900101";//金币
                 m_labCost.Text = cost.ToString();
                 m_bCoin = true;
@@ -91,7 +91,7 @@ class HelpPartnerComponent
         }
         else
         {
-            int cost = Mathf.Max(0, memberData.uiLv - mylevel + (int)5) * 2000 + 10000;
+            int cost = Mathf.Max(0, memberData.uiLv - mylevel + 5) * 2000 + 10000;
             m_spPriceIcon.spriteName = "41900101";
             m_labCost.Text = cost.ToString();
             m_bCoin = true;
