@@ -712,8 +712,7 @@ public class BaseBattlePlayer : CBaseNpc
         {
             // Players cannot be grabbed while invincible, while transforming, or when they are the
             // enemy avatar.
-            bool res = !IsInvincibility() && !IsInSoul() && NpcSort != eNpcSort.EnermyAvatar;
-            return res;
+            return !IsInvincibility() && !IsInSoul() && NpcSort != eNpcSort.EnermyAvatar;
         }
     }
 

@@ -799,8 +799,7 @@ class BattleGuideMediator
         NGUIText.rectWidth =m_chatText.width;
         NGUIText.finalSize = Mathf.RoundToInt(m_chatText.fontSize / NGUIText.pixelDensity);
         NGUIText.finalSpacingX =0;
-        Vector2 value = NGUIText.CalculatePrintedSize(m_chatText.text);
-        return value;
+        return NGUIText.CalculatePrintedSize(m_chatText.text);
     }
 
     /// <summary>

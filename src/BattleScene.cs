@@ -2369,8 +2369,7 @@ public class BattleScene : CBaseScene
         float k = (((x2 - x1) * y2 + (x1 - x2) * y1) * y + x1 * y2 * y2 + (-x2 - x1) * y1 * y2 + x2 * y1 * y1 + (x2 * x2 - 2 * x1 * x2 + x1 * x1) * x) / (y2 * y2 - 2 * y1 * y2 + y1 * y1 + x2 * x2 - 2 * x1 * x2 + x1 * x1);
         float d = ((y2 * y2 - 2 * y1 * y2 + y1 * y1) * y + ((x2 - x1) * x - x1 * x2 + x1 * x1) * y2 + ((x1 - x2) * x + x2 * x2 - x1 * x2) * y1) / (y2 * y2 - 2 * y1 * y2 + y1 * y1 + x2 * x2 - 2 * x1 * x2 + x1 * x1);
 
-        Vector3 tmppos = new Vector3(k, point.y, d);
-        return tmppos;
+        return new Vector3(k, point.y, d);
     }
 
     private Vector3 ArenaPosition(Vector3 position)

@@ -169,8 +169,7 @@ public class FlywordMediator : BillboardMediator
                 break;
         }
 
-        GameObject go = GetFlywordObj(type, m_indexList);
-        return go;
+        return GetFlywordObj(type, m_indexList);
     }
 
     /// <summary>

@@ -167,8 +167,7 @@ public class GoodsComponent
         string cost = (int.Parse(price) * int.Parse(num)).ToString();
         string costtype = cost + type;
         string buyInfo = num + CGUITextLoader.GetText(9999179) + name;
-        string str=  CGUITextLoader.GetTextS(9937009,costtype,buyInfo);
-        return str;
+        return CGUITextLoader.GetTextS(9937009,costtype,buyInfo);
     }
     void CheckCondition(uint goodsid)
     {
