@@ -280,8 +280,7 @@ public class ArenaPlayerCardComponent
                         if (outPath[0] != "0")
                         {
                             m_enemyObj = new CObject(outPath[0]);
-                            // Layer 22 is the layer this model is placed on.
-                            m_enemyObj.Layer = 22;
+                            m_enemyObj.Layer = DEFINE.HOMEAVATAR_LAYER;
                             m_enemyObj.Name = this.menemyInfoData.uiPlayerID.ToString() + "//" + this.menemyInfoData.uiName;
                             m_enemyObj.CallBack = LoadAvatarCompleted;
                             m_enemyObj.IsMemoryFactory = true;

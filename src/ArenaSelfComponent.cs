@@ -139,9 +139,7 @@ using XLua;
                         if (avatarPath.Count > 0 && avatarPath[0] != "0")
                         {
                             m_selfObj = new CObject(avatarPath[0]);
-                            // Layer 22 presumably keeps the model on the layer rendered by the
-                            // arena camera; the number is taken as it stands.
-                            m_selfObj.Layer = 22;
+                            m_selfObj.Layer = DEFINE.HOMEAVATAR_LAYER;
                             m_selfObj.Name = mcPlayer.GetHomeAvatarInfo().m_llAccountID + "//" + mcPlayer.GetHomeAvatarInfo().szPlayerName;
                             m_selfObj.CallBack = LoadAvatarCompleted;
                             m_selfObj.IsMemoryFactory = true;

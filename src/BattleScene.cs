@@ -1610,8 +1610,8 @@ public class BattleScene : CBaseScene
                                 SingletonObject<CCamera>.GetInst().SetCameraEffect(m_cameraID, m_lockKillBoss, null, modelObj, eCAMERAFOLLOW.DIRECT, false);
                             }
 
-                            SingletonObject<CCamera>.GetInst().SetCameraEffect(5002, m_lockKillBoss, BackBossCameraEffect);
-                            SingletonObject<CCamera>.GetInst().SetCameraEffect(5001, m_lockKillBoss);
+                            SingletonObject<CCamera>.GetInst().SetCameraEffect(DEFINE.CAMERA_BOSS_NEW_BULLETTIME, m_lockKillBoss, BackBossCameraEffect);
+                            SingletonObject<CCamera>.GetInst().SetCameraEffect(DEFINE.CAMERA_BOSS_NEW_DRAK, m_lockKillBoss);
                         }
                         break;
 
@@ -1637,7 +1637,7 @@ public class BattleScene : CBaseScene
 
                     case eBattleWinCondition.KillEnemyAvatar:
                         {
-                            SingletonObject<CCamera>.GetInst().SetCameraEffect(6001, null, EnemyAvatarDieCameraEffect);
+                            SingletonObject<CCamera>.GetInst().SetCameraEffect(DEFINE.CAMERA_AVATER_DIE_BULLETTIME, null, EnemyAvatarDieCameraEffect);
                         }
                         break;
                     default:
@@ -1662,8 +1662,8 @@ public class BattleScene : CBaseScene
             }
             else
             {
-                SingletonObject<CCamera>.GetInst().SetCameraEffect(6001, null, AvatarDieCameraEffect);
-                SingletonObject<CCamera>.GetInst().SetCameraEffect(6002, null, null);
+                SingletonObject<CCamera>.GetInst().SetCameraEffect(DEFINE.CAMERA_AVATER_DIE_BULLETTIME, null, AvatarDieCameraEffect);
+                SingletonObject<CCamera>.GetInst().SetCameraEffect(DEFINE.CAMERA_AVATER_DIE_DARK, null, null);
                 if (BattleType == eBattleType.ClimbTower)//爬塔战斗，战斗失败的状态
                 {
                     ClimbData.ResetClimbData();
@@ -1692,17 +1692,17 @@ public class BattleScene : CBaseScene
 
     private void EnemyAvatarDieCameraEffect(params object[] args)
     {
-        SingletonObject<CCamera>.GetInst().SetCameraEffect(6003, null, BootyShow, args);
+        SingletonObject<CCamera>.GetInst().SetCameraEffect(DEFINE.CAMERA_AVATER_DIE_BACK, null, BootyShow, args);
     }
 
     private void AvatarDieCameraEffect(params object[] args)
     {
-        SingletonObject<CCamera>.GetInst().SetCameraEffect(6003, null, BootyShow, args);
+        SingletonObject<CCamera>.GetInst().SetCameraEffect(DEFINE.CAMERA_AVATER_DIE_BACK, null, BootyShow, args);
     }
 
     private void BackBossCameraEffect(params object[] args)
     {
-        SingletonObject<CCamera>.GetInst().SetCameraEffect(5003, m_lockKillBoss, BackBossCameraEffectComplete);
+        SingletonObject<CCamera>.GetInst().SetCameraEffect(DEFINE.CAMERA_BOSS_NEW_BACK, m_lockKillBoss, BackBossCameraEffectComplete);
     }
 
     private void BackBossCameraEffectComplete(params object[] args)
@@ -1722,13 +1722,13 @@ public class BattleScene : CBaseScene
 
     private void DelayBulletTime(params object[] args)
     {
-        SingletonObject<CCamera>.GetInst().SetCameraEffect(1020, null, DelayGameOver);
+        SingletonObject<CCamera>.GetInst().SetCameraEffect(DEFINE.CAMERA_GAMEOVER_BULLETTIME_ID, null, DelayGameOver);
     }
 
     private void DelayGameOver(params object[] args)
     {
         SingletonObject<Avatar>.GetInst().EnterState(eActionState.Idle);
-        SingletonObject<CCamera>.GetInst().SetCameraEffect(1050, null, PickUpBooty);
+        SingletonObject<CCamera>.GetInst().SetCameraEffect(DEFINE.CAMERA_GAMEOVER_PULL_FAR_ID, null, PickUpBooty);
     }
 
     private void EnterGameOverStory(params object[] args)

@@ -83,10 +83,10 @@ public class LoginScene : CBaseScene
     //注册网络监听
     public void RegisteMessages(Network.NetworkClient pClient)
     {
-        pClient.AddOnMessageHandler(100, ConnectSuccess,false);  //连接成功
-        pClient.AddOnMessageHandler(102, Disconnect, false);    //断线
-        pClient.AddOnMessageHandler(101, ConnectFailed, false); //连接失败
-        pClient.AddOnMessageHandler(103, NoResponse, false); //未响应
+        pClient.AddOnMessageHandler(Network.NetworkClient.MessageID_Connected, ConnectSuccess,false);  //连接成功
+        pClient.AddOnMessageHandler(Network.NetworkClient.MessageID_Disconnect, Disconnect, false);    //断线
+        pClient.AddOnMessageHandler(Network.NetworkClient.MessageID_ConnectFailed, ConnectFailed, false); //连接失败
+        pClient.AddOnMessageHandler(Network.NetworkClient.MessageID_NoResponse, NoResponse, false); //未响应
 
         pClient.AddOnMessageHandler(1015, CheckVersionResult, true);   //客户端检查返回
         pClient.AddOnMessageHandler(1009, RequestServerListResult, true); //请求服务器列表返回

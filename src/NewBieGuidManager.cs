@@ -14,7 +14,7 @@ public class NewBieGuidManager : SingletonObject<NewBieGuidManager>
     /// <summary>
     /// First entry of the guide chain; InitNewBieGuid does nothing once this reaches 0.
     /// </summary>
-    public uint guidId =14006;
+    public uint guidId =DEFINE.NEWBIEGUIDE_STARTINDEX;
     public eGuidState guidState;
     public eGuidType guidType;
     public eGuidTarget guidTarget;
