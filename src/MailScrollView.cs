@@ -10,12 +10,12 @@ public class MailScrollView : UIScrollView
 {
     [HideInInspector]
     public int mItemNum = 0;
-    private float offsetX;
-    private float positionX;
+    private float offsetY;
+    private float positionY;
     /// <summary>
-    /// Row pitch in local units; the recycling code also hard-codes 155 and must match this value.
+    /// Row pitch in local units, also the recycling code's step.
     /// </summary>
-    int mItemWidth = 155;
+    int mItemHeight = 155;
 
     List<FriendMailComponent> mPanelLists;
     private int mMaxNum;
@@ -59,7 +59,7 @@ public class MailScrollView : UIScrollView
         Vector4 range = panel.finalClipRegion;
         // A row counts as off screen once it is more than half the clip height plus one and a half
         // rows from center. For example, a clip height of 600 gives 300 + 155 + 77 = 532.
-        offsetX = range.w * 0.5f + mItemWidth + mItemWidth/2;
+        offsetY = range.w * 0.5f + mItemHeight + mItemHeight/2;
         DynamicComponent = dynamicComponent.ElementObj.transform;
 
 
@@ -72,7 +72,7 @@ public class MailScrollView : UIScrollView
         // never drops below that many rows.
         itemCount = mMaxNum < itemCount ? itemCount : mMaxNum;
         startScrollValue = 4;
-        endScollValue = itemCount * mItemWidth - range.w  ;
+        endScollValue = itemCount * mItemHeight - range.w  ;
         // The scrollbar value is the scroll offset divided by the scrollable length. For example,
         // 7 rows with a 600 clip give 1085 - 600 = 485.
         BarValue = (startScrollValue / endScollValue);
@@ -80,14 +80,14 @@ public class MailScrollView : UIScrollView
         {
             // With fewer than 7 mails the bar size uses the real count; if the rows are shorter
             // than the clip, endScollValue goes to zero or below.
-            BarSize = (range.w - range.y) / (mMaxNum * mItemWidth);
-            endScollValue = mMaxNum * mItemWidth - range.w;
+            BarSize = (range.w - range.y) / (mMaxNum * mItemHeight);
+            endScollValue = mMaxNum * mItemHeight - range.w;
             BarValue = (startScrollValue / endScollValue);
         }
         else
         {
-            BarSize = (range.w - range.y) / (itemCount * mItemWidth);
-            endScollValue = itemCount * mItemWidth - range.w;
+            BarSize = (range.w - range.y) / (itemCount * mItemHeight);
+            endScollValue = itemCount * mItemHeight - range.w;
             BarValue = (startScrollValue / endScollValue);
         }
     }
@@ -131,10 +131,10 @@ public class MailScrollView : UIScrollView
         
         if (relative.y > 0)
         {
-            positionX = float.MaxValue;
+            positionY = float.MaxValue;
             for (int i = 0, count = DynamicComponent.childCount; i < count; ++i)
             {
-                if (m_tTransList[i].localPosition.y + base.transform.localPosition.y + DynamicComponent.localPosition.y > offsetX)
+                if (m_tTransList[i].localPosition.y + base.transform.localPosition.y + DynamicComponent.localPosition.y > offsetY)
                 {
                     // The bottom row shows mItemNum + 6. Recycling stops so that index never
                     // passes the last mail.
@@ -148,24 +148,24 @@ public class MailScrollView : UIScrollView
                     //添加到数组
                     mList.Add(m_tTransList[i]);
                 }
-                if (m_tTransList[i].localPosition.y < positionX)
+                if (m_tTransList[i].localPosition.y < positionY)
                 {
-                    positionX = m_tTransList[i].localPosition.y;
+                    positionY = m_tTransList[i].localPosition.y;
                 }
             }
             //复位
             for (int i = 0, count = mList.Count; i < count; ++i)
             {
                 // Recycled rows are stacked one pitch apart below the lowest remaining row.
-                mList[i].localPosition = new Vector3(0, positionX - 155 * (i + 1), 0);
+                mList[i].localPosition = new Vector3(0, positionY - mItemHeight * (i + 1), 0);
             }
         }
         else if (relative.y < 0)
         {
-            positionX = float.MinValue;
+            positionY = float.MinValue;
             for (int i = 0, count = DynamicComponent.childCount; i < count; ++i)
             {
-                if (m_tTransList[i].localPosition.y + base.transform.localPosition.y + DynamicComponent.localPosition.y < -offsetX + 155)
+                if (m_tTransList[i].localPosition.y + base.transform.localPosition.y + DynamicComponent.localPosition.y < -offsetY + mItemHeight)
                 {
                     // Stops at the first record; the row moved above the list shows the record
                     // before the top one.
@@ -178,14 +178,14 @@ public class MailScrollView : UIScrollView
                     mPanelLists[i].SetMailBaseInfo(mItemNum);
                     mList.Add(m_tTransList[i]);
                 }
-                if (m_tTransList[i].localPosition.y > positionX)
+                if (m_tTransList[i].localPosition.y > positionY)
                 {
-                    positionX = m_tTransList[i].localPosition.y;
+                    positionY = m_tTransList[i].localPosition.y;
                 }
             }
             for (int i = 0, count = mList.Count; i < count; i++)
             {
-                mList[i].localPosition = new Vector3(0, positionX + 155 * (i + 1), 0);
+                mList[i].localPosition = new Vector3(0, positionY + mItemHeight * (i + 1), 0);
             }
         }
     }

@@ -7,11 +7,11 @@ using System.Collections.Generic;
 [XLua.Hotfix(XLua.HotfixFlag.Stateless), XLua.LuaCallCSharp(XLua.GenFlag.No)]
 public class SystemScrollView : UIScrollView
 {
-    ///X偏移量
-    private float offsetX;
+    ///Y偏移量
+    private float offsetY;
 
-    ///滑动X轴的移动值
-    private float positionX;
+    ///滑动Y轴的移动值
+    private float positionY;
 
     /// <summary>
     /// mItemNum is the data index shown in the topmost reused row; rows below it show mItemNum+1
@@ -37,7 +37,7 @@ public class SystemScrollView : UIScrollView
     ///滑动条当前位置
     private float currentScrollValue;
     ///单个item直接的距离
-    private int mItemWidth = 155;
+    private int mItemHeight = 155;
     ///通过panel的位置算出的交换点的X为
     private List<Transform> mList = new List<Transform>();
     ///包含内的所有控件
@@ -66,7 +66,7 @@ public class SystemScrollView : UIScrollView
         Vector4 baseInfo = panel.finalClipRegion;
         // Recycle threshold: half the clip height plus one and a half rows. With a 620 clip height
         // that is 310 + 155 + 77.5 = 542.5.
-        offsetX = baseInfo.w * 0.5f + mItemWidth + mItemWidth/2;
+        offsetY = baseInfo.w * 0.5f + mItemHeight + mItemHeight/2;
         DynamicComponent = dynamicComponent.ElementObj.transform;
         itemCount = 7;
         // itemCount is never below 7, so with fewer than 7 mails it stays 7 and the else branch
@@ -78,14 +78,14 @@ public class SystemScrollView : UIScrollView
         // clip, endScollValue = 1550 - 620 = 930.
         if (mMaxNum < 7)
         {
-            this.BarSize = (baseInfo.w - baseInfo.y) / (mMaxNum * mItemWidth);
-            endScollValue = mMaxNum * mItemWidth - baseInfo.w;
+            this.BarSize = (baseInfo.w - baseInfo.y) / (mMaxNum * mItemHeight);
+            endScollValue = mMaxNum * mItemHeight - baseInfo.w;
             this.BarValue = startScrollValue / endScollValue;
         }
         else
         {
-            this.BarSize = (baseInfo.w - baseInfo.y) / (itemCount * mItemWidth);
-            endScollValue = itemCount * mItemWidth - baseInfo.w;
+            this.BarSize = (baseInfo.w - baseInfo.y) / (itemCount * mItemHeight);
+            endScollValue = itemCount * mItemHeight - baseInfo.w;
             this.BarValue = startScrollValue / endScollValue;
         }
     }
@@ -141,11 +141,11 @@ public class SystemScrollView : UIScrollView
         // 上滑
         if (relative.y > 0f)
         {
-            positionX = float.MaxValue;
+            positionY = float.MaxValue;
             for (int i = 0, imax = DynamicComponent.childCount; i < imax; i++)
             {
                 //滑动最大的-禁止区域半径
-                if (m_tTransList[i].localPosition.y + transform.localPosition.y + DynamicComponent.localPosition.y > offsetX)
+                if (m_tTransList[i].localPosition.y + transform.localPosition.y + DynamicComponent.localPosition.y > offsetY)
                 { 				
                     // Stops once the bottom row (mItemNum + 6) would reach the last mail; the rows
                     // left in the loop are not rebound this frame.
@@ -156,9 +156,9 @@ public class SystemScrollView : UIScrollView
                     mPanelLists[i].SetMailBaseInfo(mItemNum + 6);
                     mList.Add(m_tTransList[i]);
                 }
-                if (m_tTransList[i].localPosition.y < positionX)
+                if (m_tTransList[i].localPosition.y < positionY)
                 {
-                    positionX = m_tTransList[i].localPosition.y;
+                    positionY = m_tTransList[i].localPosition.y;
                 }
             }
 
@@ -167,16 +167,16 @@ public class SystemScrollView : UIScrollView
             {
                 // Recycled rows are stacked one row height below the lowest remaining row, in the
                 // order they were found.
-                mList[i].localPosition = new Vector3(0f, positionX - 155*(i+1), 0f);
+                mList[i].localPosition = new Vector3(0f, positionY - mItemHeight*(i+1), 0f);
             }
         }
         else if (relative.y < 0f)//下滑
         {
-            positionX = float.MinValue;
+            positionY = float.MinValue;
             for (int i = 0, imax = DynamicComponent.childCount; i < imax; i++)
             {
                 //滑动最小的+禁止区域半径
-                if (m_tTransList[i].localPosition.y + transform.localPosition.y + DynamicComponent.localPosition.y < -offsetX + 155)
+                if (m_tTransList[i].localPosition.y + transform.localPosition.y + DynamicComponent.localPosition.y < -offsetY + mItemHeight)
                 {
                     // Stops at the first mail; the row moved above the list shows the mail
                     // before the top one.
@@ -186,9 +186,9 @@ public class SystemScrollView : UIScrollView
                     mPanelLists[i].SetMailBaseInfo(mItemNum);
                     mList.Add(m_tTransList[i]);
                 }
-                if (m_tTransList[i].localPosition.y > positionX)
+                if (m_tTransList[i].localPosition.y > positionY)
                 {
-                    positionX = m_tTransList[i].localPosition.y;
+                    positionY = m_tTransList[i].localPosition.y;
                 }
             }
 
@@ -196,7 +196,7 @@ public class SystemScrollView : UIScrollView
             for (int i = 0; i < len; i++)
             {
                 // Recycled rows are stacked one row height above the highest remaining row.
-                mList[i].localPosition = new Vector3(0f, positionX + 155 * (i + 1), 0f);
+                mList[i].localPosition = new Vector3(0f, positionY + mItemHeight * (i + 1), 0f);
             }
         }
     }
@@ -206,12 +206,12 @@ public class SystemScrollView : UIScrollView
         Bounds b = bounds;
         Vector3 constraint;
         Vector4 baseInfo = mPanel.finalClipRegion;
-        float halfX = baseInfo.w * 0.5f;
+        float halfHeight = baseInfo.w * 0.5f;
         // Content shorter than the clip gets a custom constraint in y, and the spring always
         // returns to the origin; pos here is computed but not used.
         if (baseInfo.w > b.size.y)
         {
-            constraint = new Vector3(0f, baseInfo.y + halfX - b.max.y, 0f);
+            constraint = new Vector3(0f, baseInfo.y + halfHeight - b.max.y, 0f);
 
             if (constraint.magnitude > 1f)
             {
