@@ -264,7 +264,7 @@ public class PlayerInfoCommonMediator : BaseMediator
         {
             lastType = RoleType.CharacterInfo;
             nextType = RoleType.CharacterInfo;
-            SingletonObject<HomeScene>.GetInst().LoadUIScene(100004u, mPosition, LoadSceneCallBack, string.Empty, LoadSceneComplete);
+            SingletonObject<HomeScene>.GetInst().LoadUIScene(DEFINE.UISCENE_CHARACTER_ID, mPosition, LoadSceneCallBack, string.Empty, LoadSceneComplete);
         }
         else
         {

@@ -68,7 +68,7 @@ public class SIGNMediator : BaseMediator
         achieveTabButton = panel.GetElementBase("(Toggle)meiyueQD") as CCheckbox;
 
         m_ipSearch = panel.GetElementBase("(Input)searchcontent") as CInput;
-        UIInput ip = m_ipSearch.ElementObj.GetComponent<UIInput>() as UIInput;
+        UIInput ip = m_ipSearch.ElementObj.GetComponent<UIInput>();
         ip.defaultText = string.Empty;
 
         for (int i = 0; i < 3; i++)

@@ -46,7 +46,7 @@ public class  SevenDayComponent
         {
             m_spIcon[i] = m_panel.GetElementBase("(Sprite)icon" + (i + 1)) as CSprite;
             m_lbNum[i] = m_panel.GetElementBase("(Label)num" + (i + 1)) as CLabel;
-            m_RewardObjs[i] = m_spIcon[i].ElementObj.transform.parent.gameObject as GameObject;
+            m_RewardObjs[i] = m_spIcon[i].ElementObj.transform.parent.gameObject;
         }
         // More than four reward entries would run past the arrays. Slots beyond the configured
         // count keep the prefab's default visibility and keep item id 0.

@@ -132,7 +132,7 @@ public class SkillLearnMediator : CommonAssetsMediator
             mCenterScrollView = SkillComponent.ElementObj.GetComponent<UICenterOnChild>();
             if (null == mCenterScrollView)
             {
-                mCenterScrollView = (UICenterOnChild)SkillComponent.ElementObj.AddComponent<UICenterOnChild>();
+                mCenterScrollView = SkillComponent.ElementObj.AddComponent<UICenterOnChild>();
             }
             // Finishing a centring refreshes the info and drives auto-learn and the tutorial.
             mCenterScrollView.onFinished = onCenterOnFinished;

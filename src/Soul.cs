@@ -8,7 +8,7 @@ public class Soul : CBaseNpc
 {
     public CAnimator m_Animator;
 
-    uint m_uiNpcType = 13000101;
+    uint m_uiNpcType = DEFINE.SOUL_NPCTYPE_ID;
     private CSoulsLoader m_pSoulLoader;
     private CSkinLoader m_skinloader;
     private bool m_initDone;

@@ -50,7 +50,7 @@ public class TeamInfoCommonMediator : BaseMediator
     /// Taken from the singleton when this mediator is constructed, so every instance shares the
     /// same background mediator.
     /// </summary>
-    private PlayerInfoBgMediator m_picmbgMediator = (PlayerInfoBgMediator)SingletonObject<PlayerInfoBgMediator>.GetInst();
+    private PlayerInfoBgMediator m_picmbgMediator = SingletonObject<PlayerInfoBgMediator>.GetInst();
     private BuddiesTeamMediator m_partnerTeamMediator;
     private CObject wenhao;
     /// <summary>
@@ -72,7 +72,7 @@ public class TeamInfoCommonMediator : BaseMediator
         this.soulCheckbox.SetStateChange(new OnCheckBoxStateChange(this.OnSoulChange));
         this.petCheckbox.SetStateChange(new OnCheckBoxStateChange(this.OnPetChange));
         this.closeButton.SetClickDelegate(new ClickDelegate(this.OnCloseClick));
-        this.m_partnerTeamMediator = (BuddiesTeamMediator)SingletonObject<BuddiesTeamMediator>.GetInst();
+        this.m_partnerTeamMediator = SingletonObject<BuddiesTeamMediator>.GetInst();
         this.m_topLeftContainObj = this.panel.FindChild("top_left/topleftcontain");
         this.m_topRightContainObj = this.panel.FindChild("top_right/toprightcontain");
     }
@@ -98,7 +98,7 @@ public class TeamInfoCommonMediator : BaseMediator
         }
         if (!this.sceneComplete)
         {
-            SingletonObject<HomeScene>.GetInst().LoadUIScene(0x186a4, this.mPosition, new LoadDelegate(this.LoadSceneCallBack), string.Empty, new LoadDelegate(this.LoadSceneComplete));
+            SingletonObject<HomeScene>.GetInst().LoadUIScene(DEFINE.UISCENE_CHARACTER_ID, this.mPosition, new LoadDelegate(this.LoadSceneCallBack), string.Empty, new LoadDelegate(this.LoadSceneComplete));
         }
         // StartEffect and OpenWindow read this field when the load callback runs. They see
         // whatever value it holds at that moment.

@@ -649,8 +649,7 @@ public class UIManager : SingletonObject<UIManager>
     {
         RaycastHit hit = new RaycastHit();
 
-        bool uiCheck = UICamera.Raycast(Input.mousePosition, out hit);
-        return uiCheck;
+        return UICamera.Raycast(Input.mousePosition, out hit);
     }
 
     public bool IsFullScreenWindowOpen()

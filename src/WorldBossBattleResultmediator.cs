@@ -102,8 +102,8 @@ public class WorldBossBattleResultMediator : BaseMediator
         {
             uiBossRemainhp = 0;
         }
-        float uibosshphuiX = (float)bossInfoLoade.GetBossHp();
-        m_cpbBossHp.SetValue(uiBossRemainhp / uibosshphuiX);
+        float bossMaxHp = (float)bossInfoLoade.GetBossHp();
+        m_cpbBossHp.SetValue(uiBossRemainhp / bossMaxHp);
         m_clBossHp.Text = uiBossRemainhp + " /" + bossInfoLoade.GetBossHp();
         LoadModel(bossinfo.uiBossIndex);
         //NormalCountDown

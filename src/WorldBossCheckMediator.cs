@@ -110,7 +110,7 @@ public class WorldBossCheckMediator : BaseMediator
         {
             for (int i = 0, icount = pkItemList.Count; i < icount; ++i)
             {
-                if (pkItemList[i].uiItemId == 41900109)
+                if (pkItemList[i].uiItemId == DEFINE.ITEM_CHALLENGEVOLUME)
                 {
                     uiHasHnum += pkItemList[i].uiItemNum;
                 }
@@ -601,7 +601,7 @@ public class WorldBossCheckMediator : BaseMediator
         {
             for (int i = 0, icount = pkItemList.Count; i < icount; ++i)
             {
-                if (pkItemList[i].uiItemId == 41900109)
+                if (pkItemList[i].uiItemId == DEFINE.ITEM_CHALLENGEVOLUME)
                 {
                     uiHasHnum += pkItemList[i].uiItemNum;
                 }

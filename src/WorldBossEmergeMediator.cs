@@ -91,7 +91,7 @@ public class WorldBossEmergeMediator : BaseMediator
         {
             for (int index = 0, max = normalItemList.Count; index < max; index++)
             {
-                if (normalItemList[index].uiItemId == 41900109)
+                if (normalItemList[index].uiItemId == DEFINE.ITEM_CHALLENGEVOLUME)
                 {
                     uiNum += normalItemList[index].uiItemNum;
                 }
@@ -287,7 +287,7 @@ public class WorldBossEmergeMediator : BaseMediator
             {
                 // Item 41900109 is counted as the SS resource. All stacks of it are added
                 // together.
-                if (normalItemList[index].uiItemId == 41900109)
+                if (normalItemList[index].uiItemId == DEFINE.ITEM_CHALLENGEVOLUME)
                 {
                     uiNum += normalItemList[index].uiItemNum;
                 }
