@@ -53,8 +53,8 @@ public class FriendScrollView : UIScrollView  //将点击拖动翻页功能分�
     }
 
     /// <summary>
-    /// A drag ending near an edge only arms isDragFinish; mTurnPage fires when the next drag in
-    /// that direction finishes.
+    /// A drag ending near an edge only arms isDragFinish; mTurnPage fires when the next drag
+    /// finishes, with that drag's direction.
     /// </summary>
     private void OnDragFinish()
     {
