@@ -28,8 +28,9 @@ public class HomeWalkTests
                 float[] end = game.Driver.PositionOf(model);
                 Assert.True(Math.Abs(end[0] - start[0]) + Math.Abs(end[2] - start[2]) > 1, "the player did not move");
                 Role role = server.GetAccounts().Single().Roles.Single();
-                Assert.Equal(end[0], role.X, 1);
-                Assert.Equal(end[2], role.Z, 1);
+                // The town sends a place once it lies 0.1 or more from the last one sent.
+                Assert.True(game.Until(() => Math.Sqrt(Math.Pow(end[0] - role.X, 2) + Math.Pow(end[2] - role.Z, 2)) < 0.1),
+                    "the server holds " + role.X + ", " + role.Z + ", the town " + end[0] + ", " + end[2]);
             }
         }
         finally
