@@ -40,8 +40,9 @@ public class TownTests : IDisposable
             Assert.True(bob.Driver.Drag("joystick", 60, 0, 2));
             bob.Driver.Run(1.5f);
             float x = bob.Driver.PositionOf(bobAccount.ToString())[0];
-            Assert.Equal(x, m_server.GetAccounts().Single(a => a.Id == bobAccount).CurrentRole.X, 1);
-            Assert.True(alice.Driver.RunUntil(StandsAt, new object[] { bobAccount, x }, 15), "Bob's figure did not walk to where he moved");
+            Role bobRole = m_server.GetAccounts().Single(a => a.Id == bobAccount).CurrentRole;
+            Assert.True(bob.Until(() => Math.Abs(bobRole.X - x) < 0.1), "the server does not hold Bob's place");
+            Assert.True(alice.Driver.RunUntil(StandsAt, new object[] { bobAccount, bobRole.X }, 15), "Bob's figure did not walk to where he moved");
         }
     }
 
