@@ -117,7 +117,7 @@ public class PartnerJobTests : IDisposable
             // the team screen redrawn with the partner's passive skill, the spent contracts are no more chosen
             Click(game, "(Button)shengji");
             game.Driver.Run(1);
-            lock (m_log) Assert.Single(m_log.Where(l => l.Contains("levels partner")));
+            lock (m_log) Assert.Single(m_log, l => l.Contains("levels partner"));
             Assert.Equal(0u, Count(IRON_CONTRACT) + Count(GameServer.TowerCoin));
             Assert.Equal(50u, TheRole().FindPartner(SWORDMAIDEN).uiPartnerExp);
         }
