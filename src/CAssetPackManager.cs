@@ -46,7 +46,11 @@ public class CAssetPackManager : SingletonObject<CAssetPackManager>
         CAssetPackManager inst = SingletonObject<CAssetPackManager>.GetInst();
         while (inst._checkingList.Count > 0)
         {
-            AssetPackDownloadTask task = inst._checkingList.First.Value;
+            AssetPackDownloadTask task;
+            lock (inst)
+            {
+                task = inst._checkingList.First.Value;
+            }
             task.Reset();
             string assetPackName = task.packName;
 
@@ -61,22 +65,22 @@ public class CAssetPackManager : SingletonObject<CAssetPackManager>
             int remotePackVersion = 0;
             bool needDownload = false;
 
-            string localPackIniPath = String.Format("{0}/{1}/{2}", inst._externalAssetPackPath, assetPackName, "packinfo.xml");
-            localPackVersion = inst.loadPackInfo(localPackIniPath, localPackDict);
-
-            string remotePackIniPath = String.Format("{0}/{1}/{2}", inst._assetPackServerUrl, assetPackName, "packinfo.xml");
-            string remotePackIniTmpPath = String.Format("{0}/{1}/{2}", inst._externalAssetPackPath, assetPackName, "packinfo.xml.tmp");
-            long tmpDownBytes = 0;
-            inst.ftpDownloadFile(remotePackIniPath, remotePackIniTmpPath, ref tmpDownBytes);
-            remotePackVersion = inst.loadPackInfo(remotePackIniTmpPath, remotePackDict);
-
-            if (inst._ignoreVER || remotePackVersion > localPackVersion)
-            {
-                needDownload = true;
-            }
-
             try
             {
+                string localPackIniPath = String.Format("{0}/{1}/{2}", inst._externalAssetPackPath, assetPackName, "packinfo.xml");
+                localPackVersion = inst.loadPackInfo(localPackIniPath, localPackDict);
+
+                string remotePackIniPath = String.Format("{0}/{1}/{2}", inst._assetPackServerUrl, assetPackName, "packinfo.xml");
+                string remotePackIniTmpPath = String.Format("{0}/{1}/{2}", inst._externalAssetPackPath, assetPackName, "packinfo.xml.tmp");
+                long tmpDownBytes = 0;
+                inst.ftpDownloadFile(remotePackIniPath, remotePackIniTmpPath, ref tmpDownBytes);
+                remotePackVersion = inst.loadPackInfo(remotePackIniTmpPath, remotePackDict);
+
+                if (inst._ignoreVER || remotePackVersion > localPackVersion)
+                {
+                    needDownload = true;
+                }
+
                 if (needDownload)
                 {
                     foreach (KeyValuePair<string, string> remoteInfo in remotePackDict)
@@ -113,7 +117,9 @@ public class CAssetPackManager : SingletonObject<CAssetPackManager>
                         task.totalCount += 1;
                     }
 
-                    if (File.Exists(remotePackIniTmpPath))
+                    // The new pack info is kept only once nothing is left to fetch; otherwise the
+                    // download takes it on when every file has come, so a failed one is checked again.
+                    if (task.totalCount <= 0 && File.Exists(remotePackIniTmpPath))
                     {
                         File.Copy(remotePackIniTmpPath, localPackIniPath, true);
                         File.Delete(remotePackIniTmpPath);
@@ -141,7 +147,10 @@ public class CAssetPackManager : SingletonObject<CAssetPackManager>
                 inst.DebugLogException(e);
             }
 
-            inst._checkingList.Remove(task);
+            lock (inst)
+            {
+                inst._checkingList.Remove(task);
+            }
         }
     }
 
@@ -149,12 +158,15 @@ public class CAssetPackManager : SingletonObject<CAssetPackManager>
     {
         CAssetPackManager inst = SingletonObject<CAssetPackManager>.GetInst();
 
-        while (inst._downloadingTaskList.Count < inst._maxParallelAssetPackTaskCount && inst._waitingForDownloadList.Count > 0)
+        lock (inst)
         {
-            AssetPackDownloadTask task = inst._waitingForDownloadList.First.Value;
-            inst._waitingForDownloadList.RemoveFirst();
-            inst._downloadingTaskList.AddLast(task);
-            task.state = EAssetPackDownloadTaskState.DOWNLOADING;
+            while (inst._downloadingTaskList.Count < inst._maxParallelAssetPackTaskCount && inst._waitingForDownloadList.Count > 0)
+            {
+                AssetPackDownloadTask task = inst._waitingForDownloadList.First.Value;
+                inst._waitingForDownloadList.RemoveFirst();
+                inst._downloadingTaskList.AddLast(task);
+                task.state = EAssetPackDownloadTaskState.DOWNLOADING;
+            }
         }
 
         while (inst._downloadingTaskList.Count > 0)
@@ -205,6 +217,12 @@ public class CAssetPackManager : SingletonObject<CAssetPackManager>
 
                 if (allSucceed || task.totalCount == 0)
                 {
+                    string packInfoPath = String.Format("{0}/{1}/{2}", inst._externalAssetPackPath, task.packName, "packinfo.xml");
+                    if (File.Exists(packInfoPath + ".tmp"))
+                    {
+                        File.Copy(packInfoPath + ".tmp", packInfoPath, true);
+                        File.Delete(packInfoPath + ".tmp");
+                    }
                     task.state = EAssetPackDownloadTaskState.DONE;
                     inst._downloadingTaskList.RemoveFirst();
                 }
@@ -215,12 +233,15 @@ public class CAssetPackManager : SingletonObject<CAssetPackManager>
                 }
             }
 
-            while (inst._downloadingTaskList.Count < inst._maxParallelAssetPackTaskCount && inst._waitingForDownloadList.Count > 0)
+            lock (inst)
             {
-                AssetPackDownloadTask task = inst._waitingForDownloadList.First.Value;
-                inst._waitingForDownloadList.RemoveFirst();
-                inst._downloadingTaskList.AddLast(task);
-                task.state = EAssetPackDownloadTaskState.DOWNLOADING;
+                while (inst._downloadingTaskList.Count < inst._maxParallelAssetPackTaskCount && inst._waitingForDownloadList.Count > 0)
+                {
+                    AssetPackDownloadTask task = inst._waitingForDownloadList.First.Value;
+                    inst._waitingForDownloadList.RemoveFirst();
+                    inst._downloadingTaskList.AddLast(task);
+                    task.state = EAssetPackDownloadTaskState.DOWNLOADING;
+                }
             }
         }
     }
@@ -362,7 +383,10 @@ public class CAssetPackManager : SingletonObject<CAssetPackManager>
             return false;
         }
         
-        _checkingList.AddLast(task);
+        lock (this)
+        {
+            _checkingList.AddLast(task);
+        }
         task.state = EAssetPackDownloadTaskState.CHECKING;
 
         if (!_checkThread.IsAlive)
@@ -388,7 +412,10 @@ public class CAssetPackManager : SingletonObject<CAssetPackManager>
             return false;
         }
 
-        _waitingForDownloadList.AddLast(task);
+        lock (this)
+        {
+            _waitingForDownloadList.AddLast(task);
+        }
         task.state = EAssetPackDownloadTaskState.WAITING;
 
         if (!_downloadThread.IsAlive)
@@ -425,7 +452,10 @@ public class CAssetPackManager : SingletonObject<CAssetPackManager>
                     _checkThread.Abort();
                 }
 
-                _checkingList.Remove(task);
+                lock (this)
+                {
+                    _checkingList.Remove(task);
+                }
                 task.state = EAssetPackDownloadTaskState.CREATED;
 
                 _checkThread = new Thread(checkThreadProc);
@@ -452,7 +482,10 @@ public class CAssetPackManager : SingletonObject<CAssetPackManager>
         {
             if (_waitingForDownloadList.Contains(task))
             {
-                _waitingForDownloadList.Remove(task);
+                lock (this)
+                {
+                    _waitingForDownloadList.Remove(task);
+                }
                 task.state = EAssetPackDownloadTaskState.CREATED;
             }
         }
@@ -708,7 +741,7 @@ public class CAssetPackManager : SingletonObject<CAssetPackManager>
                 if (xe.Name.CompareTo(myPlatStr) == 0)
                 {
                     string versionStr = xe.GetAttribute("version");
-                    if (versionStr.CompareTo(ClientConfig.VERSION_NAME) > 0)
+                    if (new Version(versionStr).CompareTo(new Version(ClientConfig.VERSION_NAME)) > 0)
                     {
                         if (xe.GetAttribute("download").CompareTo("0") == 0)
                         {
@@ -881,6 +914,7 @@ public class CAssetPackManager : SingletonObject<CAssetPackManager>
                 Directory.CreateDirectory(path);
 
             isDownOK = false;
+            downError = null;
             progress.currentFilename = downloadInfo.Value;
 
             Debug.Log("start download file: " + downloadInfo.Key);
@@ -889,11 +923,17 @@ public class CAssetPackManager : SingletonObject<CAssetPackManager>
                 sw.Start();
                 currDownFile = downloadInfo.Value;
                 client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(ProgressChanged);
+                client.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(DownloadCompleted);
                 client.DownloadFileAsync(new Uri(downloadInfo.Key), downloadInfo.Value);
             }
             while (!isDownOK)
             {
                 yield return new WaitForEndOfFrame();
+            }
+            if (downError != null)
+            {
+                Debug.LogError("download error: " + downError.Message);
+                yield break;
             }
             progress.doneCount ++;
         }
@@ -964,8 +1004,17 @@ public class CAssetPackManager : SingletonObject<CAssetPackManager>
         }
     }
 
+    // Also ends a download that failed or came without a length, which ProgressChanged never sees
+    // reach its total.
+    private void DownloadCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
+    {
+        downError = e.Error;
+        isDownOK = true;
+    }
+
     string currDownFile = null;
     bool isDownOK = false;
+    Exception downError = null;
 
     private string caculateFileMD5(string path)
     {
