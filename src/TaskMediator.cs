@@ -313,7 +313,14 @@ public class TaskMediator : BaseMediator
             CQuestLoader cQuestLoader = SingletonObject<CStaticDownload<CQuestLoader>>.GetInst().GetStaticInfo(id);
             if (cQuestLoader != null)
             {
-                m_jiangliObj.SetActive(false);
+                m_jiangliObj.SetActive(true);
+                // The quest pays its gold (41900101) and experience (41900104).
+                awardListDic.Add(41900101u, (int)cQuestLoader.moneyIDNum);
+                awardListDic.Add(41900104u, (int)cQuestLoader.expNum);
+                foreach (KeyValuePair<uint, int> award in awardListDic)
+                {
+                    awardStrList.Add(new TaskAwardComponent(this, award.Key, award.Value).m_awardstr);
+                }
             }
         }
         else

@@ -48,6 +48,7 @@ public class HomeTownTests : IDisposable
             Assert.True(game.Driver.ClickWhen("(Button)maintask", 5));
             Assert.True(game.Driver.Until(DialogueOpen, 15), "no dialogue at the elder");
             Assert.Equal("Elder", game.Driver.Text("(Sprite)namedi/(Label)npcname"));
+            Assert.True(game.Driver.Shows("(Label)num: x100", 1) && game.Driver.Shows("(Label)num: x10" + Environment.NewLine, 0), "the quest's award is not shown");
             Assert.True(game.Driver.Until(Tap, 0));
             Assert.True(game.Driver.Until(SecondQuestOnTheTaskLine, 10), "the next quest is not on the task line");
             Role role = m_server.GetAccounts().Single().Roles.Single();
