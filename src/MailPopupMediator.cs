@@ -73,9 +73,7 @@ public class MailPopupMediator : BaseMediator
         awardIntroduce = panel.GetElementBase("(Label)awardstate") as CLabel;
         dianondCount = panel.GetElementBase("(Label)awarddiamondnumber") as CLabel;
         goldCount = panel.GetElementBase("(Label)awardgoldnumber") as CLabel;
-        // Uses the same element as awardTitle, so whatever text is written last to either one is
-        // what shows.
-        senderAward = panel.GetElementBase("(Label)awardtitle") as CLabel;
+        senderAward = panel.GetElementBase("(Label)awardfront") as CLabel;
         awardTime= panel.GetElementBase("(Label)awardtime") as CLabel;
         // The award and notice sections are found as the parents of one known child each, so each
         // child must stay directly under its section root.

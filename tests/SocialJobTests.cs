@@ -64,6 +64,7 @@ public class SocialJobTests : IDisposable
             Assert.True(Click(game, "(Toggle)systemmail", 10));
             Assert.True(Click(game, "(Button)systemmail", 10));
             Assert.True(game.Driver.Shows("button (Button)AwardItem: X2", 10));
+            Assert.Equal("Welcome", game.Driver.Text("(Label)awardtitle"));
             Assert.True(Click(game, "(Button)receive", 5));
             for (int i = 0; i < 50 && !Logged("opens mail 1 -> 2510"); i++) game.Driver.Run(0.1f);
             Assert.False(game.Driver.Shows("(Label)mailcount", 0.5f), "the mail is still unread");
