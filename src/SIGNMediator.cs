@@ -400,13 +400,12 @@ public class SIGNMediator : BaseMediator
 
     public void SignSuccess()
     {
-        RefreshRili();
-        GetAllSignNum();
-
         if (isTrap)
         {
             trapNum = (int)SingletonObject<CPlayer>.GetInst().GetPlayerInfo().uiTrapMonthSignCount;
         }
+        RefreshRili();
+        GetAllSignNum();
         setLJlabel();
     }
 
