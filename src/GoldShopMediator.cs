@@ -141,8 +141,8 @@ public class GoldShopMediator : CommonAssetsMediator
     }
     /// <summary>
     /// Bulk size is the number of buys left at the current price tier. Example: count 3 gives
-    /// Diamond[3] = 20, whose tier ends at 6, so 6 - 3 = 3. Count 30 gives 12, and above 30 gives
-    /// 20.
+    /// index 2, Diamond[2] = 20, whose tier ends at 6, so 6 - 2 = 4. Count 30 gives 12, and above
+    /// 30 gives 20.
     /// </summary>
     int GetMutliTimes()
     {
@@ -151,8 +151,9 @@ public class GoldShopMediator : CommonAssetsMediator
         ushort time = player.GetPlayerInfo().uiGoldBuyCount;
         int diamondbuy = 0;
         ShopDataTable data = new ShopDataTable();
-        // The raw count is used here, not the decremented index from InitBuyInfo, so this can land
-        // one price tier later than m_diamond.
+        // Below 30 the tier is that of InitBuyInfo's index (count - 1, at least 0), the tier of
+        // m_diamond.
+        int index = time == 0 ? 0 : time - 1;
         if (time > 30)
         {
             time = 30;
@@ -161,7 +162,7 @@ public class GoldShopMediator : CommonAssetsMediator
         }
         else
         {
-            diamondbuy = ShopDataTable.Diamond[time];
+            diamondbuy = ShopDataTable.Diamond[index];
             foreach (var item in data.diamondMultiTimes)
             {
                 if (item.Key == diamondbuy)
@@ -172,7 +173,7 @@ public class GoldShopMediator : CommonAssetsMediator
                     }
                     else
                     {
-                        mutliTimes = item.Value - time;
+                        mutliTimes = item.Value - index;
                     }
                 }
             }

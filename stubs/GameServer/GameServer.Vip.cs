@@ -180,9 +180,9 @@ namespace StandIn
             if (req.bSuccessiveBuy != 0)
             {
                 // The run left at the price of the next purchase (GoldShopMediator.GetMutliTimes).
-                int end = Math.Min(n, prices.Length - 1);
-                while (end < prices.Length && prices[end] == prices[Math.Min(n, prices.Length - 1)]) end++;
-                times = n > 30 ? 20 : n == 30 ? 12 : Math.Max(1, end - n);
+                int index = n == 0 ? 0 : n - 1, end = index;
+                while (end < prices.Length && prices[end] == price) end++;
+                times = n > 30 ? 20 : n == 30 ? 12 : Math.Max(1, end - index);
             }
             G2CAckBuyGold ack = new G2CAckBuyGold();
             if (role.Diamond < price * times)
