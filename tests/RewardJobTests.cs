@@ -116,15 +116,46 @@ public class RewardJobTests : IDisposable
         using (Game game = new Game(m_server.Port, m_data, null))
         {
             Role role = Enter(game);
-            m_server.MarkPaid(role.PlayerId, 1, 20);
+            m_server.MarkPaid(role.PlayerId, 1, 30);
             Assert.True(game.Driver.ClickWhen("(Button)goldresouce", 10));
             Assert.True(game.Driver.Shows("(Label)diamonnum: 10", 10) && game.Driver.Shows("(Label)goldnumber: 857", 1));
             Assert.True(game.Driver.ClickWhen("(Button)single", 10));
             Assert.True(game.Until(() => role.GoldBuyCount == 1));
-            Assert.Equal(10u, role.Diamond);
+            Assert.Equal(20u, role.Diamond);
             Assert.Equal(1857u, role.Gold);
             Assert.True(game.Driver.Shows("(Label)goldvalue: 1857", 10));
             Assert.Equal(1u, role.Counts[GameServer.AchieveBuy]);
+
+            // The second and third buys are at 10 too: a bulk buy of the two at that price.
+            Assert.True(game.Driver.ClickWhen("(Button)multiple", 10));
+            Assert.True(game.Driver.Shows("(Label)mutlinumber: 2", 10) && game.Driver.Shows("(Label)costdiamnumber: 20", 0));
+            Assert.True(game.Driver.ClickWhen("multibuy/(Button)ok", 10));
+            Assert.True(game.Until(() => role.GoldBuyCount == 3));
+            Assert.Equal(0u, role.Diamond);
+        }
+    }
+
+    // The sign-in window's button signs today ("qiandao") or makes up a missed day ("buqian").
+    static bool SignButtonIs(string key) { return Host.Find("Panel_ui_sign/(Button)sign/Label").GetComponent<UILocalize>().key == key; }
+
+    // A make-up sign-in of a missed day that spends the last of the month's make-ups (VIP 2 allows
+    // two; one is spent already): the button is back to the spent day's sign-in, no make-up left.
+    // On the 1st no day is missed and none is offered.
+    [Fact]
+    public void AMakeUpSignInSpendsTheLastMakeUp()
+    {
+        using (Game game = new Game(m_server.Port, m_data, null))
+        {
+            Role role = Enter(game);
+            m_server.MarkPaid(role.PlayerId, 1, 50);   // 500 VIP exp: VIP 2
+            role.TrapSignCount = 1;
+            Assert.True(game.Driver.Shows("(Label)diamondvalue: 50", 10) && game.Driver.ClickWhen("(Button)sign", 10));
+            Assert.True(game.Driver.ClickWhen("Panel_ui_sign/(Button)sign", 10) && game.Driver.Shows("HUDText: Signed.", 10));
+            Assert.True(game.Driver.RunUntil(SignButtonIs, DateTime.Now.Day == 1 ? "qiandao" : "buqian", 5));
+            if (DateTime.Now.Day == 1) return;
+            Assert.True(game.Driver.ClickWhen("Panel_ui_sign/(Button)sign", 10) && game.Driver.ClickWhen("(Button)msg_ok", 10));
+            Assert.True(game.Until(() => role.TrapSignCount == 2 && role.MonthSigned.Contains(1)), "no make-up");
+            Assert.True(game.Driver.RunUntil(SignButtonIs, "qiandao", 5), "a make-up is still offered");
         }
     }
 
