@@ -135,8 +135,8 @@ public class ClimbTowerShopMediator : BaseMediator
     {
         int consume = 0;
         // The cost depends on the upcoming refresh count. The first three refreshes cost 10 each;
-        // after that the cost is 50 times the count divided by 3 using integer division, so
-        // CeilToInt has no effect. For example, the 4th costs 50 and the 6th costs 100.
+        // after that the cost is 50 times the count divided by 3, rounded up. For example, the 4th
+        // to 6th cost 100 and the 7th costs 150.
         int consumeCurTime = m_climbtowerManager.pvpRefreshTimes + 1;
         if (consumeCurTime <= 3)
         {
@@ -144,7 +144,7 @@ public class ClimbTowerShopMediator : BaseMediator
         }
         else
         {
-            consume = 50 * Mathf.CeilToInt(consumeCurTime / 3);
+            consume = 50 * Mathf.CeilToInt(consumeCurTime / 3f);
         }
 
         string info = CGUITextLoader.GetTextS(9945009U, consume);
@@ -169,7 +169,7 @@ public class ClimbTowerShopMediator : BaseMediator
             }
             else
             {
-                consume = 50 * Mathf.CeilToInt(consumeCurTime / 3);
+                consume = 50 * Mathf.CeilToInt(consumeCurTime / 3f);
             }           
 
             if (consume <= money)

@@ -178,7 +178,7 @@ namespace StandIn
             Role role = c.Role;
             if (role == null) return;
             TowerDayOf(role);
-            uint next = role.TowerShopRefreshes + 1, cost = next <= 3 ? 10 : 50 * (next / 3);
+            uint next = role.TowerShopRefreshes + 1, cost = next <= 3 ? 10 : 50 * ((next + 2) / 3);
             uint gold = role.Gold, diamond = role.Diamond, exp = role.Exp;
             List<PackItemInfo> changed = new List<PackItemInfo>();
             G2CRefreshTowerShopResult ack = new G2CRefreshTowerShopResult { uiResult = (ushort)EnumPvpShopErr.EnumPvpShopErr_NotEnoughItem };
