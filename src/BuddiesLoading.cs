@@ -136,7 +136,7 @@ class BuddiesLoading : StageLoading
         int index = MyConvert_Convert.ToInt32(args[0]);
 
         localPosition = new Vector3(index * 20-1, -2.75f, 9);
-        localRotation = Quaternion.Euler(new Vector3((float)args[1],170, (float)args[3]));
+        localRotation = Quaternion.Euler(new Vector3((float)args[1],(float)args[2], (float)args[3]));
 
         DynamicShader.SetMaterialToToonOutline(o, eNpcRenderType.SkinMeshRender);
         control = o.GetComponent<CharacterController>();

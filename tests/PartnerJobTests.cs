@@ -111,6 +111,7 @@ public class PartnerJobTests : IDisposable
             Assert.True(game.Driver.Until(ClientHasSwordmaiden, 5));
             Click(game, "(Button)chuzhan");
             Assert.True(game.Driver.Until(SwordmaidenServes, 5));
+            Assert.True(game.Driver.Until(TurnedAsTheListAsks, 5), "the partner's model is not turned as its list asks");
             Click(game, "panel_ui_choosebuddies/(Button)close", "(Button)SJ", "(Button)qiyue1", "(Button)addnumber", "(Button)addnumber", "(Button)addnumber", "(Button)shengji");
             // 150 exp: level 1 (100) to 2, 50 of the next 200.
             Assert.True(game.Driver.Until(() => SwordmaidenLevel() == 2, 5), "the partner did not level");
@@ -200,6 +201,8 @@ public class PartnerJobTests : IDisposable
     static bool ActivateSwordmaiden() { SingletonObject<PartnerManager>.GetInst().OnC2GActivePartner(SWORDMAIDEN); return true; }
     static bool ActivateArcher() { SingletonObject<PartnerManager>.GetInst().OnC2GActivePartner(ARCHER); return true; }
     static bool DeploySwordmaiden() { SingletonObject<PartnerManager>.GetInst().OnC2GChuZhanPartner(SWORDMAIDEN); return true; }
+    // The partner list shows the partner's model turned by 190 degrees (ChooseBuddiesMediator).
+    static bool TurnedAsTheListAsks() { GameObject model = Host.Find("Swordmaiden"); return model != null && Math.Abs(model.transform.localEulerAngles.y - 190) < 1; }
     static bool ClientHasSwordmaiden() { return SingletonObject<PartnerManager>.GetInst().GetPartnerInfo(SWORDMAIDEN) != null; }
     static uint ClientCount(uint item) { return SingletonObject<ItemManager>.GetInst().GetItemNum(item, true); }
     static uint SwordmaidenLevel() { return SingletonObject<PartnerManager>.GetInst().GetPartnerInfo(SWORDMAIDEN).info.uiPartnerLv; }
