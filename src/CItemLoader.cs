@@ -153,7 +153,7 @@ public class CItemLoader : CItemBaseLoader
 
 	public override string GetAtlasPath()
 	{
-		return this.GetString(ref this.m_atlasPath, this.list[13]);
+		return this.GetString(ref this.m_atlasPath, this.list[20]);
 	}
 
 	/// <summary>
