@@ -142,10 +142,9 @@ public class HomeScene : CBaseScene
         {
             foreach (var iter in m_avatarDict)
             {
-                // The argument is passed straight to SetActive, so true shows the avatars.
-                iter.Value.gameObject.SetActive(bHide);
-                iter.Value.setNamePanelActive(bHide);
-                iter.Value.setPetActive(bHide);
+                iter.Value.gameObject.SetActive(!bHide);
+                iter.Value.setNamePanelActive(!bHide);
+                iter.Value.setPetActive(!bHide);
             }
         }
     }
