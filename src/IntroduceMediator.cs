@@ -56,26 +56,22 @@ public class IntroduceMediator : BaseMediator
     }
 
     /// <summary>
-    /// The callback runs immediately with args and is then cleared, so a later continue click does
-    /// not run it again. The text argument is not used here.
+    /// The callback runs with args on the continue click. The text argument is not used here.
     /// </summary>
     public void SetIntroduceText(string text, RegisterEvent mEvent, params object[] args)
     {
         mRegisterEvent = mEvent;
         this.args = args;
-
-        mEvent(this.args);
-        mRegisterEvent = null;
     }
 
     /// <summary>
-    /// Slides the panel up from y -350 to 0 over 0.5 s. The finish handler closes the panel.
+    /// Slides the panel up from y -350 to 0 over 0.5 s; it stays open until continue is clicked.
     /// </summary>
     public override void Open()
     {
         base.Open();
         mTweenPosition.Begin(tweenObj, new Vector3(0.0f, -350.0f, 0.0f), new Vector3(0.0f, 0.0f, 0.0f), 0.5f);
-        mTweenPosition.SetFinishDelegate(TweenFinish, true);
+        mTweenPosition.SetFinishDelegate(null);
     }
     void TweenFinish()
     {
