@@ -326,7 +326,7 @@ public class WorldBossEmergeMediator : BaseMediator
         else
         {
             list = SingletonObject<WorldBossManager>.GetInst().m_stbiSSBossInfoList;
-            m_PanelName.Text = CGUITextLoader.GetText(996002);
+            m_PanelName.Text = CGUITextLoader.GetText(9960002);
             SingletonObject<WorldBossManager>.GetInst().Calculatebosstime(isS);
             m_bStartSSUpdate = true;
             m_cbAddVigor.SetClickDelegate(AddSuperVigor);

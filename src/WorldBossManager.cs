@@ -243,11 +243,11 @@ public class WorldBossManager : SingletonObject<WorldBossManager> {
             if (!this.m_bBossExist) {
                 SingletonObject<HomeScene>.GetInst().Release();
             }
-            if (!instance.IsOpen) {
+            if (instance.IsOpen) {
                 instance.Release();
                 instance.Close(null);
             }
-            if (!instance2.IsOpen) {
+            if (instance2.IsOpen) {
                 instance2.Close(null);
                 instance2.Regest();
             }
